@@ -1,0 +1,20 @@
+using System;
+using System.Collections.Generic;
+using UnityEngine;
+
+public static class DictionaryExtension
+{
+    /// <summary>
+    /// Returns the default only for a missing key; a present value that cannot convert to int
+    /// throws.
+    /// </summary>
+    public static int GetIntValue(this Dictionary<string,object> dict, string name, int defaultValue)
+    {
+        object value;
+        if (dict.TryGetValue(name, out value))
+        {
+            return Convert.ToInt32(value);
+        }
+        return defaultValue;
+    }
+}

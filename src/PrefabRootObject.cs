@@ -1,0 +1,8 @@
+using SLua;
+
+/// <summary>
+/// Exposes RootObjectBase to Lua under its own type and adds no members.
+/// </summary>
+[CustomLuaClass]
+public class PrefabRootObject : RootObjectBase {
+}

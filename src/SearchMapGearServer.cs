@@ -1,0 +1,6 @@
+/// <summary>
+/// Empty scene class; its behavior comes entirely from SceneBase.
+/// </summary>
+public class SearchMapGearServer : SceneBase 
+{
+}

@@ -1,0 +1,352 @@
+using DG.Tweening;
+using System;
+using System.Collections.Generic;
+using UniRx;
+using UnityEngine;
+using UnityEngine.UI;
+
+/// <summary>
+/// Runs stages of tweens on enable, tagging every tween with the object name so that stages and
+/// replays can find them.
+/// </summary>
+public class TweenPlayList : MonoBehaviour
+{
+    public enum TargetType
+    {
+        Rotation,
+        Scale,
+        Move,
+        Jump,
+        /// <summary>
+        /// Punch kind is chosen by toVector.z: 0 position, 1 rotation, 2 scale. Any other value
+        /// plays nothing.
+        /// </summary>
+        PunchTzP0R1S2,
+        /// <summary>
+        /// Shake kind is chosen by toVector.z: 0 position, 1 rotation, 2 scale. Any other value
+        /// plays nothing.
+        /// </summary>
+        ShakeTyP0R1S2,
+        TextColor,
+        TextFade,
+        SpriteColor,
+        SpriteFade,
+        ImageColor,
+        ImageFade,
+        ImageFillAmount,
+        CanvasGroupFade
+    }
+
+    [Serializable]
+    public struct TweenSet
+    {
+        public List<TweenStatus> TweenStatus;
+        /// <summary>
+        /// Seconds to wait after this stage starts before the next stage starts.
+        /// </summary>
+        public float ChangeTime;
+    }
+
+    [Serializable]
+    public struct TweenStatus
+    {
+        public TargetType target;
+        public Vector3 fromVector;
+        public Vector3 toVector;
+        public float duration;
+        public Ease easetype;
+        public int looptime;
+        public LoopType looptype;
+    }
+
+    public TweenSet[] TweenSetList;
+    float second;
+
+    void OnEnable()
+    {
+        // Reset so the stage schedule starts again from zero on each enable.
+        second = 0;
+        foreach (TweenSet ts in TweenSetList)
+        {
+            // Each stage is timed from the moment of enabling, at the sum of the earlier
+            // ChangeTimes. Example: ChangeTimes 1 and 2 start the stages at 0 s, 1 s and 3 s.
+            Observable.Timer(TimeSpan.FromSeconds(second))
+                .Subscribe(_ =>
+                {
+                    // Pausing everything tagged with the name stops the earlier stage so it does
+                    // not fight the new one. Those paused tweens stay alive.
+                    DOTween.Pause(name);
+                    foreach (TweenStatus tw in ts.TweenStatus)
+                    {
+                        SetTweenStatus(tw);
+                    }
+                })
+                .AddTo(this);
+            second += ts.ChangeTime;
+        }
+    }
+
+    /// <summary>
+    /// Starts the tween that tw describes on this object and tags it with the object name. Colour
+    /// and fade targets need the matching component on the same object.
+    /// </summary>
+    public void SetTweenStatus(TweenStatus tw)
+    {
+        var target = tw.target;
+        var fromVector = tw.fromVector;
+        var toVector = tw.toVector;
+        var duration = tw.duration;
+        var easetype = tw.easetype;
+        var looptime = tw.looptime;
+        var looptype = tw.looptype;
+
+        switch (target)
+        {
+            case TargetType.Rotation:
+                // With a zero start, yoyo and more than one loop, the swing is centred on the
+                // current rotation: half a swing back, full swings, then half a swing home.
+                if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1)
+                {
+                    // Example: duration 2 and toVector (0,0,30) with looptime 3 give a 1 second
+                    // move to -30, two 2 second swings of 60, then a 1 second return.
+                    var halfduration = duration / 2;
+                    var toVector2 = 2 * toVector;
+                    var looptime2 = looptime - 1;
+
+                    // This opening half swing has no id, so stage pauses and name restarts do not
+                    // reach it.
+                    transform.DORotate(-toVector, halfduration).SetRelative().SetEase(easetype);
+
+                    transform
+                        .DORotate(toVector2, duration)
+                        .SetRelative()
+                        .SetEase(easetype)
+                        .SetLoops(looptime2, looptype)
+                        .SetDelay(halfduration)
+                        .SetId(name);
+
+                    // Infinite loops (-1) never finish, so no closing half swing is queued.
+                    if (looptime != -1)
+                        transform
+                            .DORotate(toVector2 / (looptime2 % 2 == 1 ? -2 : 2), halfduration)
+                            .SetRelative()
+                            .SetEase(easetype)
+                            .SetDelay(duration * looptime2 + halfduration)
+                            .SetId(name);
+                }
+                else if (fromVector == Vector3.zero)
+                {
+                    // A zero fromVector means toVector is added to the current rotation, and turns
+                    // beyond 360 degrees are kept.
+                    transform
+                        .DORotate(toVector, duration, RotateMode.FastBeyond360)
+                        .SetRelative()
+                        .SetEase(easetype)
+                        .SetLoops(looptime, looptype)
+                        .SetId(name);
+                }
+                else
+                {
+                    // A zero-duration tween snaps to fromVector so the timed tween always starts
+                    // from the same pose.
+                    transform.DORotate(fromVector, 0).SetId(name);
+                    transform
+                        .DORotate(toVector, duration, RotateMode.FastBeyond360)
+                        .SetEase(easetype)
+                        .SetLoops(looptime, looptype)
+                        .SetId(name);
+                }
+                break;
+
+            case TargetType.Scale:
+                if (fromVector == Vector3.zero)
+                {
+                    // A zero fromVector makes toVector a per-axis multiplier of the scale at call
+                    // time, e.g. scale (2,2,2) with toVector (1.5,1,1) ends at (3,2,2).
+                    transform
+                    .DOScale(new Vector3(transform.localScale.x * toVector.x, transform.localScale.y * toVector.y, transform.localScale.z * toVector.z), duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                }
+                else
+                {
+                    transform.DOScale(fromVector, 0).SetId(name);
+                    transform
+                        .DOScale(toVector, duration)
+                        .SetEase(easetype)
+                        .SetLoops(looptime, looptype)
+                        .SetId(name);
+                }
+                break;
+
+            case TargetType.Move:
+                if (fromVector == Vector3.zero)
+                {
+                    // A zero fromVector makes toVector a local offset from the current position.
+                    transform
+                    .DOLocalMove(toVector, duration, false)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetRelative()
+                    .SetId(name);
+                }
+                else
+                {
+                    transform.DOLocalMove(fromVector, 0, false).SetId(name);
+                    transform
+                        .DOLocalMove(toVector, duration, false)
+                        .SetEase(easetype)
+                        .SetLoops(looptime, looptype)
+                        .SetId(name);
+                }
+                break;
+
+            case TargetType.Jump:
+                // Jump in place: fromVector.x is the jump height and toVector.x is the jump count,
+                // cut to an int, so 2.9 gives 2.
+                transform.DOJump(new Vector3(0, 0, 0), fromVector.x, (int)toVector.x, duration, false)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetRelative()
+                    .SetId(name);
+                break;
+
+            case TargetType.PunchTzP0R1S2:
+                // The float z is cut to an int, so 0.9 selects position.
+                switch ((int)toVector.z)
+                {
+                    case 0:
+                        // fromVector is the punch direction and strength, toVector.x the vibrato
+                        // and toVector.y the elasticity.
+                        transform.DOPunchPosition(fromVector, duration, (int)toVector.x, toVector.y, false)
+                            .SetEase(easetype)
+                            .SetLoops(looptime, looptype)
+                            .SetRelative()
+                            .SetId(name);
+                        break;
+
+                    case 1:
+                        transform.DOPunchRotation(fromVector, duration, (int)toVector.x, toVector.y)
+                            .SetEase(easetype)
+                            .SetLoops(looptime, looptype)
+                            .SetRelative()
+                            .SetId(name);
+                        break;
+
+                    case 2:
+                        transform.DOPunchScale(fromVector, duration, (int)toVector.x, toVector.y)
+                            .SetEase(easetype)
+                            .SetLoops(looptime, looptype)
+                            .SetRelative()
+                            .SetId(name);
+                        break;
+                }
+                break;
+
+            case TargetType.ShakeTyP0R1S2:
+                switch ((int)toVector.z)
+                {
+                    case 0:
+                        // fromVector.x is the strength, toVector.x the vibrato and toVector.y the
+                        // randomness.
+                        transform.DOShakePosition(duration, fromVector.x, (int)toVector.x, toVector.y, false, true)
+                            .SetEase(easetype)
+                            .SetLoops(looptime, looptype)
+                            .SetRelative()
+                            .SetId(name);
+                        break;
+
+                    case 1:
+                        transform.DOShakeRotation(duration, fromVector.x, (int)toVector.x, toVector.y)
+                            .SetEase(easetype)
+                            .SetLoops(looptime, looptype)
+                            .SetRelative()
+                            .SetId(name);
+                        break;
+
+                    case 2:
+                        transform.DOShakeScale(duration, fromVector.x, (int)toVector.x, toVector.y)
+                            .SetEase(easetype)
+                            .SetLoops(looptime, looptype)
+                            .SetRelative()
+                            .SetId(name);
+                        break;
+                }
+                break;
+            case TargetType.TextColor:
+                Text text = GetComponent<Text>();
+                // Vector x, y and z are used as red, green and blue with alpha left at 1, so
+                // colour targets always end opaque.
+                text.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                text.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+
+            case TargetType.TextFade:
+                Text textFade = GetComponent<Text>();
+                // Only x is read and used as the alpha or fill value, in both vectors.
+                textFade.DOFade(fromVector.x, 0).SetId(name);
+                textFade.DOFade(toVector.x, duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+            case TargetType.SpriteColor:
+                SpriteRenderer spriteColor = GetComponent<SpriteRenderer>();
+                spriteColor.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                spriteColor.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+
+            case TargetType.SpriteFade:
+                SpriteRenderer spriteFade = GetComponent<SpriteRenderer>();
+                spriteFade.DOFade(fromVector.x, 0).SetId(name);
+                spriteFade.DOFade(toVector.x, duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+
+            case TargetType.ImageColor:
+                Image imageColor = GetComponent<Image>();
+                imageColor.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                imageColor.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+
+            case TargetType.ImageFade:
+                Image imageFade = GetComponent<Image>();
+                imageFade.DOFade(fromVector.x, 0).SetId(name);
+                imageFade.DOFade(toVector.x, duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+
+            case TargetType.ImageFillAmount:
+                Image imageFill = GetComponent<Image>();
+                imageFill.DOFillAmount(fromVector.x, 0).SetId(name);
+                imageFill.DOFillAmount(toVector.x, duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+
+            case TargetType.CanvasGroupFade:
+                CanvasGroup canvasgroup = GetComponent<CanvasGroup>();
+                canvasgroup.DOFade(fromVector.x, 0).SetId(name);
+                canvasgroup.DOFade(toVector.x, duration)
+                    .SetEase(easetype)
+                    .SetLoops(looptime, looptype)
+                    .SetId(name);
+                break;
+        }
+    }
+}

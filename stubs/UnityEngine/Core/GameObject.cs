@@ -19,17 +19,30 @@ namespace UnityEngine {
 		/// The activeInHierarchy the components were last told of.
 		internal bool mActiveNotified;
 		internal int mScene;
+		/// An asset (a prefab from a bundle): in no scene, never active in the hierarchy, no life cycle.
+		internal bool mAsset;
+		[ThreadStatic] static bool sMakingAsset;
 		string mTag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null) { }
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
-			mScene = Scene.sActive;
-			sAll.Add(this);
+			mAsset = sMakingAsset;
+			sMakingAsset = false;
+			if (!mAsset) {
+				mScene = Scene.sActive;
+				sAll.Add(this);
+			}
 			AddComponentRaw(typeof(Transform));
 			RefreshActive(false);
 			if (components != null) foreach (var t in components) AddComponent(t);
+		}
+
+		/// A prefab asset (asset bundles): kept out of the scenes, its scripts never woken; Instantiate makes live copies.
+		internal static GameObject CreateAsset(string name, params Type[] components) {
+			sMakingAsset = true;
+			try { return new GameObject(name, components); } finally { sMakingAsset = false; }
 		}
 
 		public GameObject gameObject { get { return this; } }
@@ -40,7 +53,7 @@ namespace UnityEngine {
 		public Scene scene { get { return new Scene(mScene); } }
 		public bool isStatic { get; set; }
 		public bool activeSelf { get { return mActiveSelf; } }
-		public bool activeInHierarchy { get { return mActiveSelf && (mTransform?.mParent == null || mTransform.mParent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return mActiveSelf && !mAsset && (mTransform?.mParent == null || mTransform.mParent.gameObject.activeInHierarchy); } }
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value) {
@@ -56,12 +69,13 @@ namespace UnityEngine {
 			if (now != mActiveNotified || force) {
 				mActiveNotified = now;
 				foreach (var c in mComponents.ToArray()) {
+					if (mActiveNotified != now) return; // a script changed it again; that call told the tree
 					if (c.mDestroyed || !(c is Behaviour b)) continue;
 					if (now) b.Activate(); else b.Deactivate();
 				}
 				if (!now) foreach (var c in mComponents.ToArray()) (c as MonoBehaviour)?.StopAllCoroutines();
 			}
-			if (mTransform != null) foreach (var ch in mTransform.mChildren.ToArray()) ch.gameObject.RefreshActive(false);
+			if (mTransform != null) foreach (var ch in mTransform.mChildren.ToArray()) if (mActiveNotified == now) ch.gameObject.RefreshActive(false);
 		}
 
 		internal void SetSceneTree(int scene) {
@@ -200,8 +214,10 @@ namespace UnityEngine {
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return sAll.Where(g => !g.mDestroyed && g.activeInHierarchy && g.mTag == tag).ToArray(); }
 
+		bool mDying;
 		internal override void DestroyNow() {
-			if (mDestroyed) return;
+			if (mDestroyed || mDying) return;
+			mDying = true;
 			if (mTransform.mParent != null) {
 				mTransform.mParent.mChildren.Remove(mTransform);
 				mTransform.mParent = null;
@@ -218,9 +234,11 @@ namespace UnityEngine {
 			foreach (var ch in mTransform.mChildren.ToArray()) ch.gameObject.DisableTree();
 		}
 		void DestroyTree() {
-			mDestroyed = true;
-			foreach (var c in mComponents.ToArray()) c.DestroyComponent();
+			mDying = true;
+			foreach (var c in mComponents.ToArray()) if (!(c is Transform)) c.DestroyComponent();
 			foreach (var ch in mTransform.mChildren.ToArray()) ch.gameObject.DestroyTree();
+			mTransform.mDestroyed = true;
+			mDestroyed = true;
 			sAll.Remove(this);
 		}
 	}
@@ -279,7 +297,7 @@ namespace UnityEngine {
 
 	/// A component that can be enabled and disabled.
 	public class Behaviour : Component {
-		bool mEnabled = true;
+		internal bool mEnabled = true;
 		internal bool mAwoken;
 		/// OnEnable ran and OnDisable hasn't since.
 		internal bool mEnabledNotified;

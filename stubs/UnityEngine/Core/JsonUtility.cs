@@ -55,8 +55,12 @@ namespace UnityEngine {
 			var list = new List<FieldInfo>();
 			foreach (var t in chain)
 				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
-					if ((f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsNotSerialized && !f.IsInitOnly && Serializable(f.FieldType, true)) list.Add(f);
+					if (IsSerialized(f)) list.Add(f);
 			return list;
+		}
+		/// Does Unity serialize this field?
+		internal static bool IsSerialized(FieldInfo f) {
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsStatic && !f.IsNotSerialized && !f.IsInitOnly && Serializable(f.FieldType, true);
 		}
 
 		static bool Serializable(Type t, bool allowCollection) {
@@ -69,10 +73,11 @@ namespace UnityEngine {
 
 		static void WriteObject(Utf8JsonWriter w, object obj, Type type, int depth) {
 			w.WriteStartObject();
-			if (depth <= kMaxDepth)
+			if (obj == null && depth <= kMaxDepth) try { obj = Activator.CreateInstance(type, true); } catch (MissingMethodException) { }
+			if (obj != null && depth <= kMaxDepth)
 				foreach (var f in Fields(type)) {
 					w.WritePropertyName(f.Name);
-					WriteValue(w, obj == null ? null : f.GetValue(obj), f.FieldType, depth + 1);
+					WriteValue(w, f.GetValue(obj), f.FieldType, depth + 1);
 				}
 			w.WriteEndObject();
 		}

@@ -255,7 +255,7 @@ namespace UnityEngine {
 			mFinished = true;
 			mWait = null;
 			// A coroutine waiting for this one goes on at once, as in the engine.
-			foreach (var co in Frames.sCoroutines.ToArray()) if (co.mWait == (object)this && !co.mDone) co.Advance();
+			foreach (var co in Frames.sCoroutines.ToArray()) if (co.mWait == (object)this && !co.mDone && !co.mRunning) co.Advance();
 		}
 		bool mFinished;
 	}

@@ -49,7 +49,8 @@ namespace UnityEngine {
 		public static void DontDestroyOnLoad(Object target) {
 			GameObject go = target as GameObject ?? (target as Component)?.gameObject;
 			if (go == null) return;
-			go.transform.root.gameObject.SetSceneTree(SceneManagement.Scene.sDontDestroyOnLoad);
+			if (go.transform.mParent != null) { Debug.LogWarning("DontDestroyOnLoad only works for root GameObjects or components on root GameObjects."); return; }
+			go.SetSceneTree(SceneManagement.Scene.sDontDestroyOnLoad);
 		}
 
 		public static T FindObjectOfType<T>() where T : Object { return (T)FindObjectOfType(typeof(T)); }
@@ -61,7 +62,7 @@ namespace UnityEngine {
 			foreach (var go in GameObject.sAll.ToArray()) {
 				if (go.mDestroyed || !go.activeInHierarchy) continue;
 				if (type.IsInstanceOfType(go)) list.Add(go);
-				foreach (var c in go.mComponents) if (!c.mDestroyed && type.IsInstanceOfType(c) && (!(c is Behaviour b) || b.enabled)) list.Add(c);
+				foreach (var c in go.mComponents) if (!c.mDestroyed && type.IsInstanceOfType(c)) list.Add(c);
 			}
 			return list.ToArray();
 		}
@@ -96,7 +97,10 @@ namespace UnityEngine {
 				var pairs = new List<KeyValuePair<Component, Component>>();
 				root = CloneTree(srcGo, map, pairs);
 				root.name = srcGo.name + "(Clone)";
-				foreach (var p in pairs) CopyFields(p.Key, p.Value, map, p.Key is Transform ? typeof(RectTransform) : typeof(MonoBehaviour));
+				foreach (var p in pairs) {
+					CopyFields(p.Key, p.Value, map, typeof(Component));
+					if (p.Key is Behaviour b) ((Behaviour)p.Value).mEnabled = b.mEnabled;
+				}
 				if (parent != null) root.transform.SetParent(parent, worldStays);
 				if (pose != null) { root.transform.position = pose.Item1; root.transform.rotation = pose.Item2; }
 			} finally {
@@ -129,14 +133,15 @@ namespace UnityEngine {
 			return go;
 		}
 
-		/// Copies the fields declared below `stop` in the type chain; engine references into the tree are remapped.
+		/// Copies the fields declared below the engine's base classes: a script's serialized fields, as Unity does
+		/// (the rest keep their initial values), and every field of the stand-ins' own components.
+		/// References to objects inside the tree are remapped to the clones.
 		internal static void CopyFields(object src, object dst, Dictionary<object, object> map, Type stop) {
 			for (Type t = src.GetType(); t != null && t != stop && t != typeof(object); t = t.BaseType) {
 				if (t == typeof(Object) || t == typeof(Component) || t == typeof(Behaviour) || t == typeof(MonoBehaviour) || t == typeof(Transform) || t == typeof(ScriptableObject)) break;
-				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)) {
-					if (f.IsInitOnly && f.FieldType.IsValueType) { f.SetValue(dst, f.GetValue(src)); continue; }
-					f.SetValue(dst, CloneValue(f.GetValue(src), map));
-				}
+				bool engine = t.Assembly == typeof(Object).Assembly;
+				foreach (var f in t.GetFields(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+					if (engine || JsonUtility.IsSerialized(f)) f.SetValue(dst, CloneValue(f.GetValue(src), map));
 			}
 		}
 
@@ -159,7 +164,8 @@ namespace UnityEngine {
 				foreach (var e in (IList)v) l.Add(CloneValue(e, map));
 				return l;
 			}
-			if (t.IsDefined(typeof(SerializableAttribute), false) && !t.Namespace?.StartsWith("System") == true || t.IsValueType && !t.IsPrimitive && t.Namespace != "UnityEngine" && !t.Namespace?.StartsWith("System") == true) {
+			bool system = t.Namespace != null && t.Namespace.StartsWith("System");
+			if (!system && (t.IsDefined(typeof(SerializableAttribute), false) || t.IsValueType && t.Namespace != "UnityEngine")) {
 				object c = t.IsValueType ? v : MemberwiseCopy(v);
 				if (!t.IsValueType) map[v] = c;
 				for (Type b = t; b != null && b != typeof(object); b = b.BaseType)

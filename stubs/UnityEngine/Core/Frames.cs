@@ -12,6 +12,14 @@ namespace UnityEngine {
 		internal static List<Coroutine> sCoroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
 
+		/// Set once Application.Quit has been called: the Player stops.
+		public static bool quitRequested { get; internal set; }
+
+		/// Sends OnApplicationPause(paused) to the active scripts, as the player does when the app goes to the background and back.
+		public static void SendApplicationPause(bool paused) {
+			foreach (var b in sBehaviours.ToArray()) if (!b.mDestroyed && b.gameObject.activeInHierarchy) LifeCycle.Call(b, "OnApplicationPause", paused);
+		}
+
 		/// Runs one frame.
 		public static void Step() {
 			Time.Advance();
@@ -50,6 +58,7 @@ namespace UnityEngine {
 			sBehaviours.Clear();
 			sCoroutines.Clear();
 			sDestroys.Clear();
+			quitRequested = false;
 			Time.Reset();
 			Random.Reset();
 			SceneManagement.Scene.ResetAll();

@@ -53,7 +53,9 @@ namespace UnityEngine {
 		public Scene scene { get { return new Scene(mScene); } }
 		public bool isStatic { get; set; }
 		public bool activeSelf { get { return mActiveSelf; } }
-		public bool activeInHierarchy { get { return mActiveSelf && !mAsset && (mTransform?.mParent == null || mTransform.mParent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return activeInTree && !(mTransform?.root.gameObject.mAsset ?? mAsset); } }
+		/// Active up to the root (a prefab asset's tree counts, for component searches).
+		internal bool activeInTree { get { return mActiveSelf && (mTransform?.mParent == null || mTransform.mParent.gameObject.activeInTree); } }
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value) {
@@ -78,8 +80,14 @@ namespace UnityEngine {
 			if (mTransform != null) foreach (var ch in mTransform.mChildren.ToArray()) if (mActiveNotified == now) ch.gameObject.RefreshActive(false);
 		}
 
+		/// Moves the tree to a scene; a root moved to no scene (0) becomes an asset.
 		internal void SetSceneTree(int scene) {
 			mScene = scene;
+			if (scene == 0 && !mAsset && mTransform.mParent == null) {
+				mAsset = true;
+				sAll.Remove(this);
+				RefreshActive(false);
+			}
 			foreach (var ch in mTransform.mChildren) ch.gameObject.SetSceneTree(scene);
 		}
 
@@ -144,7 +152,7 @@ namespace UnityEngine {
 
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) {
-			if (!includeInactive && !activeInHierarchy) return null;
+			if (!includeInactive && !activeInTree) return null;
 			var c = GetComponent(type);
 			if (c != null) return c;
 			foreach (var ch in mTransform.mChildren) {
@@ -161,7 +169,7 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 		void CollectInChildren(Type type, bool includeInactive, List<Component> list) {
-			if (!includeInactive && !activeInHierarchy) return;
+			if (!includeInactive && !activeInTree) return;
 			list.AddRange(GetComponents(type));
 			foreach (var ch in mTransform.mChildren) ch.gameObject.CollectInChildren(type, includeInactive, list);
 		}
@@ -172,14 +180,14 @@ namespace UnityEngine {
 
 		public Component GetComponentInParent(Type type) {
 			for (Transform t = mTransform; t != null; t = t.mParent)
-				if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
+				if (t.gameObject.activeInTree) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) {
 			var list = new List<Component>();
 			for (Transform t = mTransform; t != null; t = t.mParent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
+				if (includeInactive || t.gameObject.activeInTree) list.AddRange(t.gameObject.GetComponents(type));
 			return list.ToArray();
 		}
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
@@ -308,7 +316,8 @@ namespace UnityEngine {
 				if (mEnabled == value) return;
 				mEnabled = value;
 				if (mDestroyed || !mAwoken || mGameObject == null || !mGameObject.mActiveNotified) return;
-				if (value) { mEnabledNotified = true; OnEnableCalled(); } else { mEnabledNotified = false; OnDisableCalled(); }
+				if (!value) Deactivate();
+				else if (!mEnabledNotified) { mEnabledNotified = true; OnEnableCalled(); }
 			}
 		}
 		public bool isActiveAndEnabled { get { return mEnabledNotified && !mDestroyed; } }

@@ -78,20 +78,14 @@ namespace UnityEngine {
 		public static int targetFrameRate { get; set; } = -1;
 		public static SystemLanguage systemLanguage { get; set; } = SystemLanguage.Japanese;
 		public static NetworkReachability internetReachability { get; set; } = NetworkReachability.ReachableViaLocalAreaNetwork;
-		/// Set once Quit has been called.
-		public static bool quitRequested { get; private set; }
 
 		public static void OpenURL(string url) { Console.WriteLine("OpenURL: " + url); }
 		/// Runs OnApplicationQuit on the scripts and the quitting event; the Player then stops.
 		public static void Quit() {
-			if (quitRequested) return;
-			quitRequested = true;
+			if (Frames.quitRequested) return;
+			Frames.quitRequested = true;
 			foreach (var b in Frames.sBehaviours.ToArray()) if (!b.mDestroyed) LifeCycle.Call(b, "OnApplicationQuit");
 			quitting?.Invoke();
-		}
-		/// Sends OnApplicationPause(paused) to the scripts, as the player does when the app goes to the background.
-		public static void Pause(bool paused) {
-			foreach (var b in Frames.sBehaviours.ToArray()) if (!b.mDestroyed && b.gameObject.activeInHierarchy) LifeCycle.Call(b, "OnApplicationPause", paused);
 		}
 
 		internal static void RaiseLog(string condition, string stackTrace, LogType type) {
@@ -104,7 +98,6 @@ namespace UnityEngine {
 			targetFrameRate = -1;
 			systemLanguage = SystemLanguage.Japanese;
 			internetReachability = NetworkReachability.ReachableViaLocalAreaNetwork;
-			quitRequested = false;
 		}
 	}
 

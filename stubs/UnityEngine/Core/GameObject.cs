@@ -110,7 +110,8 @@ namespace UnityEngine {
 				return ReplaceTransform(type);
 			}
 			Component.sPendingOwner = this;
-			var c = (Component)Activator.CreateInstance(type, true);
+			Component c;
+			try { c = (Component)Activator.CreateInstance(type, true); } finally { Component.sPendingOwner = null; }
 			c.mGameObject = this;
 			mComponents.Add(c);
 			if (c is Transform t) mTransform = t;
@@ -121,7 +122,8 @@ namespace UnityEngine {
 		Component ReplaceTransform(Type type) {
 			var old = mTransform;
 			Component.sPendingOwner = this;
-			var t = (Transform)Activator.CreateInstance(type, true);
+			Transform t;
+			try { t = (Transform)Activator.CreateInstance(type, true); } finally { Component.sPendingOwner = null; }
 			t.mGameObject = this;
 			t.CopyLocal(old);
 			t.mParent = old.mParent;

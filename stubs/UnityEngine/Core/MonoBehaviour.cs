@@ -27,10 +27,9 @@ namespace UnityEngine {
 		}
 		/// Calls a method by name (SendMessage); false when the script has none.
 		internal bool CallByName(string methodName, object arg) {
-			var m = LifeCycle.Find(GetType(), methodName);
+			var m = LifeCycle.Find(GetType(), methodName, true);
 			if (m == null) return false;
-			var ps = m.GetParameters();
-			LifeCycle.Invoke(this, m, ps.Length == 0 ? null : new[] { arg });
+			LifeCycle.Invoke(this, m, m.GetParameters().Length == 0 ? null : new[] { arg });
 			return true;
 		}
 
@@ -49,7 +48,7 @@ namespace UnityEngine {
 		}
 		public Coroutine StartCoroutine(string methodName) { return StartCoroutine(methodName, null); }
 		public Coroutine StartCoroutine(string methodName, object value) {
-			var m = LifeCycle.Find(GetType(), methodName);
+			var m = LifeCycle.Find(GetType(), methodName, value != null);
 			if (m == null) { Debug.LogError("Coroutine '" + methodName + "' couldn't be started!"); return null; }
 			var e = LifeCycle.Invoke(this, m, m.GetParameters().Length == 0 ? null : new[] { value }) as IEnumerator;
 			if (e == null) return null;
@@ -86,21 +85,26 @@ namespace UnityEngine {
 
 	/// Finds and calls the life cycle methods of scripts, as Unity does by name.
 	internal static class LifeCycle {
-		static readonly Dictionary<(Type, string), MethodInfo> sCache = new Dictionary<(Type, string), MethodInfo>();
+		static readonly Dictionary<(Type, string, bool), MethodInfo> sCache = new Dictionary<(Type, string, bool), MethodInfo>();
 
-		/// The instance method of that name on the type or a base type below the engine's own classes.
-		internal static MethodInfo Find(Type type, string name) {
-			if (sCache.TryGetValue((type, name), out var m)) return m;
+		/// The instance method of that name, with no parameter or (withArg) one, on the type or a base type
+		/// below the engine's own classes.
+		internal static MethodInfo Find(Type type, string name, bool withArg = false) {
+			if (sCache.TryGetValue((type, name, withArg), out var m)) return m;
 			for (Type t = type; t != null && t != typeof(MonoBehaviour) && t != typeof(ScriptableObject) && t != typeof(object); t = t.BaseType) {
 				m = t.GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly)
-					.Where(x => x.Name == name && !x.IsGenericMethodDefinition && x.GetParameters().Length <= 1).OrderBy(x => x.GetParameters().Length).FirstOrDefault();
+					.Where(x => x.Name == name && !x.IsGenericMethodDefinition && x.GetParameters().Length <= (withArg ? 1 : 0))
+					.OrderBy(x => -x.GetParameters().Length).FirstOrDefault();
 				if (m != null) break;
 			}
-			sCache[(type, name)] = m;
+			sCache[(type, name, withArg)] = m;
 			return m;
 		}
-		internal static object Call(object target, string name, object arg = null) {
-			var m = Find(target.GetType(), name);
+		/// Calls a message method (Awake, Update...) if the script has one; with an argument, a method taking one is preferred.
+		internal static object Call(object target, string name) { return Call(target, name, false, null); }
+		internal static object Call(object target, string name, object arg) { return Call(target, name, true, arg); }
+		static object Call(object target, string name, bool withArg, object arg) {
+			var m = Find(target.GetType(), name, withArg);
 			if (m == null) return null;
 			return Invoke(target, m, m.GetParameters().Length == 0 ? null : new[] { arg });
 		}

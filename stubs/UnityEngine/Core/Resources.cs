@@ -73,11 +73,12 @@ namespace UnityEngine {
 		}
 
 		static Object LoadFile(string file, Type type) {
-			string key = type.FullName + "|" + file;
+			bool text = type.IsAssignableFrom(typeof(TextAsset));
+			string key = (text ? "" : type.FullName) + "|" + file;
 			if (sCache.TryGetValue(key, out var cached) && cached) return cached;
 			string name = Path.GetFileNameWithoutExtension(file);
 			Object asset = null;
-			if (type.IsAssignableFrom(typeof(TextAsset))) asset = new TextAsset(File.ReadAllBytes(file), name);
+			if (text) asset = new TextAsset(File.ReadAllBytes(file), name);
 			else if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract && type != typeof(ScriptableObject))
 				asset = ScriptableObject.CreateFromJson(type, new TextAsset(File.ReadAllBytes(file), name).text, name);
 			if (asset != null) sCache[key] = asset;

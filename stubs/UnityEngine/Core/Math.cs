@@ -345,6 +345,8 @@ namespace UnityEngine {
 		/// Both ends inclusive.
 		public static float Range(float min, float max) { return min + (max - min) * (float)sRandom.NextDouble(); }
 		public static Vector2 insideUnitCircle { get { double a = sRandom.NextDouble() * Math.PI * 2, r = Math.Sqrt(sRandom.NextDouble()); return new Vector2((float)(Math.Cos(a) * r), (float)(Math.Sin(a) * r)); } }
+		public static Vector3 onUnitSphere { get { double z = sRandom.NextDouble() * 2 - 1, a = sRandom.NextDouble() * Math.PI * 2, r = Math.Sqrt(1 - z * z); return new Vector3((float)(r * Math.Cos(a)), (float)(r * Math.Sin(a)), (float)z); } }
+		public static Vector3 insideUnitSphere { get { return onUnitSphere * (float)Math.Pow(sRandom.NextDouble(), 1.0 / 3); } }
 		public static Quaternion rotation { get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); } }
 	}
 }

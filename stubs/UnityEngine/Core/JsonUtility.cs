@@ -60,7 +60,7 @@ namespace UnityEngine {
 		}
 		/// Does Unity serialize this field?
 		internal static bool IsSerialized(FieldInfo f) {
-			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsStatic && (f.Attributes & FieldAttributes.NotSerialized) == 0 && !f.IsInitOnly && Serializable(f.FieldType, true);
+			return (f.IsPublic || f.IsDefined(typeof(SerializeField), false)) && !f.IsStatic && !f.IsDefined(typeof(NonSerializedAttribute), false) && !f.IsInitOnly && Serializable(f.FieldType, true);
 		}
 
 		static bool Serializable(Type t, bool allowCollection) {

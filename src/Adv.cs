@@ -33,7 +33,7 @@ public class Adv
 
 	public static bool isInitializedLua = false;
 
-	public static IEnumerator Initialize(SceneBase sceneBase, SceneCtl.SceneOffset sceneOffset = null)
+	public static IEnumerator Initialize(SceneBase sceneBase = null, SceneCtl.SceneOffset sceneOffset = null)
 	{
 		// Once the message window exists, later calls do nothing, so scenes are never created
 		// twice.

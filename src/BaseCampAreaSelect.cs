@@ -600,13 +600,13 @@ public class BaseCampAreaSelect : SceneBase
         // ---------------------------------
         // 公式HP.
         WindowSetting.setButtonOnClick(GetComponentInChildren<Button>("button_Wwaitofficial"), WindowSetting.SePattern.Conf, () => {
-            Title.OpenBrauser(m.urlOfficial).ToObservable().StartAsCoroutine();
+            m.OpenOfficial().ToObservable().StartAsCoroutine();
         });
 
         // Twitter.
         WindowSetting.setButtonOnClick(GetComponentInChildren<Button>("button_Wwaittwitter"), WindowSetting.SePattern.Conf, () =>
         {
-            Title.OpenBrauser(m.urlTwitter).ToObservable().StartAsCoroutine();
+            m.OpenTwitter().ToObservable().StartAsCoroutine();
         });
 
         // ---------------------------------

@@ -8,7 +8,7 @@ public static class DictionaryExtension
     /// Returns the default only for a missing key; a present value that cannot convert to int
     /// throws.
     /// </summary>
-    public static int GetIntValue(this Dictionary<string,object> dict, string name, int defaultValue)
+    public static int GetIntValue(this Dictionary<string,object> dict, string name, int defaultValue = -1)
     {
         object value;
         if (dict.TryGetValue(name, out value))

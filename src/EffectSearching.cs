@@ -89,7 +89,7 @@ public class EffectSearching : PrefabRootObject
     {
         GetComponentInChildren<UnityEngine.UI.Text>("TextComplete").text = m.GetMessage("SearchMap", "ScanComplete");
 
-        this.main.animCtl.Play(this.mAnimator, "complete", () =>
+        main.animCtl.Play(this.mAnimator, "complete", () =>
         {
             mRoot.SetActive(false);
         });
@@ -105,7 +105,7 @@ public class EffectSearching : PrefabRootObject
             // An empty sound-effect name in settings means no sound is played.
             if (!string.IsNullOrEmpty(se))
             {
-                this.main.seCtl.Play(se);
+                main.seCtl.Play(se);
             }
         }
     }
@@ -119,7 +119,7 @@ public class EffectSearching : PrefabRootObject
         {
 	        GetComponentInChildren<UnityEngine.UI.Text>("TextComplete").text = m.GetMessage("SearchMap", "ScanCancel");
 	
-	        this.main.animCtl.Play(this.mAnimator, "failure", () =>
+	        main.animCtl.Play(this.mAnimator, "failure", () =>
 		    {
 		        mRoot.SetActive(false);
 		    });

@@ -12,7 +12,7 @@ using UniRx;
 using UniRx.Diagnostics;
 using UniRx.Triggers;
 using System.Reflection;
-using SceneCtl;
+using static SceneCtl;
 
 //シーンファイル配下オブジェクトの起点となる基礎オブジェクト
 [CustomLuaClass]
@@ -182,7 +182,7 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 		}
 	}
 
-	public void Setup(string newName, Transform parent, bool worldPositionStays)
+	public void Setup(string newName, Transform parent, bool worldPositionStays = false)
 	{
 		// The entries are keyed by name, so they must be removed under the old name and parent
 		// before either changes.

@@ -68,7 +68,7 @@ public class SceneSearchMapSelect : SceneBase
 				// SelectAnswer goes on.
 				WindowTicket.instance.Consume(parameter, (result) =>
 				{
-					if(result == WindowTicket.Result.Yes)
+					if(result == WindowTicket.Result.Consume)
 					{
 						selectedAnswer = index;
 					}

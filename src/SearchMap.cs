@@ -1984,7 +1984,7 @@ public partial class SearchMap : SceneBase
             outAnimStream = Observable.ReturnUnit();
         }
 
-        outAnimStream.SelectMany(_ =>
+        outAnimStream = outAnimStream.SelectMany(_ =>
         {
             Debug.Log("outAnim end");
             //死んでる場合とか・・・

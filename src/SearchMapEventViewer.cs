@@ -4,7 +4,6 @@ using System.Linq;
 using UnityEngine.UI;
 using UniRx;
 using SLua;
-using WindowSetting = SoundSetting.WindowInfo;
 
 /// <summary>
 /// 自作のシナリオイベントの再生確認用のビューワー
@@ -232,6 +231,6 @@ public class SearchMapEventViewer : SceneBase
         {
             yield break;
         }
-        yield return searchMap.WarpScene(nodeNo);
+        yield return searchMap.WarpScene(nodeNo, UnityEngine.Color.black);
     }
 }

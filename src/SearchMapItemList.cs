@@ -372,9 +372,9 @@ public class SearchMapItemList : RootObjectBase
 				{
 					// Input stays locked until the next frame, when the window closes, so no
 					// further taps land in between.
-					this.main.LockEventSystem();
+					main.LockEventSystem();
 					Observable.NextFrame().Subscribe(_=>{
-						this.main.PopLockEventSystem();
+						main.PopLockEventSystem();
 						this.Close();
 					});
 				}
@@ -416,7 +416,7 @@ public class SearchMapItemList : RootObjectBase
 		// The flag keeps toggle callbacks from opening a second prompt while this one is open.
 		this.isOpenDialog = true;
 
-		SceneCtl sceneCtl = this.main.sceneCtl;
+		SceneCtl sceneCtl = main.sceneCtl;
 		string layout = "DialogCommon";
 		var dialogParams = new System.Collections.Generic.Dictionary<string, object>();
 		dialogParams.Add("title", "Trash");

@@ -384,7 +384,7 @@ public class SearchMapMenu : SceneBase
         WindowSetting.setButtonOnClick(root.GetComponentInChildren<Button>("ButtonAction"), SearchMap.settings.se.decideAction, () =>
             {
                 // Actions that cost tickets go through the ticket confirm window. DecideAction
-                // runs only when the result is OK.
+                // runs only when the result is Consume.
                 if (0 < actionTicket)
                 {
                     var param = new WindowTicket.Parameter();
@@ -393,7 +393,7 @@ public class SearchMapMenu : SceneBase
                     param.confirm.message = m.GetMessage("Ticket", "ChoiceActionMessage");
                     WindowTicket.instance.Consume(param, result =>
                         {
-                            if (result == WindowTicket.Result.OK)
+                            if (result == WindowTicket.Result.Consume)
                             {
                                 DecideAction(actionInfo);
                             }
@@ -735,7 +735,7 @@ public class SearchMapMenu : SceneBase
                 PlayUiTouchSe();
                 // In the default FlickAndButton mode the toggle does not start the move itself.
                 // FlickMove handles the gesture.
-                if (flickMove.mode == SearchMapScenes.FlickMove.Mode.Button)
+                if (flickMove.mode == SearchMapScenes.FlickMove.Mode.ButtonOnly)
                 {
                     StartMove(isCancel =>
                     {

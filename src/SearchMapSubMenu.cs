@@ -454,7 +454,7 @@ public class SearchMapSubMenu : SceneBase {
 
                 // A failed sign-in ends without a dialog. The using blocks still release the busy
                 // state and the event lock.
-                if(backupCtl.result != BackupCtl.ResultCode.OK) {
+                if(backupCtl.result != BackupCtl.Result.Success) {
                     yield break;
                 }
 

@@ -129,11 +129,11 @@ namespace SearchMapScenes
             set { viewMap.openLevel = value; }
         }
 
-        bool isOpenNormalPoint { get { return OpenLevel.Transparent <= openLevel; } }
+        bool isOpenNormalPoint { get { return OpenLevel.NormalPoint <= openLevel; } }
         /// <summary>
         /// Uses the same threshold as isOpenNormalPoint.
         /// </summary>
-        bool isOpenAllPointPosition { get { return OpenLevel.Transparent <= openLevel; } }
+        bool isOpenAllPointPosition { get { return OpenLevel.NormalPoint <= openLevel; } }
         bool isOpenAll { get { return OpenLevel.All <= openLevel; } }
 
         public void Setup()

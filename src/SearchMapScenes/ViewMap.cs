@@ -6,8 +6,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UnityExtension;
-using m = Menu;
-using SearchMap = global::SearchMap;
 
 namespace SearchMapScenes
 {

@@ -4,7 +4,6 @@ using UnityEngine.UI;
 using DG.Tweening;
 using UniRx;
 using UnityExtension;
-using m = Menu;
 
 namespace SearchMapScenes
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UniRx;
 using UnityExtension;
-using m = Menu;
 using SLua;
 
 namespace SearchMapScenes

@@ -103,7 +103,7 @@ namespace SearchMapScenes.Data
 			}
 		}
 
-		public static IEnumerator InitializeAsync(SceneBase sceneBase) 
+		public static IEnumerator InitializeAsync(SceneBase sceneBase = null) 
 		{
 			// Only one instance is set up; repeat calls return at once.
 			if (instance != null) 
@@ -868,7 +868,7 @@ namespace SearchMapScenes.Data
 						p.consume.message = m.GetMessage("Ticket", "DataConsumeMessage"); //閲覧権{0}枚消費しました。
 						WindowTicket.instance.Consume(p, (result) => 
 						{
-							if (result == WindowTicket.Result.Consumed) 
+							if (result == WindowTicket.Result.Consume) 
 							{
 								// After a successful purchase the same prefab is redrawn as a new,
 								// readable section without rebuilding the whole page.

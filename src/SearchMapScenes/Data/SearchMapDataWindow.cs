@@ -1,7 +1,6 @@
 using System.Collections;
 using DG.Tweening;
 using UniRx;
-using WindowSetting = SoundSetting.WindowInfo;
 
 namespace SearchMapScenes.Data
 {
@@ -92,7 +91,7 @@ namespace SearchMapScenes.Data
 
             WindowSetting.setButtonOnClick(buttonHeaderCategory, WindowSetting.SePattern.Conf, () => {
                 Close();
-                dataScene.Show(nowCategory.name, openUnderCategory:true);
+                dataScene.Show(nowCategory.name);
             });
 
             GetComponentInChildren<UnityEngine.UI.Text>("text_headerexp").text = dataElement.text;

@@ -1,0 +1,11 @@
+namespace SearchMapScenes
+{
+	/// <summary>
+	/// A cell on the map grid.
+	/// </summary>
+	public struct Point
+	{
+		public int x;
+		public int y;
+	}
+}

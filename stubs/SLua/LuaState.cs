@@ -269,7 +269,12 @@ return S
 			case string s: l.PushString(s); return;
 			case int or long or short or byte or sbyte or uint or ushort or ulong: l.PushInteger(Convert.ToInt64(o)); return;
 			case Enum: l.PushInteger(Convert.ToInt64(o)); return;
-			case double or float or decimal: l.PushNumber(Convert.ToDouble(o)); return;
+			case double or float or decimal: {
+				// A whole number goes as a Lua integer, so Lua prints 3 and not 3.0 (the plug-in's Lua has one number type).
+				double d = Convert.ToDouble(o);
+				if(d == Math.Floor(d) && Math.Abs(d) < 9007199254740992.0) { l.PushInteger((long)d); } else { l.PushNumber(d); }
+				return;
+			}
 			case LuaVar v: l.RawGetInteger(LuaRegistry.Index, v.reference); return;
 			case LuaCSFunction f: pushFunction(l, f); return;
 			case IntPtr p: l.PushLightUserData(p); return;
@@ -418,6 +423,9 @@ return S
 			var stale = new List<IntPtr>();
 			foreach(var pair in sStates) {
 				if(pair.Value == this) { stale.Add(pair.Key); }
+			}
+			foreach(var pair in sLuas) {
+				if(pair.Value.MainThread == lua) { stale.Add(pair.Key); }
 			}
 			foreach(var p in stale) {
 				sStates.Remove(p);

@@ -90,6 +90,18 @@ namespace SLua
 			}
 		}
 
+		/// <summary>The field under key as it is, dots and all (the indexer walks a dotted name).</summary>
+		public object getValueDirect(object key)
+		{
+			var lua = state.lua;
+			push();
+			state.pushObject(key);
+			lua.GetTable(-2);
+			object o = state.toObject(-1);
+			lua.Pop(2);
+			return o;
+		}
+
 		/// <summary>The length of the array part (the border #t finds).</summary>
 		public int length()
 		{

@@ -41,6 +41,8 @@ namespace SLua
 			return true;
 		}
 		public static bool checkEnum<T>(IntPtr l, int p, out T v) where T : struct { return checkType(l, p, out v); }
+		/// <summary>A Lua function as a delegate of type T.</summary>
+		public static bool checkDelegate<T>(IntPtr l, int p, out T v) { return checkType(l, p, out v); }
 		public static bool checkArray<T>(IntPtr l, int p, out T[] v) { return checkType(l, p, out v); }
 
 		/// <summary>Starts the type table registered at the dotted name; addMember fills it, createTypeMetatable ends it.</summary>

@@ -4,6 +4,9 @@ using System;
 using System.Collections;
 using System.Collections.Concurrent;
 using System.Collections.Generic;
+using System.Linq;
+using System.Linq.Expressions;
+using System.Reflection;
 using System.Runtime.InteropServices;
 using KeraLua;
 using KLua = KeraLua.Lua;
@@ -390,6 +393,7 @@ return S
 				if(type.IsPrimitive) { return Convert.ChangeType(Math.Truncate(d), type); }
 			}
 			if(type == typeof(string) && o is double) { return l.ToString(index, false); }
+			if(o is SLua.LuaFunction f && typeof(Delegate).IsAssignableFrom(type)) { return makeDelegate(f, type); }
 			if(type.IsArray && o is LuaTable t) {
 				var elem = type.GetElementType();
 				int n = t.length();
@@ -406,6 +410,26 @@ return S
 				return array;
 			}
 			throw new ArgumentException("expect " + type.Name + ", got " + o.GetType().Name + " at " + index);
+		}
+
+		/// <summary>A delegate of type that calls the Lua function with its arguments.</summary>
+		static Delegate makeDelegate(SLua.LuaFunction f, Type type)
+		{
+			var invoke = type.GetMethod("Invoke");
+			var ps = invoke.GetParameters().Select(p => Expression.Parameter(p.ParameterType, p.Name)).ToArray();
+			Expression body = Expression.Call(Expression.Constant(f), typeof(SLua.LuaFunction).GetMethod("call"),
+				Expression.NewArrayInit(typeof(object), ps.Select(p => Expression.Convert(p, typeof(object)))));
+			if(invoke.ReturnType != typeof(void)) {
+				body = Expression.Convert(Expression.Call(typeof(LuaState).GetMethod("result", BindingFlags.NonPublic | BindingFlags.Static),
+					body, Expression.Constant(invoke.ReturnType)), invoke.ReturnType);
+			}
+			return Expression.Lambda(type, body, ps).Compile();
+		}
+
+		static object result(object o, Type type)
+		{
+			if(o == null || type.IsInstanceOfType(o)) { return o; }
+			return type.IsEnum ? Enum.ToObject(type, Convert.ToInt64(o)) : Convert.ChangeType(o, type);
 		}
 
 		internal void release(int reference) { mReleased.Enqueue(reference); }

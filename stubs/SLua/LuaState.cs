@@ -169,9 +169,19 @@ return S
 			mObjectMt = lua.Ref(LuaRegistry.Index);
 		}
 
+		/// <summary>A helper Lua calls; kept alive, and no exception may cross back into Lua.</summary>
 		void setFunction(string name, KeraLua.LuaFunction f)
 		{
-			lua.PushCFunction(f);
+			KeraLua.LuaFunction guarded = p => {
+				try {
+					return f(p);
+				} catch(Exception e) {
+					UnityEngine.Debug.LogError(e);
+					return 0;
+				}
+			};
+			sKeep.Add(guarded);
+			lua.PushCFunction(guarded);
 			lua.SetField(-2, name);
 		}
 

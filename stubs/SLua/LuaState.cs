@@ -96,6 +96,25 @@ function S.finish(c, ctor, parent)
 	})
 	return c.mt
 end
+function S.get(t, path)
+	t = t or _G
+	for part in string.gmatch(path, '[^%.]+') do
+		if type(t) ~= 'table' and type(t) ~= 'userdata' then return nil end
+		t = t[part]
+	end
+	return t
+end
+function S.set(t, path, v)
+	t = t or _G
+	local last
+	for part in string.gmatch(path, '[^%.]+') do
+		if last then t = t[last] end
+		last = part
+	end
+	t[last] = v
+end
+function S.index(t, k) return t[k] end
+function S.newindex(t, k, v) t[k] = v end
 function Yield(x)
 	local co, main = coroutine.running()
 	if main then error('Yield must run inside a coroutine', 2) end
@@ -228,47 +247,30 @@ return S
 
 		/// <summary>A global, or a field of nested tables by a dotted name ("a.b.c"); null if a step is missing.</summary>
 		public object this[string path] {
-			get {
-				lua.PushGlobalTable();
-				return getPath(path);
-			}
-			set {
-				lua.PushGlobalTable();
-				setPath(path, value);
-			}
+			get { return callHelper("get", null, path); }
+			set { callHelper("set", null, path, value); }
 		}
 
 		public LuaFunction getFunction(string path) { return this[path] as LuaFunction; }
 		public LuaTable getTable(string path) { return this[path] as LuaTable; }
 
-		/// <summary>Walks a dotted path from the table on top of the main stack, which it pops.</summary>
-		internal object getPath(string path)
+		/// <summary>Calls a helper of the boot chunk in protected mode (metamethods may raise); an error is logged and thrown.</summary>
+		internal object callHelper(string name, params object[] args)
 		{
 			drain();
-			foreach(string part in path.Split('.')) {
-				var type = lua.Type(-1);
-				if(type != LuaType.Table && type != LuaType.UserData) {
-					lua.Pop(1);
-					return null;
-				}
-				lua.GetField(-1, part);
-				lua.Remove(-2);
+			int top = lua.GetTop();
+			lua.PushCFunction(traceback);
+			pushHelper(name);
+			foreach(object a in args) { pushObject(a); }
+			if(lua.PCall(args.Length, 1, top + 1) != LuaStatus.OK) {
+				string msg = lua.ToString(-1, false);
+				lua.SetTop(top);
+				UnityEngine.Debug.LogError(msg);
+				throw new Exception(msg);
 			}
 			object o = toObject(-1);
-			lua.Pop(1);
+			lua.SetTop(top);
 			return o;
-		}
-
-		internal void setPath(string path, object value)
-		{
-			string[] parts = path.Split('.');
-			for(int i = 0; i < parts.Length - 1; i++) {
-				lua.GetField(-1, parts[i]);
-				lua.Remove(-2);
-			}
-			pushObject(value);
-			lua.SetField(-2, parts[parts.Length - 1]);
-			lua.Pop(1);
 		}
 
 		internal void pushObject(object o) { pushObject(lua, o); }

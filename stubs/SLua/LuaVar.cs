@@ -62,45 +62,17 @@ namespace SLua
 
 		/// <summary>A dotted name walks nested tables ("old.point"); a missing step gives null.</summary>
 		public object this[string key] {
-			get {
-				push();
-				return state.getPath(key);
-			}
-			set {
-				push();
-				state.setPath(key, value);
-			}
+			get { return state.callHelper("get", this, key); }
+			set { state.callHelper("set", this, key, value); }
 		}
 
 		public object this[int index] {
-			get {
-				var lua = state.lua;
-				push();
-				lua.GetInteger(-1, index);
-				object o = state.toObject(-1);
-				lua.Pop(2);
-				return o;
-			}
-			set {
-				var lua = state.lua;
-				push();
-				state.pushObject(value);
-				lua.SetInteger(-2, index);
-				lua.Pop(1);
-			}
+			get { return state.callHelper("index", this, index); }
+			set { state.callHelper("newindex", this, index, value); }
 		}
 
 		/// <summary>The field under key as it is, dots and all (the indexer walks a dotted name).</summary>
-		public object getValueDirect(object key)
-		{
-			var lua = state.lua;
-			push();
-			state.pushObject(key);
-			lua.GetTable(-2);
-			object o = state.toObject(-1);
-			lua.Pop(2);
-			return o;
-		}
+		public object getValueDirect(object key) { return state.callHelper("index", this, key); }
 
 		/// <summary>The length of the array part (the border #t finds).</summary>
 		public int length()

@@ -456,6 +456,7 @@ return S
 		{
 			if(closed) { return; }
 			closed = true;
+			lua.Close();
 			var stale = new List<IntPtr>();
 			foreach(var pair in sStates) {
 				if(pair.Value == this) { stale.Add(pair.Key); }
@@ -467,7 +468,6 @@ return S
 				sStates.Remove(p);
 				sLuas.Remove(p);
 			}
-			lua.Close();
 		}
 
 		static int Traceback(IntPtr p)
@@ -554,10 +554,13 @@ return S
 		IEnumerator WaitAndResume(IntPtr thread, int threadRef, object x)
 		{
 			yield return x;
+			if(closed) { yield break; }
 			var co = L(thread);
 			// x may end before the coroutine has yielded; resume only a suspended one.
-			while(!closed && co.Status != LuaStatus.Yield) { yield return null; }
-			if(closed) { yield break; }
+			while(co.Status != LuaStatus.Yield) {
+				yield return null;
+				if(closed) { yield break; }
+			}
 			int n;
 			var status = co.Resume(null, 0, out n);
 			if(status == LuaStatus.OK || status == LuaStatus.Yield) {

@@ -1,0 +1,476 @@
+// Stand-in for Unity's rendering classes (Camera, Canvas, CanvasGroup, Renderer, Material, Shader,
+// textures, Sprite, Graphics, ScreenCapture, sorting) (engine not in the project): they keep the
+// values set on them and draw nothing.
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.IO.Compression;
+using System.Linq;
+
+namespace UnityEngine
+{
+	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
+	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
+	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
+	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
+	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
+	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
+	public enum SpriteMeshType { FullRect = 0, Tight = 1 }
+	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
+	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
+	public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
+	public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
+
+	public struct Bounds
+	{
+		public Vector3 center, size;
+		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
+		public Vector3 extents { get { return size * 0.5f; } }
+		public Vector3 min { get { return center - extents; } }
+		public Vector3 max { get { return center + extents; } }
+		public bool Contains(Vector3 point)
+		{
+			Vector3 a = min, b = max;
+			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
+		}
+	}
+
+	public class Camera : Behaviour
+	{
+		/// <summary>The first enabled, active camera tagged MainCamera.</summary>
+		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
+		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
+		public static int allCamerasCount { get { return allCameras.Length; } }
+
+		public float depth;
+		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
+		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
+		public bool orthographic;
+		public float orthographicSize = 5f;
+		public float fieldOfView = 60f;
+		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
+		public int cullingMask = -1;
+		public int eventMask = -1;
+		public RenderTexture targetTexture;
+		public Rect rect = new Rect(0, 0, 1, 1);
+		public bool allowHDR, allowMSAA;
+
+		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : (int)(Screen.width * rect.width); } }
+		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : (int)(Screen.height * rect.height); } }
+		public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
+		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
+
+		// Orthographic mapping around the camera's position (a perspective camera is treated alike).
+		public Vector3 ScreenToWorldPoint(Vector3 position)
+		{
+			float h = orthographicSize, w = h * aspect;
+			var p = transform.position;
+			return new Vector3(p.x + (position.x / Mathf.Max(1, pixelWidth) * 2f - 1f) * w,
+				p.y + (position.y / Mathf.Max(1, pixelHeight) * 2f - 1f) * h, p.z + position.z);
+		}
+		public Vector3 WorldToScreenPoint(Vector3 position)
+		{
+			float h = orthographicSize, w = h * aspect;
+			var p = transform.position;
+			return new Vector3(((position.x - p.x) / w + 1f) * 0.5f * pixelWidth, ((position.y - p.y) / h + 1f) * 0.5f * pixelHeight, position.z - p.z);
+		}
+		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Mathf.Max(1, pixelWidth), position.y / Mathf.Max(1, pixelHeight), position.z); }
+		public Vector3 ViewportToWorldPoint(Vector3 position) { return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z)); }
+		public Vector3 WorldToViewportPoint(Vector3 position) { return ScreenToViewportPoint(WorldToScreenPoint(position)); }
+		public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0)), transform.forward); }
+		public void Render() {}
+		public void ResetAspect() {}
+	}
+
+	public class Canvas : Behaviour
+	{
+		public RenderMode renderMode;
+		public Camera worldCamera;
+		public int sortingOrder;
+		public int sortingLayerID;
+		public bool overrideSorting;
+		public bool pixelPerfect;
+		public float planeDistance = 100f;
+		public float scaleFactor = 1f;
+		public float referencePixelsPerUnit = 100f;
+		public int targetDisplay;
+		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
+		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
+		public Canvas rootCanvas {
+			get {
+				var root = this;
+				for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) root = c; }
+				return root;
+			}
+		}
+		public static void ForceUpdateCanvases() {}
+	}
+
+	public class CanvasGroup : Behaviour
+	{
+		float mAlpha = 1f;
+		public float alpha { get { return mAlpha; } set { mAlpha = Mathf.Clamp01(value); } }
+		public bool interactable = true;
+		public bool blocksRaycasts = true;
+		public bool ignoreParentGroups;
+	}
+
+	public class CanvasRenderer : Component
+	{
+		Color mColor = Color.white;
+		public void SetColor(Color color) { mColor = color; }
+		public Color GetColor() { return mColor; }
+		public void SetAlpha(float alpha) { mColor.a = alpha; }
+		public float GetAlpha() { return mColor.a; }
+		public bool cull;
+	}
+
+	/// <summary>Sorting layers of the project settings: Default, then those named on first use.</summary>
+	public struct SortingLayer
+	{
+		static readonly List<string> sNames = new List<string> { "Default" };
+		int mIndex;
+		public int id { get { return mIndex; } }
+		public string name { get { return sNames[mIndex]; } }
+		public int value { get { return mIndex; } }
+		public static SortingLayer[] layers { get { return Enumerable.Range(0, sNames.Count).Select(i => new SortingLayer { mIndex = i }).ToArray(); } }
+		public static int NameToID(string name)
+		{
+			if (string.IsNullOrEmpty(name)) return 0;
+			int i = sNames.IndexOf(name);
+			if (i < 0) { sNames.Add(name); i = sNames.Count - 1; }
+			return i;
+		}
+		public static string IDToName(int id) { return id >= 0 && id < sNames.Count ? sNames[id] : null; }
+		public static int GetLayerValueFromID(int id) { return id; }
+		public static int GetLayerValueFromName(string name) { return NameToID(name); }
+		public static bool IsValid(int id) { return id >= 0 && id < sNames.Count; }
+	}
+
+	public class Renderer : Component
+	{
+		Material[] mMaterials = new Material[0];
+		bool mInstanced;
+		public bool enabled = true;
+		public int sortingLayerID;
+		public int sortingOrder;
+		public bool receiveShadows;
+		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
+		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
+		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
+
+		public Material sharedMaterial {
+			get { return mMaterials.Length > 0 ? mMaterials[0] : null; }
+			set { if (mMaterials.Length == 0) mMaterials = new Material[1]; mMaterials[0] = value; mInstanced = false; }
+		}
+		public Material[] sharedMaterials { get { return (Material[])mMaterials.Clone(); } set { mMaterials = (Material[])(value ?? new Material[0]).Clone(); mInstanced = false; } }
+		/// <summary>The first read copies the shared materials for this renderer alone, as Unity does.</summary>
+		public Material material {
+			get { Instance(); return sharedMaterial; }
+			set { sharedMaterial = value; mInstanced = true; }
+		}
+		public Material[] materials { get { Instance(); return sharedMaterials; } set { sharedMaterials = value; mInstanced = true; } }
+		void Instance()
+		{
+			if (mInstanced) return;
+			mInstanced = true;
+			for (int i = 0; i < mMaterials.Length; i++)
+			{
+				if (mMaterials[i] != null) mMaterials[i] = new Material(mMaterials[i]) { name = mMaterials[i].name + " (Instance)" };
+			}
+		}
+	}
+
+	public class SpriteRenderer : Renderer
+	{
+		public Sprite sprite;
+		public Color color = Color.white;
+		public bool flipX, flipY;
+		public Vector2 size;
+	}
+
+	public class MeshRenderer : Renderer {}
+	public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
+	public class LineRenderer : Renderer {}
+	public class TrailRenderer : Renderer {}
+
+	public class Mesh : Object
+	{
+		public Vector3[] vertices = new Vector3[0];
+		public Vector2[] uv = new Vector2[0];
+		public Color[] colors = new Color[0];
+		public int[] triangles = new int[0];
+		public Bounds bounds;
+		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
+		public void RecalculateBounds() {}
+		public void RecalculateNormals() {}
+	}
+
+	public class Shader : Object
+	{
+		static readonly Dictionary<string, int> sIds = new Dictionary<string, int>();
+		static readonly Dictionary<string, Shader> sShaders = new Dictionary<string, Shader>();
+
+		/// <summary>Any shader name is found: the stand-in keeps one shader object a name.</summary>
+		public static Shader Find(string name)
+		{
+			Shader s;
+			if (!sShaders.TryGetValue(name, out s) || s == null) sShaders[name] = s = new Shader { name = name };
+			return s;
+		}
+		public static int PropertyToID(string name)
+		{
+			int id;
+			if (!sIds.TryGetValue(name, out id)) sIds[name] = id = sIds.Count + 1;
+			return id;
+		}
+		internal static string IDToName(int id) { return sIds.First(p => p.Value == id).Key; }
+		public bool isSupported { get { return true; } }
+	}
+
+	/// <summary>Keeps the properties set on it by name.</summary>
+	public class Material : Object
+	{
+		readonly Dictionary<string, object> mValues = new Dictionary<string, object>();
+		readonly HashSet<string> mKeywords = new HashSet<string>();
+		public Shader shader;
+		public int renderQueue = -1;
+
+		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : string.Empty; }
+		public Material(Material source)
+		{
+			shader = source.shader;
+			name = source.name;
+			renderQueue = source.renderQueue;
+			foreach (var p in source.mValues) mValues[p.Key] = p.Value;
+			foreach (var k in source.mKeywords) mKeywords.Add(k);
+		}
+		internal Material() {}
+
+		T Get<T>(string name, T fallback) { object v; return mValues.TryGetValue(name, out v) && v is T ? (T)v : fallback; }
+		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
+		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
+		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
+		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
+		public string[] shaderKeywords { get { return mKeywords.ToArray(); } set { mKeywords.Clear(); foreach (var k in value) mKeywords.Add(k); } }
+
+		public bool HasProperty(string name) { return mValues.ContainsKey(name); }
+		public bool HasProperty(int id) { return HasProperty(Shader.IDToName(id)); }
+		public void SetFloat(string name, float value) { mValues[name] = value; }
+		public void SetFloat(int id, float value) { SetFloat(Shader.IDToName(id), value); }
+		public float GetFloat(string name) { return Get(name, 0f); }
+		public float GetFloat(int id) { return GetFloat(Shader.IDToName(id)); }
+		public void SetInt(string name, int value) { SetFloat(name, value); }
+		public int GetInt(string name) { return (int)GetFloat(name); }
+		public void SetColor(string name, Color value) { mValues[name] = value; }
+		public void SetColor(int id, Color value) { SetColor(Shader.IDToName(id), value); }
+		public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : default(Color)); }
+		public Color GetColor(int id) { return GetColor(Shader.IDToName(id)); }
+		public void SetVector(string name, Vector4 value) { mValues[name] = value; }
+		public Vector4 GetVector(string name) { return Get(name, default(Vector4)); }
+		public void SetTexture(string name, Texture value) { mValues[name] = value; }
+		public void SetTexture(int id, Texture value) { SetTexture(Shader.IDToName(id), value); }
+		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
+		public Texture GetTexture(int id) { return GetTexture(Shader.IDToName(id)); }
+		public void SetTextureOffset(string name, Vector2 value) { mValues[name + "_ST.offset"] = value; }
+		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
+		public void SetTextureScale(string name, Vector2 value) { mValues[name + "_ST.scale"] = value; }
+		public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
+		public void EnableKeyword(string keyword) { mKeywords.Add(keyword); }
+		public void DisableKeyword(string keyword) { mKeywords.Remove(keyword); }
+		public bool IsKeywordEnabled(string keyword) { return mKeywords.Contains(keyword); }
+		public void CopyPropertiesFromMaterial(Material mat) { foreach (var p in mat.mValues) mValues[p.Key] = p.Value; }
+	}
+
+	public class Texture : Object
+	{
+		protected int mWidth, mHeight;
+		public virtual int width { get { return mWidth; } set { mWidth = value; } }
+		public virtual int height { get { return mHeight; } set { mHeight = value; } }
+		public FilterMode filterMode = FilterMode.Bilinear;
+		public TextureWrapMode wrapMode;
+		public int anisoLevel = 1;
+	}
+
+	/// <summary>Keeps its pixels (RGBA, rows bottom up) so reading, writing and encoding work.</summary>
+	public class Texture2D : Texture
+	{
+		Color32[] mPixels;
+		public TextureFormat format;
+
+		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) {}
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+		{
+			mWidth = width; mHeight = height; format = textureFormat;
+			mPixels = new Color32[width * height];
+		}
+		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) {}
+
+		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray()); return t; } }
+		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(0, 0, 0, 255), 16).ToArray()); return t; } }
+
+		public Color GetPixel(int x, int y) { return mPixels[Mathf.Clamp(y, 0, mHeight - 1) * mWidth + Mathf.Clamp(x, 0, mWidth - 1)]; }
+		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < mWidth && y < mHeight) mPixels[y * mWidth + x] = color; }
+		public Color[] GetPixels() { return mPixels.Select(p => (Color)p).ToArray(); }
+		public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
+		public void SetPixels(Color[] colors) { mPixels = colors.Select(c => (Color32)c).ToArray(); }
+		public void SetPixels32(Color32[] colors) { mPixels = (Color32[])colors.Clone(); }
+		public void Apply() {}
+		public void Apply(bool updateMipmaps) {}
+		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) {}
+		public bool Resize(int width, int height) { mWidth = width; mHeight = height; mPixels = new Color32[width * height]; return true; }
+
+		/// <summary>Reads from the active render target: the stand-in draws nothing, so the pixels read are clear black.</summary>
+		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
+		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
+		{
+			for (int y = 0; y < (int)source.height; y++)
+				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, new Color(0, 0, 0, 0));
+		}
+
+		public bool LoadImage(byte[] data) { return false; }
+
+		/// <summary>A true PNG of the pixels (8-bit RGBA, no filtering, zlib through DeflateStream).</summary>
+		public byte[] EncodeToPNG()
+		{
+			var raw = new MemoryStream();
+			for (int y = mHeight - 1; y >= 0; y--)
+			{
+				raw.WriteByte(0);
+				for (int x = 0; x < mWidth; x++) { var p = mPixels[y * mWidth + x]; raw.WriteByte(p.r); raw.WriteByte(p.g); raw.WriteByte(p.b); raw.WriteByte(p.a); }
+			}
+			var data = raw.ToArray();
+			var z = new MemoryStream();
+			z.WriteByte(0x78); z.WriteByte(0x01);
+			using (var d = new DeflateStream(z, CompressionLevel.Optimal, true)) d.Write(data, 0, data.Length);
+			uint a = 1, b = 0;
+			foreach (var v in data) { a = (a + v) % 65521; b = (b + a) % 65521; }
+			WriteBE(z, (b << 16) | a);
+
+			var png = new MemoryStream();
+			png.Write(new byte[] { 137, 80, 78, 71, 13, 10, 26, 10 }, 0, 8);
+			var ihdr = new MemoryStream();
+			WriteBE(ihdr, (uint)mWidth); WriteBE(ihdr, (uint)mHeight);
+			ihdr.Write(new byte[] { 8, 6, 0, 0, 0 }, 0, 5);
+			Chunk(png, "IHDR", ihdr.ToArray());
+			Chunk(png, "IDAT", z.ToArray());
+			Chunk(png, "IEND", new byte[0]);
+			return png.ToArray();
+		}
+		static void WriteBE(Stream s, uint v) { s.WriteByte((byte)(v >> 24)); s.WriteByte((byte)(v >> 16)); s.WriteByte((byte)(v >> 8)); s.WriteByte((byte)v); }
+		static void Chunk(Stream s, string type, byte[] data)
+		{
+			WriteBE(s, (uint)data.Length);
+			var body = System.Text.Encoding.ASCII.GetBytes(type).Concat(data).ToArray();
+			s.Write(body, 0, body.Length);
+			uint crc = 0xffffffff;
+			foreach (var v in body)
+			{
+				crc ^= v;
+				for (int k = 0; k < 8; k++) crc = (crc & 1) != 0 ? 0xedb88320 ^ (crc >> 1) : crc >> 1;
+			}
+			WriteBE(s, crc ^ 0xffffffff);
+		}
+	}
+
+	public class RenderTexture : Texture
+	{
+		public static RenderTexture active;
+		public int depth;
+		public RenderTextureFormat format;
+		public RenderTexture(int width, int height, int depth) { mWidth = width; mHeight = height; this.depth = depth; }
+		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
+		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
+		public static void ReleaseTemporary(RenderTexture temp) {}
+		public bool Create() { return true; }
+		public void Release() {}
+		public bool IsCreated() { return true; }
+	}
+
+	public class Sprite : Object
+	{
+		public Texture2D texture { get; private set; }
+		public Rect rect { get; private set; }
+		public Rect textureRect { get { return rect; } }
+		public Vector2 pivot { get; private set; }
+		public float pixelsPerUnit { get; private set; }
+		public Vector4 border { get; private set; }
+		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
+
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
+		{
+			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
+		}
+		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
+		{
+			var s = Create(texture, rect, pivot, pixelsPerUnit);
+			s.border = border;
+			return s;
+		}
+		internal Sprite() { pixelsPerUnit = 100f; }
+	}
+
+	public class Font : Object
+	{
+		public Font() {}
+		public Font(string name) { this.name = name; }
+		public int fontSize;
+	}
+
+	[Serializable]
+	public class RectOffset
+	{
+		public int left, right, top, bottom;
+		public RectOffset() {}
+		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
+		public int horizontal { get { return left + right; } }
+		public int vertical { get { return top + bottom; } }
+	}
+
+	public static class Graphics
+	{
+		/// <summary>Nothing is drawn, so nothing is copied.</summary>
+		public static void Blit(Texture source, RenderTexture dest) {}
+		public static void Blit(Texture source, RenderTexture dest, Material mat) {}
+		public static void Blit(Texture source, RenderTexture dest, Material mat, int pass) {}
+		public static void Blit(Texture source, Material mat) {}
+	}
+
+	public static class ScreenCapture
+	{
+		/// <summary>Writes a PNG of the screen's size (clear, nothing being drawn) under persistentDataPath, as Unity does on mobile.</summary>
+		public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 1); }
+		public static void CaptureScreenshot(string filename, int superSize)
+		{
+			var path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
+			File.WriteAllBytes(path, CaptureScreenshotAsTexture(superSize).EncodeToPNG());
+		}
+		public static Texture2D CaptureScreenshotAsTexture(int superSize = 1)
+		{
+			return new Texture2D(Mathf.Max(1, Screen.width * superSize), Mathf.Max(1, Screen.height * superSize));
+		}
+	}
+}
+
+namespace UnityEngine.Rendering
+{
+	public class SortingGroup : Behaviour
+	{
+		public int sortingLayerID;
+		public int sortingOrder;
+		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
+	}
+}
+
+namespace UnityEngine.U2D
+{
+	/// <summary>A sprite atlas loaded from a bundle: a placeholder holding the sprites put in it.</summary>
+	public class SpriteAtlas : Object
+	{
+		internal readonly List<Sprite> mSprites = new List<Sprite>();
+		public int spriteCount { get { return mSprites.Count; } }
+		public Sprite GetSprite(string name) { return mSprites.FirstOrDefault(s => s.name == name); }
+		public int GetSprites(Sprite[] sprites) { int n = Math.Min(sprites.Length, mSprites.Count); mSprites.CopyTo(0, sprites, 0, n); return n; }
+	}
+}

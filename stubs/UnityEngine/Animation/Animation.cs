@@ -273,6 +273,19 @@ namespace UnityEngine
 			public MinMaxCurve rateOverTime { get { return mSystem.mRate; } set { mSystem.mRate = value; } }
 		}
 
+		public struct ShapeModule
+		{
+			readonly ParticleSystem mSystem;
+			internal ShapeModule(ParticleSystem system) { mSystem = system; }
+			public bool enabled { get { return mSystem.mShapeEnabled; } set { mSystem.mShapeEnabled = value; } }
+			public Vector3 scale { get { return mSystem.mShapeScale; } set { mSystem.mShapeScale = value; } }
+			public Vector3 position { get { return mSystem.mShapePosition; } set { mSystem.mShapePosition = value; } }
+			public float radius { get { return mSystem.mShapeRadius; } set { mSystem.mShapeRadius = value; } }
+		}
+
+		Vector3 mShapeScale = Vector3.one, mShapePosition;
+		float mShapeRadius = 1f;
+		bool mShapeEnabled = true;
 		float mDuration = 5f, mSimulationSpeed = 1f, mPlayStart;
 		bool mLoop = true, mPlayOnAwake = true, mEmission = true, mPlaying, mPaused;
 		MinMaxCurve mStartSize = 1f, mStartLifetime = 5f, mStartSpeed = 5f, mStartDelay = 0f, mRate = 10f;
@@ -281,6 +294,7 @@ namespace UnityEngine
 
 		public MainModule main { get { return new MainModule(this); } }
 		public EmissionModule emission { get { return new EmissionModule(this); } }
+		public ShapeModule shape { get { return new ShapeModule(this); } }
 		public float startSize { get { return mStartSize.constant; } set { mStartSize = value; } }
 		public float startLifetime { get { return mStartLifetime.constant; } set { mStartLifetime = value; } }
 		public float startSpeed { get { return mStartSpeed.constant; } set { mStartSpeed = value; } }

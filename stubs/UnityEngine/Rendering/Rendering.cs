@@ -35,6 +35,32 @@ namespace UnityEngine
 		}
 	}
 
+	/// <summary>Reads and writes html colours: #RGB, #RGBA, #RRGGBB, #RRGGBBAA, or a few names.</summary>
+	public static class ColorUtility
+	{
+		static readonly Dictionary<string, Color> sNames = new Dictionary<string, Color> {
+			{ "red", Color.red }, { "green", Color.green }, { "blue", Color.blue }, { "white", Color.white }, { "black", Color.black },
+			{ "yellow", Color.yellow }, { "cyan", Color.cyan }, { "magenta", Color.magenta }, { "grey", Color.gray }, { "gray", Color.gray }, { "clear", Color.clear },
+		};
+
+		public static bool TryParseHtmlString(string htmlString, out Color color)
+		{
+			color = Color.black;
+			if (string.IsNullOrEmpty(htmlString)) return false;
+			if (!htmlString.StartsWith("#")) return sNames.TryGetValue(htmlString.ToLowerInvariant(), out color);
+			var hex = htmlString.Substring(1);
+			if (hex.Length == 3 || hex.Length == 4) hex = string.Concat(hex.Select(c => new string(c, 2)));
+			if (hex.Length != 6 && hex.Length != 8) return false;
+			uint v;
+			if (!uint.TryParse(hex, System.Globalization.NumberStyles.HexNumber, null, out v)) return false;
+			if (hex.Length == 6) v = (v << 8) | 0xff;
+			color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
+			return true;
+		}
+		public static string ToHtmlStringRGB(Color color) { Color32 c = color; return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2"); }
+		public static string ToHtmlStringRGBA(Color color) { Color32 c = color; return ToHtmlStringRGB(color) + c.a.ToString("X2"); }
+	}
+
 	public class Camera : Behaviour
 	{
 		/// <summary>The first enabled, active camera tagged MainCamera.</summary>

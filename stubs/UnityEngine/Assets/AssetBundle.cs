@@ -1,7 +1,7 @@
 // Stand-in for Unity's asset bundles (AssetBundle, requests, AssetBundleManifest, Hash128) (engine
 // not in the project). A bundle is a zip: one entry an asset, the entry's file name less its
-// extension being the asset name (looked up without regard to case); the zip's comment holds the
-// bundle's name. What an entry gives:
+// extension being the asset's name (kept as written, looked up without regard to case); the zip's
+// comment holds the bundle's name. What an entry gives:
 //   .txt .lua .bytes .csv .xml .html or no extension: TextAsset;
 //   .json: a ScriptableObject of the type asked for, through JsonUtility (a TextAsset otherwise);
 //   the entry "AssetBundleManifest": the manifest, from the builder's JSON;
@@ -37,7 +37,7 @@ namespace UnityEngine
 
 		sealed class Entry
 		{
-			public string path, assetName, extension;
+			public string path, assetName, extension, displayName;
 			public byte[] data;
 			public readonly List<Object> loaded = new List<Object>();
 			public string text { get { return new UTF8Encoding(false).GetString(data).TrimStart('\uFEFF'); } }
@@ -69,6 +69,7 @@ namespace UnityEngine
 						bundle.mEntries.Add(new Entry {
 							path = file.ToLowerInvariant(), data = bytes.ToArray(),
 							assetName = Path.GetFileNameWithoutExtension(fileName).ToLowerInvariant(),
+							displayName = Path.GetFileNameWithoutExtension(fileName),
 							extension = Path.GetExtension(fileName).ToLowerInvariant(),
 						});
 					}
@@ -193,7 +194,7 @@ namespace UnityEngine
 			var asset = Make(entry, type);
 			if (asset != null)
 			{
-				if (string.IsNullOrEmpty(asset.name)) asset.name = entry.assetName;
+				if (string.IsNullOrEmpty(asset.name)) asset.name = entry.displayName;
 				entry.loaded.Add(asset);
 			}
 			return asset;
@@ -203,7 +204,7 @@ namespace UnityEngine
 		{
 			bool isText = sTextExtensions.Contains(entry.extension);
 			bool isJson = entry.extension == ".json";
-			string name = Path.GetFileNameWithoutExtension(entry.path.Substring(entry.path.LastIndexOf('/') + 1));
+			string name = entry.displayName;
 			if (entry.assetName == "assetbundlemanifest" && type.IsAssignableFrom(typeof(AssetBundleManifest)))
 				return AssetBundleManifest.FromJson(entry.text);
 			if (typeof(ScriptableObject).IsAssignableFrom(type) && !type.IsAbstract)

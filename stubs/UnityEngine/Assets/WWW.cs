@@ -1,5 +1,5 @@
 // Stand-in for Unity's WWW, WWWForm and Caching (engine not in the project): http(s) through
-// HttpClient on a background task, file:// read from disk (a query string is ignored). The
+// HttpClient on a background task, file:// read from disk at once (a query string is ignored). The
 // bundle cache of LoadFromCacheOrDownload lives under persistentDataPath/UnityCache.
 using System;
 using System.Collections.Generic;
@@ -30,15 +30,23 @@ namespace UnityEngine
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
 			this.url = url;
-			Task.Run(() => Fetch(url, postData, headers, null));
+			Start(postData, headers, null);
 		}
 
 		WWW(string url, Hash128 hash)
 		{
 			this.url = url;
 			mFromCache = true;
-			var cachePath = Caching.PathOf(url, hash);
-			Task.Run(() => Fetch(url, null, null, cachePath));
+			Start(null, null, Caching.PathOf(url, hash));
+		}
+
+		/// <summary>A file, or a bundle in the cache, is read at once (so runs repeat); http waits on a background task.</summary>
+		void Start(byte[] postData, Dictionary<string, string> headers, string cachePath)
+		{
+			if (url.StartsWith("file://", StringComparison.OrdinalIgnoreCase) || (cachePath != null && File.Exists(cachePath)))
+				Fetch(url, postData, headers, cachePath).Wait();
+			else
+				Task.Run(() => Fetch(url, postData, headers, cachePath));
 		}
 
 		/// <summary>The bundle from the cache when this hash of it is there; otherwise downloaded and cached.</summary>

@@ -231,6 +231,7 @@ namespace UnityEngine
 	/// Keeps play state and module values. A system that doesn't loop stops playing once its duration
 	/// has passed.
 	/// </summary>
+	[RequireComponent(typeof(ParticleSystemRenderer))]
 	public class ParticleSystem : Component
 	{
 		[Serializable]

@@ -108,6 +108,7 @@ namespace UnityEngine
 		public void ResetAspect() {}
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Canvas : Behaviour
 	{
 		public RenderMode renderMode;

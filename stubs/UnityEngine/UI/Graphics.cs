@@ -37,6 +37,7 @@ namespace UnityEngine.UI
 		public Vector2 uv1;
 	}
 
+	[RequireComponent(typeof(RectTransform)), RequireComponent(typeof(CanvasRenderer))]
 	public abstract class Graphic : UIBehaviour
 	{
 		static Material sDefaultMaterial;
@@ -159,6 +160,7 @@ namespace UnityEngine.UI
 		public virtual float preferredHeight { get { return m_Text.Split('\n').Length * fontSize * lineSpacing; } }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class Mask : UIBehaviour
 	{
 		public bool showMaskGraphic = true;
@@ -169,6 +171,7 @@ namespace UnityEngine.UI
 
 	public class RectMask2D : UIBehaviour {}
 
+	[RequireComponent(typeof(Canvas))]
 	public class CanvasScaler : UIBehaviour
 	{
 		public enum ScaleMode { ConstantPixelSize = 0, ScaleWithScreenSize = 1, ConstantPhysicalSize = 2 }
@@ -181,6 +184,7 @@ namespace UnityEngine.UI
 		public float referencePixelsPerUnit = 100f;
 	}
 
+	[RequireComponent(typeof(Canvas))]
 	public class GraphicRaycaster : MonoBehaviour
 	{
 		public bool ignoreReversedGraphics = true;
@@ -190,6 +194,7 @@ namespace UnityEngine.UI
 	public interface ILayoutController {}
 	public interface IMeshModifier { void ModifyMesh(VertexHelper verts); }
 
+	[RequireComponent(typeof(RectTransform))]
 	public class LayoutElement : UIBehaviour, ILayoutElement
 	{
 		public bool ignoreLayout;
@@ -197,6 +202,7 @@ namespace UnityEngine.UI
 		public int layoutPriority = 1;
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public abstract class LayoutGroup : UIBehaviour, ILayoutController
 	{
 		public RectOffset padding = new RectOffset();
@@ -230,6 +236,7 @@ namespace UnityEngine.UI
 		public int constraintCount = 2;
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ContentSizeFitter : UIBehaviour, ILayoutController
 	{
 		public enum FitMode { Unconstrained = 0, MinSize = 1, PreferredSize = 2 }

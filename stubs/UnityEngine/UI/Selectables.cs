@@ -293,6 +293,7 @@ namespace UnityEngine.UI
 		public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
 	}
 
+	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
 	{
 		public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }

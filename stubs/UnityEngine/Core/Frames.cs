@@ -56,6 +56,7 @@ namespace UnityEngine {
 			Resources.Reset();
 			Application.Reset();
 			Screen.Reset();
+			AssetBundle.UnloadAllAssetBundles(false);
 		}
 
 		static void Call(MonoBehaviour[] list, string method) {

@@ -19,17 +19,30 @@ namespace UnityEngine {
 		/// The activeInHierarchy the components were last told of.
 		internal bool mActiveNotified;
 		internal int mScene;
+		/// An asset (a prefab from a bundle): in no scene, never active in the hierarchy, no life cycle.
+		internal bool mAsset;
+		[ThreadStatic] static bool sMakingAsset;
 		string mTag = "Untagged";
 
 		public GameObject() : this("New Game Object") { }
 		public GameObject(string name) : this(name, null) { }
 		public GameObject(string name, params Type[] components) {
 			this.name = name;
-			mScene = Scene.sActive;
-			sAll.Add(this);
+			mAsset = sMakingAsset;
+			sMakingAsset = false;
+			if (!mAsset) {
+				mScene = Scene.sActive;
+				sAll.Add(this);
+			}
 			AddComponentRaw(typeof(Transform));
 			RefreshActive(false);
 			if (components != null) foreach (var t in components) AddComponent(t);
+		}
+
+		/// A prefab asset (asset bundles): kept out of the scenes, its scripts never woken; Instantiate makes live copies.
+		internal static GameObject CreateAsset(string name, params Type[] components) {
+			sMakingAsset = true;
+			try { return new GameObject(name, components); } finally { sMakingAsset = false; }
 		}
 
 		public GameObject gameObject { get { return this; } }
@@ -40,7 +53,9 @@ namespace UnityEngine {
 		public Scene scene { get { return new Scene(mScene); } }
 		public bool isStatic { get; set; }
 		public bool activeSelf { get { return mActiveSelf; } }
-		public bool activeInHierarchy { get { return mActiveSelf && (mTransform?.mParent == null || mTransform.mParent.gameObject.activeInHierarchy); } }
+		public bool activeInHierarchy { get { return activeInTree && !(mTransform?.root.gameObject.mAsset ?? mAsset); } }
+		/// Active up to the root (a prefab asset's tree counts, for component searches).
+		internal bool activeInTree { get { return mActiveSelf && (mTransform?.mParent == null || mTransform.mParent.gameObject.activeInTree); } }
 		[Obsolete] public bool active { get { return activeInHierarchy; } set { SetActive(value); } }
 
 		public void SetActive(bool value) {
@@ -56,16 +71,23 @@ namespace UnityEngine {
 			if (now != mActiveNotified || force) {
 				mActiveNotified = now;
 				foreach (var c in mComponents.ToArray()) {
+					if (mActiveNotified != now) return; // a script changed it again; that call told the tree
 					if (c.mDestroyed || !(c is Behaviour b)) continue;
 					if (now) b.Activate(); else b.Deactivate();
 				}
 				if (!now) foreach (var c in mComponents.ToArray()) (c as MonoBehaviour)?.StopAllCoroutines();
 			}
-			if (mTransform != null) foreach (var ch in mTransform.mChildren.ToArray()) ch.gameObject.RefreshActive(false);
+			if (mTransform != null) foreach (var ch in mTransform.mChildren.ToArray()) if (mActiveNotified == now) ch.gameObject.RefreshActive(false);
 		}
 
+		/// Moves the tree to a scene; a root moved to no scene (0) becomes an asset.
 		internal void SetSceneTree(int scene) {
 			mScene = scene;
+			if (scene == 0 && !mAsset && mTransform.mParent == null) {
+				mAsset = true;
+				sAll.Remove(this);
+				RefreshActive(false);
+			}
 			foreach (var ch in mTransform.mChildren) ch.gameObject.SetSceneTree(scene);
 		}
 
@@ -88,7 +110,8 @@ namespace UnityEngine {
 				return ReplaceTransform(type);
 			}
 			Component.sPendingOwner = this;
-			var c = (Component)Activator.CreateInstance(type, true);
+			Component c;
+			try { c = (Component)Activator.CreateInstance(type, true); } finally { Component.sPendingOwner = null; }
 			c.mGameObject = this;
 			mComponents.Add(c);
 			if (c is Transform t) mTransform = t;
@@ -99,7 +122,8 @@ namespace UnityEngine {
 		Component ReplaceTransform(Type type) {
 			var old = mTransform;
 			Component.sPendingOwner = this;
-			var t = (Transform)Activator.CreateInstance(type, true);
+			Transform t;
+			try { t = (Transform)Activator.CreateInstance(type, true); } finally { Component.sPendingOwner = null; }
 			t.mGameObject = this;
 			t.CopyLocal(old);
 			t.mParent = old.mParent;
@@ -130,7 +154,7 @@ namespace UnityEngine {
 
 		public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
 		public Component GetComponentInChildren(Type type, bool includeInactive) {
-			if (!includeInactive && !activeInHierarchy) return null;
+			if (!includeInactive && !activeInTree) return null;
 			var c = GetComponent(type);
 			if (c != null) return c;
 			foreach (var ch in mTransform.mChildren) {
@@ -147,7 +171,7 @@ namespace UnityEngine {
 			return list.ToArray();
 		}
 		void CollectInChildren(Type type, bool includeInactive, List<Component> list) {
-			if (!includeInactive && !activeInHierarchy) return;
+			if (!includeInactive && !activeInTree) return;
 			list.AddRange(GetComponents(type));
 			foreach (var ch in mTransform.mChildren) ch.gameObject.CollectInChildren(type, includeInactive, list);
 		}
@@ -158,14 +182,14 @@ namespace UnityEngine {
 
 		public Component GetComponentInParent(Type type) {
 			for (Transform t = mTransform; t != null; t = t.mParent)
-				if (t.gameObject.activeInHierarchy) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
+				if (t.gameObject.activeInTree) { var c = t.gameObject.GetComponent(type); if (c != null) return c; }
 			return null;
 		}
 		public T GetComponentInParent<T>() { return (T)(object)GetComponentInParent(typeof(T)); }
 		public Component[] GetComponentsInParent(Type type, bool includeInactive = false) {
 			var list = new List<Component>();
 			for (Transform t = mTransform; t != null; t = t.mParent)
-				if (includeInactive || t.gameObject.activeInHierarchy) list.AddRange(t.gameObject.GetComponents(type));
+				if (includeInactive || t.gameObject.activeInTree) list.AddRange(t.gameObject.GetComponents(type));
 			return list.ToArray();
 		}
 		public T[] GetComponentsInParent<T>(bool includeInactive = false) { return GetComponentsInParent(typeof(T), includeInactive).Cast<T>().ToArray(); }
@@ -200,8 +224,10 @@ namespace UnityEngine {
 		public static GameObject FindGameObjectWithTag(string tag) { return FindGameObjectsWithTag(tag).FirstOrDefault(); }
 		public static GameObject[] FindGameObjectsWithTag(string tag) { return sAll.Where(g => !g.mDestroyed && g.activeInHierarchy && g.mTag == tag).ToArray(); }
 
+		bool mDying;
 		internal override void DestroyNow() {
-			if (mDestroyed) return;
+			if (mDestroyed || mDying) return;
+			mDying = true;
 			if (mTransform.mParent != null) {
 				mTransform.mParent.mChildren.Remove(mTransform);
 				mTransform.mParent = null;
@@ -218,9 +244,11 @@ namespace UnityEngine {
 			foreach (var ch in mTransform.mChildren.ToArray()) ch.gameObject.DisableTree();
 		}
 		void DestroyTree() {
-			mDestroyed = true;
-			foreach (var c in mComponents.ToArray()) c.DestroyComponent();
+			mDying = true;
+			foreach (var c in mComponents.ToArray()) if (!(c is Transform)) c.DestroyComponent();
 			foreach (var ch in mTransform.mChildren.ToArray()) ch.gameObject.DestroyTree();
+			mTransform.mDestroyed = true;
+			mDestroyed = true;
 			sAll.Remove(this);
 		}
 	}
@@ -279,7 +307,7 @@ namespace UnityEngine {
 
 	/// A component that can be enabled and disabled.
 	public class Behaviour : Component {
-		bool mEnabled = true;
+		internal bool mEnabled = true;
 		internal bool mAwoken;
 		/// OnEnable ran and OnDisable hasn't since.
 		internal bool mEnabledNotified;
@@ -290,7 +318,8 @@ namespace UnityEngine {
 				if (mEnabled == value) return;
 				mEnabled = value;
 				if (mDestroyed || !mAwoken || mGameObject == null || !mGameObject.mActiveNotified) return;
-				if (value) { mEnabledNotified = true; OnEnableCalled(); } else { mEnabledNotified = false; OnDisableCalled(); }
+				if (!value) Deactivate();
+				else if (!mEnabledNotified) { mEnabledNotified = true; OnEnableCalled(); }
 			}
 		}
 		public bool isActiveAndEnabled { get { return mEnabledNotified && !mDestroyed; } }

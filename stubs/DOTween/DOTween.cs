@@ -59,9 +59,6 @@ namespace DG.Tweening {
 		public static int Pause(object targetOrId) {
 			return ForEach(targetOrId, t => t.Pause());
 		}
-		public static int Play(object targetOrId) {
-			return ForEach(targetOrId, t => t.Play());
-		}
 		public static int Restart(object targetOrId, bool includeDelay = true) {
 			return ForEach(targetOrId, t => t.Restart(includeDelay));
 		}

@@ -75,19 +75,9 @@ namespace DG.Tweening {
 				target.anchoredPosition = p;
 			}, endValue, duration);
 		}
-		public static TweenerCore<Vector2, Vector2, VectorOptions> DOAnchorPos(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) {
-			return DOTween.To(() => target.anchoredPosition, v => target.anchoredPosition = snapping ? new Vector2((float)Math.Round(v.x), (float)Math.Round(v.y)) : v, endValue, duration).SetTarget(target);
-		}
-		public static TweenerCore<Vector2, Vector2, VectorOptions> DOSizeDelta(this RectTransform target, Vector2 endValue, float duration, bool snapping = false) {
-			return DOTween.To(() => target.sizeDelta, v => target.sizeDelta = v, endValue, duration).SetTarget(target);
-		}
-
 		/// <summary>Acts on the tweens whose target is this component; returns how many.</summary>
 		public static int DOPause(this Component target) { return DOTween.Pause(target); }
-		public static int DOPlay(this Component target) { return DOTween.Play(target); }
 		public static int DORestart(this Component target, bool includeDelay = true) { return DOTween.Restart(target, includeDelay); }
-		public static int DOKill(this Component target, bool complete = false) { return DOTween.Kill(target, complete); }
-		public static int DOComplete(this Component target, bool withCallbacks = false) { return DOTween.Complete(target, withCallbacks); }
 
 		internal static TweenerCore<float, float, FloatOptions> F(object target, DOGetter<float> getter, DOSetter<float> setter, float endValue, float duration) {
 			return new TweenerCore<float, float, FloatOptions>(getter, setter, endValue, duration).SetTarget(target);

@@ -157,8 +157,6 @@ namespace DG.Tweening {
 
 		public bool IsActive() { return isActive; }
 		public bool IsPlaying() { return isActive && isPlaying && !isComplete; }
-		public bool IsComplete() { return isComplete; }
-		public float Duration(bool includeLoops = true) { return includeLoops && loops > 1 ? duration * loops : duration; }
 	}
 
 	public abstract class Tweener : Tween { }

@@ -75,6 +75,7 @@ namespace DG.Tweening {
 				target.anchoredPosition = p;
 			}, endValue, duration);
 		}
+
 		/// <summary>Acts on the tweens whose target is this component; returns how many.</summary>
 		public static int DOPause(this Component target) { return DOTween.Pause(target); }
 		public static int DORestart(this Component target, bool includeDelay = true) { return DOTween.Restart(target, includeDelay); }

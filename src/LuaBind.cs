@@ -5,6 +5,7 @@ using System.Collections.Generic;
 using System.Linq;
 using UnityEngine.UI;
 using DG.Tweening;
+using System;
 using UniRx;
 
 /// <summary>

@@ -4,6 +4,7 @@ using System.Text.RegularExpressions;
 using System.Linq;
 using System.IO;
 using UnityEngine;
+using System;
 using UniRx;
 
 public class ResourceLoadWWWOwnCache : ResourceLoadWWW

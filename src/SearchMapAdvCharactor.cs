@@ -353,7 +353,7 @@ public class SearchMapAdvCharactor : IDisposable
     #region キャラ管理
 
     Dictionary<string, CharacterObject> characterDict = new Dictionary<string, CharacterObject>();
-    List<UniRx.IObservable<UniRx.Unit>> characterStreamList = new List<UniRx.IObservable<UniRx.Unit>>();
+    List<IObservable<UniRx.Unit>> characterStreamList = new List<IObservable<UniRx.Unit>>();
     List<CharacterObject> characterPriorityList = new List<CharacterObject>();
 
     Dictionary<string, CharacterAsset> assetCharacterDict = new Dictionary<string, CharacterAsset>();

@@ -5,6 +5,7 @@ using System.Collections;
 using System.Linq;
 using System.Collections.Generic;
 using DG.Tweening;
+using System;
 using UniRx;
 using UniRx.Triggers;
 using SLua;

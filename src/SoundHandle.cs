@@ -2,6 +2,7 @@ using System.Collections;
 using System.Collections.Generic;
 using UnityEngine;
 
+using System;
 using UniRx;
 
 /// <summary>
@@ -106,7 +107,7 @@ public class SoundHandle : System.IDisposable
         if (audioSource != null)
         {
             audioSource.Stop();
-            Object.Destroy(audioSource);
+            UnityEngine.Object.Destroy(audioSource);
             audioSource = null;
 
             if (!string.IsNullOrEmpty(assetBundleName))

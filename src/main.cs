@@ -169,7 +169,7 @@ public class main : RootObjectBase
         {
 			// Stays null for effects other than WhiteOut and BlackOut, so the jump then uses no
 			// fade in.
-			Func<SceneBase, UniRx.IObservable<SceneBase>> sceneInStream = null;
+			Func<SceneBase, IObservable<SceneBase>> sceneInStream = null;
             switch (this.sceneChangeEffect)
             {
                 case SceneChangeAction.Effect.WhiteOut:
@@ -366,7 +366,7 @@ public class main : RootObjectBase
             yield return ResourceCtl.instance.Initialize();
         }
 
-		Func<SceneBase, UniRx.IObservable<SceneBase>> sceneInStream = null;
+		Func<SceneBase, IObservable<SceneBase>> sceneInStream = null;
 		// The start scene is entered again without a fade in and without checking for an empty
 		// name.
 		sceneCtl.Jump (null, this.startSceneName, null, null, sceneInStream).StartAsCoroutine ();

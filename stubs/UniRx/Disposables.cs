@@ -28,7 +28,6 @@ namespace UniRx {
 	public class CompositeDisposable : IDisposable {
 		List<IDisposable> mList = new List<IDisposable>();
 		public bool IsDisposed { get; private set; }
-		public int Count { get { return mList.Count; } }
 		public void Add(IDisposable item) {
 			if (IsDisposed) { item.Dispose(); return; }
 			mList.Add(item);

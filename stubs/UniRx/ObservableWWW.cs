@@ -42,7 +42,5 @@ namespace UniRx {
 			WWW = www;
 			RawErrorMessage = www.error;
 		}
-
-		public override string ToString() { return Message; }
 	}
 }

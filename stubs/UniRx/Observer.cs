@@ -29,7 +29,6 @@ namespace UniRx {
 		IDisposable mSource;
 		bool mStopped;
 		public SafeObserver(IObserver<T> observer) { mObserver = observer; }
-		public bool isStopped { get { return mStopped; } }
 		public void SetSource(IDisposable source) {
 			if (mStopped) { if (source != null) source.Dispose(); return; }
 			mSource = source;

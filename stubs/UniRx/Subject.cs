@@ -21,8 +21,6 @@ namespace UniRx {
 		bool mStopped;
 		Exception mError;
 
-		public bool HasObservers { get { return mSubscriptions.Count > 0; } }
-
 		public IDisposable Subscribe(IObserver<T> observer) {
 			if (mStopped) {
 				if (mError != null) observer.OnError(mError); else observer.OnCompleted();

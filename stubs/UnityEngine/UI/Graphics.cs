@@ -56,7 +56,7 @@ namespace UnityEngine.UI
 		public Canvas canvas { get { return GetComponentInParent<Canvas>(); } }
 		public int depth { get { return -1; } }
 
-		/// <summary>Builds the mesh at once (there is no canvas rebuild to wait for).</summary>
+		/// <summary>There is no canvas to rebuild, so marks do nothing; Rebuild fills a mesh on demand.</summary>
 		public virtual void SetAllDirty() { SetVerticesDirty(); }
 		public virtual void SetVerticesDirty() {}
 		public virtual void SetMaterialDirty() {}

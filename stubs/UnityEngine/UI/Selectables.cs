@@ -333,9 +333,9 @@ namespace UnityEngine.UI
 		{
 			float room = Room(axis);
 			if (content == null || room <= 0) return 0;
-			// content's left/bottom edge sits at -room when scrolled to the end (1 for axis x) ...
-			float offset = -content.anchoredPosition[axis];
-			return axis == 0 ? offset / room : 1f - (-offset) / room;
+			// Content anchored at the view's top left: x runs 0..-room from left to right, y 0..room from top to bottom.
+			float p = content.anchoredPosition[axis];
+			return axis == 0 ? -p / room : 1f - p / room;
 		}
 		void SetNormalized(float value, int axis)
 		{

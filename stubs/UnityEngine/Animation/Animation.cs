@@ -7,24 +7,7 @@ using System.Linq;
 
 namespace UnityEngine
 {
-	public class RuntimeAnimatorController : Object
-	{
-		public virtual AnimationClip[] animationClips { get { return new AnimationClip[0]; } }
-	}
-
-	public class AnimatorOverrideController : RuntimeAnimatorController
-	{
-		public RuntimeAnimatorController runtimeAnimatorController;
-		public AnimatorOverrideController() {}
-		public AnimatorOverrideController(RuntimeAnimatorController controller) { runtimeAnimatorController = controller; }
-	}
-
-	public class AnimationClip : Object
-	{
-		public float length = 1f;
-		public bool isLooping;
-		public float frameRate = 60f;
-	}
+	public class RuntimeAnimatorController : Object {}
 
 	public struct AnimatorStateInfo
 	{
@@ -44,8 +27,6 @@ namespace UnityEngine
 		public bool IsTag(string tag) { return false; }
 	}
 
-	public enum AnimatorUpdateMode { Normal = 0, AnimatePhysics = 1, UnscaledTime = 2 }
-	public enum AnimatorCullingMode { AlwaysAnimate = 0, CullUpdateTransforms = 1, CullCompletely = 2 }
 
 	/// <summary>
 	/// Keeps the state played on each layer and its normalized time. A state's clip is not known, so
@@ -62,8 +43,6 @@ namespace UnityEngine
 		float mSpeed = 1f, mLastTime = -1f;
 
 		public RuntimeAnimatorController runtimeAnimatorController;
-		public AnimatorUpdateMode updateMode;
-		public AnimatorCullingMode cullingMode;
 		public bool applyRootMotion;
 		public bool keepAnimatorControllerStateOnDisable;
 		public float speed { get { Sync(); return mSpeed; } set { Sync(); mSpeed = value; } }
@@ -78,12 +57,10 @@ namespace UnityEngine
 			return (int)h;
 		}
 
-		float Now() { return updateMode == AnimatorUpdateMode.UnscaledTime ? Time.unscaledTime : Time.time; }
-
 		/// <summary>Moves every layer on by the time passed since the last look.</summary>
 		void Sync()
 		{
-			float now = Now();
+			float now = Time.time;
 			if (mLastTime >= 0 && now > mLastTime && isActiveAndEnabled) Advance(now - mLastTime);
 			mLastTime = now;
 		}
@@ -166,22 +143,6 @@ namespace UnityEngine
 		public float GetFloat(int id) { return Param<float>(id); }
 	}
 
-	/// <summary>Legacy Animation: plays clips by name for their length.</summary>
-	public class Animation : Behaviour
-	{
-		string mPlaying;
-		float mStart;
-		public AnimationClip clip;
-		public bool playAutomatically = true;
-		public bool isPlaying { get { return mPlaying != null && Time.time - mStart < (clip != null ? clip.length : 1f); } }
-		public bool Play() { mPlaying = clip != null ? clip.name : string.Empty; mStart = Time.time; return true; }
-		public bool Play(string animation) { mPlaying = animation; mStart = Time.time; return true; }
-		public bool IsPlaying(string name) { return isPlaying && mPlaying == name; }
-		public void Stop() { mPlaying = null; }
-	}
-
-	public enum WrapMode { Once = 1, Loop = 2, PingPong = 4, Default = 0, ClampForever = 8, Clamp = 1 }
-
 	[Serializable]
 	public struct Keyframe
 	{
@@ -195,7 +156,6 @@ namespace UnityEngine
 	public class AnimationCurve
 	{
 		public Keyframe[] keys;
-		public WrapMode preWrapMode, postWrapMode;
 		public AnimationCurve(params Keyframe[] keys) { this.keys = (keys ?? new Keyframe[0]).OrderBy(k => k.time).ToArray(); }
 		public AnimationCurve() : this(new Keyframe[0]) {}
 		public int length { get { return keys.Length; } }
@@ -324,7 +284,6 @@ namespace UnityEngine
 		public void Play(bool withChildren) { foreach (var p in Systems(withChildren)) { if (!p.mPaused) p.mPlayStart = Time.time; p.mPlaying = true; p.mPaused = false; } }
 		public void Stop() { Stop(true); }
 		public void Stop(bool withChildren) { foreach (var p in Systems(withChildren)) { p.mPlaying = false; p.mPaused = false; } }
-		public void Stop(bool withChildren, ParticleSystemStopBehavior stopBehavior) { Stop(withChildren); }
 		public void Pause() { Pause(true); }
 		public void Pause(bool withChildren) { foreach (var p in Systems(withChildren)) if (p.mPlaying) p.mPaused = true; }
 		public void Clear() { Clear(true); }
@@ -335,12 +294,7 @@ namespace UnityEngine
 		public bool IsAlive(bool withChildren) { return Systems(withChildren).Any(p => p.isPlaying); }
 	}
 
-	public enum ParticleSystemStopBehavior { StopEmittingAndClear = 0, StopEmitting = 1 }
-
 	public class ParticleSystemRenderer : Renderer {}
-
-	public enum RigidbodyType2D { Dynamic = 0, Kinematic = 1, Static = 2 }
-	public enum ForceMode2D { Force = 0, Impulse = 1 }
 
 	/// <summary>Keeps velocity; forces change it as Unity would over one step (mass 1 unless set). No motion is simulated.</summary>
 	public class Rigidbody2D : Component
@@ -353,14 +307,12 @@ namespace UnityEngine
 		public bool isKinematic;
 		public bool simulated = true;
 		public bool freezeRotation;
-		public RigidbodyType2D bodyType;
 		public Vector2 position { get { return transform.position; } set { transform.position = value; } }
 		public float rotation;
-		public void AddForce(Vector2 force) { AddForce(force, ForceMode2D.Force); }
-		public void AddForce(Vector2 force, ForceMode2D mode)
+		public void AddForce(Vector2 force)
 		{
 			if (isKinematic || mass <= 0) return;
-			velocity += force / mass * (mode == ForceMode2D.Impulse ? 1f : Time.fixedDeltaTime);
+			velocity += force / mass * Time.fixedDeltaTime;
 		}
 		public void MovePosition(Vector2 position) { this.position = position; }
 		public void Sleep() {}
@@ -377,17 +329,6 @@ namespace UnityEngine
 
 	public class BoxCollider2D : Collider2D { public Vector2 size = Vector2.one; }
 	public class CircleCollider2D : Collider2D { public float radius = 0.5f; }
-	public class PolygonCollider2D : Collider2D {}
-
-	public class Collision2D
-	{
-		public Collider2D collider { get; internal set; }
-		public Collider2D otherCollider { get; internal set; }
-		public Rigidbody2D rigidbody { get { return collider != null ? collider.attachedRigidbody : null; } }
-		public GameObject gameObject { get { return collider != null ? collider.gameObject : null; } }
-		public Transform transform { get { return collider != null ? collider.transform : null; } }
-		public Vector2 relativeVelocity;
-	}
 
 	public struct RaycastHit2D
 	{

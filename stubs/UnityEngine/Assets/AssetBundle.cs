@@ -9,7 +9,7 @@
 //     .mixer entry; an empty .mixer entry (or other extension) is the placeholder mixer (groups Master,
 //     Master/BGM, Master/SE; floats BgmVolume and SeVolume at 0 dB);
 //   any other entry: a blank placeholder of the type asked for, named after the entry. An extension
-//     that names a type (.png .wav .prefab .mat .controller .anim .mixer .spriteatlas .ttf) gives only
+//     that names a type (.png .wav .prefab .mat .controller .mixer .spriteatlas .ttf) gives only
 //     that type (a texture also gives a Sprite); any other extension (e.g. .asset) gives whatever is asked.
 using System;
 using System.Collections.Generic;
@@ -31,7 +31,7 @@ namespace UnityEngine
 			{ ".png", typeof(Texture2D) }, { ".jpg", typeof(Texture2D) }, { ".jpeg", typeof(Texture2D) }, { ".tga", typeof(Texture2D) }, { ".psd", typeof(Texture2D) },
 			{ ".wav", typeof(AudioClip) }, { ".mp3", typeof(AudioClip) }, { ".ogg", typeof(AudioClip) }, { ".aif", typeof(AudioClip) },
 			{ ".prefab", typeof(GameObject) }, { ".mat", typeof(Material) }, { ".controller", typeof(RuntimeAnimatorController) },
-			{ ".overridecontroller", typeof(AnimatorOverrideController) }, { ".anim", typeof(AnimationClip) }, { ".mixer", typeof(AudioMixer) },
+			{ ".mixer", typeof(AudioMixer) },
 			{ ".spriteatlas", typeof(SpriteAtlas) }, { ".ttf", typeof(Font) }, { ".otf", typeof(Font) },
 		};
 

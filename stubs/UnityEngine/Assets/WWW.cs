@@ -1,4 +1,4 @@
-// Stand-in for Unity's WWW, WWWForm and Caching (engine not in the project): http(s) through
+// Stand-in for Unity's WWW and Caching (engine not in the project): http(s) through
 // HttpClient on a background task, file:// read from disk at once (a query string is ignored). The
 // bundle cache of LoadFromCacheOrDownload lives under persistentDataPath/UnityCache.
 using System;
@@ -25,7 +25,6 @@ namespace UnityEngine
 		readonly Dictionary<string, string> mResponseHeaders = new Dictionary<string, string>();
 
 		public WWW(string url) : this(url, null, null) {}
-		public WWW(string url, WWWForm form) : this(url, form.data, form.headers) {}
 		public WWW(string url, byte[] postData) : this(url, postData, null) {}
 		public WWW(string url, byte[] postData, Dictionary<string, string> headers)
 		{
@@ -145,15 +144,6 @@ namespace UnityEngine
 			if (q >= 0) rest = rest.Substring(0, q);
 			return Uri.UnescapeDataString(rest);
 		}
-	}
-
-	public class WWWForm
-	{
-		readonly List<KeyValuePair<string, string>> mFields = new List<KeyValuePair<string, string>>();
-		public void AddField(string fieldName, string value) { mFields.Add(new KeyValuePair<string, string>(fieldName, value)); }
-		public void AddField(string fieldName, int i) { AddField(fieldName, i.ToString()); }
-		public Dictionary<string, string> headers { get { return new Dictionary<string, string> { { "Content-Type", "application/x-www-form-urlencoded" } }; } }
-		public byte[] data { get { return Encoding.UTF8.GetBytes(string.Join("&", mFields.Select(f => Uri.EscapeDataString(f.Key) + "=" + Uri.EscapeDataString(f.Value)))); } }
 	}
 
 	/// <summary>The bundle cache: persistentDataPath/UnityCache/&lt;bundle file name&gt;/&lt;hash&gt;/__data; one version a bundle is kept.</summary>

@@ -1,4 +1,4 @@
-// Stand-in for Unity's audio (AudioSource, AudioClip, AudioListener, UnityEngine.Audio mixers)
+// Stand-in for Unity's audio (AudioSource, AudioClip, UnityEngine.Audio mixers)
 // (engine not in the project): it keeps what is set and lets play time run; no sound is made.
 using System;
 using System.Collections.Generic;
@@ -24,12 +24,6 @@ namespace UnityEngine
 		}
 		public bool LoadAudioData() { return true; }
 		public bool UnloadAudioData() { return true; }
-	}
-
-	public class AudioListener : Behaviour
-	{
-		public static float volume = 1f;
-		public static bool pause;
 	}
 
 	/// <summary>
@@ -64,7 +58,7 @@ namespace UnityEngine
 		void Sync()
 		{
 			float now = Time.unscaledTime;
-			if (mPlaying && !mPaused && !AudioListener.pause)
+			if (mPlaying && !mPaused)
 			{
 				mTime += (now - mStamp) * Mathf.Abs(pitch);
 				float length = clip != null ? clip.length : 0;
@@ -104,14 +98,6 @@ namespace UnityEngine.Audio
 		public AudioMixer audioMixer { get; internal set; }
 	}
 
-	public class AudioMixerSnapshot : Object
-	{
-		public AudioMixer audioMixer { get; internal set; }
-		public void TransitionTo(float timeToReach) { if (audioMixer != null) audioMixer.mSnapshot = this; }
-	}
-
-	public enum AudioMixerUpdateMode { Normal = 0, UnscaledTime = 1 }
-
 	/// <summary>
 	/// Keeps its exposed floats and groups. Groups are named by path under Master ("Master",
 	/// "Master/BGM"); FindMatchingGroups matches a path or any of its parts.
@@ -120,11 +106,8 @@ namespace UnityEngine.Audio
 	{
 		internal readonly List<KeyValuePair<string, AudioMixerGroup>> mGroups = new List<KeyValuePair<string, AudioMixerGroup>>();
 		internal readonly Dictionary<string, float> mFloats = new Dictionary<string, float>();
-		internal readonly List<AudioMixerSnapshot> mSnapshots = new List<AudioMixerSnapshot>();
-		internal AudioMixerSnapshot mSnapshot;
 
 		public AudioMixerGroup outputAudioMixerGroup;
-		public AudioMixerUpdateMode updateMode;
 
 		internal AudioMixer() {}
 
@@ -138,8 +121,6 @@ namespace UnityEngine.Audio
 				mixer.mGroups.Add(new KeyValuePair<string, AudioMixerGroup>(path, group));
 			}
 			foreach (var f in floats) mixer.mFloats[f.Key] = f.Value;
-			mixer.mSnapshot = new AudioMixerSnapshot { name = "Snapshot", audioMixer = mixer };
-			mixer.mSnapshots.Add(mixer.mSnapshot);
 			return mixer;
 		}
 
@@ -166,7 +147,5 @@ namespace UnityEngine.Audio
 			return mGroups.Where(g => g.Key == subPath || g.Key.EndsWith("/" + subPath) || g.Key.StartsWith(subPath + "/") || g.Key.Contains("/" + subPath + "/"))
 				.Select(g => g.Value).ToArray();
 		}
-		public AudioMixerSnapshot FindSnapshot(string name) { return mSnapshots.FirstOrDefault(s => s.name == name); }
-		public void TransitionToSnapshots(AudioMixerSnapshot[] snapshots, float[] weights, float timeToReach) { if (snapshots.Length > 0) mSnapshot = snapshots[0]; }
 	}
 }

@@ -10,30 +10,10 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-	public enum CameraClearFlags { Skybox = 1, Color = 2, SolidColor = 2, Depth = 3, Nothing = 4 }
-	public enum FilterMode { Point = 0, Bilinear = 1, Trilinear = 2 }
-	public enum TextureWrapMode { Repeat = 0, Clamp = 1, Mirror = 2, MirrorOnce = 3 }
-	public enum TextureFormat { Alpha8 = 1, ARGB4444 = 2, RGB24 = 3, RGBA32 = 4, ARGB32 = 5, RGB565 = 7, BGRA32 = 14 }
-	public enum RenderTextureFormat { ARGB32 = 0, Depth = 1, ARGBHalf = 2, Default = 7 }
-	public enum SpriteMeshType { FullRect = 0, Tight = 1 }
 	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
 	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
 	public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
 	public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
-
-	public struct Bounds
-	{
-		public Vector3 center, size;
-		public Bounds(Vector3 center, Vector3 size) { this.center = center; this.size = size; }
-		public Vector3 extents { get { return size * 0.5f; } }
-		public Vector3 min { get { return center - extents; } }
-		public Vector3 max { get { return center + extents; } }
-		public bool Contains(Vector3 point)
-		{
-			Vector3 a = min, b = max;
-			return point.x >= a.x && point.x <= b.x && point.y >= a.y && point.y <= b.y && point.z >= a.z && point.z <= b.z;
-		}
-	}
 
 	/// <summary>Reads and writes html colours: #RGB, #RGBA, #RRGGBB, #RRGGBBAA, or a few names.</summary>
 	public static class ColorUtility
@@ -70,7 +50,6 @@ namespace UnityEngine
 
 		public float depth;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
-		public CameraClearFlags clearFlags = CameraClearFlags.Skybox;
 		public bool orthographic;
 		public float orthographicSize = 5f;
 		public float fieldOfView = 60f;
@@ -184,7 +163,6 @@ namespace UnityEngine
 		public bool receiveShadows;
 		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
 		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
-		public Bounds bounds { get { return new Bounds(transform.position, Vector3.zero); } }
 
 		public Material sharedMaterial {
 			get { return mMaterials.Length > 0 ? mMaterials[0] : null; }
@@ -217,21 +195,6 @@ namespace UnityEngine
 	}
 
 	public class MeshRenderer : Renderer {}
-	public class MeshFilter : Component { public Mesh mesh, sharedMesh; }
-	public class LineRenderer : Renderer {}
-	public class TrailRenderer : Renderer {}
-
-	public class Mesh : Object
-	{
-		public Vector3[] vertices = new Vector3[0];
-		public Vector2[] uv = new Vector2[0];
-		public Color[] colors = new Color[0];
-		public int[] triangles = new int[0];
-		public Bounds bounds;
-		public void Clear() { vertices = new Vector3[0]; uv = new Vector2[0]; colors = new Color[0]; triangles = new int[0]; }
-		public void RecalculateBounds() {}
-		public void RecalculateNormals() {}
-	}
 
 	public class Shader : Object
 	{
@@ -314,24 +277,18 @@ namespace UnityEngine
 		protected int mWidth, mHeight;
 		public virtual int width { get { return mWidth; } set { mWidth = value; } }
 		public virtual int height { get { return mHeight; } set { mHeight = value; } }
-		public FilterMode filterMode = FilterMode.Bilinear;
-		public TextureWrapMode wrapMode;
-		public int anisoLevel = 1;
 	}
 
 	/// <summary>Keeps its pixels (RGBA, rows bottom up) so reading, writing and encoding work.</summary>
 	public class Texture2D : Texture
 	{
 		Color32[] mPixels;
-		public TextureFormat format;
 
-		public Texture2D(int width, int height) : this(width, height, TextureFormat.RGBA32, true) {}
-		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain)
+		public Texture2D(int width, int height)
 		{
-			mWidth = width; mHeight = height; format = textureFormat;
+			mWidth = width; mHeight = height;
 			mPixels = new Color32[width * height];
 		}
-		public Texture2D(int width, int height, TextureFormat textureFormat, bool mipChain, bool linear) : this(width, height, textureFormat, mipChain) {}
 
 		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray()); return t; } }
 		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(0, 0, 0, 255), 16).ToArray()); return t; } }
@@ -404,9 +361,7 @@ namespace UnityEngine
 	{
 		public static RenderTexture active;
 		public int depth;
-		public RenderTextureFormat format;
 		public RenderTexture(int width, int height, int depth) { mWidth = width; mHeight = height; this.depth = depth; }
-		public RenderTexture(int width, int height, int depth, RenderTextureFormat format) : this(width, height, depth) { this.format = format; }
 		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
 		public static void ReleaseTemporary(RenderTexture temp) {}
 		public bool Create() { return true; }
@@ -421,19 +376,11 @@ namespace UnityEngine
 		public Rect textureRect { get { return rect; } }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
-		public Vector4 border { get; private set; }
-		public Bounds bounds { get { return new Bounds(Vector3.zero, new Vector3(rect.width / pixelsPerUnit, rect.height / pixelsPerUnit, 0)); } }
 
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot) { return Create(texture, rect, pivot, 100f); }
 		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit)
 		{
 			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
-		}
-		public static Sprite Create(Texture2D texture, Rect rect, Vector2 pivot, float pixelsPerUnit, uint extrude, SpriteMeshType meshType, Vector4 border)
-		{
-			var s = Create(texture, rect, pivot, pixelsPerUnit);
-			s.border = border;
-			return s;
 		}
 		internal Sprite() { pixelsPerUnit = 100f; }
 	}

@@ -9,7 +9,7 @@
 //     .mixer entry; an empty .mixer entry (or other extension) is the placeholder mixer (groups Master,
 //     Master/BGM, Master/SE; floats BgmVolume and SeVolume at 0 dB);
 //   any other entry: a blank placeholder of the type asked for, named after the entry. An extension
-//     that names a type (.png .wav .prefab .mat .controller .mixer .spriteatlas .ttf) gives only
+//     that names a type (.png .wav .prefab .mat .controller .mixer .spriteatlas) gives only
 //     that type (a texture also gives a Sprite); any other extension (e.g. .asset) gives whatever is asked.
 using System;
 using System.Collections.Generic;
@@ -32,7 +32,7 @@ namespace UnityEngine
 			{ ".wav", typeof(AudioClip) }, { ".mp3", typeof(AudioClip) }, { ".ogg", typeof(AudioClip) }, { ".aif", typeof(AudioClip) },
 			{ ".prefab", typeof(GameObject) }, { ".mat", typeof(Material) }, { ".controller", typeof(RuntimeAnimatorController) },
 			{ ".mixer", typeof(AudioMixer) },
-			{ ".spriteatlas", typeof(SpriteAtlas) }, { ".ttf", typeof(Font) }, { ".otf", typeof(Font) },
+			{ ".spriteatlas", typeof(SpriteAtlas) },
 		};
 
 		sealed class Entry

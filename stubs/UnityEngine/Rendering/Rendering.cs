@@ -10,12 +10,8 @@ using System.Linq;
 namespace UnityEngine
 {
 	public enum RenderMode { ScreenSpaceOverlay = 0, ScreenSpaceCamera = 1, WorldSpace = 2 }
-	public enum FontStyle { Normal = 0, Bold = 1, Italic = 2, BoldAndItalic = 3 }
-	public enum TextAnchor { UpperLeft = 0, UpperCenter = 1, UpperRight = 2, MiddleLeft = 3, MiddleCenter = 4, MiddleRight = 5, LowerLeft = 6, LowerCenter = 7, LowerRight = 8 }
-	public enum HorizontalWrapMode { Wrap = 0, Overflow = 1 }
-	public enum VerticalWrapMode { Truncate = 0, Overflow = 1 }
 
-	/// <summary>Reads and writes html colours: #RGB, #RGBA, #RRGGBB, #RRGGBBAA, or a few names.</summary>
+	/// <summary>Reads html colours: #RGB, #RGBA, #RRGGBB, #RRGGBBAA, or a few names.</summary>
 	public static class ColorUtility
 	{
 		static readonly Dictionary<string, Color> sNames = new Dictionary<string, Color> {
@@ -37,33 +33,24 @@ namespace UnityEngine
 			color = new Color32((byte)(v >> 24), (byte)(v >> 16), (byte)(v >> 8), (byte)v);
 			return true;
 		}
-		public static string ToHtmlStringRGB(Color color) { Color32 c = color; return c.r.ToString("X2") + c.g.ToString("X2") + c.b.ToString("X2"); }
-		public static string ToHtmlStringRGBA(Color color) { Color32 c = color; return ToHtmlStringRGB(color) + c.a.ToString("X2"); }
 	}
 
 	public class Camera : Behaviour
 	{
 		/// <summary>The first enabled, active camera tagged MainCamera.</summary>
-		public static Camera main { get { return allCameras.FirstOrDefault(c => c.CompareTag("MainCamera")); } }
-		public static Camera[] allCameras { get { return FindObjectsOfType<Camera>(); } }
-		public static int allCamerasCount { get { return allCameras.Length; } }
+		public static Camera main { get { return FindObjectsOfType<Camera>().FirstOrDefault(c => c.CompareTag("MainCamera")); } }
 
 		public float depth;
 		public Color backgroundColor = new Color(0.19f, 0.3f, 0.47f, 0f);
 		public bool orthographic;
 		public float orthographicSize = 5f;
-		public float fieldOfView = 60f;
-		public float nearClipPlane = 0.3f, farClipPlane = 1000f;
 		public int cullingMask = -1;
-		public int eventMask = -1;
 		public RenderTexture targetTexture;
 		public Rect rect = new Rect(0, 0, 1, 1);
-		public bool allowHDR, allowMSAA;
 
 		public int pixelWidth { get { return targetTexture != null ? targetTexture.width : (int)(Screen.width * rect.width); } }
 		public int pixelHeight { get { return targetTexture != null ? targetTexture.height : (int)(Screen.height * rect.height); } }
-		public Rect pixelRect { get { return new Rect(0, 0, pixelWidth, pixelHeight); } }
-		public float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
+		float aspect { get { return pixelHeight == 0 ? 1f : (float)pixelWidth / pixelHeight; } }
 
 		// Orthographic mapping around the camera's position (a perspective camera is treated alike).
 		public Vector3 ScreenToWorldPoint(Vector3 position)
@@ -73,18 +60,7 @@ namespace UnityEngine
 			return new Vector3(p.x + (position.x / Mathf.Max(1, pixelWidth) * 2f - 1f) * w,
 				p.y + (position.y / Mathf.Max(1, pixelHeight) * 2f - 1f) * h, p.z + position.z);
 		}
-		public Vector3 WorldToScreenPoint(Vector3 position)
-		{
-			float h = orthographicSize, w = h * aspect;
-			var p = transform.position;
-			return new Vector3(((position.x - p.x) / w + 1f) * 0.5f * pixelWidth, ((position.y - p.y) / h + 1f) * 0.5f * pixelHeight, position.z - p.z);
-		}
-		public Vector3 ScreenToViewportPoint(Vector3 position) { return new Vector3(position.x / Mathf.Max(1, pixelWidth), position.y / Mathf.Max(1, pixelHeight), position.z); }
-		public Vector3 ViewportToWorldPoint(Vector3 position) { return ScreenToWorldPoint(new Vector3(position.x * pixelWidth, position.y * pixelHeight, position.z)); }
-		public Vector3 WorldToViewportPoint(Vector3 position) { return ScreenToViewportPoint(WorldToScreenPoint(position)); }
 		public Ray ScreenPointToRay(Vector3 position) { return new Ray(ScreenToWorldPoint(new Vector3(position.x, position.y, 0)), transform.forward); }
-		public void Render() {}
-		public void ResetAspect() {}
 	}
 
 	[RequireComponent(typeof(RectTransform))]
@@ -95,21 +71,8 @@ namespace UnityEngine
 		public int sortingOrder;
 		public int sortingLayerID;
 		public bool overrideSorting;
-		public bool pixelPerfect;
-		public float planeDistance = 100f;
 		public float scaleFactor = 1f;
-		public float referencePixelsPerUnit = 100f;
-		public int targetDisplay;
 		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
-		public bool isRootCanvas { get { return transform.parent == null || transform.parent.GetComponentInParent<Canvas>() == null; } }
-		public Canvas rootCanvas {
-			get {
-				var root = this;
-				for (var t = transform.parent; t != null; t = t.parent) { var c = t.GetComponent<Canvas>(); if (c != null) root = c; }
-				return root;
-			}
-		}
-		public static void ForceUpdateCanvases() {}
 	}
 
 	public class CanvasGroup : Behaviour
@@ -139,7 +102,6 @@ namespace UnityEngine
 		public int id { get { return mIndex; } }
 		public string name { get { return sNames[mIndex]; } }
 		public int value { get { return mIndex; } }
-		public static SortingLayer[] layers { get { return Enumerable.Range(0, sNames.Count).Select(i => new SortingLayer { mIndex = i }).ToArray(); } }
 		public static int NameToID(string name)
 		{
 			if (string.IsNullOrEmpty(name)) return 0;
@@ -148,9 +110,6 @@ namespace UnityEngine
 			return i;
 		}
 		public static string IDToName(int id) { return id >= 0 && id < sNames.Count ? sNames[id] : null; }
-		public static int GetLayerValueFromID(int id) { return id; }
-		public static int GetLayerValueFromName(string name) { return NameToID(name); }
-		public static bool IsValid(int id) { return id >= 0 && id < sNames.Count; }
 	}
 
 	public class Renderer : Component
@@ -160,9 +119,7 @@ namespace UnityEngine
 		public bool enabled = true;
 		public int sortingLayerID;
 		public int sortingOrder;
-		public bool receiveShadows;
 		public string sortingLayerName { get { return SortingLayer.IDToName(sortingLayerID); } set { sortingLayerID = SortingLayer.NameToID(value); } }
-		public bool isVisible { get { return enabled && gameObject.activeInHierarchy; } }
 
 		public Material sharedMaterial {
 			get { return mMaterials.Length > 0 ? mMaterials[0] : null; }
@@ -190,7 +147,6 @@ namespace UnityEngine
 	{
 		public Sprite sprite;
 		public Color color = Color.white;
-		public bool flipX, flipY;
 		public Vector2 size;
 	}
 
@@ -198,7 +154,6 @@ namespace UnityEngine
 
 	public class Shader : Object
 	{
-		static readonly Dictionary<string, int> sIds = new Dictionary<string, int>();
 		static readonly Dictionary<string, Shader> sShaders = new Dictionary<string, Shader>();
 
 		/// <summary>Any shader name is found: the stand-in keeps one shader object a name.</summary>
@@ -208,68 +163,31 @@ namespace UnityEngine
 			if (!sShaders.TryGetValue(name, out s) || s == null) sShaders[name] = s = new Shader { name = name };
 			return s;
 		}
-		public static int PropertyToID(string name)
-		{
-			int id;
-			if (!sIds.TryGetValue(name, out id)) sIds[name] = id = sIds.Count + 1;
-			return id;
-		}
-		internal static string IDToName(int id) { return sIds.First(p => p.Value == id).Key; }
-		public bool isSupported { get { return true; } }
 	}
 
-	/// <summary>Keeps the properties set on it by name.</summary>
+	/// <summary>Keeps the properties set on it by name; every shader has _Color (white by default).</summary>
 	public class Material : Object
 	{
 		readonly Dictionary<string, object> mValues = new Dictionary<string, object>();
-		readonly HashSet<string> mKeywords = new HashSet<string>();
 		public Shader shader;
-		public int renderQueue = -1;
 
 		public Material(Shader shader) { this.shader = shader; name = shader != null ? shader.name : string.Empty; }
 		public Material(Material source)
 		{
 			shader = source.shader;
 			name = source.name;
-			renderQueue = source.renderQueue;
 			foreach (var p in source.mValues) mValues[p.Key] = p.Value;
-			foreach (var k in source.mKeywords) mKeywords.Add(k);
 		}
-		internal Material() {}
 
 		T Get<T>(string name, T fallback) { object v; return mValues.TryGetValue(name, out v) && v is T ? (T)v : fallback; }
 		public Color color { get { return GetColor("_Color"); } set { SetColor("_Color", value); } }
-		public Texture mainTexture { get { return GetTexture("_MainTex"); } set { SetTexture("_MainTex", value); } }
-		public Vector2 mainTextureOffset { get { return GetTextureOffset("_MainTex"); } set { SetTextureOffset("_MainTex", value); } }
-		public Vector2 mainTextureScale { get { return GetTextureScale("_MainTex"); } set { SetTextureScale("_MainTex", value); } }
-		public string[] shaderKeywords { get { return mKeywords.ToArray(); } set { mKeywords.Clear(); foreach (var k in value) mKeywords.Add(k); } }
-
-		public bool HasProperty(string name) { return mValues.ContainsKey(name); }
-		public bool HasProperty(int id) { return HasProperty(Shader.IDToName(id)); }
+		public bool HasProperty(string name) { return name == "_Color" || mValues.ContainsKey(name); }
 		public void SetFloat(string name, float value) { mValues[name] = value; }
-		public void SetFloat(int id, float value) { SetFloat(Shader.IDToName(id), value); }
 		public float GetFloat(string name) { return Get(name, 0f); }
-		public float GetFloat(int id) { return GetFloat(Shader.IDToName(id)); }
-		public void SetInt(string name, int value) { SetFloat(name, value); }
-		public int GetInt(string name) { return (int)GetFloat(name); }
 		public void SetColor(string name, Color value) { mValues[name] = value; }
-		public void SetColor(int id, Color value) { SetColor(Shader.IDToName(id), value); }
 		public Color GetColor(string name) { return Get(name, name == "_Color" ? Color.white : default(Color)); }
-		public Color GetColor(int id) { return GetColor(Shader.IDToName(id)); }
-		public void SetVector(string name, Vector4 value) { mValues[name] = value; }
-		public Vector4 GetVector(string name) { return Get(name, default(Vector4)); }
 		public void SetTexture(string name, Texture value) { mValues[name] = value; }
-		public void SetTexture(int id, Texture value) { SetTexture(Shader.IDToName(id), value); }
-		public Texture GetTexture(string name) { return Get<Texture>(name, null); }
-		public Texture GetTexture(int id) { return GetTexture(Shader.IDToName(id)); }
 		public void SetTextureOffset(string name, Vector2 value) { mValues[name + "_ST.offset"] = value; }
-		public Vector2 GetTextureOffset(string name) { return Get(name + "_ST.offset", Vector2.zero); }
-		public void SetTextureScale(string name, Vector2 value) { mValues[name + "_ST.scale"] = value; }
-		public Vector2 GetTextureScale(string name) { return Get(name + "_ST.scale", Vector2.one); }
-		public void EnableKeyword(string keyword) { mKeywords.Add(keyword); }
-		public void DisableKeyword(string keyword) { mKeywords.Remove(keyword); }
-		public bool IsKeywordEnabled(string keyword) { return mKeywords.Contains(keyword); }
-		public void CopyPropertiesFromMaterial(Material mat) { foreach (var p in mat.mValues) mValues[p.Key] = p.Value; }
 	}
 
 	public class Texture : Object
@@ -290,29 +208,12 @@ namespace UnityEngine
 			mPixels = new Color32[width * height];
 		}
 
-		public static Texture2D whiteTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(255, 255, 255, 255), 16).ToArray()); return t; } }
-		public static Texture2D blackTexture { get { var t = new Texture2D(4, 4); t.SetPixels32(Enumerable.Repeat(new Color32(0, 0, 0, 255), 16).ToArray()); return t; } }
 
-		public Color GetPixel(int x, int y) { return mPixels[Mathf.Clamp(y, 0, mHeight - 1) * mWidth + Mathf.Clamp(x, 0, mWidth - 1)]; }
 		public void SetPixel(int x, int y, Color color) { if (x >= 0 && y >= 0 && x < mWidth && y < mHeight) mPixels[y * mWidth + x] = color; }
-		public Color[] GetPixels() { return mPixels.Select(p => (Color)p).ToArray(); }
-		public Color32[] GetPixels32() { return (Color32[])mPixels.Clone(); }
-		public void SetPixels(Color[] colors) { mPixels = colors.Select(c => (Color32)c).ToArray(); }
-		public void SetPixels32(Color32[] colors) { mPixels = (Color32[])colors.Clone(); }
 		public void Apply() {}
 		public void Apply(bool updateMipmaps) {}
 		public void Apply(bool updateMipmaps, bool makeNoLongerReadable) {}
 		public bool Resize(int width, int height) { mWidth = width; mHeight = height; mPixels = new Color32[width * height]; return true; }
-
-		/// <summary>Reads from the active render target: the stand-in draws nothing, so the pixels read are clear black.</summary>
-		public void ReadPixels(Rect source, int destX, int destY) { ReadPixels(source, destX, destY, true); }
-		public void ReadPixels(Rect source, int destX, int destY, bool recalculateMipMaps)
-		{
-			for (int y = 0; y < (int)source.height; y++)
-				for (int x = 0; x < (int)source.width; x++) SetPixel(destX + x, destY + y, new Color(0, 0, 0, 0));
-		}
-
-		public bool LoadImage(byte[] data) { return false; }
 
 		/// <summary>A true PNG of the pixels (8-bit RGBA, no filtering, zlib through DeflateStream).</summary>
 		public byte[] EncodeToPNG()
@@ -362,18 +263,14 @@ namespace UnityEngine
 		public static RenderTexture active;
 		public int depth;
 		public RenderTexture(int width, int height, int depth) { mWidth = width; mHeight = height; this.depth = depth; }
-		public static RenderTexture GetTemporary(int width, int height, int depthBuffer = 0) { return new RenderTexture(width, height, depthBuffer); }
-		public static void ReleaseTemporary(RenderTexture temp) {}
 		public bool Create() { return true; }
 		public void Release() {}
-		public bool IsCreated() { return true; }
 	}
 
 	public class Sprite : Object
 	{
 		public Texture2D texture { get; private set; }
 		public Rect rect { get; private set; }
-		public Rect textureRect { get { return rect; } }
 		public Vector2 pivot { get; private set; }
 		public float pixelsPerUnit { get; private set; }
 
@@ -383,23 +280,6 @@ namespace UnityEngine
 			return new Sprite { texture = texture, rect = rect, pivot = new Vector2(pivot.x * rect.width, pivot.y * rect.height), pixelsPerUnit = pixelsPerUnit };
 		}
 		internal Sprite() { pixelsPerUnit = 100f; }
-	}
-
-	public class Font : Object
-	{
-		public Font() {}
-		public Font(string name) { this.name = name; }
-		public int fontSize;
-	}
-
-	[Serializable]
-	public class RectOffset
-	{
-		public int left, right, top, bottom;
-		public RectOffset() {}
-		public RectOffset(int left, int right, int top, int bottom) { this.left = left; this.right = right; this.top = top; this.bottom = bottom; }
-		public int horizontal { get { return left + right; } }
-		public int vertical { get { return top + bottom; } }
 	}
 
 	public static class Graphics
@@ -418,11 +298,8 @@ namespace UnityEngine
 		public static void CaptureScreenshot(string filename, int superSize)
 		{
 			var path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
-			File.WriteAllBytes(path, CaptureScreenshotAsTexture(superSize).EncodeToPNG());
-		}
-		public static Texture2D CaptureScreenshotAsTexture(int superSize = 1)
-		{
-			return new Texture2D(Mathf.Max(1, Screen.width * superSize), Mathf.Max(1, Screen.height * superSize));
+			var screen = new Texture2D(Mathf.Max(1, Screen.width * superSize), Mathf.Max(1, Screen.height * superSize));
+			File.WriteAllBytes(path, screen.EncodeToPNG());
 		}
 	}
 }
@@ -439,12 +316,6 @@ namespace UnityEngine.Rendering
 
 namespace UnityEngine.U2D
 {
-	/// <summary>A sprite atlas loaded from a bundle: a placeholder holding the sprites put in it.</summary>
-	public class SpriteAtlas : Object
-	{
-		internal readonly List<Sprite> mSprites = new List<Sprite>();
-		public int spriteCount { get { return mSprites.Count; } }
-		public Sprite GetSprite(string name) { return mSprites.FirstOrDefault(s => s.name == name); }
-		public int GetSprites(Sprite[] sprites) { int n = Math.Min(sprites.Length, mSprites.Count); mSprites.CopyTo(0, sprites, 0, n); return n; }
-	}
+	/// <summary>A sprite atlas loaded from a bundle: a blank placeholder.</summary>
+	public class SpriteAtlas : Object {}
 }

@@ -9,35 +9,13 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	[Serializable]
-	public struct ColorBlock
-	{
-		public Color normalColor, highlightedColor, pressedColor, disabledColor;
-		public float colorMultiplier, fadeDuration;
-		public static ColorBlock defaultColorBlock {
-			get { return new ColorBlock { normalColor = Color.white, highlightedColor = Color.white, pressedColor = Color.white, disabledColor = Color.white, colorMultiplier = 1f, fadeDuration = 0.1f }; }
-		}
-	}
-
-	[Serializable]
-	public struct SpriteState
-	{
-		public Sprite highlightedSprite, pressedSprite, disabledSprite;
-	}
-
 	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
 	{
-		public enum Transition { None = 0, ColorTint = 1, SpriteSwap = 2, Animation = 3 }
-
 		[SerializeField] bool m_Interactable = true;
-		public Transition transition = Transition.ColorTint;
-		public ColorBlock colors = ColorBlock.defaultColorBlock;
-		public SpriteState spriteState;
 		public Graphic targetGraphic;
 
 		public bool interactable { get { return m_Interactable; } set { m_Interactable = value; } }
 		public Image image { get { return targetGraphic as Image; } set { targetGraphic = value; } }
-		public Animator animator { get { return GetComponent<Animator>(); } }
 
 		/// <summary>Interactable unless switched off here or by a CanvasGroup above.</summary>
 		public virtual bool IsInteractable()
@@ -90,13 +68,11 @@ namespace UnityEngine.UI
 
 	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
 	{
-		public enum ToggleTransition { None = 0, Fade = 1 }
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> {}
 
 		[SerializeField] bool m_IsOn;
 		[SerializeField] ToggleGroup m_Group;
-		public ToggleTransition toggleTransition = ToggleTransition.Fade;
 		public Graphic graphic;
 		public ToggleEvent onValueChanged = new ToggleEvent();
 
@@ -179,7 +155,6 @@ namespace UnityEngine.UI
 		public void RegisterToggle(Toggle toggle) { if (!mToggles.Contains(toggle)) mToggles.Add(toggle); }
 		public void UnregisterToggle(Toggle toggle) { mToggles.Remove(toggle); }
 		public bool AnyTogglesOn() { return mToggles.Any(t => t.isOn); }
-		public IEnumerable<Toggle> ActiveToggles() { return mToggles.Where(t => t.isOn); }
 		public void SetAllTogglesOff() { SetAllTogglesOff(true); }
 		public void SetAllTogglesOff(bool sendCallback)
 		{
@@ -195,53 +170,18 @@ namespace UnityEngine.UI
 
 	public class Slider : Selectable
 	{
-		public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
 		[Serializable]
 		public class SliderEvent : UnityEvent<float> {}
 
-		[SerializeField] float m_MinValue, m_MaxValue = 1f, m_Value;
-		[SerializeField] bool m_WholeNumbers;
-		public Direction direction;
-		public RectTransform fillRect, handleRect;
+		[SerializeField] float m_Value;
+		public float minValue = 0f, maxValue = 1f;
 		public SliderEvent onValueChanged = new SliderEvent();
 
-		public float minValue { get { return m_MinValue; } set { m_MinValue = value; Set(m_Value, true); } }
-		public float maxValue { get { return m_MaxValue; } set { m_MaxValue = value; Set(m_Value, true); } }
-		public bool wholeNumbers { get { return m_WholeNumbers; } set { m_WholeNumbers = value; Set(m_Value, true); } }
-		public virtual float value { get { return m_WholeNumbers ? Mathf.Round(m_Value) : m_Value; } set { Set(value, true); } }
-		public float normalizedValue {
-			get { return Mathf.Approximately(m_MinValue, m_MaxValue) ? 0 : Mathf.InverseLerp(m_MinValue, m_MaxValue, value); }
-			set { this.value = Mathf.Lerp(m_MinValue, m_MaxValue, value); }
-		}
-		public virtual void SetValueWithoutNotify(float input) { Set(input, false); }
-
-		protected virtual void Set(float input, bool sendCallback)
-		{
-			float v = Mathf.Clamp(input, Mathf.Min(m_MinValue, m_MaxValue), Mathf.Max(m_MinValue, m_MaxValue));
-			if (m_WholeNumbers) v = Mathf.Round(v);
-			if (m_Value == v) return;
-			m_Value = v;
-			if (sendCallback) onValueChanged.Invoke(v);
-		}
-	}
-
-	public class Scrollbar : Selectable
-	{
-		public enum Direction { LeftToRight = 0, RightToLeft = 1, BottomToTop = 2, TopToBottom = 3 }
-		[Serializable]
-		public class ScrollEvent : UnityEvent<float> {}
-
-		[SerializeField] float m_Value, m_Size = 0.2f;
-		public Direction direction;
-		public int numberOfSteps;
-		public RectTransform handleRect;
-		public ScrollEvent onValueChanged = new ScrollEvent();
-
-		public float size { get { return m_Size; } set { m_Size = Mathf.Clamp01(value); } }
-		public float value {
+		/// <summary>Kept between minValue and maxValue; a change runs onValueChanged.</summary>
+		public virtual float value {
 			get { return m_Value; }
 			set {
-				float v = Mathf.Clamp01(value);
+				float v = Mathf.Clamp(value, Mathf.Min(minValue, maxValue), Mathf.Max(minValue, maxValue));
 				if (m_Value == v) return;
 				m_Value = v;
 				onValueChanged.Invoke(v);
@@ -249,67 +189,35 @@ namespace UnityEngine.UI
 		}
 	}
 
-	public class InputField : Selectable, ISubmitHandler
+	public class InputField : Selectable
 	{
-		public enum ContentType { Standard = 0, Autocorrected = 1, IntegerNumber = 2, DecimalNumber = 3, Alphanumeric = 4, Name = 5, EmailAddress = 6, Password = 7, Pin = 8, Custom = 9 }
-		public enum LineType { SingleLine = 0, MultiLineSubmit = 1, MultiLineNewline = 2 }
 		[Serializable]
 		public class OnChangeEvent : UnityEvent<string> {}
-		[Serializable]
-		public class SubmitEvent : UnityEvent<string> {}
 
 		[SerializeField] protected string m_Text = string.Empty;
-		public Text textComponent;
-		public Graphic placeholder;
-		public int characterLimit;
-		public ContentType contentType;
-		public LineType lineType;
-		public bool readOnly;
 		public OnChangeEvent onValueChanged = new OnChangeEvent();
-		public SubmitEvent onEndEdit = new SubmitEvent();
-		public bool isFocused { get; private set; }
 
-		/// <summary>Cut to characterLimit; the shown text follows and onValueChanged runs on a change.</summary>
+		/// <summary>A change runs onValueChanged.</summary>
 		public string text {
 			get { return m_Text; }
 			set {
 				var v = value ?? string.Empty;
-				if (characterLimit > 0 && v.Length > characterLimit) v = v.Substring(0, characterLimit);
 				if (m_Text == v) return;
 				m_Text = v;
-				if (textComponent != null) textComponent.text = v;
 				onValueChanged.Invoke(v);
 			}
 		}
-
-		public void ActivateInputField() { isFocused = true; }
-		public void DeactivateInputField()
-		{
-			if (!isFocused) return;
-			isFocused = false;
-			onEndEdit.Invoke(m_Text);
-		}
-		public virtual void OnSubmit(BaseEventData eventData) { ActivateInputField(); DeactivateInputField(); }
-		public void ForceLabelUpdate() { if (textComponent != null) textComponent.text = m_Text; }
 	}
 
 	[RequireComponent(typeof(RectTransform))]
 	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
 	{
-		public enum MovementType { Unrestricted = 0, Elastic = 1, Clamped = 2 }
-		public enum ScrollbarVisibility { Permanent = 0, AutoHide = 1, AutoHideAndExpandViewport = 2 }
 		[Serializable]
 		public class ScrollRectEvent : UnityEvent<Vector2> {}
 
 		public RectTransform content;
 		public RectTransform viewport;
 		public bool horizontal = true, vertical = true;
-		public MovementType movementType = MovementType.Elastic;
-		public float elasticity = 0.1f;
-		public bool inertia = true;
-		public float decelerationRate = 0.135f;
-		public float scrollSensitivity = 1f;
-		public Scrollbar horizontalScrollbar, verticalScrollbar;
 		public Vector2 velocity;
 		public ScrollRectEvent onValueChanged = new ScrollRectEvent();
 
@@ -317,10 +225,9 @@ namespace UnityEngine.UI
 
 		/// <summary>0..1 across the room the content has to move in the view (0 = left/bottom).</summary>
 		public Vector2 normalizedPosition {
-			get { return new Vector2(horizontalNormalizedPosition, verticalNormalizedPosition); }
+			get { return new Vector2(GetNormalized(0), verticalNormalizedPosition); }
 			set { SetNormalized(value.x, 0); SetNormalized(value.y, 1); }
 		}
-		public float horizontalNormalizedPosition { get { return GetNormalized(0); } set { SetNormalized(value, 0); } }
 		public float verticalNormalizedPosition { get { return GetNormalized(1); } set { SetNormalized(value, 1); } }
 
 		float Room(int axis)

@@ -9,7 +9,7 @@ using UnityEngine.EventSystems;
 
 namespace UnityEngine.UI
 {
-	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler, ISelectHandler, IDeselectHandler
+	public class Selectable : UIBehaviour, IPointerDownHandler, IPointerUpHandler, IPointerEnterHandler, IPointerExitHandler
 	{
 		[SerializeField] bool m_Interactable = true;
 		public Graphic targetGraphic;
@@ -41,11 +41,9 @@ namespace UnityEngine.UI
 		public virtual void OnPointerUp(PointerEventData eventData) {}
 		public virtual void OnPointerEnter(PointerEventData eventData) {}
 		public virtual void OnPointerExit(PointerEventData eventData) {}
-		public virtual void OnSelect(BaseEventData eventData) {}
-		public virtual void OnDeselect(BaseEventData eventData) {}
 	}
 
-	public class Button : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Button : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ButtonClickedEvent : UnityEvent {}
@@ -53,20 +51,16 @@ namespace UnityEngine.UI
 		ButtonClickedEvent m_OnClick = new ButtonClickedEvent();
 		public ButtonClickedEvent onClick { get { return m_OnClick; } set { m_OnClick = value; } }
 
-		void Press()
-		{
-			if (!IsActive() || !IsInteractable()) return;
-			m_OnClick.Invoke();
-		}
+		/// <summary>A left click on an active, interactable button runs onClick.</summary>
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-			Press();
+			if (!IsActive() || !IsInteractable()) return;
+			m_OnClick.Invoke();
 		}
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
-	public class Toggle : Selectable, IPointerClickHandler, ISubmitHandler
+	public class Toggle : Selectable, IPointerClickHandler
 	{
 		[Serializable]
 		public class ToggleEvent : UnityEvent<bool> {}
@@ -124,17 +118,13 @@ namespace UnityEngine.UI
 			base.OnDisable();
 		}
 
-		void Press()
-		{
-			if (!IsActive() || !IsInteractable()) return;
-			isOn = !isOn;
-		}
+		/// <summary>A left click on an active, interactable toggle flips isOn.</summary>
 		public virtual void OnPointerClick(PointerEventData eventData)
 		{
 			if (eventData != null && eventData.button != PointerEventData.InputButton.Left) return;
-			Press();
+			if (!IsActive() || !IsInteractable()) return;
+			isOn = !isOn;
 		}
-		public virtual void OnSubmit(BaseEventData eventData) { Press(); }
 	}
 
 	public class ToggleGroup : UIBehaviour
@@ -210,7 +200,7 @@ namespace UnityEngine.UI
 	}
 
 	[RequireComponent(typeof(RectTransform))]
-	public class ScrollRect : UIBehaviour, IInitializePotentialDragHandler, IBeginDragHandler, IDragHandler, IEndDragHandler, IScrollHandler
+	public class ScrollRect : UIBehaviour, IBeginDragHandler, IDragHandler, IEndDragHandler
 	{
 		[Serializable]
 		public class ScrollRectEvent : UnityEvent<Vector2> {}
@@ -257,7 +247,6 @@ namespace UnityEngine.UI
 		}
 
 		public virtual void StopMovement() { velocity = Vector2.zero; }
-		public virtual void OnInitializePotentialDrag(PointerEventData eventData) { velocity = Vector2.zero; }
 		public virtual void OnBeginDrag(PointerEventData eventData) {}
 		public virtual void OnDrag(PointerEventData eventData)
 		{
@@ -269,6 +258,5 @@ namespace UnityEngine.UI
 			onValueChanged.Invoke(normalizedPosition);
 		}
 		public virtual void OnEndDrag(PointerEventData eventData) {}
-		public virtual void OnScroll(PointerEventData data) {}
 	}
 }

@@ -2,7 +2,6 @@ using System.Collections;
 using UnityEngine;
 using UniRx;
 using System.Collections.Generic;
-using SaveData;
 
 public class AppInfoCtl
 {

@@ -3,7 +3,6 @@ using UnityEngine;
 using UnityEngine.UI;
 using UnityEngine.Events;
 using SLua;
-using EVLETIA;
 using UniRx;
 
 /// <summary>

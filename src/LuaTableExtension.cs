@@ -1,5 +1,6 @@
 using System.IO;
 using SLua;
+using UnityEngine;
 
 
 public static class LuaTableExtension

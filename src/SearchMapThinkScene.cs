@@ -1,5 +1,4 @@
 using System.Security.Permissions;
-using CustomizeMsg;
 using MoonSharp.Interpreter;
 using UniRx;
 using UniRx.Diagnostics;

@@ -1,6 +1,7 @@
 // Stand-in for TextFx's uGUI text (TextFx.TextFxUGUI, TextFxAnimationManager); TextFx is not in the project.
 // An animation runs letter by letter over stand-in time: each letter starts letterDelay after the one before
 // and takes letterDuration; m_animation_speed_factor scales the time. Nothing is drawn.
+using System;
 using System.Text.RegularExpressions;
 using UnityEngine;
 using UnityEngine.UI;
@@ -26,6 +27,8 @@ namespace TextFx
 		}
 	}
 
+	/// Serializable, so a cloned text gets its own manager.
+	[Serializable]
 	public class TextFxAnimationManager
 	{
 		static readonly Regex RichTextTag = new Regex(@"</?[a-z]+(=[^>]*)?>");

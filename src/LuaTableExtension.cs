@@ -1,6 +1,7 @@
 using System.IO;
 using UnityEngine;
 using SLua;
+using UnityEngine;
 
 
 public static class LuaTableExtension

@@ -8,7 +8,7 @@ public class SceneBase : RootObjectBase
 	public bool isStartupScene
 	{
 		get;
-		protected set;
+		protected internal set;
 	}
 
 	public delegate void OnSceneOutHandler();

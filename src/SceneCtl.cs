@@ -273,6 +273,19 @@ public class SceneCtl
 		scene.OnSceneOut();
 		scene.Dispose();
 		sceneList.Remove(scene);
+		UnloadEngineScene(scene);
+	}
+
+	/// <summary>
+	/// The engine scene a scene came from goes with it, unless it holds the boot object.
+	/// </summary>
+	static void UnloadEngineScene(SceneBase scene)
+	{
+		var loaded = scene.gameObject.scene;
+		if (!scene.isStartupScene && loaded.isLoaded && (main.instance == null || loaded != main.instance.gameObject.scene))
+		{
+			SceneManager.UnloadSceneAsync(loaded);
+		}
 	}
 
 	/// <summary>
@@ -297,15 +310,7 @@ public class SceneCtl
 				yield break;
 			}
 			yield return operation;
-			var loaded = SceneManager.GetSceneAt(SceneManager.sceneCount - 1);
-			foreach (var root in loaded.GetRootGameObjects())
-			{
-				scene = root.GetComponent<SceneBase>();
-				if (scene != null)
-				{
-					break;
-				}
-			}
+			scene = FindLoadedScene(sceneName);
 			if (scene == null)
 			{
 				onError(new InvalidOperationException("no SceneBase in scene " + sceneName));
@@ -333,12 +338,37 @@ public class SceneCtl
 		// A scene that finds itself not needed (a second copy) disposes itself while preparing.
 		if (!sceneList.Contains(scene))
 		{
+			UnloadEngineScene(scene);
 			yield break;
 		}
 		yield return scene.ReadyAsync();
 		yield return Wait(onDone, scene);
 		yield return scene.StartAsync();
 		onOpen(scene);
+	}
+
+	/// <summary>
+	/// The SceneBase on a root of the newest engine scene of that name that is not open yet.
+	/// </summary>
+	SceneBase FindLoadedScene(string sceneName)
+	{
+		for (int i = SceneManager.sceneCount - 1; 0 <= i; --i)
+		{
+			var loaded = SceneManager.GetSceneAt(i);
+			if (loaded.name != sceneName)
+			{
+				continue;
+			}
+			foreach (var root in loaded.GetRootGameObjects())
+			{
+				var scene = root.GetComponent<SceneBase>();
+				if (scene != null && !sceneList.Contains(scene) && !mStartupSceneList.Contains(scene))
+				{
+					return scene;
+				}
+			}
+		}
+		return null;
 	}
 
 	static void Finish(IObserver<SceneBase> observer, SceneBase scene, Exception error)

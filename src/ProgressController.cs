@@ -43,7 +43,11 @@ public class ProgressController : MonoBehaviour
 
 	public int processMax = 1;
 	int mProcessCount;
-	bool mStarted;
+	/// <summary>
+	/// Set until Initialize, so the engine's own call of Start when the component starts fires
+	/// nothing.
+	/// </summary>
+	bool mStarted = true;
 	float mRate;
 	List<Entry> mEntryList = new List<Entry>();
 
@@ -63,7 +67,7 @@ public class ProgressController : MonoBehaviour
 	}
 
 	/// <summary>
-	/// Fires onStart once a run; the engine also calls it when the component starts.
+	/// Fires onStart once a run.
 	/// </summary>
 	public void Start()
 	{

@@ -199,7 +199,8 @@ public class SceneCtl
 		{
 			yield return null;
 		}
-		if (scene != null && onResult != null)
+		// The dialog is destroyed by now, but its result is still held.
+		if (!ReferenceEquals(scene, null) && onResult != null)
 		{
 			onResult(scene.result);
 		}
@@ -378,7 +379,7 @@ public class SceneCtl
 			observer.OnError(error);
 			return;
 		}
-		if (scene != null)
+		if (!ReferenceEquals(scene, null))
 		{
 			observer.OnNext(scene);
 		}

@@ -56,7 +56,7 @@ public class BgmCtl : SoundCtl
         bgm.assetBundleName = assetBundleName;
         bgm.baseVolume = GetVolume(assetBundleName.ToLower(), name);
         bgm.Play();
-        Observable.FromCoroutine(() => ResourceCtl.instance.LoadAssetBundleAssetAsync<AudioClip>(assetBundleName, name, (audioClip) =>
+        ResourceCtl.instance.LoadAssetBundleAssetAsync<AudioClip>(assetBundleName, name, (audioClip) =>
         {
             // A handle stopped or fading out while loading stays silent.
             if (bgm.audioSource == null || bgm.state != SoundHandle.State.Initialize) { return; }
@@ -72,7 +72,7 @@ public class BgmCtl : SoundCtl
             {
                 bgm.Play();
             }
-        })).Subscribe();
+        }).ToObservable().Subscribe();
         return bgm;
     }
 

@@ -1,7 +1,6 @@
 using System.IO;
 using UnityEngine;
 using SLua;
-using UnityEngine;
 
 
 public static class LuaTableExtension

@@ -1,7 +1,7 @@
 using System;
-using System.Collections.Generic;
 using System.IO;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using Xunit;
 
 /// <summary>The boot through the Player's setup: app info, bundle manifest, sound settings.</summary>
@@ -9,20 +9,15 @@ using Xunit;
 public class PlayerBootTests : IDisposable
 {
 	readonly string mDataDir = Path.Combine(Path.GetTempPath(), "player-boot-" + Guid.NewGuid().ToString("N"));
-	readonly List<string> mErrors = new List<string>();
-	readonly Application.LogCallback mOnLog;
 
 	public PlayerBootTests()
 	{
 		Frames.Reset();
 		SoundCtl.sSoundSettings = null;
-		mOnLog = (condition, stackTrace, type) => { if (type != LogType.Log) { mErrors.Add(condition); } };
-		Application.logMessageReceived += mOnLog;
 	}
 
 	public void Dispose()
 	{
-		Application.logMessageReceived -= mOnLog;
 		Frames.Reset();
 		Directory.Delete(mDataDir, true);
 	}
@@ -42,13 +37,15 @@ public class PlayerBootTests : IDisposable
 	[Fact]
 	public void AnAppInfosWithoutTheVersionSendsTheBootDownTheForcedUpdate()
 	{
+		int dialogs = 0;
+		SceneManager.RegisterScene("DialogCommon", () => dialogs++);
 		Boot.Setup(mDataDir);
 		Boot.WriteAppInfos(mDataDir, "0.9.0");
 
 		Frames.Step(300);
 		Assert.True(m.instance.appInfoCtl.appInfos.IsNeedUpdateApp());
 		Assert.Equal("0.9.0", m.instance.appInfoCtl.appInfos.minVersion);
-		Assert.Contains(mErrors, e => e.Contains("DialogCommon"));
+		Assert.Equal(1, dialogs);
 		Assert.Null(SoundCtl.sSoundSettings);
 	}
 }

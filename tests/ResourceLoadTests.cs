@@ -12,7 +12,7 @@ public class ResourceLoadTests
 	/// Runs the coroutine on the frames, doing main's per-frame call of ResourceCtl.Update. Files are
 	/// read on other threads, so each frame also lets a millisecond pass.
 	/// </summary>
-	static void Run(IEnumerator coroutine)
+	internal static void Run(IEnumerator coroutine)
 	{
 		bool done = false;
 		coroutine.ToObservable().Subscribe(_ => { }, e => { throw e; }, () => done = true);

@@ -1,0 +1,111 @@
+using System;
+using System.IO;
+using UnityEngine;
+using UniRx;
+using Xunit;
+
+/// <summary>An m that never starts: sets main's statics as main.Start does.</summary>
+class TestRoot : m
+{
+	internal static m Boot()
+	{
+		var go = new GameObject("m");
+		go.SetActive(false);
+		main.instance = go.AddComponent<TestRoot>();
+		audioMixerCtl = new AudioMixerCtl();
+		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+		return m.instance;
+	}
+
+	internal static void StartSound()
+	{
+		seCtl = new SeCtl(instance.gameObject);
+		bgmCtl = new BgmCtl(instance.gameObject);
+	}
+}
+
+[Collection("Engine")]
+public class SoundTests
+{
+	/// <summary>Builds a bank "se/test", the BGM "bgm/town" and main's mixer and sound settings, and loads them as main does.</summary>
+	static m Setup()
+	{
+		Frames.Reset();
+		var content = Directory.CreateTempSubdirectory().FullName;
+		foreach (var file in new[] { "se/test/a.wav", "se/test/b.wav", "se/test/high.wav", "se/test/low.wav", "bgm/town/town.wav", "main/GameAudioMixer.mixer" })
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(content, file)));
+			File.WriteAllText(Path.Combine(content, file), "-");
+		}
+		File.WriteAllText(Path.Combine(content, "main", "SoSoundSettings.json"), @"{""voiceGroups"":[{""name"":""test"",""playMax"":2,
+			""nameInfos"":[{""name"":""high"",""priority"":200},{""name"":""low"",""priority"":50}],""pathInfos"":[{""name"":""se/test"",""priority"":100}]}],
+			""bankInfos"":[{""name"":""bgm/town"",""assets"":[{""name"":""town"",""volume"":0.5}]}]}");
+		var cdn = Path.Combine(content, "cdn", AppUtil.GetPlatformName());
+		AssetBundleBuilder.Build(content, Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
+		var root = TestRoot.Boot();
+		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
+		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
+		ResourceLoadTests.Run(main.audioMixerCtl.EntryAssetBundleAudioMixer("Main"));
+		ResourceLoadTests.Run(SoundCtl.Initialize());
+		TestRoot.StartSound();
+		return root;
+	}
+
+	[Fact]
+	public void SeGroupKeepsItsLimitByPriority()
+	{
+		Setup();
+		var se = main.seCtl;
+		ResourceLoadTests.Run(se.EntryBank("se/test"));
+		var a = se.Play("se/test/a");
+		var b = se.Play("se/test/b");
+		var high = se.Play("se/test/high");
+		// The group is full: the tail goes; a lower priority than all playing is refused.
+		Assert.Equal(SoundHandle.State.Destroy, a.state);
+		Assert.False(se.Play("se/test/low").ready);
+		Assert.True(high.audioSource.isPlaying && b.audioSource.isPlaying);
+		Assert.Same(main.audioMixerCtl.audioMixerGroupDict["SE"], high.audioSource.outputAudioMixerGroup);
+		// The same priority replaces the older one.
+		Assert.True(se.Play("se/test/b").ready);
+		Assert.Equal(SoundHandle.State.Destroy, b.state);
+		// Finished clips free their place.
+		Frames.Step(70);
+		Assert.True(se.Play("se/test/low").ready);
+	}
+
+	[Fact]
+	public void BgmFadedOutByItsTagStops()
+	{
+		Setup();
+		var town = main.bgmCtl.Play("town", "t");
+		var other = main.bgmCtl.Play("town", "u");
+		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return town.ready && other.ready; }, 3000));
+		Assert.True(town.audioSource.isPlaying);
+		Assert.Equal(0.5f, town.audioSource.volume);
+		Assert.Same(town, main.bgmCtl.Play("town", "t"));
+
+		bool faded = false;
+		main.bgmCtl.FadeOutObservable(0.6f, "t").Subscribe(_ => { }, () => faded = true);
+		Assert.True(Frames.RunUntil(() => faded, 100));
+		Assert.Equal(SoundHandle.State.Destroy, town.state);
+		Assert.Equal(new[] { other }, main.bgmCtl.GetPlayingHandles());
+	}
+
+	[Fact]
+	public void SystemVolumesReachTheMixer()
+	{
+		var root = Setup();
+		root.mainSettings = ScriptableObject.CreateInstance<SoSystemSettings>();
+		root.systemSaveData = new SystemSaveData() { messageSpeed = 4 };
+		root.systemSaveData.volume.bgm = 0.5f;
+		root.systemSaveData.volume.se = 0f;
+		root.ApplySystemSettings();
+		float bgm, se;
+		var mixer = main.audioMixerCtl.audioMixerDict["GameAudioMixer"];
+		Assert.True(mixer.GetFloat("BgmVolume", out bgm));
+		Assert.True(mixer.GetFloat("SeVolume", out se));
+		Assert.Equal(-20f, bgm);
+		Assert.Equal(-80f, se);
+		Assert.Equal(0f, Message.globalSpeedRate);
+	}
+}

@@ -16,7 +16,7 @@ public class ResourceLoadTests
 	{
 		bool done = false;
 		coroutine.ToObservable().Subscribe(_ => { }, e => { throw e; }, () => done = true);
-		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return done; }, 3000));
+		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance?.Update(); System.Threading.Thread.Sleep(1); return done; }, 3000));
 	}
 
 	[Fact]

@@ -17,6 +17,11 @@ class TestRoot : m
 		return m.instance;
 	}
 
+	internal static void StartScenes()
+	{
+		sceneCtl = new SceneCtl();
+	}
+
 	internal static void StartSound()
 	{
 		seCtl = new SeCtl(instance.gameObject);

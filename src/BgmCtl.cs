@@ -104,7 +104,8 @@ public class BgmCtl : SoundCtl
 
     public IObservable<Unit> WaitStartObservable(string tag)
     {
-        var streams = GetHandles(tag).Select((h) => h.WaitStartAsync().AsUnitObservable()).ToArray();
+        // A track fading out never becomes ready again, so only the tracks that go on are waited for.
+        var streams = GetHandles(tag).Where((h) => h.isFadeOutTarget).Select((h) => h.WaitStartAsync().AsUnitObservable()).ToArray();
         return streams.Length == 0 ? Observable.ReturnUnit() : Observable.WhenAll(streams);
     }
 

@@ -37,7 +37,7 @@ public class SoundTests
 	{
 		Frames.Reset();
 		var content = Directory.CreateTempSubdirectory().FullName;
-		foreach (var file in new[] { "se/test/a.wav", "se/test/b.wav", "se/test/high.wav", "se/test/low.wav", "bgm/town/town.wav", "main/GameAudioMixer.mixer" })
+		foreach (var file in new[] { "se/test/a.wav", "se/test/b.wav", "se/test/high.wav", "se/test/low.wav", "bgm/town/town.wav", "bgm/field/field.wav", "main/GameAudioMixer.mixer" })
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(content, file)));
 			File.WriteAllText(Path.Combine(content, file), "-");
@@ -84,16 +84,27 @@ public class SoundTests
 		Setup();
 		var town = main.bgmCtl.Play("town", "t");
 		var other = main.bgmCtl.Play("town", "u");
-		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return town.ready && other.ready; }, 3000));
+		Assert.True(Run(() => town.ready && other.ready));
 		Assert.True(town.audioSource.isPlaying);
 		Assert.Equal(0.5f, town.audioSource.volume);
 		Assert.Same(town, main.bgmCtl.Play("town", "t"));
 
-		bool faded = false;
+		// A new track under the tag cross-fades the old one, and waiting for the tag waits for the new one only.
+		var field = main.bgmCtl.Play("field", "t");
+		bool started = false, faded = false;
+		main.bgmCtl.WaitStartObservable("t").Subscribe(_ => { }, () => started = true);
+		Assert.True(Run(() => started));
+		Assert.True(field.ready);
+
 		main.bgmCtl.FadeOutObservable(0.6f, "t").Subscribe(_ => { }, () => faded = true);
-		Assert.True(Frames.RunUntil(() => faded, 100));
-		Assert.Equal(SoundHandle.State.Destroy, town.state);
+		Assert.True(Run(() => faded));
+		Assert.True(town.state == SoundHandle.State.Destroy && field.state == SoundHandle.State.Destroy);
 		Assert.Equal(new[] { other }, main.bgmCtl.GetPlayingHandles());
+	}
+
+	static bool Run(Func<bool> done)
+	{
+		return Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return done(); }, 300);
 	}
 
 	[Fact]

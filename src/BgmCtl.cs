@@ -85,14 +85,18 @@ public class BgmCtl : SoundCtl
             .Where((h) => h.isFadeOutTarget && h.playState == SoundHandle.PlayState.Play).ToList();
     }
 
+    /// <summary>
+    /// The tracks under the tag (any tag when null) that are not fading out: one fading out never becomes
+    /// ready again, and a new fade would cut its fade-out short.
+    /// </summary>
     IEnumerable<SoundHandle> GetHandles(string tag)
     {
-        return (tag == null ? mHandleTagDict.Values.SelectMany((list) => list) : GetPlayingHandles(tag)).ToList();
+        return (tag == null ? mHandleTagDict.Values.SelectMany((list) => list) : GetPlayingHandles(tag)).Where((h) => h.isFadeOutTarget).ToList();
     }
 
     public IObservable<Unit> FadeOutObservable(float time, string tag)
     {
-        var streams = GetHandles(tag).Where((h) => h.isFadeOutTarget).Select((h) => MarkFadeOut(h).StopAsync(time)).ToArray();
+        var streams = GetHandles(tag).Select((h) => MarkFadeOut(h).StopAsync(time)).ToArray();
         return streams.Length == 0 ? Observable.ReturnUnit() : Observable.WhenAll(streams);
     }
 
@@ -104,8 +108,7 @@ public class BgmCtl : SoundCtl
 
     public IObservable<Unit> WaitStartObservable(string tag)
     {
-        // A track fading out never becomes ready again, so only the tracks that go on are waited for.
-        var streams = GetHandles(tag).Where((h) => h.isFadeOutTarget).Select((h) => h.WaitStartAsync().AsUnitObservable()).ToArray();
+        var streams = GetHandles(tag).Select((h) => h.WaitStartAsync().AsUnitObservable()).ToArray();
         return streams.Length == 0 ? Observable.ReturnUnit() : Observable.WhenAll(streams);
     }
 

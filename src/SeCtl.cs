@@ -432,7 +432,7 @@ public class SeCtl : SoundCtl
             }
 
             //最後も無い！もうムリぽ
-            if (!isSet && (mPlayingSeHandleList.Last().clip.priority < clip.priority))
+            if (!isSet && (clip.priority < mPlayingSeHandleList.Last().clip.priority))
             {
                 UpdatePlayingSeHandleList(playingList);
                 return -1;

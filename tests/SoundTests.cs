@@ -32,7 +32,7 @@ class TestRoot : m
 [Collection("Engine")]
 public class SoundTests
 {
-	/// <summary>Builds a bank "se/test", the BGM "bgm/town" and main's mixer and sound settings, and loads them as main does.</summary>
+	/// <summary>Builds a bank "se/test", the BGMs "bgm/town" and "bgm/field", and main's mixer and sound settings, and loads them as main does.</summary>
 	static m Setup()
 	{
 		Frames.Reset();

@@ -7,37 +7,13 @@ using Xunit;
 
 namespace LuaTests
 {
-	/// <summary>A wrapper in the generated form for LuaAction (its own wrapper is generated elsewhere).</summary>
-	public class Lua_LuaAction_Test : LuaObject
-	{
-		static public int Invoke(IntPtr l)
-		{
-			try {
-				var self = (LuaAction)checkSelf(l);
-				object a1;
-				checkType(l, 2, out a1);
-				self.Invoke(a1);
-				pushValue(l, true);
-				return 1;
-			}
-			catch(Exception e) {
-				return error(l, e);
-			}
-		}
-		static public void reg(IntPtr l)
-		{
-			getTypeTable(l, "LuaAction");
-			addMember(l, Invoke);
-			createTypeMetatable(l, null, typeof(LuaAction));
-		}
-	}
-
 	[LuaBinder(3)]
 	public class BindTest
 	{
-		public static Action<IntPtr>[] GetBindList() { return new Action<IntPtr>[] { Lua_SearchMapScenes_EventType.reg, Lua_LuaAction_Test.reg }; }
+		public static Action<IntPtr>[] GetBindList() { return new Action<IntPtr>[] { Lua_SearchMapScenes_EventType.reg, Lua_LuaAction.reg }; }
 	}
 
+	[Collection("Engine")]
 	public class LuaTests
 	{
 		static IEnumerator Frames3() { for(int i = 0; i < 3; i++) { yield return null; } }

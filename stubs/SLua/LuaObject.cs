@@ -45,6 +45,30 @@ namespace SLua
 		public static bool checkDelegate<T>(IntPtr l, int p, out T v) { return checkType(l, p, out v); }
 		public static bool checkArray<T>(IntPtr l, int p, out T[] v) { return checkType(l, p, out v); }
 
+		/// <summary>Whether the arguments from..total fit the types t, for a wrapper choosing among overloads of one arity.</summary>
+		public static bool matchType(IntPtr l, int total, int from, params Type[] t)
+		{
+			if(total - from + 1 > t.Length) { return false; }
+			var lua = LuaState.L(l);
+			for(int p = from; p <= total; p++) {
+				Type type = t[p - from];
+				if(type == typeof(object)) { continue; }
+				bool ok;
+				switch(lua.Type(p)) {
+				case LuaType.Nil: ok = !type.IsValueType || Nullable.GetUnderlyingType(type) != null; break;
+				case LuaType.Boolean: ok = type == typeof(bool); break;
+				case LuaType.Number: ok = type.IsEnum || type == typeof(decimal) || (type.IsPrimitive && type != typeof(bool) && type != typeof(char)); break;
+				case LuaType.String: ok = type == typeof(string); break;
+				case LuaType.Table: ok = type.IsArray || type == typeof(LuaTable); break;
+				case LuaType.Function: ok = type == typeof(SLua.LuaFunction) || typeof(Delegate).IsAssignableFrom(type); break;
+				case LuaType.UserData: ok = type.IsInstanceOfType(LuaState.get(l).toObject(lua, p)); break;
+				default: ok = false; break;
+				}
+				if(!ok) { return false; }
+			}
+			return true;
+		}
+
 		/// <summary>Starts the type table registered at the dotted name; addMember fills it, createTypeMetatable ends it.</summary>
 		public static void getTypeTable(IntPtr l, string name)
 		{

@@ -24,7 +24,7 @@ public class Lua_LuaAction : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Invoke(IntPtr l) {
 		try {

@@ -22,7 +22,7 @@ public class Lua_LuaStringWriter : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int write(IntPtr l) {
 		try {
@@ -37,7 +37,7 @@ public class Lua_LuaStringWriter : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToString(IntPtr l) {
 		try {

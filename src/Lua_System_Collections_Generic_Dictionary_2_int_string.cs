@@ -90,7 +90,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Add(IntPtr l) {
 		try {
@@ -107,7 +107,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Clear(IntPtr l) {
 		try {
@@ -120,7 +120,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ContainsKey(IntPtr l) {
 		try {
@@ -136,7 +136,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ContainsValue(IntPtr l) {
 		try {
@@ -152,7 +152,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int GetEnumerator(IntPtr l) {
 		try {
@@ -166,7 +166,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int OnDeserialization(IntPtr l) {
 		try {
@@ -181,7 +181,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Remove(IntPtr l) {
 		try {
@@ -214,7 +214,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int TryGetValue(IntPtr l) {
 		try {
@@ -232,7 +232,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int TryAdd(IntPtr l) {
 		try {
@@ -250,7 +250,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int EnsureCapacity(IntPtr l) {
 		try {
@@ -266,7 +266,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int TrimExcess(IntPtr l) {
 		try {
@@ -293,7 +293,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Comparer(IntPtr l) {
 		try {
@@ -306,7 +306,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Count(IntPtr l) {
 		try {
@@ -319,7 +319,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Capacity(IntPtr l) {
 		try {
@@ -332,7 +332,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Keys(IntPtr l) {
 		try {
@@ -345,7 +345,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Values(IntPtr l) {
 		try {
@@ -358,7 +358,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int getItem(IntPtr l) {
 		try {
@@ -374,7 +374,7 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int setItem(IntPtr l) {
 		try {

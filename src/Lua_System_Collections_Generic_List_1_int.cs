@@ -44,7 +44,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Add(IntPtr l) {
 		try {
@@ -59,7 +59,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int AddRange(IntPtr l) {
 		try {
@@ -74,7 +74,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int AsReadOnly(IntPtr l) {
 		try {
@@ -88,7 +88,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int BinarySearch(IntPtr l) {
 		try {
@@ -136,7 +136,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Clear(IntPtr l) {
 		try {
@@ -149,7 +149,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Contains(IntPtr l) {
 		try {
@@ -165,7 +165,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int CopyTo(IntPtr l) {
 		try {
@@ -210,7 +210,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int EnsureCapacity(IntPtr l) {
 		try {
@@ -226,7 +226,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Exists(IntPtr l) {
 		try {
@@ -242,7 +242,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Find(IntPtr l) {
 		try {
@@ -258,7 +258,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int FindAll(IntPtr l) {
 		try {
@@ -274,7 +274,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int FindIndex(IntPtr l) {
 		try {
@@ -320,7 +320,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int FindLast(IntPtr l) {
 		try {
@@ -336,7 +336,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int FindLastIndex(IntPtr l) {
 		try {
@@ -382,7 +382,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ForEach(IntPtr l) {
 		try {
@@ -397,7 +397,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int GetEnumerator(IntPtr l) {
 		try {
@@ -411,7 +411,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int GetRange(IntPtr l) {
 		try {
@@ -429,7 +429,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Slice(IntPtr l) {
 		try {
@@ -447,7 +447,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int IndexOf(IntPtr l) {
 		try {
@@ -493,7 +493,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Insert(IntPtr l) {
 		try {
@@ -510,7 +510,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int InsertRange(IntPtr l) {
 		try {
@@ -527,7 +527,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int LastIndexOf(IntPtr l) {
 		try {
@@ -573,7 +573,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Remove(IntPtr l) {
 		try {
@@ -589,7 +589,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int RemoveAll(IntPtr l) {
 		try {
@@ -605,7 +605,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int RemoveAt(IntPtr l) {
 		try {
@@ -620,7 +620,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int RemoveRange(IntPtr l) {
 		try {
@@ -637,7 +637,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Reverse(IntPtr l) {
 		try {
@@ -666,7 +666,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Sort(IntPtr l) {
 		try {
@@ -713,7 +713,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToArray(IntPtr l) {
 		try {
@@ -727,7 +727,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int TrimExcess(IntPtr l) {
 		try {
@@ -740,7 +740,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int TrueForAll(IntPtr l) {
 		try {
@@ -756,7 +756,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Capacity(IntPtr l) {
 		try {
@@ -769,7 +769,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int set_Capacity(IntPtr l) {
 		try {
@@ -784,7 +784,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Count(IntPtr l) {
 		try {
@@ -797,7 +797,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int getItem(IntPtr l) {
 		try {
@@ -813,7 +813,7 @@ public class Lua_System_Collections_Generic_List_1_int : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int setItem(IntPtr l) {
 		try {

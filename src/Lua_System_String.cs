@@ -52,7 +52,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Intern_s(IntPtr l) {
 		try {
@@ -67,7 +67,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int IsInterned_s(IntPtr l) {
 		try {
@@ -82,7 +82,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Compare_s(IntPtr l) {
 		try {
@@ -249,7 +249,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int CompareOrdinal_s(IntPtr l) {
 		try {
@@ -288,7 +288,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int CompareTo(IntPtr l) {
 		try {
@@ -319,7 +319,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int EndsWith(IntPtr l) {
 		try {
@@ -374,7 +374,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Equals(IntPtr l) {
 		try {
@@ -416,7 +416,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Equals_s(IntPtr l) {
 		try {
@@ -451,7 +451,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int GetHashCode(IntPtr l) {
 		try {
@@ -480,7 +480,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int StartsWith(IntPtr l) {
 		try {
@@ -535,7 +535,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Clone(IntPtr l) {
 		try {
@@ -549,7 +549,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int CopyTo(IntPtr l) {
 		try {
@@ -570,7 +570,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToCharArray(IntPtr l) {
 		try {
@@ -601,7 +601,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int IsNullOrEmpty_s(IntPtr l) {
 		try {
@@ -616,7 +616,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int IsNullOrWhiteSpace_s(IntPtr l) {
 		try {
@@ -631,7 +631,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToString(IntPtr l) {
 		try {
@@ -660,7 +660,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int GetEnumerator(IntPtr l) {
 		try {
@@ -674,7 +674,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int EnumerateRunes(IntPtr l) {
 		try {
@@ -688,7 +688,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int GetTypeCode(IntPtr l) {
 		try {
@@ -702,7 +702,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int IsNormalized(IntPtr l) {
 		try {
@@ -731,7 +731,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Normalize(IntPtr l) {
 		try {
@@ -760,7 +760,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Concat_s(IntPtr l) {
 		try {
@@ -863,7 +863,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Format_s(IntPtr l) {
 		try {
@@ -988,7 +988,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Insert(IntPtr l) {
 		try {
@@ -1006,7 +1006,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Join_s(IntPtr l) {
 		try {
@@ -1097,7 +1097,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int PadLeft(IntPtr l) {
 		try {
@@ -1130,7 +1130,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int PadRight(IntPtr l) {
 		try {
@@ -1163,7 +1163,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Remove(IntPtr l) {
 		try {
@@ -1196,7 +1196,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Replace(IntPtr l) {
 		try {
@@ -1259,7 +1259,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ReplaceLineEndings(IntPtr l) {
 		try {
@@ -1288,7 +1288,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Split(IntPtr l) {
 		try {
@@ -1306,7 +1306,7 @@ public class Lua_System_String : LuaObject {
 				string self=(string)checkSelf(l);
 				char a1;
 				checkType(l,2,out a1);
-				System.StringSplitOptions a2=(System.StringSplitOptions)(0);
+				System.StringSplitOptions a2=System.StringSplitOptions.None;
 				if(argc>=3) checkEnum(l,3,out a2);
 				var ret=self.Split(a1,a2);
 				pushValue(l,true);
@@ -1317,7 +1317,7 @@ public class Lua_System_String : LuaObject {
 				string self=(string)checkSelf(l);
 				string a1;
 				checkType(l,2,out a1);
-				System.StringSplitOptions a2=(System.StringSplitOptions)(0);
+				System.StringSplitOptions a2=System.StringSplitOptions.None;
 				if(argc>=3) checkEnum(l,3,out a2);
 				var ret=self.Split(a1,a2);
 				pushValue(l,true);
@@ -1363,7 +1363,7 @@ public class Lua_System_String : LuaObject {
 				checkType(l,2,out a1);
 				int a2;
 				checkType(l,3,out a2);
-				System.StringSplitOptions a3=(System.StringSplitOptions)(0);
+				System.StringSplitOptions a3=System.StringSplitOptions.None;
 				if(argc>=4) checkEnum(l,4,out a3);
 				var ret=self.Split(a1,a2,a3);
 				pushValue(l,true);
@@ -1376,7 +1376,7 @@ public class Lua_System_String : LuaObject {
 				checkType(l,2,out a1);
 				int a2;
 				checkType(l,3,out a2);
-				System.StringSplitOptions a3=(System.StringSplitOptions)(0);
+				System.StringSplitOptions a3=System.StringSplitOptions.None;
 				if(argc>=4) checkEnum(l,4,out a3);
 				var ret=self.Split(a1,a2,a3);
 				pushValue(l,true);
@@ -1417,7 +1417,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Substring(IntPtr l) {
 		try {
@@ -1450,7 +1450,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToLower(IntPtr l) {
 		try {
@@ -1479,7 +1479,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToLowerInvariant(IntPtr l) {
 		try {
@@ -1493,7 +1493,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToUpper(IntPtr l) {
 		try {
@@ -1522,7 +1522,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int ToUpperInvariant(IntPtr l) {
 		try {
@@ -1536,7 +1536,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Trim(IntPtr l) {
 		try {
@@ -1574,7 +1574,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int TrimStart(IntPtr l) {
 		try {
@@ -1612,7 +1612,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int TrimEnd(IntPtr l) {
 		try {
@@ -1650,7 +1650,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int Contains(IntPtr l) {
 		try {
@@ -1703,7 +1703,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int IndexOf(IntPtr l) {
 		try {
@@ -1832,7 +1832,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int IndexOfAny(IntPtr l) {
 		try {
@@ -1878,7 +1878,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int LastIndexOf(IntPtr l) {
 		try {
@@ -1996,7 +1996,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int LastIndexOfAny(IntPtr l) {
 		try {
@@ -2042,7 +2042,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Empty(IntPtr l) {
 		try {
@@ -2054,7 +2054,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int getItem(IntPtr l) {
 		try {
@@ -2070,7 +2070,7 @@ public class Lua_System_String : LuaObject {
 			return error(l,e);
 		}
 	}
-	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
+	[MonoPInvokeCallback(typeof(LuaCSFunction))]
 	[Preserve]
 	static public int get_Length(IntPtr l) {
 		try {

@@ -1,0 +1,41 @@
+using System.Collections.Generic;
+using SLua;
+using UnityEngine;
+using Xunit;
+
+namespace LuaTests
+{
+	[Collection("Engine")]
+	public class LuaBindTests
+	{
+		[Fact]
+		public void ChunkCallsLuaBindAndCSharpReadsTheResults()
+		{
+			Frames.Reset();
+			var errors = new List<string>();
+			Application.LogCallback log = (message, stack, type) => { if(type == LogType.Error) { errors.Add(message); } };
+			Application.logMessageReceived += log;
+			var svr = new LuaSvr();
+			svr.init(null, null);
+			Application.logMessageReceived -= log;
+			Assert.Empty(errors);
+			var lua = svr.luaState;
+			Assert.Null(lua.doString(@"
+bits = LuaBind.bit32bor(5, LuaBind.bit32lshift(1, 3))
+color = LuaBind.HexColor2Color('FF800080')
+writer = LuaStringWriter()
+LuaBind.LuaPersistence(writer, { t = { 'a""b' } })
+text = writer:ToString()
+back = load(text)().t[1]", "test"));
+			Assert.Equal(13.0, lua["bits"]);
+			var color = (Color)lua["color"];
+			Assert.Equal(1f, color.r);
+			Assert.Equal(128 / 255f, color.g, 4);
+			Assert.Equal(0f, color.b);
+			Assert.Equal(128 / 255f, color.a, 4);
+			Assert.Equal("-- Persistent Data\nreturn {[\"t\"]={[1]=\"a\\\"b\"}}", ((LuaStringWriter)lua["writer"]).ToString());
+			Assert.Equal(lua["text"], ((LuaStringWriter)lua["writer"]).ToString());
+			Assert.Equal("a\"b", lua["back"]);
+		}
+	}
+}

@@ -4,7 +4,8 @@ using UnityEngine.Scripting;
 
 
 /// <summary>
-/// Binds LuaBind, the static functions Lua scripts call as LuaBind.Name(...) for Lua; every callback pushes true first, then its results.
+/// Binds LuaBind (Lua calls its static functions as LuaBind.Name(...)) for Lua; every callback pushes true first, then its results.
+/// A returned IEnumerator reaches Lua as it is, for Yield(...) to wait on.
 /// </summary>
 [Preserve]
 public class Lua_LuaBind : LuaObject {

@@ -5,6 +5,7 @@ using UnityEngine.Scripting;
 
 /// <summary>
 /// Binds RootObjectBase for Lua; every callback pushes true first, then its results.
+/// A returned IEnumerator reaches Lua as it is, for Yield(...) to wait on.
 /// </summary>
 [Preserve]
 public class Lua_RootObjectBase : LuaObject {

@@ -185,29 +185,12 @@ public class Lua_System_Collections_Generic_Dictionary_2_int_string : LuaObject 
 	[Preserve]
 	static public int Remove(IntPtr l) {
 		try {
-			int argc=LuaDLL.lua_gettop(l);
-			if(argc==2&&matchType(l,argc,2,typeof(int))){
-				System.Collections.Generic.Dictionary<int,string> self=(System.Collections.Generic.Dictionary<int,string>)checkSelf(l);
-				int a1;
-				checkType(l,2,out a1);
-				var ret=self.Remove(a1);
-				pushValue(l,true);
-				pushValue(l,ret);
-				return 2;
-			}
-			else if(argc==2&&matchType(l,argc,2,typeof(int))){
-				System.Collections.Generic.Dictionary<int,string> self=(System.Collections.Generic.Dictionary<int,string>)checkSelf(l);
-				int a1;
-				checkType(l,2,out a1);
-				string a2;
-				var ret=self.Remove(a1,out a2);
-				pushValue(l,true);
-				pushValue(l,ret);
-				pushValue(l,a2);
-				return 3;
-			}
-			pushValue(l,false);
-			LuaDLL.lua_pushstring(l,"No matched override function to call");
+			System.Collections.Generic.Dictionary<int,string> self=(System.Collections.Generic.Dictionary<int,string>)checkSelf(l);
+			int a1;
+			checkType(l,2,out a1);
+			var ret=self.Remove(a1);
+			pushValue(l,true);
+			pushValue(l,ret);
 			return 2;
 		}
 		catch(Exception e) {

@@ -7,12 +7,6 @@ using Xunit;
 
 namespace LuaTests
 {
-	[LuaBinder(3)]
-	public class BindTest
-	{
-		public static Action<IntPtr>[] GetBindList() { return new Action<IntPtr>[] { Lua_SearchMapScenes_EventType.reg, Lua_LuaAction.reg }; }
-	}
-
 	[Collection("Engine")]
 	public class LuaTests
 	{

@@ -1,4 +1,5 @@
 using System.Collections.Generic;
+using SLua;
 using System.IO;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -79,5 +80,39 @@ public class SaveDataTests
 			Assert.Equal(answer != "ok", TwitterCtl.instance.isLogined());
 			Assert.Equal(answer == "ok" ? BackupCtl.Result.Success : BackupCtl.Result.Cancel, ctl.result);
 		}
+	}
+
+	[Fact]
+	public void SavedLuaTablesComeBackThroughTheLoadHooks()
+	{
+		Setup();
+		Resources.rootPath = null;
+		m.lua = new LuaSvr();
+		m.lua.init(null, null);
+		var lua = m.lua.luaState;
+		lua.doString(@"
+require 'TablePersistence'
+function resetSaveData() player = { rank = 2, flags = { [3] = true }, name = 'a""b' } bgm = 'town' end
+function getSaveData(w) TablePersistence.write(w, player) end
+function applySaveData(text) player = TablePersistence.read(text) end
+function noSaveData() player = 'none' end
+function getBgmSaveData(w) w:write(bgm) end
+function applyBgmSaveData(text) bgm = text end
+resetSaveData()", "test");
+		var mainFile = new List<SaveDataCtl.SaveFile>() { SaveDataCtl.mainSaveFile };
+		SaveDataCtl.SaveSaveData(false);
+		Assert.False(SaveDataCtl.IsDirtyBgmSaveData());
+		Assert.DoesNotContain("rank", File.ReadAllText(PersistentFile.GetFullPath("savedata/savedata")));
+
+		lua.doString("player = nil bgm = nil");
+		SaveDataCtl.LoadSaveData(new List<SaveDataCtl.SaveFile>() { SaveDataCtl.mainSaveFile, SaveDataCtl.bgmSaveFile });
+		Assert.Equal(2.0, lua["player.rank"]);
+		Assert.Equal(true, lua.doString("return player.flags[3]"));
+		Assert.Equal("a\"b", lua["player.name"]);
+		Assert.Equal("town", lua["bgm"]);
+
+		SaveDataCtl.DeleteSaveData(false);
+		SaveDataCtl.LoadSaveData(mainFile);
+		Assert.Equal("none", lua["player"]);
 	}
 }

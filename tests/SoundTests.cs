@@ -7,13 +7,17 @@ using Xunit;
 /// <summary>An m that never starts: sets main's statics as main.Start does.</summary>
 class TestRoot : m
 {
+	static string sDataPath;
+
+	/// <summary>Boots on a fresh temp folder as persistentDataPath; the last test's folder goes.</summary>
 	internal static m Boot()
 	{
 		var go = new GameObject("m");
 		go.SetActive(false);
 		main.instance = go.AddComponent<TestRoot>();
 		audioMixerCtl = new AudioMixerCtl();
-		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
+		if (sDataPath != null) { Directory.Delete(sDataPath, true); }
+		Application.persistentDataPath = sDataPath = Directory.CreateTempSubdirectory().FullName;
 		return m.instance;
 	}
 
@@ -36,7 +40,8 @@ public class SoundTests
 	static m Setup()
 	{
 		Frames.Reset();
-		var content = Directory.CreateTempSubdirectory().FullName;
+		var root = TestRoot.Boot();
+		var content = Path.Combine(Application.persistentDataPath, "content");
 		foreach (var file in new[] { "se/test/a.wav", "se/test/b.wav", "se/test/high.wav", "se/test/low.wav", "bgm/town/town.wav", "bgm/field/field.wav", "main/GameAudioMixer.mixer" })
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(content, file)));
@@ -47,7 +52,6 @@ public class SoundTests
 			""bankInfos"":[{""name"":""bgm/town"",""assets"":[{""name"":""town"",""volume"":0.5}]}]}");
 		var cdn = Path.Combine(content, "cdn", AppUtil.GetPlatformName());
 		AssetBundleBuilder.Build(content, Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
-		var root = TestRoot.Boot();
 		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
 		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
 		ResourceLoadTests.Run(main.audioMixerCtl.EntryAssetBundleAudioMixer("Main"));

@@ -291,6 +291,8 @@ math.randomseed(os.clock())
 		// Must run after main and main_pack define resetSaveData; reordering these calls breaks
 		// the lookup.
 		lua.luaState.getFunction("resetSaveData").call();
+		// The saved progress, where there is one, replaces the fresh state.
+		SaveDataCtl.LoadSaveData(new List<SaveDataCtl.SaveFile>() { SaveDataCtl.mainSaveFile, SaveDataCtl.pcsSaveFile, SaveDataCtl.bgmSaveFile });
 
 		Debug.Log("LuaCtl.Initialize");
 		LuaCtl.Initialize(lua.luaState);

@@ -195,8 +195,11 @@ public class SoundHandle : System.IDisposable
 
     IEnumerator FadeObservable(IObserver<Unit> observer, float volume, float time)
     {
-        if (volume == audioSource.volume)
+        // Already at the target: the fade completes at once, so a Stop still disposes.
+        if (volume == mVolume)
         {
+            observer.OnNext(Unit.Default);
+            observer.OnCompleted();
             yield break;
         }
 

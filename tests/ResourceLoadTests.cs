@@ -12,11 +12,11 @@ public class ResourceLoadTests
 	/// Runs the coroutine on the frames, doing main's per-frame call of ResourceCtl.Update. Files are
 	/// read on other threads, so each frame also lets a millisecond pass.
 	/// </summary>
-	static void Run(IEnumerator coroutine)
+	internal static void Run(IEnumerator coroutine)
 	{
 		bool done = false;
 		coroutine.ToObservable().Subscribe(_ => { }, e => { throw e; }, () => done = true);
-		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return done; }, 3000));
+		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance?.Update(); System.Threading.Thread.Sleep(1); return done; }, 3000));
 	}
 
 	[Fact]

@@ -50,7 +50,7 @@ public class LuaScriptTests
 			errors.Clear();
 			m.instance.Reset();
 			Assert.True(Frames.RunUntil(() => m.isLuaInitialized, 600));
-			Assert.Empty(errors.FindAll(e => e.Contains(".lua") || e.Contains("persistent")));
+			Assert.DoesNotContain(errors, e => e.Contains("stack traceback"));
 			Assert.Equal("Retire", m.GetMessage("System", "GiveUpTitle"));
 			Assert.Equal("Depths", (string)m.GetMessageTable("Name", "layer")[2]);
 			Assert.Equal(10, SearchMapPlayerInfo.GetInstance().ticketMax.value);

@@ -138,6 +138,12 @@ function print(...)
 	for i = 1, t.n do t[i] = tostring(t[i]) end
 	C.log(table.concat(t, '\t'))
 end
+-- As in the plug-in's Lua, a float seed (m.cs seeds with os.clock()) is cut to an integer; Lua 5.4 refuses it.
+local randomseed = math.randomseed
+function math.randomseed(x, ...)
+	if math.type(x) == 'float' then x = math.floor(x) end
+	return randomseed(x, ...)
+end
 return S
 ";
 		static readonly Dictionary<IntPtr, KLua> sLuas = new Dictionary<IntPtr, KLua>();

@@ -41,6 +41,7 @@ public class LuaScriptTests
 	{
 		Frames.Reset();
 		m.isLuaInitialized = false;
+		SearchMapPlayerInfo.instance = null;
 		var errors = new List<string>();
 		Application.LogCallback onLog = (condition, stackTrace, type) => { if(type != LogType.Log) { errors.Add(condition); } };
 		Application.logMessageReceived += onLog;

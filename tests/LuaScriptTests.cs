@@ -13,7 +13,7 @@ public class LuaScriptTests
 {
 	/// <summary>
 	/// A temp persistentDataPath, then m.InitializeLuaScriptAsync's steps on a new state: LuaSvr, the
-	/// init chunk, main, main_pack, resetSaveData, LuaCtl.Initialize.
+	/// init chunk, main, main_pack, resetSaveData, the saves' load, LuaCtl.Initialize.
 	/// </summary>
 	static LuaState StartScripts()
 	{
@@ -30,6 +30,7 @@ public class LuaScriptTests
 		state.doString(File.ReadAllText(Path.Combine(dir, "main.txt")), "main.lua");
 		state.doString(File.ReadAllText(Path.Combine(dir, "main_pack.txt")), "main_pack.lua");
 		state.getFunction("resetSaveData").call();
+		SaveDataCtl.LoadSaveData(new List<SaveDataCtl.SaveFile> { SaveDataCtl.mainSaveFile, SaveDataCtl.pcsSaveFile, SaveDataCtl.bgmSaveFile });
 		LuaCtl.Initialize(state);
 		return state;
 	}

@@ -66,6 +66,7 @@ namespace UnityEngine {
 			Application.Reset();
 			Screen.Reset();
 			AssetBundle.UnloadAllAssetBundles(false);
+			SceneManagement.SceneManager.ClearRegistered();
 		}
 
 		static void Call(MonoBehaviour[] list, string method) {

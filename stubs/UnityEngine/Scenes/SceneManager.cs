@@ -28,6 +28,8 @@ namespace UnityEngine.SceneManagement
 			if (i >= 0) sRegistered[i] = entry; else sRegistered.Add(entry);
 		}
 
+		internal static void ClearRegistered() { sRegistered.Clear(); }
+
 		public static int sceneCount { get { return Scene.loaded.Length; } }
 		public static int sceneCountInBuildSettings { get { return sRegistered.Count; } }
 		public static Scene GetActiveScene() { return Scene.active; }

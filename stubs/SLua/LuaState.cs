@@ -133,12 +133,6 @@ table.insert(package.searchers, function(name)
 	if not text then return '\n\tno resource ' .. name end
 	return assert(load(text, '@' .. name))
 end)
-local randomseed = math.randomseed
--- SLua's Lua took any number as the seed (m.cs seeds with os.clock()); 5.4 wants an integer.
-function math.randomseed(x, ...)
-	if math.type(x) == 'float' then x = math.floor(x) end
-	return randomseed(x, ...)
-end
 function print(...)
 	local t = table.pack(...)
 	for i = 1, t.n do t[i] = tostring(t[i]) end

@@ -44,6 +44,10 @@ public class ResourceLoadTests
 		Assert.Equal(2, all);
 		Assert.Equal(2, Directory.GetFiles(Path.Combine(root, "data", "Cache")).Length);
 		Assert.Contains("ui/title", File.ReadAllText(Path.Combine(root, "data", "CacheAssetBundle.json")));
+		// The own cache is up to date, so a second pass has nothing to download.
+		all = 0;
+		Run(ctl.CacheAll((rate, now, count) => all = count));
+		Assert.Equal(0, all);
 
 		string text = null, title = null;
 		Run(ctl.LoadAssetBundleAssetAsync<TextAsset>("Main", "main", t => text = t.text));
@@ -57,5 +61,34 @@ public class ResourceLoadTests
 		Assert.Equal(0, ctl.UnloadAssetBundle("ui", "title"));
 		Assert.Equal(-1, ctl.UnloadAssetBundle("ui/title"));
 		Directory.Delete(root, true);
+	}
+
+	[Fact]
+	public void PrefabCacheHandsOutCopiesAndTakesThemBack()
+	{
+		Frames.Reset();
+		var parent = new GameObject("list").transform;
+		var row = new GameObject("row", typeof(PrefabRootObject));
+		row.transform.SetParent(parent, false);
+		var cache = new PrefabCache();
+		cache.InitializeFromChildlens(parent, 2);
+		Assert.Equal(2, parent.childCount);
+
+		var first = cache.Get();
+		var second = cache.Get();
+		var third = cache.Get();
+		Assert.Equal(3, cache.usingCount);
+		Assert.Equal(3, new[] { first, second, third }.Distinct().Count());
+		Assert.All(new[] { first, second, third }, e => Assert.Same(parent, e.transform.parent));
+
+		cache.Release(second);
+		Assert.False(second.gameObject.activeSelf);
+		Assert.Same(second, cache.Get());
+		first.gameObject.SetActive(true);
+		// Nothing is free, so the oldest in use is taken back and handed out hidden.
+		Assert.Same(first, cache.GetOldest());
+		Assert.False(first.gameObject.activeSelf);
+		cache.ReleaseAll();
+		Assert.Equal(0, cache.usingCount);
 	}
 }

@@ -66,7 +66,7 @@ public static class Boot
 		Child(root, "CameraUI", typeof(Camera));
 		Child(root, "CameraFinish", typeof(Camera));
 
-		var canvas = Child(root, "CanvasOverlay", typeof(Canvas));
+		var canvas = Child(root, "CanvasOverlay", typeof(Canvas), typeof(CanvasScaler));
 		Child(canvas, "RawImage", typeof(RawImage));
 		Child(canvas, "ImageFade", typeof(Image));
 		Child(canvas, "NowLoading").SetActive(false);
@@ -86,7 +86,7 @@ public static class Boot
 		Child(error, "button_error", typeof(Button));
 		// ParticleTouch.Start takes the ParticleSystem beside it.
 		Child(canvas, "ParticleTouch", typeof(ParticleSystem), typeof(ParticleTouch));
-		// WebView.Start looks these up below itself.
+		// WebView.Start looks these up below itself; it sizes its header by the CanvasScaler above it.
 		var webView = Child(canvas, "WebView", typeof(WebView));
 		Child(webView, "ImageBack").SetActive(false);
 		Child(webView, "ButtonPrev", typeof(Button));

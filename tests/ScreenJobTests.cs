@@ -1,0 +1,159 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UniRx;
+using Xunit;
+
+/// <summary>Screen-wide jobs: fades, busy marks and input locks, the web view, inspector scene changes, effects.</summary>
+[Collection("Engine")]
+public class ScreenJobTests
+{
+	/// <summary>Boots the Player's boot object until it stops at the missing first scene, as the Player does.</summary>
+	static m BootToFirstScene()
+	{
+		Frames.Reset();
+		bool stopped = false;
+		Application.LogCallback onLog = (condition, stackTrace, type) => stopped |= type != LogType.Log && condition.Contains("TakosanDemo");
+		Application.logMessageReceived += onLog;
+		try {
+			Boot.Setup(Directory.CreateTempSubdirectory().FullName);
+			Assert.True(Frames.RunUntil(() => stopped, 600));
+		} finally {
+			Application.logMessageReceived -= onLog;
+		}
+		return m.instance;
+	}
+
+	static GameObject Child(string name) { return m.instance.childDict[name].gameObject; }
+
+	[Fact]
+	public void FadesBusyMarksAndInputLocksRunOnTheBootObject()
+	{
+		BootToFirstScene();
+		var image = m.instance.GetComponentInChildren<Image>("ImageFade");
+		main.WhiteOut(0.5f);
+		Frames.Step(15);
+		Assert.True(main.IsFading() && image.color.a > 0.3f && image.color.a < 0.7f);
+		Assert.True(Frames.RunUntil(() => !main.IsFading(), 30));
+		Assert.Equal(Color.white, image.color);
+		main.FadeIn(0.5f);
+		Assert.True(Frames.RunUntil(() => !main.IsFading(), 40));
+		Assert.False(image.enabled);
+
+		// The cross-fade camera is on while the overlay blends in, and off again once it has blended out.
+		bool done = false;
+		main.crossFade.CrossInObservable(0.25f).Subscribe(_ => { }, () => done = true);
+		Assert.True(Frames.RunUntil(() => done, 30));
+		Assert.True(Child("CrossFadeCamera").activeSelf && main.crossFade.intensity == 1f);
+		done = false;
+		main.crossFade.CrossOutObservable(0.25f).Subscribe(_ => { }, () => done = true);
+		Assert.True(Frames.RunUntil(() => done, 30));
+		Assert.False(Child("CrossFadeCamera").activeSelf || main.crossFade.screenOverlay.enabled);
+
+		// A busy mark lingers 0.8 s after its last holder lets go.
+		var wait = Child("Wait");
+		using (main.nowBusy.Busy()) { Frames.Step(90); Assert.True(wait.activeSelf); }
+		Frames.Step(40);
+		Assert.True(wait.activeSelf);
+		Frames.Step(10);
+		Assert.False(wait.activeSelf);
+
+		// Locks stack: an unlock above a lock lets input through until it is taken off.
+		Assert.False(main.isLockEventSystem);
+		int id = main.LockEventSystem();
+		Assert.True(Child("EventLock").activeSelf);
+		using (main.UnlockEventSystemHandle()) { Assert.False(main.isLockEventSystem); }
+		Assert.True(main.isLockEventSystem);
+		main.PopLockEventSystem(id);
+		Assert.False(main.isLockEventSystem);
+		Assert.Equal(0, main.lockEventSystemLevel);
+	}
+
+	[Fact]
+	public void WebPagesStayOpenWithInputLockedUntilClosedAndTheOfficialSiteGoesToTheBrowser()
+	{
+		var root = BootToFirstScene();
+		root.InitializeWebView();
+		bool closed = false;
+		root.OpenUrl(m.urlNews).ToObservable().Subscribe(_ => { }, () => closed = true);
+		var view = root.GetComponentInChildren<WebView>("WebView");
+		var web = view.GetComponent<WebViewObject>();
+		var back = view.childDict["ImageBack"].gameObject;
+		Assert.True(main.isLockEventSystem && Child("NowLoading").activeSelf);
+		Frames.Step(60);
+		Assert.True(web.GetVisibility() && back.activeSelf && main.isLockEventSystem);
+		Assert.False(closed || main.nowLoading.isBusy);
+
+		view.GetComponentInChildren<Button>("ButtonClose").onClick.Invoke();
+		Assert.True(Frames.RunUntil(() => closed, 5));
+		Assert.False(main.isLockEventSystem || back.activeSelf);
+		Assert.True(web == null);
+
+		var output = Console.Out;
+		var text = new StringWriter();
+		Console.SetOut(text);
+		try {
+			m.OpenOfficial().ToObservable().Subscribe();
+			Frames.Step(2);
+		} finally {
+			Console.SetOut(output);
+		}
+		Assert.Contains("OpenURL: " + m.urlOfficial, text.ToString());
+	}
+
+	/// <summary>Sets main's statics as main.Start does, on a root that never starts.</summary>
+	class Root : m
+	{
+		public static Image Boot()
+		{
+			var go = new GameObject("m");
+			go.SetActive(false);
+			main.instance = go.AddComponent<Root>();
+			sceneCtl = new SceneCtl();
+			var image = new GameObject("ImageFade").AddComponent<Image>();
+			fadePlaneCtl = new FadePlaneCtl(image);
+			return image;
+		}
+	}
+
+	[Fact]
+	public void SceneChangeActionCallsOnClickWithAFadeAndReturnsItsResultOnTimeOut()
+	{
+		Frames.Reset();
+		SceneManager.RegisterScene("A", () => new GameObject("A").AddComponent<SceneCtlTests.TestScene>());
+		SceneManager.RegisterScene("B", () => {
+			var b = new GameObject("B").AddComponent<SceneCtlTests.TestScene>();
+			var back = new GameObject("back").AddComponent<SceneChangeAction>();
+			back.transform.SetParent(b.transform, false);
+			back.action = SceneChangeAction.Action.Return;
+			back.result = "ok";
+			back.timeOut = 1f;
+		});
+		var image = Root.Boot();
+		SceneBase a = null;
+		main.sceneCtl.Jump(null, "A").Subscribe(s => a = s);
+		Assert.True(Frames.RunUntil(() => a != null, 20));
+
+		var button = new GameObject("next", typeof(Button), typeof(SceneChangeAction));
+		button.transform.SetParent(a.transform, false);
+		var action = button.GetComponent<SceneChangeAction>();
+		action.nextScene = "B";
+		action.action = SceneChangeAction.Action.Call;
+		action.effect = SceneChangeAction.Effect.WhiteOut;
+		Frames.Step();
+		button.GetComponent<Button>().onClick.Invoke();
+		Frames.Step(30);
+		Assert.True(image.color.a > 0.3f && image.color.a < 0.7f);
+		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Count == 2, 60));
+		var b = main.sceneCtl.sceneList[1];
+		Assert.Same(a, b.parentScene);
+		Assert.True(Frames.RunUntil(() => image.color.a == 0f, 60));
+
+		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Count == 1, 60));
+		Assert.Equal("ok", b.result);
+		Assert.Same(a, main.sceneCtl.sceneList[0]);
+	}
+}

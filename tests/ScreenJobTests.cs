@@ -156,4 +156,50 @@ public class ScreenJobTests
 		Assert.Equal("ok", b.result);
 		Assert.Same(a, main.sceneCtl.sceneList[0]);
 	}
+
+	[Fact]
+	public void PartyEffectChoiceIsSavedAndItsPrefabComesFromItsOwnBundle()
+	{
+		Frames.Reset();
+		var root = TestRoot.Boot();
+		root.systemSaveData = new SystemSaveData();
+		var content = Path.Combine(Application.persistentDataPath, "content");
+		foreach (var name in new[] { "ep_a", "ep_b" })
+		{
+			Directory.CreateDirectory(Path.Combine(content, "effect", "partyeffect", name));
+			File.WriteAllText(Path.Combine(content, "effect", "partyeffect", name, name + ".prefab"), "-");
+		}
+		var cdn = Path.Combine(content, "cdn", AppUtil.GetPlatformName());
+		AssetBundleBuilder.Build(content, Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
+		main.nowLoading = main.nowBusy = new BusyEffectCtl().Entry(new GameObject("Wait"));
+		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
+
+		// With the preview off the shop only notes the choice; the search map then shows the saved one.
+		var ctl = PartyEffectCtl.GetInstance();
+		ctl.SetCurrent("effect/partyeffect/ep_a");
+		Assert.Equal("effect/partyeffect/ep_a", root.systemSaveData.partyEffect);
+		GameObject a = null, again = null, b = null, none = a;
+		ResourceLoadTests.Run(ctl.GetEffect(ctl.GetSavedValue(), g => a = g));
+		ResourceLoadTests.Run(ctl.GetEffect("effect/partyeffect/ep_a", g => again = g));
+		Assert.True(a != null && a.name.StartsWith("ep_a"));
+		Assert.Same(a, again);
+
+		ResourceLoadTests.Run(ctl.GetEffect("effect/partyeffect/ep_b", g => b = g));
+		Frames.Step();
+		Assert.True(a == null && b != null);
+		AesCryptgraphy.password = "test";
+		root.SaveSystemSaveData();
+		root.systemSaveData = null;
+		root.LoadSystemSaveData();
+		Assert.Equal("effect/partyeffect/ep_b", ctl.GetSavedValue());
+		// Closing the shop keeps only the current effect's bundle.
+		ctl.UnloadUnusedAssets();
+		Assert.Equal(-1, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_a"));
+
+		ResourceLoadTests.Run(ctl.GetEffect("", g => none = g));
+		Frames.Step();
+		Assert.True(none == null && b == null);
+		Assert.Equal("", root.systemSaveData.partyEffect);
+		Assert.Equal(0, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_b"));
+	}
 }

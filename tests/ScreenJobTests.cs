@@ -1,6 +1,7 @@
 using System;
 using System.Collections.Generic;
 using System.IO;
+using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -201,5 +202,47 @@ public class ScreenJobTests
 		Assert.True(none == null && b == null);
 		Assert.Equal("", root.systemSaveData.partyEffect);
 		Assert.Equal(0, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_b"));
+	}
+
+	[Fact]
+	public void MapLogTypesLinesFadesThemAfterThreeSecondsAndReusesTheOldest()
+	{
+		Frames.Reset();
+		var go = new GameObject("log");
+		go.SetActive(false);
+		var log = go.AddComponent<LogEntry>();
+		// The line prefab set in the inspector.
+		var template = log.original = new GameObject("line", typeof(PrefabRootObject));
+		new GameObject("text", typeof(CanvasGroup), typeof(Utage.UguiNovelText)).transform.SetParent(template.transform, false);
+		var panel = new GameObject("datapanel");
+		panel.transform.SetParent(template.transform, false);
+		new GameObject("img_categoryicon", typeof(Image)).transform.SetParent(panel.transform, false);
+		new GameObject("text_dataname", typeof(Text)).transform.SetParent(panel.transform, false);
+		go.SetActive(true);
+		Frames.Step();
+		Func<string, Utage.UguiNovelText> line = t => go.GetComponentsInChildren<Utage.UguiNovelText>(true).First(x => x.text == t);
+
+		log.text = "hello";
+		Frames.Step(10);
+		Assert.True(log.isBusy);
+		Assert.Equal(3, line("hello").LengthOfView);
+		Frames.Step(10);
+		Assert.False(log.isBusy);
+		Assert.Equal(5, line("hello").LengthOfView);
+		Frames.Step(175);
+		Assert.True(line("hello").gameObject.activeInHierarchy);
+		Frames.Step(35);
+		Assert.False(line("hello").gameObject.activeInHierarchy);
+
+		// Four lines only: a fifth message takes the oldest, shows the one before in full, and goes to the top.
+		foreach (var message in new[] { "1", "2", "3", "4" }) { log.text = message; }
+		var oldest = line("1").transform.parent;
+		Assert.False(oldest.Find("datapanel").gameObject.activeSelf);
+		log.AddDataMessage("echo", "Name", "5");
+		Assert.Same(oldest, line("5").transform.parent);
+		Assert.Equal(-1, line("4").LengthOfView);
+		Assert.True(oldest.GetSiblingIndex() < line("4").transform.parent.GetSiblingIndex());
+		Assert.True(oldest.Find("datapanel").gameObject.activeSelf);
+		Assert.Equal("Name", oldest.GetComponent<PrefabRootObject>().GetComponentInChildren<Text>("text_dataname").text);
 	}
 }

@@ -21,12 +21,15 @@ public class ScreenJobTests
 		Application.logMessageReceived += onLog;
 		try {
 			Boot.Setup(Directory.CreateTempSubdirectory().FullName);
-			Assert.True(Frames.RunUntil(() => stopped, 600));
+			Assert.True(Run(() => stopped, 600));
 		} finally {
 			Application.logMessageReceived -= onLog;
 		}
 		return m.instance;
 	}
+
+	/// <summary>Runs frames until done; loads read files on other threads, so each frame lets a millisecond pass.</summary>
+	static bool Run(Func<bool> done, int frames) { return Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return done(); }, frames); }
 
 	static GameObject Child(string name) { return m.instance.childDict[name].gameObject; }
 
@@ -244,5 +247,66 @@ public class ScreenJobTests
 		Assert.True(oldest.GetSiblingIndex() < line("4").transform.parent.GetSiblingIndex());
 		Assert.True(oldest.Find("datapanel").gameObject.activeSelf);
 		Assert.Equal("Name", oldest.GetComponent<PrefabRootObject>().GetComponentInChildren<Text>("text_dataname").text);
+	}
+
+	/// <summary>
+	/// Boots the Player's boot object past the first screens: the drop demo (its bundle added to the
+	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s.
+	/// </summary>
+	static List<SceneBase> BootToStartScene()
+	{
+		Frames.Reset();
+		m.isLuaInitialized = false;
+		SearchMapPlayerInfo.instance = null;
+		var dialogs = new List<SceneBase>();
+		SceneManager.RegisterScene("TakosanDemo", () => {
+			var demo = new GameObject("TakosanDemo").AddComponent<Demo.TakosanDemo>();
+			foreach (var name in new[] { "TakosanCamera", "takosan", "objects", "GeneratePoint", "AccelerationTarget", "pivot_left", "pivot_right" })
+			{
+				new GameObject(name, typeof(Camera)).transform.SetParent(demo.transform, false);
+			}
+			new GameObject("takosan0", typeof(PrefabRootObject), typeof(Demo.Takosan)).transform.SetParent(demo.transform.Find("objects"), false);
+		});
+		SceneManager.RegisterScene("SearchMap", () => new GameObject("SearchMap").AddComponent<SceneCtlTests.TestScene>());
+		SceneManager.RegisterScene("DialogCommon", () => {
+			var dialog = new GameObject("DialogCommon").AddComponent<SceneCtlTests.TestScene>();
+			var ok = new GameObject("ok").AddComponent<SceneChangeAction>();
+			ok.transform.SetParent(dialog.transform, false);
+			ok.action = SceneChangeAction.Action.Return;
+			ok.result = "ok";
+			ok.timeOut = 2f;
+			dialogs.Add(dialog);
+		});
+		var dir = Directory.CreateTempSubdirectory().FullName;
+		Boot.Setup(dir);
+		Resources.rootPath = null;
+		string from = Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), content = Path.Combine(dir, "content");
+		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Append(Path.Combine(from, "char", "cha_sausage000", "cha_sausage000.prefab")))
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(content + file.Substring(from.Length)));
+			File.WriteAllText(content + file.Substring(from.Length), File.Exists(file) ? File.ReadAllText(file) : "-");
+		}
+		AssetBundleBuilder.Build(content, Path.Combine(dir, Boot.CdnFolder, "AssetBundles"), AppUtil.GetPlatformName());
+		Assert.True(Run(() => main.sceneCtl != null && main.sceneCtl.sceneList.Exists(s => s is SceneCtlTests.TestScene), 1200));
+		return dialogs;
+	}
+
+	[Fact]
+	public void CacheClearingScreenRefillsTheCacheRebootsAndGoesBackToTheStartScene()
+	{
+		var dialogs = BootToStartScene();
+		var start = main.sceneCtl.sceneList.Find(s => s is SceneCtlTests.TestScene);
+		string cache = Path.Combine(Application.persistentDataPath, "Cache"), stray = Path.Combine(cache, "stray");
+		File.WriteAllText(stray, "-");
+		m.isLuaInitialized = false;
+		SceneManager.RegisterScene("CleanCache", () => new GameObject("CleanCache").AddComponent<CleanCacheScene>());
+		main.sceneCtl.Jump(start, "CleanCache").Subscribe();
+
+		Assert.True(Run(() => main.sceneCtl.sceneList.Count > 0 && main.sceneCtl.sceneList.TrueForAll(s => s is SceneCtlTests.TestScene || s is Demo.TakosanDemo) && start == null, 2000));
+		Assert.True(m.isLuaInitialized);
+		Assert.False(File.Exists(stray));
+		// Every bundle is downloaded again, the demo's too (loaded ones were skipped at the boot).
+		Assert.Equal(Boot.bundles.Length + 1, Directory.GetFiles(cache).Length);
+		Assert.Equal(new[] { "キャッシュをクリアしています", "終了しました。\nタイトルに戻ります" }, dialogs.Select(d => (string)((Dictionary<string, object>)d.argument)["message"]));
 	}
 }

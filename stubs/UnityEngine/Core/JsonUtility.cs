@@ -169,7 +169,8 @@ namespace UnityEngine {
 					return true;
 				}
 				if (v.ValueKind != JsonValueKind.Object) return false;
-				value = old ?? Activator.CreateInstance(t, true);
+				// As the engine's serializer, a class without a parameterless constructor is made without one.
+				value = old ?? (t.IsValueType || t.GetConstructor(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic, null, Type.EmptyTypes, null) != null ? Activator.CreateInstance(t, true) : System.Runtime.CompilerServices.RuntimeHelpers.GetUninitializedObject(t));
 				ReadInto(value, v, depth);
 				return true;
 			} catch (Exception ex) when (ex is FormatException || ex is OverflowException || ex is InvalidOperationException || ex is ArgumentException) {

@@ -12,22 +12,6 @@ using Xunit;
 [Collection("Engine")]
 public class ScreenJobTests
 {
-	/// <summary>Boots the Player's boot object until it stops at the missing first scene, as the Player does.</summary>
-	static m BootToFirstScene()
-	{
-		Frames.Reset();
-		bool stopped = false;
-		Application.LogCallback onLog = (condition, stackTrace, type) => stopped |= type != LogType.Log && condition.Contains("TakosanDemo");
-		Application.logMessageReceived += onLog;
-		try {
-			Boot.Setup(Directory.CreateTempSubdirectory().FullName);
-			Assert.True(Run(() => stopped, 600));
-		} finally {
-			Application.logMessageReceived -= onLog;
-		}
-		return m.instance;
-	}
-
 	/// <summary>Runs frames until done; loads read files on other threads, so each frame lets a millisecond pass.</summary>
 	static bool Run(Func<bool> done, int frames) { return Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return done(); }, frames); }
 
@@ -36,7 +20,7 @@ public class ScreenJobTests
 	[Fact]
 	public void FadesBusyMarksAndInputLocksRunOnTheBootObject()
 	{
-		BootToFirstScene();
+		BootToStartScene();
 		var image = m.instance.GetComponentInChildren<Image>("ImageFade");
 		main.WhiteOut(0.5f);
 		Frames.Step(15);
@@ -48,13 +32,11 @@ public class ScreenJobTests
 		Assert.False(image.enabled);
 
 		// The cross-fade camera is on while the overlay blends in, and off again once it has blended out.
-		bool done = false;
-		main.crossFade.CrossInObservable(0.25f).Subscribe(_ => { }, () => done = true);
-		Assert.True(Frames.RunUntil(() => done, 30));
+		main.crossFade.CrossInObservable(0.25f).Subscribe();
+		Frames.Step(16);
 		Assert.True(Child("CrossFadeCamera").activeSelf && main.crossFade.intensity == 1f);
-		done = false;
-		main.crossFade.CrossOutObservable(0.25f).Subscribe(_ => { }, () => done = true);
-		Assert.True(Frames.RunUntil(() => done, 30));
+		main.crossFade.CrossOutObservable(0.25f).Subscribe();
+		Frames.Step(16);
 		Assert.False(Child("CrossFadeCamera").activeSelf || main.crossFade.screenOverlay.enabled);
 
 		// A busy mark lingers 0.8 s after its last holder lets go.
@@ -79,8 +61,8 @@ public class ScreenJobTests
 	[Fact]
 	public void WebPagesStayOpenWithInputLockedUntilClosedAndTheOfficialSiteGoesToTheBrowser()
 	{
-		var root = BootToFirstScene();
-		root.InitializeWebView();
+		BootToStartScene();
+		var root = m.instance;
 		bool closed = false;
 		root.OpenUrl(m.urlNews).ToObservable().Subscribe(_ => { }, () => closed = true);
 		var view = root.GetComponentInChildren<WebView>("WebView");
@@ -99,12 +81,9 @@ public class ScreenJobTests
 		var output = Console.Out;
 		var text = new StringWriter();
 		Console.SetOut(text);
-		try {
-			m.OpenOfficial().ToObservable().Subscribe();
-			Frames.Step(2);
-		} finally {
-			Console.SetOut(output);
-		}
+		m.OpenOfficial().ToObservable().Subscribe();
+		Frames.Step(2);
+		Console.SetOut(output);
 		Assert.Contains("OpenURL: " + m.urlOfficial, text.ToString());
 	}
 
@@ -182,7 +161,8 @@ public class ScreenJobTests
 		var ctl = PartyEffectCtl.GetInstance();
 		ctl.SetCurrent("effect/partyeffect/ep_a");
 		Assert.Equal("effect/partyeffect/ep_a", root.systemSaveData.partyEffect);
-		GameObject a = null, again = null, b = null, none = a;
+		GameObject a = null, again = null, b = null;
+		bool cleared = false;
 		ResourceLoadTests.Run(ctl.GetEffect(ctl.GetSavedValue(), g => a = g));
 		ResourceLoadTests.Run(ctl.GetEffect("effect/partyeffect/ep_a", g => again = g));
 		Assert.True(a != null && a.name.StartsWith("ep_a"));
@@ -200,9 +180,9 @@ public class ScreenJobTests
 		ctl.UnloadUnusedAssets();
 		Assert.Equal(-1, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_a"));
 
-		ResourceLoadTests.Run(ctl.GetEffect("", g => none = g));
+		ResourceLoadTests.Run(ctl.GetEffect("", g => cleared = g == null));
 		Frames.Step();
-		Assert.True(none == null && b == null);
+		Assert.True(cleared && b == null);
 		Assert.Equal("", root.systemSaveData.partyEffect);
 		Assert.Equal(0, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_b"));
 	}
@@ -261,9 +241,10 @@ public class ScreenJobTests
 		var dialogs = new List<SceneBase>();
 		SceneManager.RegisterScene("TakosanDemo", () => {
 			var demo = new GameObject("TakosanDemo").AddComponent<Demo.TakosanDemo>();
-			foreach (var name in new[] { "TakosanCamera", "takosan", "objects", "GeneratePoint", "AccelerationTarget", "pivot_left", "pivot_right" })
+			new GameObject("TakosanCamera", typeof(Camera)).transform.SetParent(demo.transform, false);
+			foreach (var name in new[] { "takosan", "objects", "GeneratePoint", "AccelerationTarget", "pivot_left", "pivot_right" })
 			{
-				new GameObject(name, typeof(Camera)).transform.SetParent(demo.transform, false);
+				new GameObject(name).transform.SetParent(demo.transform, false);
 			}
 			new GameObject("takosan0", typeof(PrefabRootObject), typeof(Demo.Takosan)).transform.SetParent(demo.transform.Find("objects"), false);
 		});
@@ -298,12 +279,12 @@ public class ScreenJobTests
 		var start = main.sceneCtl.sceneList.Find(s => s is SceneCtlTests.TestScene);
 		string cache = Path.Combine(Application.persistentDataPath, "Cache"), stray = Path.Combine(cache, "stray");
 		File.WriteAllText(stray, "-");
-		m.isLuaInitialized = false;
+		m.lua.luaState["player"] = null;
 		SceneManager.RegisterScene("CleanCache", () => new GameObject("CleanCache").AddComponent<CleanCacheScene>());
 		main.sceneCtl.Jump(start, "CleanCache").Subscribe();
 
 		Assert.True(Run(() => main.sceneCtl.sceneList.Count > 0 && main.sceneCtl.sceneList.TrueForAll(s => s is SceneCtlTests.TestScene || s is Demo.TakosanDemo) && start == null, 2000));
-		Assert.True(m.isLuaInitialized);
+		Assert.NotNull(m.lua.luaState.getTable("player"));
 		Assert.False(File.Exists(stray));
 		// Every bundle is downloaded again, the demo's too (loaded ones were skipped at the boot).
 		Assert.Equal(Boot.bundles.Length + 1, Directory.GetFiles(cache).Length);

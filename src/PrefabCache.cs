@@ -90,7 +90,8 @@ public class PrefabCache : IDisposable
 	}
 
 	/// <summary>
-	/// A free object, or a new copy when none is free. Destroyed objects are dropped.
+	/// A free object, or a new copy when none is free, moved after its siblings so that rows show
+	/// in the order they were got. Destroyed objects are dropped.
 	/// </summary>
 	public PrefabRootObject Get()
 	{
@@ -105,6 +106,7 @@ public class PrefabCache : IDisposable
 		{
 			result = Create();
 		}
+		result.transform.SetAsLastSibling();
 		mUsingList.Add(result);
 		return result;
 	}

@@ -1,0 +1,250 @@
+using System;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UniRx;
+using Xunit;
+using Sp = WindowSetting.SePattern;
+
+/// <summary>Dialogs, windows, the backlog and the message text, run as the screens run them.</summary>
+[Collection("Engine")]
+public class WindowJobTests
+{
+	/// <summary>The SEs asked for: the banks are empty, so each Play logs "not found name".</summary>
+	static readonly List<string> sSounds = new List<string>();
+	static WindowJobTests()
+	{
+		Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("not found ")) { sSounds.Add(text.Substring(10)); } };
+	}
+
+	static m Setup()
+	{
+		Frames.Reset();
+		var root = TestRoot.Boot();
+		TestRoot.StartScenes();
+		SoundCtl.sSoundSettings = ScriptableObject.CreateInstance<SoSoundSettings>();
+		SoundCtl.sSoundSettings.voiceGroups = new SoSoundSettings.VoiceGroup[0];
+		TestRoot.StartSound();
+		WindowSetting.isPlaySe = true;
+		sSounds.Clear();
+		return root;
+	}
+
+	static Transform Node(Component parent, string name)
+	{
+		var t = new GameObject(name).transform;
+		t.SetParent(parent.transform, false);
+		return t;
+	}
+
+	static T Node<T>(Component parent, string name) where T : Component
+	{
+		return Node(parent, name).gameObject.AddComponent<T>();
+	}
+
+	static void Set(object target, string field, object value)
+	{
+		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+	}
+
+	static void Click(RootObjectBase root, string name)
+	{
+		root.GetComponentInChildren<Button>(name).onClick.Invoke();
+	}
+
+	[Fact]
+	public void DialogCommonShowsItsArgumentsAndReturnsTheButtonsResultWithItsSe()
+	{
+		Setup();
+		SceneManager.RegisterScene("DialogCommon", () =>
+		{
+			var t = new GameObject("DialogCommon").AddComponent<DialogCommon>().transform;
+			Node<Text>(Node(Node(t, "Header"), "Frame"), "TextTitle");
+			Node<Text>(t, "TextMessage");
+			var buttons = Node(t, "Buttons");
+			foreach (var name in new[] { "Ok", "Cancel", "Close" })
+			{
+				var button = Node<Button>(name == "Close" ? t : buttons, "Button" + name);
+				Node<Text>(button, "Text" + name);
+				var action = button.gameObject.AddComponent<SceneChangeAction>();
+				action.action = SceneChangeAction.Action.Return;
+				action.result = name.ToLower();
+			}
+		});
+		var args = new Dictionary<string, object> { { "title", "" }, { "message", "Sure?" }, { "cancel", "" }, { "close_enable", true } };
+		foreach (var (arg, button, result, se) in new (Dictionary<string, object>, string, string, string)[] { (args, "ButtonClose", "close", "se/system/cancel"), (null, "ButtonOk", "ok", "se/system/decide") })
+		{
+			object returned = null;
+			bool done = false;
+			main.sceneCtl.Dialog("DialogCommon", arg, r => returned = r).ToObservable().Subscribe(_ => { }, () => done = true);
+			Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Count == 1, 100));
+			Frames.Step(2);
+			var dialog = main.sceneCtl.sceneList[0];
+			var text = dialog.GetComponentDict<Text>();
+			Assert.Equal(arg == null, text["TextTitle"].transform.parent.parent.gameObject.activeSelf);
+			Assert.Equal(arg == null, text["TextCancel"].transform.parent.gameObject.activeSelf);
+			Assert.Equal(arg == null ? "Message" : "Sure?", text["TextMessage"].text);
+			Assert.Equal(arg != null, dialog.GetComponentInChildren<Button>("ButtonClose").interactable);
+			Click(dialog, button);
+			Assert.True(Frames.RunUntil(() => done, 100));
+			Assert.Equal(result, returned);
+			Assert.Equal(new[] { se }, sSounds);
+			sSounds.Clear();
+		}
+	}
+
+	[Fact]
+	public void WindowTicketSpendsThroughLuaOrSaysNotEnough()
+	{
+		var root = Setup();
+		root.messageTable = new LuaMessageTable(LuaScriptTests.StartScripts().getTable("messageTable"));
+		SceneManager.RegisterScene("WindowTicket", () =>
+		{
+			var w = new GameObject("WindowTicket").AddComponent<WindowTicket>();
+			var radio = Node<NodeRadio>(w, "node_window");
+			foreach (var name in new[] { "use", "ng", "get", "ok" }) { Node(radio, "window_ticket" + name); }
+			foreach (var name in "Wtitle Wuseexp Wusebuttonexp Wusenownum Wuserequirenum wngexp Wngrequirenum Wngnownum Wgetnum Wgetnownum Wokexp".Split(' ')) { Node<Text>(w, "text_" + name); }
+			foreach (var name in "close bk use useclose ngclose get".Split(' ')) { Node<Button>(w, "button_W" + name); }
+		});
+		ResourceLoadTests.Run(WindowTicket.InitializeAsync());
+		var window = WindowTicket.instance;
+		Assert.False(window.gameObject.activeSelf);
+		var player = SearchMapPlayerInfo.GetInstance();
+		player.AddTicket(4 - player.ticket.value);
+		var results = new List<WindowTicket.Result>();
+		var text = window.GetComponentDict<Text>();
+
+		window.Consume(new WindowTicket.Parameter { needTicket = 3 }, results.Add);
+		Assert.Equal("window_ticketuse", window.mNodeRadio.selectedChildName);
+		Assert.Equal("4", text["text_Wusenownum"].text);
+		Click(window, "button_Wuse");
+		Assert.Equal(1, player.ticket.value);
+		Assert.Equal(new[] { WindowTicket.Result.Consume }, results);
+		Assert.False(window.gameObject.activeSelf);
+
+		window.Consume(new WindowTicket.Parameter { needTicket = 3 }, results.Add);
+		Assert.Equal("window_ticketng", window.mNodeRadio.selectedChildName);
+		Assert.Equal("Not enough tickets.", text["text_wngexp"].text);
+		Assert.Equal("<color=red>1</color>", text["text_Wngnownum"].text);
+		Click(window, "button_Wbk");
+		Assert.Equal(new[] { WindowTicket.Result.Consume, WindowTicket.Result.Cancel }, results);
+		Assert.Equal(1, player.ticket.value);
+		Assert.Equal(new[] { "se/system/decide", "se/system/cancel" }, sSounds);
+	}
+
+	[Fact]
+	public void WindowSettingSwitchesPanelsClosesOnceAndRebindsWithTheSe()
+	{
+		Setup();
+		var window = new GameObject("window").AddComponent<WindowSetting>();
+		var radio = Node<NodeRadio>(window, "node");
+		Node(radio, "window_help");
+		Node(radio, "window_map");
+		var header = Node<Text>(window, "header");
+		var footer = Node<Text>(window, "footer");
+		Set(window, "mNodeWindow", radio);
+		Set(window, "mObjHeader", header.gameObject);
+		Set(window, "mObjFooter", footer.gameObject);
+		Set(window, "mTextTitleWindow", header);
+		Set(window, "mTextCloseWindow", footer);
+		var bar = new GameObject("bar");
+		var help = Node<Button>(bar.transform, "button_help");
+		var map = Node<Button>(bar.transform, "button_map");
+		window.ButtonList = new List<WindowSetting.ButtonStatus> {
+			new WindowSetting.ButtonStatus { button = help, nodeName = "Help", title = "How to", closeText = "", se = Sp.Decide, isOnFooter = true },
+			new WindowSetting.ButtonStatus { button = map, nodeName = "Map", title = " ", se = Sp.Invalid },
+		};
+		window.setWindowSetting();
+
+		help.onClick.Invoke();
+		Assert.Equal("window_help", radio.current.name);
+		Assert.True(header.gameObject.activeSelf && footer.gameObject.activeSelf);
+		Assert.Equal("How to", header.text);
+		Assert.Equal("閉じる", footer.text);
+		window.PushButton("button_map");
+		Assert.Equal("window_map", radio.current.name);
+		Assert.False(header.gameObject.activeSelf || footer.gameObject.activeSelf);
+
+		int closed = 0;
+		window.onCloseOnce = () => closed++;
+		window.Close();
+		window.Close();
+		Assert.Equal(1, closed);
+		Assert.False(window.gameObject.activeSelf);
+
+		int clicks = 0;
+		WindowSetting.setButtonOnClick(help, Sp.None, () => clicks++);
+		help.onClick.Invoke();
+		Assert.Equal(1, clicks);
+		Assert.False(window.gameObject.activeSelf);
+		bool? on = null;
+		var toggle = Node<Toggle>(bar.transform, "toggle");
+		WindowSetting.setToggleOnClick(toggle, Sp.Cancel, isOn => on = isOn);
+		toggle.isOn = true;
+		Assert.True(on);
+		Assert.Equal(new[] { "se/system/decide", "se/system/UI_SCI-FI_Confirm_Dry_stereo", "se/system/cancel" }, sSounds);
+	}
+
+	[Fact]
+	public void BackLogKeepsTheLastThirtyEntriesInOrder()
+	{
+		Setup();
+		var scene = new GameObject("SearchMapMessage").AddComponent<SceneBase>();
+		Node<Button>(scene, "button_log");
+		var log = Node<Button>(scene, "window_log");
+		log.gameObject.SetActive(false);
+		var content = Node(Node<ScrollRect>(log, "ScrollView"), "Content");
+		Node<Text>(Node<PrefabRootObject>(content, "node_logname"), "text_logname");
+		Node<Utage.UguiNovelText>(Node<PrefabRootObject>(content, "node_logmessage"), "text_logmessage").gameObject.AddComponent<Utage.UguiNovelTextEventTrigger>();
+		Node<Text>(Node<PrefabRootObject>(content, "node_logchoice"), "text_logchoice");
+		var backLog = new BackLog();
+		backLog.Initialize(scene);
+
+		backLog.EntryAdvMessage("Ann", "a0\n\\pa1\n");
+		backLog.EntryChoice("c");
+		for (int i = 0; i < 27; i++) { backLog.EntryMessage("m" + i); }
+		var shown = content.Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetChild(0).GetComponent<Text>().text);
+		Assert.Equal(new[] { "Ann", "a0", "a1", "≫ c" }.Concat(Enumerable.Range(0, 27).Select(i => "m" + i)), shown);
+		backLog.EntryMessage("m27");
+		Assert.Equal(new[] { "a1", "≫ c" }.Concat(Enumerable.Range(0, 28).Select(i => "m" + i)), shown);
+
+		Click(scene, "button_log");
+		Assert.True(log.gameObject.activeSelf);
+		Assert.Equal(new[] { "se/system/UI_SCI-FI_Confirm_Dry_stereo" }, sSounds);
+	}
+
+	[Fact]
+	public void MessageTypesEachPageThenWaitsOnTheLast()
+	{
+		Frames.Reset();
+		Message.globalSpeedRate = 1f;
+		Message.skip = false;
+		var go = new GameObject("Text");
+		go.SetActive(false);
+		var text = go.AddComponent<Utage.UguiNovelText>();
+		go.AddComponent<Utage.UguiNovelTextGenerator>();
+		var message = go.AddComponent<Message>();
+		message.messageIcon = new GameObject("MessageIcon");
+		go.SetActive(true);
+		Assert.False(message.messageIcon.activeSelf);
+
+		message.text = "ab\\pcd";
+		Assert.Equal(Message.State.Playing, message.state);
+		Assert.Equal("ab", text.text);
+		Assert.True(Frames.RunUntil(() => text.text == "cd", 30));
+		Assert.True(Frames.RunUntil(() => message.state == Message.State.End, 30));
+		Assert.Equal(2, text.LengthOfView);
+		Assert.True(message.messageIcon.activeSelf);
+		message.SendAction();
+		Assert.Equal(Message.State.GoNext, message.state);
+		Assert.False(message.isPlaying);
+
+		// A send while typing shows the page whole at once.
+		message.text = "xyz";
+		message.SendAction();
+		Assert.Equal(3, text.LengthOfView);
+		Assert.Equal(Message.State.End, message.state);
+	}
+}

@@ -55,7 +55,7 @@ public class PageMarker : MonoBehaviour
 			GameObject originalInstance = (GameObject )Instantiate( this.mOriginalInstance );
 			originalInstance.transform.SetParent( this.transform, false );	
 
-			this.mToggleList.Add( originalInstance.GetComponentInChildren< UnityEngine.UI.Toggle >() );
+			this.mToggleList.Add( originalInstance.GetComponentInChildren< UnityEngine.UI.Toggle >( true ) );
 			this.mInstanceList.Add( originalInstance );
 		}
 

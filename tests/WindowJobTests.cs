@@ -44,9 +44,11 @@ public class WindowJobTests
 		return Node(parent, name).gameObject.AddComponent<T>();
 	}
 
+	/// <summary>Sets an inspector field; a string names a value of an enum field.</summary>
 	static void Set(object target, string field, object value)
 	{
-		target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).SetValue(target, value);
+		var info = target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+		info.SetValue(target, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, (string)value) : value);
 	}
 
 	static void Click(RootObjectBase root, string name)
@@ -246,5 +248,85 @@ public class WindowJobTests
 		message.SendAction();
 		Assert.Equal(3, text.LengthOfView);
 		Assert.Equal(Message.State.End, message.state);
+	}
+
+	[Fact]
+	public void TweenSetAddedAgainReplacesItsTweenAndTweenFloatFollowsItsGroupSpeed()
+	{
+		Frames.Reset();
+		var go = new GameObject("panel");
+		go.SetActive(false);
+		var tween = go.AddComponent<TweenSet>();
+		Set(tween, "eventState", "Add");
+		Set(tween, "target", "Move");
+		Set(tween, "toVector", new Vector3(10, 0, 0));
+		Set(tween, "duration", 0.5f);
+		Set(tween, "looptime", 1);
+		Set(tween, "easetype", "Linear");
+		go.SetActive(true);
+		Frames.Step(40);
+		Assert.Equal(Vector3.zero, go.transform.localPosition);
+		tween.AddTween();
+		Frames.Step(15);
+		tween.AddTween();
+		Frames.Step(40);
+		Assert.Equal(15f, go.transform.localPosition.x, 3);
+
+		var group = new TweenGroup();
+		group.localSpeed.Value = 2;
+		var value = new TweenFloat(group);
+		var seen = new List<float>();
+		bool done = false;
+		value.ToObservable(1, 1).Subscribe(seen.Add, () => done = true);
+		Assert.False(Frames.RunUntil(() => done, 25));
+		Assert.True(Frames.RunUntil(() => done, 10));
+		Assert.Equal(1f, value.Value);
+		Assert.Equal(seen.OrderBy(v => v), seen);
+		value.To(0, 1);
+		Frames.Step(5);
+		value.Value = 0.5f;
+		Frames.Step(40);
+		Assert.Equal(0.5f, value.Value);
+		Assert.False(value.isTweening);
+	}
+
+	[Fact]
+	public void PageScrollRectSnapsAFlickToTheNextPageAndThePageMarkerFollows()
+	{
+		Frames.Reset();
+		var go = new GameObject("scroll");
+		go.SetActive(false);
+		var scroll = go.AddComponent<PageScrollRect>();
+		var content = Node<RectTransform>(scroll, "Content");
+		var grid = content.gameObject.AddComponent<GridLayoutGroup>();
+		grid.cellSize = new Vector2(300, 100);
+		grid.spacing = new Vector2(20, 0);
+		content.sizeDelta = new Vector2(960, 100);
+		scroll.content = content;
+		go.SetActive(true);
+		var marker = new GameObject("marker").AddComponent<ToggleGroup>().gameObject.AddComponent<PageMarker>();
+		marker.pageScrollRect = scroll;
+		var dot = Node<Toggle>(marker, "dot");
+		dot.group = marker.GetComponent<ToggleGroup>();
+		dot.image = dot.gameObject.AddComponent<Image>();
+		var swap = dot.gameObject.AddComponent<ToggleSwapImage>();
+		swap.onSprite = Sprite.Create(null, new Rect(0, 0, 1, 1), Vector2.zero);
+		Frames.Step(2);
+		var dots = marker.transform.Cast<Transform>().Skip(1).Select(t => t.GetComponent<Toggle>()).ToList();
+		Assert.Equal(3, dots.Count);
+		Assert.True(dots[0].isOn);
+		Assert.Same(swap.onSprite, dots[0].image.sprite);
+
+		scroll.OnEndDrag(new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(-8, 0) });
+		Assert.True(dots[1].isOn && !dots[0].isOn);
+		Assert.Same(swap.onSprite, dots[1].image.sprite);
+		Assert.Null(dots[0].image.sprite);
+		Frames.Step(30);
+		Assert.Equal(-320f, content.anchoredPosition.x, 3);
+		Assert.Equal(-1, scroll.pageIndex);
+
+		content.sizeDelta = new Vector2(1300, 100);
+		Frames.Step(2);
+		Assert.Equal(4, marker.transform.Cast<Transform>().Count(t => t.gameObject.activeSelf));
 	}
 }

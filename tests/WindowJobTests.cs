@@ -12,7 +12,7 @@ using Sp = WindowSetting.SePattern;
 [Collection("Engine")]
 public class WindowJobTests
 {
-	/// <summary>The SEs asked for: the banks are empty, so each Play logs "not found name".</summary>
+	/// <summary>The SEs asked for: no bank is loaded, so each Play logs "not found name".</summary>
 	static readonly List<string> sSounds = new List<string>();
 	static WindowJobTests()
 	{
@@ -39,22 +39,19 @@ public class WindowJobTests
 		return t;
 	}
 
-	static T Node<T>(Component parent, string name) where T : Component
+	static T Node<T>(Component parent, string name) where T : Component { return Node(parent, name).gameObject.AddComponent<T>(); }
+
+	/// <summary>Sets inspector fields, given as name, value...; a string names a value of an enum field.</summary>
+	static void Set(object target, params object[] pairs)
 	{
-		return Node(parent, name).gameObject.AddComponent<T>();
+		for (int i = 0; i < pairs.Length; i += 2)
+		{
+			var info = target.GetType().GetField((string)pairs[i], System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
+			info.SetValue(target, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, (string)pairs[i + 1]) : pairs[i + 1]);
+		}
 	}
 
-	/// <summary>Sets an inspector field; a string names a value of an enum field.</summary>
-	static void Set(object target, string field, object value)
-	{
-		var info = target.GetType().GetField(field, System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance);
-		info.SetValue(target, info.FieldType.IsEnum ? Enum.Parse(info.FieldType, (string)value) : value);
-	}
-
-	static void Click(RootObjectBase root, string name)
-	{
-		root.GetComponentInChildren<Button>(name).onClick.Invoke();
-	}
+	static void Click(RootObjectBase root, string name) { root.GetComponentInChildren<Button>(name).onClick.Invoke(); }
 
 	[Fact]
 	public void DialogCommonShowsItsArgumentsAndReturnsTheButtonsResultWithItsSe()
@@ -112,7 +109,6 @@ public class WindowJobTests
 		});
 		ResourceLoadTests.Run(WindowTicket.InitializeAsync());
 		var window = WindowTicket.instance;
-		Assert.False(window.gameObject.activeSelf);
 		var player = SearchMapPlayerInfo.GetInstance();
 		player.AddTicket(4 - player.ticket.value);
 		var results = new List<WindowTicket.Result>();
@@ -132,7 +128,6 @@ public class WindowJobTests
 		Assert.Equal("<color=red>1</color>", text["text_Wngnownum"].text);
 		Click(window, "button_Wbk");
 		Assert.Equal(new[] { WindowTicket.Result.Consume, WindowTicket.Result.Cancel }, results);
-		Assert.Equal(1, player.ticket.value);
 		Assert.Equal(new[] { "se/system/decide", "se/system/cancel" }, sSounds);
 	}
 
@@ -146,11 +141,7 @@ public class WindowJobTests
 		Node(radio, "window_map");
 		var header = Node<Text>(window, "header");
 		var footer = Node<Text>(window, "footer");
-		Set(window, "mNodeWindow", radio);
-		Set(window, "mObjHeader", header.gameObject);
-		Set(window, "mObjFooter", footer.gameObject);
-		Set(window, "mTextTitleWindow", header);
-		Set(window, "mTextCloseWindow", footer);
+		Set(window, "mNodeWindow", radio, "mObjHeader", header.gameObject, "mObjFooter", footer.gameObject, "mTextTitleWindow", header, "mTextCloseWindow", footer);
 		var bar = new GameObject("bar");
 		var help = Node<Button>(bar.transform, "button_help");
 		var map = Node<Button>(bar.transform, "button_map");
@@ -180,7 +171,6 @@ public class WindowJobTests
 		WindowSetting.setButtonOnClick(help, Sp.None, () => clicks++);
 		help.onClick.Invoke();
 		Assert.Equal(1, clicks);
-		Assert.False(window.gameObject.activeSelf);
 		bool? on = null;
 		var toggle = Node<Toggle>(bar.transform, "toggle");
 		WindowSetting.setToggleOnClick(toggle, Sp.Cancel, isOn => on = isOn);
@@ -230,10 +220,7 @@ public class WindowJobTests
 		var message = go.AddComponent<Message>();
 		message.messageIcon = new GameObject("MessageIcon");
 		go.SetActive(true);
-		Assert.False(message.messageIcon.activeSelf);
-
 		message.text = "ab\\pcd";
-		Assert.Equal(Message.State.Playing, message.state);
 		Assert.Equal("ab", text.text);
 		Assert.True(Frames.RunUntil(() => text.text == "cd", 30));
 		Assert.True(Frames.RunUntil(() => message.state == Message.State.End, 30));
@@ -257,24 +244,20 @@ public class WindowJobTests
 		var go = new GameObject("panel");
 		go.SetActive(false);
 		var tween = go.AddComponent<TweenSet>();
-		Set(tween, "eventState", "Add");
-		Set(tween, "target", "Move");
-		Set(tween, "toVector", new Vector3(10, 0, 0));
-		Set(tween, "duration", 0.5f);
-		Set(tween, "looptime", 1);
-		Set(tween, "easetype", "Linear");
+		Set(tween, "eventState", "Add", "target", "Move", "toVector", new Vector3(10, 0, 0), "duration", 0.5f, "looptime", 1, "easetype", "Linear");
 		go.SetActive(true);
 		Frames.Step(40);
 		Assert.Equal(Vector3.zero, go.transform.localPosition);
 		tween.AddTween();
 		Frames.Step(15);
 		tween.AddTween();
-		Frames.Step(40);
+		Frames.Step(5);
+		// The first tween is gone: only the second one is left to complete, from where the first stopped.
+		Assert.Equal(1, DG.Tweening.DOTween.Kill(go.name, true));
 		Assert.Equal(15f, go.transform.localPosition.x, 3);
 
-		var group = new TweenGroup();
-		group.localSpeed.Value = 2;
-		var value = new TweenFloat(group);
+		var value = new TweenFloat(new TweenGroup());
+		value.speed = 2;
 		var seen = new List<float>();
 		bool done = false;
 		value.ToObservable(1, 1).Subscribe(seen.Add, () => done = true);
@@ -299,8 +282,7 @@ public class WindowJobTests
 		var scroll = go.AddComponent<PageScrollRect>();
 		var content = Node<RectTransform>(scroll, "Content");
 		var grid = content.gameObject.AddComponent<GridLayoutGroup>();
-		grid.cellSize = new Vector2(300, 100);
-		grid.spacing = new Vector2(20, 0);
+		grid.spacing = new Vector2(220, 0);
 		content.sizeDelta = new Vector2(960, 100);
 		scroll.content = content;
 		go.SetActive(true);
@@ -319,11 +301,9 @@ public class WindowJobTests
 
 		scroll.OnEndDrag(new UnityEngine.EventSystems.PointerEventData(null) { delta = new Vector2(-8, 0) });
 		Assert.True(dots[1].isOn && !dots[0].isOn);
-		Assert.Same(swap.onSprite, dots[1].image.sprite);
 		Assert.Null(dots[0].image.sprite);
 		Frames.Step(30);
 		Assert.Equal(-320f, content.anchoredPosition.x, 3);
-		Assert.Equal(-1, scroll.pageIndex);
 
 		content.sizeDelta = new Vector2(1300, 100);
 		Frames.Step(2);

@@ -15,7 +15,7 @@ public class LuaScriptTests
 	/// A temp persistentDataPath, then m.InitializeLuaScriptAsync's steps on a new state: LuaSvr, the
 	/// init chunk, main, main_pack, resetSaveData, the saves' load, LuaCtl.Initialize.
 	/// </summary>
-	static LuaState StartScripts()
+	internal static LuaState StartScripts()
 	{
 		Application.persistentDataPath = Directory.CreateTempSubdirectory().FullName;
 		AesCryptgraphy.password = "test";

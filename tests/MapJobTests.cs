@@ -1,6 +1,7 @@
 using System.IO;
 using System.Linq;
 using UnityEngine;
+using UnityEngine.UI;
 using UniRx;
 using Xunit;
 using Dir = SearchMap.Direction;
@@ -17,7 +18,7 @@ public class MapJobTests
 {
 	// The map's own Lua (SoSearchMapData.scripts), run on each load.
 	const string MapLua = @"
-moved = { ['0-1'] = true, ['1-0'] = true }
+moved = { ['0-1'] = true, ['1-0'] = true, ['1-3'] = true }
 function smIsMovable(n, nx, dir, j) lastDir = dir return j ~= 'locked' end
 function smIsMovedTo(n, nx) return moved[string.format('%d-%d', n, nx)] == true end
 function plGetMoveEffector() return { en_rate = 1.5 } end
@@ -31,12 +32,12 @@ function callScenarioEvent(done, node, ev, p) sent = string.format('%d %s %s', n
 function callObjectEvent(done, node, obj, ev) sent = string.format('%d %s %s', node, obj, ev) done:Invoke(nil) end
 adv = { endEvent = function() closed = (closed or 0) + 1 end }";
 
-	// 2x2 grid: 0 right to 1 (cost 5) and down to 2 (2-4); 1 down to 3 (locked, always consumes); 3 up to 1 (always consumes).
+	// Nodes at (0,0) (1,0) (0,1) (4,1): 0 right to 1 (cost 5) and down to 2 (2-4); 1 down to 3 (locked, always consumes); 3 up to 1 (always consumes).
 	const string Nodes = @"[
 {""x"":0,""y"":0,""sn"":-1,""l"":[{""n"":-1},{""n"":-1},{""n"":1,""mc"":""5""},{""n"":2,""mc"":""2-4""}]},
 {""x"":1,""y"":0,""sn"":3,""l"":[{""n"":-1},{""n"":0,""mc"":""3""},{""n"":-1},{""n"":3,""mc"":""7"",""j"":""locked"",""ac"":true}]},
 {""x"":0,""y"":1,""sn"":-1,""l"":[{""n"":0},{""n"":-1},{""n"":-1},{""n"":-1}]},
-{""x"":1,""y"":1,""sn"":1,""l"":[{""n"":1,""ac"":true},{""n"":-1},{""n"":-1},{""n"":-1}]}]";
+{""x"":4,""y"":1,""sn"":1,""l"":[{""n"":1,""ac"":true},{""n"":-1},{""n"":-1},{""n"":-1}]}]";
 
 	static AmplifyColorEffect sCamera;
 
@@ -57,7 +58,7 @@ adv = { endEvent = function() closed = (closed or 0) + 1 end }";
 		Directory.CreateDirectory(Path.Combine(content, "luttexture"));
 		foreach (var lut in new[] { "dawn", "dusk", "night" }) { File.WriteAllText(Path.Combine(content, "luttexture", lut + ".png"), "-"); }
 		var roots = string.Join(",", Enumerable.Range(0, 15).Select(i => i == 2 ? "{\"n\":[4]}" : "{\"n\":[]}"));
-		File.WriteAllText(Path.Combine(data, "sm001.json"), "{\"mapInfo\":{\"nodes\":" + Nodes + ",\"defaultScenes\":[" + roots
+		File.WriteAllText(Path.Combine(data, "sm001.json"), "{\"mapInfo\":{\"scenes\":[{},{},{},{\"tags\":\"cave,portal\"},{}],\"nodes\":" + Nodes + ",\"defaultScenes\":[" + roots
 			+ "]},\"scripts\":[{\"name\":\"sm001\",\"text\":" + System.Text.Json.JsonSerializer.Serialize(MapLua) + "}]}");
 		var cdn = Path.Combine(content, "cdn");
 		AssetBundleBuilder.Build(content, cdn, AppUtil.GetPlatformName());
@@ -163,5 +164,52 @@ adv = { endEvent = function() closed = (closed or 0) + 1 end }";
 		map.CallObjectEvent("rock", "search").Subscribe(_ => { }, () => done = true);
 		Assert.True(Frames.RunUntil(() => done, 20));
 		Assert.Equal("0 rock search", lua["sent"]);
+	}
+
+	[Fact]
+	public void MapViewShowsVisitedPointsAndRoutesByTheOpenLevel()
+	{
+		var map = Load();
+		var lua = m.lua.luaState;
+		lua.doString(@"playInfoCtl = { getMapClearCount = function() return 0 end }
+globalMapFlag.targetNode = 3
+charCtl = { getMapMarks = function() return {} end }
+function smObjGetSearchedNodeRate() return 0.5 end
+function SMNODE_GETTAGS() return nil end
+function smIsMovedNodeGlobal(n) return n <= 1 end");
+		// The map screen's children that ViewMap looks up, and the sprites of ui_menu0.
+		var scene = new GameObject("SearchMapMap").AddComponent<SceneBase>();
+		GameObject Part(string name, Transform parent, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(parent); return go; }
+		var content = Part("content_offset", scene.transform, typeof(RectTransform)).transform;
+		Part("panel_select", content, typeof(RectTransform));
+		var point = Part("toggle_mapicon", content, typeof(PrefabRootObject), typeof(Image), typeof(Toggle)).transform;
+		Part("rate_mapicon", point, typeof(Image));
+		Part("img_mapevent", point, typeof(Image));
+		Part("img_route", content, typeof(PrefabRootObject), typeof(Image));
+		Part("col", Part("lineColumn", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
+		Part("row", Part("lineRow", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
+		var sprites = new SpriteDictionary();
+		foreach (var name in new[] { "icon", "route", "event" }.SelectMany(k => Enumerable.Range(0, 8).Select(i => "uimap_" + k + i.ToString("D3")))) {
+			sprites.spriteDict[name] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+			sprites.spriteDict[name].name = name;
+		}
+		// Active points as "x,y:sprite", or active routes' sprites.
+		string Shown(bool points) => string.Join(" ", content.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Image>() != null && (t.GetComponent<Toggle>() != null) == points)
+			.Select(t => (points ? t.localPosition.x + "," + t.localPosition.y + ":" : "") + t.GetComponent<Image>().sprite.name));
+
+		var view = new SearchMapScenes.ViewMap();
+		view.Initialize(scene, sprites);
+		view.Setup(map.mapInfo);
+		// x 0-4 and y 0-1 with a two-cell margin, at least 6: cell (0,0) is at (200,-200).
+		Assert.Equal(new Vector2(9, 6), view.mapSize);
+		// Visited: start and portal; unvisited: hidden, or unknown for the target node. Routes: travelled, unknown from a visited node, closed.
+		Assert.Equal("200,-200:uimap_icon003 300,-200:uimap_icon002 600,-300:uimap_icon000", Shown(true));
+		Assert.Equal("uimap_route000 uimap_route001 uimap_route002", Shown(false));
+
+		// A cleared map opens the normal points.
+		lua.doString("playInfoCtl.getMapClearCount = function() return 1 end");
+		view.ResetOpenLevel();
+		view.UpdateMap();
+		Assert.Contains("200,-300:uimap_icon000", Shown(true));
 	}
 }

@@ -48,10 +48,10 @@ adv = { endEvent = function() closed = (closed or 0) + 1 end }";
 	static SearchMap Load(SoSearchMapSettings settings = null)
 	{
 		Frames.Reset();
+		LuaScriptTests.StartScripts();
 		var root = TestRoot.Boot();
 		sCamera = new GameObject("Main Camera").AddComponent<AmplifyColorEffect>();
 		sCamera.transform.SetParent(root.transform);
-		LuaScriptTests.StartScripts();
 		var content = Path.Combine(Application.persistentDataPath, "content");
 		var data = Path.Combine(content, "searchmap", "data", "mapevent", "sm001");
 		Directory.CreateDirectory(data);

@@ -11,6 +11,8 @@ namespace UnityEngine {
 		internal static List<MonoBehaviour> sBehaviours = new List<MonoBehaviour>();
 		internal static List<Coroutine> sCoroutines = new List<Coroutine>();
 		static List<KeyValuePair<Object, float>> sDestroys = new List<KeyValuePair<Object, float>>();
+		/// The engine's own end-of-frame work (screenshots), run after the end-of-frame coroutines.
+		internal static List<Action> sEndOfFrame = new List<Action>();
 
 		/// Set once Application.Quit has been called: the Player stops.
 		public static bool quitRequested { get; internal set; }
@@ -34,6 +36,9 @@ namespace UnityEngine {
 			ResumeCoroutines(false);
 			Call(list, "LateUpdate");
 			ResumeCoroutines(true);
+			var endOfFrame = sEndOfFrame.ToArray();
+			sEndOfFrame.Clear();
+			foreach (var action in endOfFrame) action();
 			RunDestroys();
 		}
 		public static void Step(int n) { for (int i = 0; i < n; i++) Step(); }
@@ -58,6 +63,7 @@ namespace UnityEngine {
 			sBehaviours.Clear();
 			sCoroutines.Clear();
 			sDestroys.Clear();
+			sEndOfFrame.Clear();
 			quitRequested = false;
 			Time.Reset();
 			Random.Reset();

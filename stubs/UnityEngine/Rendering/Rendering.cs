@@ -293,13 +293,13 @@ namespace UnityEngine
 
 	public static class ScreenCapture
 	{
-		/// <summary>Writes a PNG of the screen's size (clear, nothing being drawn) under persistentDataPath, as Unity does on mobile.</summary>
+		/// <summary>Writes a PNG of the screen's size (clear, nothing being drawn) under persistentDataPath, as Unity does on mobile, at the end of the frame.</summary>
 		public static void CaptureScreenshot(string filename) { CaptureScreenshot(filename, 1); }
 		public static void CaptureScreenshot(string filename, int superSize)
 		{
 			var path = Path.IsPathRooted(filename) ? filename : Path.Combine(Application.persistentDataPath, filename);
 			var screen = new Texture2D(Mathf.Max(1, Screen.width * superSize), Mathf.Max(1, Screen.height * superSize));
-			File.WriteAllBytes(path, screen.EncodeToPNG());
+			Frames.sEndOfFrame.Add(() => File.WriteAllBytes(path, screen.EncodeToPNG()));
 		}
 	}
 }

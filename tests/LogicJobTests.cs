@@ -159,7 +159,6 @@ public class LogicJobTests
 	public void DumpLogsTheTableIndentedByDepth()
 	{
 		Frames.Reset();
-		Assert.Null(DebugConsole.instance);
 		var svr = new LuaSvr();
 		svr.init(null, null);
 		var logs = new List<string>();

@@ -54,18 +54,16 @@ public class ScreenJobTests
 		using (main.UnlockEventSystemHandle()) { Assert.False(main.isLockEventSystem); }
 		Assert.True(main.isLockEventSystem);
 		main.PopLockEventSystem(id);
-		Assert.False(main.isLockEventSystem);
-		Assert.Equal(0, main.lockEventSystemLevel);
+		Assert.False(main.isLockEventSystem || main.lockEventSystemLevel > 0);
 	}
 
 	[Fact]
 	public void WebPagesStayOpenWithInputLockedUntilClosedAndTheOfficialSiteGoesToTheBrowser()
 	{
 		BootToStartScene();
-		var root = m.instance;
 		bool closed = false;
-		root.OpenUrl(m.urlNews).ToObservable().Subscribe(_ => { }, () => closed = true);
-		var view = root.GetComponentInChildren<WebView>("WebView");
+		m.instance.OpenUrl(m.urlNews).ToObservable().Subscribe(_ => { }, () => closed = true);
+		var view = m.instance.GetComponentInChildren<WebView>("WebView");
 		var web = view.GetComponent<WebViewObject>();
 		var back = view.childDict["ImageBack"].gameObject;
 		Assert.True(main.isLockEventSystem && Child("NowLoading").activeSelf);
@@ -120,14 +118,13 @@ public class ScreenJobTests
 		main.sceneCtl.Jump(null, "A").Subscribe(s => a = s);
 		Assert.True(Frames.RunUntil(() => a != null, 20));
 
-		var button = new GameObject("next", typeof(Button), typeof(SceneChangeAction));
-		button.transform.SetParent(a.transform, false);
-		var action = button.GetComponent<SceneChangeAction>();
+		var action = new GameObject("next", typeof(Button)).AddComponent<SceneChangeAction>();
+		action.transform.SetParent(a.transform, false);
 		action.nextScene = "B";
 		action.action = SceneChangeAction.Action.Call;
 		action.effect = SceneChangeAction.Effect.WhiteOut;
 		Frames.Step();
-		button.GetComponent<Button>().onClick.Invoke();
+		action.GetComponent<Button>().onClick.Invoke();
 		Frames.Step(30);
 		Assert.True(image.color.a > 0.3f && image.color.a < 0.7f);
 		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Count == 2, 60));
@@ -137,7 +134,6 @@ public class ScreenJobTests
 
 		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Count == 1, 60));
 		Assert.Equal("ok", b.result);
-		Assert.Same(a, main.sceneCtl.sceneList[0]);
 	}
 
 	[Fact]

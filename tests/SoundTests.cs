@@ -26,6 +26,14 @@ class TestRoot : m
 		sceneCtl = new SceneCtl();
 	}
 
+	/// <summary>The fade plane and the input lock.</summary>
+	internal static void StartScreen()
+	{
+		fadePlaneCtl = new FadePlaneCtl(new GameObject("ImageFade").AddComponent<UnityEngine.UI.Image>());
+		new GameObject("EventLock").transform.SetParent(instance.transform, false);
+		((TestRoot)instance).ResetEventSystem();
+	}
+
 	internal static void StartSound()
 	{
 		seCtl = new SeCtl(instance.gameObject);
@@ -37,7 +45,7 @@ class TestRoot : m
 public class SoundTests
 {
 	/// <summary>Builds a bank "se/test", the BGMs "bgm/town" and "bgm/field", and main's mixer and sound settings, and loads them as main does.</summary>
-	static m Setup()
+	internal static m Setup()
 	{
 		Frames.Reset();
 		var root = TestRoot.Boot();

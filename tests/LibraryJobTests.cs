@@ -1,0 +1,139 @@
+using System;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UniRx;
+using Xunit;
+
+/// <summary>The base camp's music and echo libraries, run as the menu opens them.</summary>
+[Collection("Engine")]
+public class LibraryJobTests
+{
+	/// <summary>The scripts, then main's sound (bundles bgm/town and bgm/field), scenes and fade; "town" plays.</summary>
+	static void Setup(string lua)
+	{
+		LuaScriptTests.StartScripts().doString(lua, "library");
+		SoundTests.Setup();
+		m.isLuaInitialized = true;
+		TestRoot.StartScenes();
+		TestRoot.StartScreen();
+		BaseCampMainMenu.defaultBgm = "field";
+		main.bgmCtl.Play("town");
+	}
+
+	static Transform Node(Component parent, string name)
+	{
+		var t = new GameObject(name).transform;
+		t.SetParent(parent.transform, false);
+		return t;
+	}
+
+	static T Node<T>(Component parent, string name) where T : Component { return Node(parent, name).gameObject.AddComponent<T>(); }
+
+	/// <summary>Registers a library scene: "Content" holding one row template with the given children, and the header texts.</summary>
+	static void Register<T>(string name, Action<Transform> row) where T : SceneBase
+	{
+		SceneManager.RegisterScene(name, () =>
+		{
+			var scene = new GameObject(name).transform;
+			var content = Node<ToggleGroup>(scene, "Content");
+			content.allowSwitchOff = true;
+			var template = Node<PrefabRootObject>(content, "row");
+			Node<Text>(template, "text_title");
+			row(template.transform);
+			Node<Text>(scene, "text_title");
+			Node<Text>(scene, "text_detail");
+			Node<Button>(scene, "button_back");
+			scene.gameObject.AddComponent<T>();
+		});
+	}
+
+	static T Open<T>(string name) where T : SceneBase
+	{
+		SceneBase scene = null;
+		main.sceneCtl.Overlap(null, name).Subscribe(s => scene = s);
+		Assert.True(Frames.RunUntil(() => scene != null, 100));
+		return (T)scene;
+	}
+
+	static string[] Rows(SceneBase scene) { return scene.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("text_title").GetComponent<Text>().text).ToArray(); }
+
+	static string[] Playing() { return main.bgmCtl.GetPlayingHandles().Select(h => h.assetBundleName).ToArray(); }
+
+	static bool Run(Func<bool> done) { return Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return done(); }, 600); }
+
+	[Fact]
+	public void MusicLibraryLocksUnheardTracksAndFallsBackToTheDefaultWhenTheLastIsTurnedOff()
+	{
+		Setup(@"musicPlayer = { info = { { bgm = 'town', title = 'Town', detail = 'T', open = 1 }, { bgm = 'field', title = 'Field', detail = 'F', open = 0 },
+			{ bgm = 'cave', title = 'Cave', detail = 'C', open = 0 } } }
+			bgmFlag.open.field = true");
+		Register<MusicPlayer>("MusicPlayer", row => { Node<Text>(row, "text_play"); Node<Toggle>(row, "button_play").group = row.parent.GetComponent<ToggleGroup>(); });
+		var player = Open<MusicPlayer>("MusicPlayer");
+		var text = player.GetComponentDict<Text>();
+		var rows = player.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+		Func<int, Toggle> toggle = i => rows[i].Find("button_play").GetComponent<Toggle>();
+		Assert.Equal(new[] { "Town", "Field", "？？？？？" }, Rows(player));
+		Assert.False(toggle(2).interactable);
+		// The track already playing is shown and its row is on.
+		Assert.Equal("Town", text["text_title"].text);
+		Assert.Equal("T", text["text_detail"].text);
+		Assert.True(toggle(0).isOn && toggle(0).interactable);
+
+		toggle(1).isOn = true;
+		Assert.Equal("Play", rows[1].Find("text_play").GetComponent<Text>().text);
+		Assert.False(toggle(0).isOn);
+		toggle(0).isOn = true;
+		Assert.Equal("Stop", rows[0].Find("text_play").GetComponent<Text>().text);
+		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/town" })));
+		Assert.Equal("Town", text["text_title"].text);
+
+		// Turning the last row off plays the default track, and its row goes on.
+		toggle(0).isOn = false;
+		Assert.True(toggle(1).isOn);
+		Assert.Equal("Field", text["text_title"].text);
+		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/field" })));
+	}
+
+	[Fact]
+	public void EchoLibraryJudgesLocksAndPlaysAnEventBetweenFades()
+	{
+		Setup(@"echoPlayer = { info = { { id = 'ec001', title = 'One', detail = 'D1' }, { id = 'ec002', title = 'Two', open = 'after', param = { 'ec001', 3 } },
+			{ id = 'ec003', title = 'Three', detail = 'D3', open = 'unknown' } }, judgeOpen = { after = function(id, n) return n > 5 end } }");
+		Register<EchoPlayer>("EchoPlayer", row => { row.gameObject.AddComponent<Button>(); Node<Button>(row, "button_play"); });
+		// The echo scene stands for the event: it returns after a second.
+		SceneBase echo = null;
+		SceneManager.RegisterScene("EchoScene", () =>
+		{
+			echo = new GameObject("EchoScene").AddComponent<SceneCtlTests.TestScene>();
+			var back = Node<SceneChangeAction>(echo, "back");
+			back.action = SceneChangeAction.Action.Return;
+			back.timeOut = 1f;
+		});
+		var player = Open<EchoPlayer>("EchoPlayer");
+		var text = player.GetComponentDict<Text>();
+		Assert.Equal(new[] { "One", "？？？？？", "Three" }, Rows(player));
+		var rows = player.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+		Assert.False(rows[1].GetComponent<Button>().interactable || rows[1].Find("button_play").GetComponent<Button>().interactable);
+		Assert.Equal("", text["text_title"].text);
+		rows[0].GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("D1", text["text_detail"].text);
+
+		rows[2].Find("button_play").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("Three", text["text_title"].text);
+		Assert.True(main.isLockEventSystem && main.IsFading());
+		Assert.True(Run(() => echo != null));
+		Assert.Equal("ec003", ((System.Collections.Generic.Dictionary<string, object>)echo.argument)["eventName"]);
+		Assert.False(player.gameObject.activeSelf || main.isLockEventSystem);
+		Assert.Equal(Color.black, main.fadePlaneCtl.fadePlaneOverlay.color);
+		Assert.Empty(Playing());
+
+		// Back from the event: the library shows again, fades in with input locked, and the default track plays.
+		Assert.True(Run(() => player.gameObject.activeSelf));
+		Assert.True(main.isLockEventSystem && main.IsFading());
+		Assert.True(Run(() => !main.isLockEventSystem));
+		Assert.Equal(0f, main.fadePlaneCtl.fadePlaneOverlay.color.a);
+		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/field" })));
+	}
+}

@@ -1,5 +1,6 @@
 using System;
 using System.Linq;
+using SLua;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
@@ -135,5 +136,71 @@ public class LibraryJobTests
 		Assert.True(Run(() => !main.isLockEventSystem));
 		Assert.Equal(0f, main.fadePlaneCtl.fadePlaneOverlay.color.a);
 		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/field" })));
+	}
+
+	/// <summary>The message window up, as Adv.Initialize leaves it (its prefabs can't come from the stand-in bundles).</summary>
+	class AdvUp : Adv
+	{
+		internal static void Open()
+		{
+			SceneManager.RegisterScene("SearchMapMessage", () =>
+			{
+				var t = new GameObject("SearchMapMessage").transform;
+				foreach (var name in new[] { "MessageIcon", "TextGroup" }) { Node(t, name); }
+				Node<Button>(t, "button_log");
+				Node<Animator>(t, "MessageWindow");
+				Node<Button>(t, "Button");
+				var text = Node<Utage.UguiNovelText>(t, "Text").gameObject;
+				text.AddComponent<Utage.UguiNovelTextGenerator>();
+				text.AddComponent<Utage.UguiNovelTextEventTrigger>();
+				var content = Node(Node<ScrollRect>(Node<Button>(t, "window_log"), "ScrollView"), "Content");
+				Node<Text>(Node<PrefabRootObject>(content, "node_logname"), "text_logname");
+				Node<Utage.UguiNovelText>(Node<PrefabRootObject>(content, "node_logmessage"), "text_logmessage").gameObject.AddComponent<Utage.UguiNovelTextEventTrigger>();
+				Node<Text>(Node<PrefabRootObject>(content, "node_logchoice"), "text_logchoice");
+				t.gameObject.AddComponent<SearchMapMessage>();
+			});
+			main.sceneCtl.Overlap(null, "SearchMapMessage").Subscribe(s => messageWindow = (SearchMapMessage)s);
+			Assert.True(Frames.RunUntil(() => messageWindow != null, 100));
+			messageWindow.gameObject.SetActive(false);
+		}
+	}
+
+	[Fact]
+	public void EchoSceneRunsTheEventFromItsBundleBetweenTheEffectsThenReturns()
+	{
+		Frames.Reset();
+		var root = TestRoot.Boot();
+		root.mainSettings = ScriptableObject.CreateInstance<SoSystemSettings>();
+		var content = System.IO.Path.Combine(Application.persistentDataPath, "content");
+		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(content, "echo", "event"));
+		System.IO.File.WriteAllText(System.IO.Path.Combine(content, "echo", "event", "ec001.txt"),
+			"echoEvents = { main = { prepare = function(self) steps[#steps + 1] = 'prepare' end, start = function(self) steps[#steps + 1] = 'start' end } }");
+		var cdn = System.IO.Path.Combine(content, "cdn", AppUtil.GetPlatformName());
+		AssetBundleBuilder.Build(content, System.IO.Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
+		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
+		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
+		var state = LuaScriptTests.StartScripts();
+		state.doString(@"steps = {}
+			local function step(name) return function(self) steps[#steps + 1] = name end end
+			common = { echo = { start_effect = step('in'), end_effect = step('out') } }
+			adv = { endEvent = step('end') }", "library");
+		m.isLuaInitialized = true;
+		TestRoot.StartScenes();
+		AdvUp.Open();
+		SceneManager.RegisterScene("EchoScene", () => Node(new GameObject("EchoScene").AddComponent<EchoScene>(), "scene"));
+
+		bool done = false;
+		EchoScene.CallEvent(null, "ec001").ToObservable().Subscribe(_ => { }, () => done = true);
+		Assert.True(Run(() => EchoScene.instance != null));
+		var echo = EchoScene.instance;
+		// Only one echo scene: a second one drops its own component.
+		var second = new GameObject("second").AddComponent<EchoScene>();
+		ResourceLoadTests.Run(second.PrepareAsync());
+		Frames.Step();
+		Assert.True(second == null);
+		Assert.True(Run(() => done));
+		Assert.Equal(new object[] { "prepare", "in", "start", "out", "end" }, state.getTable("steps").Cast<LuaTable.TablePair>().Select(p => p.value));
+		Frames.Step();
+		Assert.True(echo == null && EchoScene.instance == null);
 	}
 }

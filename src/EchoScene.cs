@@ -164,7 +164,7 @@ public class EchoScene : SceneBase
 
 	private void OnDestroy()
 	{
-		instance = null;
+		if (instance == this) { instance = null; }
 		transformSceneRoot = null;
 		currentSceneRoot = null;
 	}

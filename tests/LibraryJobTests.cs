@@ -165,6 +165,8 @@ public class LibraryJobTests
 		}
 	}
 
+	static System.Collections.IEnumerator Wait() { for (int i = 0; i < 30; i++) { yield return null; } }
+
 	[Fact]
 	public void EchoSceneRunsTheEventFromItsBundleBetweenTheEffectsThenReturns()
 	{
@@ -174,7 +176,7 @@ public class LibraryJobTests
 		var content = System.IO.Path.Combine(Application.persistentDataPath, "content");
 		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(content, "echo", "event"));
 		System.IO.File.WriteAllText(System.IO.Path.Combine(content, "echo", "event", "ec001.txt"),
-			"echoEvents = { main = { prepare = function(self) steps[#steps + 1] = 'prepare' end, start = function(self) steps[#steps + 1] = 'start' end } }");
+			"echoEvents = { main = { prepare = function(self) steps[#steps + 1] = 'prepare' end, start = function(self) Yield(wait) steps[#steps + 1] = 'start' end } }");
 		var cdn = System.IO.Path.Combine(content, "cdn", AppUtil.GetPlatformName());
 		AssetBundleBuilder.Build(content, System.IO.Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
 		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
@@ -184,6 +186,7 @@ public class LibraryJobTests
 			local function step(name) return function(self) steps[#steps + 1] = name end end
 			common = { echo = { start_effect = step('in'), end_effect = step('out') } }
 			adv = { endEvent = step('end') }", "library");
+		state["wait"] = Wait();
 		m.isLuaInitialized = true;
 		TestRoot.StartScenes();
 		AdvUp.Open();
@@ -191,13 +194,16 @@ public class LibraryJobTests
 
 		bool done = false;
 		EchoScene.CallEvent(null, "ec001").ToObservable().Subscribe(_ => { }, () => done = true);
-		Assert.True(Run(() => EchoScene.instance != null));
+		// The event's start waits 30 frames: the scene is up meanwhile.
+		Assert.True(Run(() => EchoScene.instance != null && EchoScene.instance.currentSceneRoot != null));
 		var echo = EchoScene.instance;
+		Assert.Equal("scene/000", echo.currentSceneRoot.transform.parent.name + "/" + echo.currentSceneRoot.name);
 		// Only one echo scene: a second one drops its own component.
 		var second = new GameObject("second").AddComponent<EchoScene>();
 		ResourceLoadTests.Run(second.PrepareAsync());
 		Frames.Step();
 		Assert.True(second == null);
+		Assert.Same(echo, EchoScene.instance);
 		Assert.True(Run(() => done));
 		Assert.Equal(new object[] { "prepare", "in", "start", "out", "end" }, state.getTable("steps").Cast<LuaTable.TablePair>().Select(p => p.value));
 		Frames.Step();

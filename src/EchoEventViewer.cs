@@ -81,8 +81,8 @@ public class EchoEventViewer : SceneBase
 
 	public override bool Hide()
 	{
-		// Hide reports false when the screen sits at the origin, where Show places it.
-		if (transform.localPosition == Vector3.zero) {
+		// Hide reports false when the screen is already moved away from the origin, where Show places it.
+		if (transform.localPosition != Vector3.zero) {
 			return false;
 		}
         transform.localPosition = new Vector3(0, -20, 0);

@@ -1,4 +1,5 @@
 using System;
+using System.IO;
 using System.Linq;
 using SLua;
 using UnityEngine;
@@ -58,7 +59,7 @@ public class LibraryJobTests
 		return (T)scene;
 	}
 
-	static string[] Rows(SceneBase scene) { return scene.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find("text_title").GetComponent<Text>().text).ToArray(); }
+	static string[] Rows(SceneBase scene, string list = "Content", string label = "text_title") { return scene.childDict[list].Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.Find(label).GetComponent<Text>().text).ToArray(); }
 
 	static string[] Playing() { return main.bgmCtl.GetPlayingHandles().Select(h => h.assetBundleName).ToArray(); }
 
@@ -167,18 +168,19 @@ public class LibraryJobTests
 
 	static System.Collections.IEnumerator Wait() { for (int i = 0; i < 30; i++) { yield return null; } }
 
-	[Fact]
-	public void EchoSceneRunsTheEventFromItsBundleBetweenTheEffectsThenReturns()
+	/// <summary>Main's scenes, the message window and the scripts; the bundle "echo/event" holds ec001, whose start waits 30 frames.</summary>
+	static LuaState StartEcho()
 	{
 		Frames.Reset();
 		var root = TestRoot.Boot();
+		TestRoot.StartScreen();
 		root.mainSettings = ScriptableObject.CreateInstance<SoSystemSettings>();
-		var content = System.IO.Path.Combine(Application.persistentDataPath, "content");
-		System.IO.Directory.CreateDirectory(System.IO.Path.Combine(content, "echo", "event"));
-		System.IO.File.WriteAllText(System.IO.Path.Combine(content, "echo", "event", "ec001.txt"),
+		var content = Path.Combine(Application.persistentDataPath, "content");
+		Directory.CreateDirectory(Path.Combine(content, "echo", "event"));
+		File.WriteAllText(Path.Combine(content, "echo", "event", "ec001.txt"),
 			"echoEvents = { main = { prepare = function(self) steps[#steps + 1] = 'prepare' end, start = function(self) Yield(wait) steps[#steps + 1] = 'start' end } }");
-		var cdn = System.IO.Path.Combine(content, "cdn", AppUtil.GetPlatformName());
-		AssetBundleBuilder.Build(content, System.IO.Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
+		var cdn = Path.Combine(content, "cdn", AppUtil.GetPlatformName());
+		AssetBundleBuilder.Build(content, Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
 		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
 		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
 		var state = LuaScriptTests.StartScripts();
@@ -191,7 +193,13 @@ public class LibraryJobTests
 		TestRoot.StartScenes();
 		AdvUp.Open();
 		SceneManager.RegisterScene("EchoScene", () => Node(new GameObject("EchoScene").AddComponent<EchoScene>(), "scene"));
+		return state;
+	}
 
+	[Fact]
+	public void EchoSceneRunsTheEventFromItsBundleBetweenTheEffectsThenReturns()
+	{
+		var state = StartEcho();
 		bool done = false;
 		EchoScene.CallEvent(null, "ec001").ToObservable().Subscribe(_ => { }, () => done = true);
 		// The event's start waits 30 frames: the scene is up meanwhile.
@@ -208,5 +216,38 @@ public class LibraryJobTests
 		Assert.Equal(new object[] { "prepare", "in", "start", "out", "end" }, state.getTable("steps").Cast<LuaTable.TablePair>().Select(p => p.value));
 		Frames.Step();
 		Assert.True(echo == null && EchoScene.instance == null);
+	}
+
+	[Fact]
+	public void EchoEventViewerListsTheWorkbooksAndPlaysOneAwayFromView()
+	{
+		var state = StartEcho();
+		m.instance.mainCamera = new GameObject("Main Camera", typeof(Camera), typeof(Animator)).GetComponent<Camera>();
+		m.instance.uiCamera = new GameObject("CameraUI", typeof(Camera), typeof(Animator)).GetComponent<Camera>();
+		// The viewer reads the project folder, from the working folder.
+		string dir = Directory.GetCurrentDirectory(), work = Directory.CreateTempSubdirectory().FullName, events = Path.Combine(work, "Assets", "ResourcesAssetBundleData", "Echo", "Event");
+		Directory.CreateDirectory(events);
+		foreach (var name in new[] { "ec001.xlsx", "~$ec001.xlsx", "ec000.xlsm", "notes.txt" }) { File.WriteAllText(Path.Combine(events, name), "-"); }
+		SceneManager.RegisterScene("EchoEventViewer", () =>
+		{
+			var t = new GameObject("EchoEventViewer").transform;
+			var row = Node<PrefabRootObject>(Node(t, "Content_eventList"), "row");
+			Node<Text>(row, "text_id");
+			Node<Button>(row, "button_ok");
+			t.gameObject.AddComponent<EchoEventViewer>();
+		});
+		Directory.SetCurrentDirectory(work);
+		try
+		{
+			var viewer = Open<EchoEventViewer>("EchoEventViewer");
+			Assert.Equal(new[] { "ec000", "ec001" }, Rows(viewer, "Content_eventList", "text_id"));
+			viewer.childDict["Content_eventList"].GetChild(1).Find("button_ok").GetComponent<Button>().onClick.Invoke();
+			Assert.True(Run(() => EchoScene.instance != null));
+			Assert.Equal(new Vector3(0, -20, 0), viewer.transform.localPosition);
+			Assert.True(Run(() => viewer.transform.localPosition == Vector3.zero));
+			Assert.True(EchoScene.instance == null && main.IsFading());
+			Assert.Equal(5, state.getTable("steps").Cast<LuaTable.TablePair>().Count());
+		}
+		finally { Directory.SetCurrentDirectory(dir); }
 	}
 }

@@ -26,12 +26,13 @@ class TestRoot : m
 		sceneCtl = new SceneCtl();
 	}
 
-	/// <summary>The fade plane and the input lock.</summary>
+	/// <summary>The fade plane, the input lock and the animations.</summary>
 	internal static void StartScreen()
 	{
 		fadePlaneCtl = new FadePlaneCtl(new GameObject("ImageFade").AddComponent<UnityEngine.UI.Image>());
 		new GameObject("EventLock").transform.SetParent(instance.transform, false);
 		((TestRoot)instance).ResetEventSystem();
+		animCtl = new AnimCtl();
 	}
 
 	internal static void StartSound()

@@ -37,7 +37,7 @@ class TestRoot : m
 public class SoundTests
 {
 	/// <summary>Builds a bank "se/test", the BGMs "bgm/town" and "bgm/field", and main's mixer and sound settings, and loads them as main does.</summary>
-	static m Setup()
+	internal static m Setup()
 	{
 		Frames.Reset();
 		var root = TestRoot.Boot();

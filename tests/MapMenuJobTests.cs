@@ -1,0 +1,92 @@
+using System;
+using System.Collections.Generic;
+using System.IO;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UniRx;
+using Xunit;
+using W = WindowJobTests;
+
+/// <summary>The map's menu screens: energy and game over, the sub-menu, items, gear, data and the result.</summary>
+[Collection("Engine")]
+public class MapMenuJobTests
+{
+	/// <summary>A scene of the given type, its children built before it wakes.</summary>
+	static void Register<T>(string scene, Action<T> build) where T : SceneBase
+	{
+		SceneManager.RegisterScene(scene, () =>
+		{
+			var go = new GameObject(scene);
+			go.SetActive(false);
+			build(go.AddComponent<T>());
+			go.SetActive(true);
+		});
+	}
+
+	static void Buttons(Component parent, string names) { foreach (var name in names.Split(' ')) { W.Node<Button>(parent, name); } }
+
+	[Fact]
+	public void SubMenuSavesTheOptionSlidersWhenTheOptionPageClosesAndTogglesTheHelps()
+	{
+		var root = SoundTests.Setup();
+		TestRoot.StartScenes();
+		root.messageTable = new LuaMessageTable(LuaScriptTests.StartScripts().getTable("messageTable"));
+		root.mainSettings = ScriptableObject.CreateInstance<SoSystemSettings>();
+		root.systemSaveData = new SystemSaveData();
+		m.isLuaInitialized = true;
+		SearchMap.instance = null;
+		TwitterCtl.Initialize();
+		FacebookCtl.Initialize();
+		Register<SceneCtlTests.TestScene>("WindowEffectShop", s => { });
+		Register<SearchMapSubMenu>("SearchMapSubMenu", s =>
+		{
+			var window = W.Node<WindowSetting>(s, "window");
+			var header = W.Node<Text>(window, "header");
+			W.Set(window, "mNodeWindow", W.Node<NodeRadio>(window, "node"), "mObjHeader", header.gameObject, "mObjFooter", header.gameObject, "mTextTitleWindow", header, "mTextCloseWindow", header);
+			window.ButtonList = new List<WindowSetting.ButtonStatus>();
+			var detail = W.Node<NodeRadio>(s, "detail");
+			detail.gameObject.AddComponent<Animator>();
+			W.Node<Animator>(detail, "menu");
+			var option = W.Node<Animator>(detail, "option");
+			foreach (var slider in new[] { "SliderBgm", "SliderSe", "SliderMessage", "SliderMessageSe" }) { W.Node<Slider>(option, slider).maxValue = 4; }
+			Buttons(W.Node(s, "ContentMenu"), "button_option");
+			Buttons(s, "backbutton header_menu button_retire button_hp button_suzuri button_twitter button_facebook button_question button_contact button_news button_history"
+				+ " button_agreement button_policy button_commercial button_licence button_credit button_partyeffect button_toucheffect"
+				+ " button_twitterAuthorize button_twitterDeauthorize button_facebookAuthorize button_facebookDeauthorize button_doBackup");
+			foreach (var help in new[] { "easy", "base", "home", "area" }) { W.Node(s, "node_help" + help); W.Node<Text>(W.Node<Button>(s, "button_help" + help), "text_help" + help); }
+			W.Node<Text>(s, "text_credit");
+			W.Node(s, "dialog_restore");
+			W.Node(s, "dialog_retire");
+		});
+		SearchMapSubMenu menu = null;
+		ResourceLoadTests.Run(SearchMapSubMenu.InitializeAsync(s => menu = s));
+		Frames.Step(3);
+		Assert.False(menu.gameObject.activeSelf);
+		menu.gameObject.SetActive(true);
+		// At base camp there is no map to retire from; backing up needs a sign-in first.
+		Assert.False(menu.childDict["dialog_retire"].gameObject.activeSelf);
+		Assert.False(menu.GetComponentInChildren<Button>("button_doBackup").interactable);
+
+		W.Click(menu, "button_option");
+		Assert.Equal("option", menu.GetComponentInChildren<NodeRadio>("detail").selectedChildName);
+		menu.GetComponentInChildren<Slider>("SliderBgm").value = 0.5f;
+		menu.GetComponentInChildren<Slider>("SliderMessage").value = 3.7f;
+		Assert.Equal(-20f, main.audioMixerCtl.audioMixerDict["GameAudioMixer"].GetFloat("BgmVolume", out var db) ? db : 0f, 3);
+		Assert.Equal(0.2f, Message.globalSpeedRate);
+		// Back from a page goes to the menu, hiding the options, which saves them once.
+		W.Click(menu, "backbutton");
+		root.systemSaveData = null;
+		root.LoadSystemSaveData();
+		Assert.Equal((0.5f, 3), (root.systemSaveData.volume.bgm, root.systemSaveData.messageSpeed));
+
+		W.Click(menu, "button_helpeasy");
+		Assert.Equal("▶", menu.GetComponentInChildren<Text>("text_helpeasy").text);
+		Assert.False(menu.childDict["node_helpeasy"].gameObject.activeSelf);
+		W.Click(menu, "button_helpeasy");
+		Assert.Equal("▼", menu.GetComponentInChildren<Text>("text_helpeasy").text);
+		W.Click(menu, "button_credit");
+		Assert.Equal("Credits", menu.GetComponentInChildren<Text>("text_credit").text);
+	}
+}

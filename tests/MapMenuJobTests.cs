@@ -27,6 +27,66 @@ public class MapMenuJobTests
 
 	static void Buttons(Component parent, string names) { foreach (var name in names.Split(' ')) { W.Node<Button>(parent, name); } }
 
+	/// <summary>The map HUD's energy bar and its damage and repair popups (one of each).</summary>
+	class TestMenu : SearchMapMenu
+	{
+		internal static TestMenu Make()
+		{
+			var go = new GameObject("SearchMapMenu");
+			go.SetActive(false);
+			var menu = go.AddComponent<TestMenu>();
+			var popups = new[] { "damage", "repair" }.Select(n => W.Node<PrefabRootObject>(menu, n).gameObject).ToArray();
+			foreach (var popup in popups) { popup.AddComponent<TextFx.TextFxUGUI>(); }
+			menu.playerEnergyPopup = new PopupNumber();
+			menu.playerEnergyPopup.Initialize(popups[0], popups[1], 1);
+			menu.playerEnergy = new TweenFloat();
+			return menu;
+		}
+	}
+
+	[Fact]
+	public void EnergyIsSpentWithinItsRangeAfterThePopupAndTheBarThenRetiringSavesAndGoesToBaseCamp()
+	{
+		Frames.Reset();
+		ScreenJobTests.Root.Boot();
+		var lua = LuaScriptTests.StartScripts();
+		lua.doString(@"function plApplySrGear(kind) applied = (applied or '') .. kind end
+function smApplyPlayTime(t) end
+function applyGameOver() localFlag.gameOver = 'yes' end");
+		var go = new GameObject("SearchMap");
+		go.SetActive(false);
+		var map = go.AddComponent<TestMap>();
+		map.mapNo = 1;
+		SearchMap.instance = map;
+		var player = map.playerInfo = SearchMapPlayerInfo.GetInstance();
+		var menu = map.mInterface = TestMenu.Make();
+		player.energy.value = 3;
+		menu.playerEnergy.Value = 3;
+		Register<SceneCtlTests.TestScene>("BaseCampMainMenu", s => { });
+
+		bool done = false;
+		map.ConsumeEnergy(5).ToObservable().Subscribe(_ => { }, () => done = true);
+		Assert.Equal(0, player.energy.value);
+		Frames.Step(15);
+		Func<string[]> shown = () => menu.GetComponentsInChildren<TextFx.TextFxUGUI>(true).Where(t => t.gameObject.activeSelf).Select(t => t.text).ToArray();
+		Assert.Equal(new[] { "-5" }, shown());
+		Assert.True(menu.playerEnergy.isTweening && !done);
+		Assert.True(Frames.RunUntil(() => done, 60));
+		Assert.Equal(0f, menu.playerEnergy.Value);
+		Assert.Equal("damage_postprocess", lua["applied"]);
+		done = false;
+		map.ConsumeEnergy(0).ToObservable().Subscribe(_ => { }, () => done = true);
+		Assert.True(done && menu.playerEnergyPopup.entryCount == 0);
+		ResourceLoadTests.Run(map.AddEnergy(player.energyMax.value + 5));
+		Assert.Equal(player.energyMax.value, player.energy.value);
+		Assert.Contains((player.energyMax.value + 5).ToString(), shown());
+
+		ResourceLoadTests.Run(map.ApplyGameOver());
+		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Count == 1, 100));
+		// The map's own file holds the game over.
+		Assert.Contains("gameOver", AesCryptgraphy.DecryptString(File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "savedata", "savedata.m001"))));
+	}
+
 	[Fact]
 	public void SubMenuSavesTheOptionSlidersWhenTheOptionPageClosesAndTogglesTheHelps()
 	{

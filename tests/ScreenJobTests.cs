@@ -86,7 +86,7 @@ public class ScreenJobTests
 	}
 
 	/// <summary>Sets main's statics as main.Start does, on a root that never starts.</summary>
-	class Root : m
+	internal class Root : m
 	{
 		public static Image Boot()
 		{

@@ -88,6 +88,63 @@ function applyGameOver() localFlag.gameOver = 'yes' end");
 	}
 
 	[Fact]
+	public void OverTheLimitTheItemListOnlyClosesOnceAnItemIsTrashed()
+	{
+		SoundTests.Setup();
+		ScreenJobTests.Root.Boot();
+		var content = Path.Combine(Application.persistentDataPath, "content");
+		Directory.CreateDirectory(Path.Combine(content, "searchmap", "common"));
+		File.WriteAllText(Path.Combine(content, "searchmap", "common", "ui_data0.png"), "-");
+		AssetBundleBuilder.Build(content, Path.Combine(content, "cdn"), AppUtil.GetPlatformName());
+		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + Path.Combine(content, "cdn", AppUtil.GetPlatformName()) + "/").Initialize());
+		var lua = LuaScriptTests.StartScripts();
+		lua.doString(@"player.itemMax = 6
+function SMIT_GET(name, icon, important) table.insert(localFlag.itemList, { name = name, icon = icon, important = important or nil }) end
+function SMIT_RELEASE() for i, v in ipairs(localFlag.itemList) do if v == localFlag.item then table.remove(localFlag.itemList, i) end end end");
+		m.isLuaInitialized = true;
+		SearchMap.instance = null;
+		Register<SceneCtlTests.TestScene>("DialogCommon", s =>
+		{
+			var ok = W.Node<SceneChangeAction>(s, "ok");
+			ok.action = SceneChangeAction.Action.Return;
+			ok.result = "ok";
+			ok.timeOut = 0.1f;
+		});
+		Register<SearchMapItem>("SearchMapItem", s =>
+		{
+			var grid = W.Node<ToggleGroup>(W.Node<SearchMapItemList>(s, "list"), "grid_root");
+			var row = W.Node<PrefabRootObject>(grid, "row");
+			row.gameObject.AddComponent<Toggle>().group = grid;
+			W.Node<Text>(row, "text_name");
+			W.Node<Image>(row, "img_icon");
+			Buttons(row, "button_trash");
+			Buttons(s, "button_Wfooterclose button_Wclose");
+			W.Node<Text>(s, "text_itemcount");
+			W.Node(s, "infomation");
+		});
+		SceneBase scene = null;
+		main.sceneCtl.Overlap(null, "SearchMapItem").Subscribe(x => scene = x);
+		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return scene != null; }, 500));
+
+		// Without the data screen the list fills with debug items: 9 against a limit of 6, so the window can't be closed.
+		var rows = scene.GetComponentsInChildren<PrefabRootObject>().Where(r => r.gameObject.activeSelf).ToList();
+		Assert.Equal(9, rows.Count);
+		Assert.Equal("<color=orange>9</color>/6", scene.GetComponentInChildren<Text>("text_itemcount").text);
+		Assert.True(scene.childDict["infomation"].gameObject.activeSelf);
+		Assert.False(scene.childDict["button_Wclose"].gameObject.activeSelf);
+		// The important first item has no trash button; the second's first tap only selects it, the next asks.
+		Assert.False(rows[0].childDict["button_trash"].gameObject.activeSelf);
+		W.Click(rows[1], "button_trash");
+		Assert.Equal("岩", lua.doString("return localFlag.item.name"));
+		Frames.Step(10);
+		Assert.Single(main.sceneCtl.sceneList);
+		W.Click(rows[1], "button_trash");
+		Assert.True(Frames.RunUntil(() => !scene.gameObject.activeSelf, 100));
+		Assert.Equal(8.0, lua.doString("return #localFlag.itemList"));
+		Assert.NotEqual("岩", lua.doString("return localFlag.itemList[2].name"));
+	}
+
+	[Fact]
 	public void SubMenuSavesTheOptionSlidersWhenTheOptionPageClosesAndTogglesTheHelps()
 	{
 		var root = SoundTests.Setup();

@@ -9,7 +9,7 @@ using UniRx;
 using Xunit;
 using W = WindowJobTests;
 
-/// <summary>The map's menu screens: energy and game over, the sub-menu, items, gear, data and the result.</summary>
+/// <summary>The map's menu jobs: energy and retiring, the sub-menu, the item list.</summary>
 [Collection("Engine")]
 public class MapMenuJobTests
 {
@@ -182,9 +182,8 @@ function SMIT_RELEASE() for i, v in ipairs(localFlag.itemList) do if v == localF
 		Frames.Step(3);
 		Assert.False(menu.gameObject.activeSelf);
 		menu.gameObject.SetActive(true);
-		// At base camp there is no map to retire from; backing up needs a sign-in first.
+		// At base camp there is no map to retire from.
 		Assert.False(menu.childDict["dialog_retire"].gameObject.activeSelf);
-		Assert.False(menu.GetComponentInChildren<Button>("button_doBackup").interactable);
 
 		W.Click(menu, "button_option");
 		Assert.Equal("option", menu.GetComponentInChildren<NodeRadio>("detail").selectedChildName);

@@ -227,9 +227,10 @@ public class ScreenJobTests
 
 	/// <summary>
 	/// Boots the Player's boot object past the first screens: the drop demo (its bundle added to the
-	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s.
+	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s. Extra content files (paths under
+	/// ResourcesAssetBundleData) go in as placeholders.
 	/// </summary>
-	static List<SceneBase> BootToStartScene()
+	internal static List<SceneBase> BootToStartScene(params string[] extra)
 	{
 		Frames.Reset();
 		m.isLuaInitialized = false;
@@ -258,7 +259,7 @@ public class ScreenJobTests
 		Boot.Setup(dir);
 		Resources.rootPath = null;
 		string from = Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), content = Path.Combine(dir, "content");
-		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Append(Path.Combine(from, "char", "cha_sausage000", "cha_sausage000.prefab")))
+		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Append(Path.Combine(from, "char", "cha_sausage000", "cha_sausage000.prefab")).Concat(extra.Select(f => Path.Combine(from, f))))
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(content + file.Substring(from.Length)));
 			File.WriteAllText(content + file.Substring(from.Length), File.Exists(file) ? File.ReadAllText(file) : "-");

@@ -32,7 +32,19 @@ public class BaseCampJobTests
 		return window;
 	}
 
-	static void Texts(Component parent, string names) { foreach (var name in names.Split(' ')) { Node<Text>(parent, name); } }
+	static void Nodes(Component parent, string names, Type type = null)
+	{
+		foreach (var name in names.Split(' ')) { var node = Node(parent, name); if (type != null) { node.gameObject.AddComponent(type); } }
+	}
+
+	static void Texts(Component parent, string names) { Nodes(parent, names, typeof(Text)); }
+
+	static NodeRadio Radio(Component parent, string name, params string[] children)
+	{
+		var radio = Node<NodeRadio>(parent, name);
+		foreach (var child in children) { Node(radio, child); }
+		return radio;
+	}
 
 	/// <summary>A screen's root, built inactive: it wakes with its children, as a loaded scene does.</summary>
 	static T Screen<T>() where T : SceneBase
@@ -58,7 +70,7 @@ public class BaseCampJobTests
 	[Fact]
 	public void ShopListsProductsAndABuySpendsTicketsAndRefreshesTheList()
 	{
-		ScreenJobTests.BootToStartScene("SearchMap/Common/ui_menu1.png");
+		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_menu1.png", "-"));
 		m.lua.luaState.doString(@"bcShop = { products = {
 			a = { state = 1, new = true, saleRate = 20, price = 3, pp = { name = { 'Scope' }, icon = 'ui_menu1', ex_s = 'Sees far.', ex_d = 'More.', icon_sz = 35, icon_col = 'blue' } },
 			b = { state = 2, new = false, saleRate = 0, price = 1, pp = { name = { 'Lamp' }, icon = 'none', ex_s = 'Lights.', ex_d = '', icon_sz = 70, icon_col = 'white' } } } }
@@ -123,5 +135,85 @@ public class BaseCampJobTests
 		scene.ClearNewProdcut();
 		Assert.False(scene.haveNewProduct);
 		Assert.Equal(false, m.lua.luaState["bcShop.products.a.new"]);
+	}
+
+	[Fact]
+	public void AreaSelectionGoesLayerLevelAreaFromTheLuaStatesAndStartsTheChosenMap()
+	{
+		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_areaicon.png", "layer_areaicon_cove\nlayer_areaicon_reef"));
+		m.lua.luaState.doString(@"globalFlag.area['1-1-2'] = { dataRate = 1, nodeRate = 0.5, scanRate = 1, point = 1234 }
+			function bcGetFirstOpenAreas() return { '1-1-1' } end
+			function bcIsAreaNew(id) return id == '1-1-1' end
+			function bcIsAreaOpen(id) return id ~= '1-2-1' end
+			function bcIsAreaReleased(id) return true end
+			function bcIsAreaCleared(id) return id == '1-1-1' end
+			function bcIsSumissionCleard(id, i) return id == '1-1-2' and i < 3 end
+			function smSelectArea(id) return area.info[id].map end");
+		SceneManager.RegisterScene("BaseCampAreaSelect", () =>
+		{
+			var select = Screen<BaseCampAreaSelect>();
+			Window(select, "areaselect", "waitarea");
+			var row = Node<PrefabRootObject>(Node(select, "Content"), "row");
+			row.gameObject.AddComponent<Button>();
+			row.gameObject.AddComponent<Image>();
+			Nodes(row, "Accessible Inaccessible text_new img_datacomplete img_pointcomplete img_scancomplete img_subtargetcomplete img_clearpanel img_completepanel");
+			Texts(row, "text_arearank text_Aareaname text_totalfix text_Iareanum text_Iareaname");
+			Nodes(row, "img_Aareaicon rate_datanow rate_pointnow rate_scannow", typeof(Image));
+			for (int i = 1; i <= 3; i++)
+			{
+				Radio(row, "sub" + i, "img_subA", "img_subN");
+				Radio(select, "Wsub" + i, "img_subA", "img_subN");
+				Radio(select, "node_level" + i, "level_locked", "level_new", "level_empty");
+				var layer = Node<ToggleGroup>(select, "layer" + i);
+				layer.gameObject.AddComponent<Animator>();
+				var set = Node<CanvasGroup>(layer, "layerset");
+				set.gameObject.AddComponent<Button>();
+				Node(Node(set, "img_namebk"), "text_new");
+				Node(layer, "layerset_locked");
+				for (int level = 1; level <= 3; level++) { Node<Toggle>(set, "layerbutton" + level).group = layer; }
+			}
+			Texts(select, "text_layer1 text_layer2 text_layer3 text_userrank text_layernameall text_levelnum1 text_levelnum2 text_levelnum3 text_level1 text_level2 text_level3 text_layernamearea text_Wareanum text_Wtotalfix");
+			Node<Utage.UguiNovelText>(select, "text_Wareaname");
+			Nodes(select, "img_Wareaicon rate_Wdatanow rate_Wpointnow rate_Wscannow", typeof(Image));
+			Nodes(select, "closebutton img_Wdatacomplete img_Wpointcomplete img_Wscancomplete img_Wsubtargetcomplete img_Wclearpanel img_Wcompletepanel");
+			Nodes(select, "backbutton button_submitarea button_Wwaitofficial button_Wwaittwitter button_buyclass1 button_buyclass2 button_buyclass3 button_buyarea", typeof(Button));
+			Node<RectTransform>(select, "panel_levelselect");
+			Node<Animator>(select, "node");
+			Node<CanvasGroup>(select, "area");
+			Node<CanvasGroup>(select, "layer");
+			select.gameObject.SetActive(true);
+		});
+		var menuObject = new GameObject("BaseCampMainMenu");
+		menuObject.SetActive(false);
+		var menu = menuObject.AddComponent<BaseCampMainMenu>();
+		var scene = Open("BaseCampAreaSelect", menu);
+		var text = scene.GetComponentDict<Text>();
+		Assert.Equal("User Level\n<size=28>1</size>", text["text_userrank"].text);
+		Assert.Equal("<color=#C8FFFFFF>CLEAR</color> 1  \t<color=#F1C232>COMPLETE</color> 0", text["text_layer1"].text);
+
+		// The layer, then the level: its levels are new, open or locked as Lua says.
+		scene.childDict["layer1"].Find("layerset").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("Shallows", text["text_layernameall"].text);
+		Assert.Equal(new[] { "level_new", "level_locked" }, new[] { 1, 2 }.Select(l => scene.GetComponentInChildren<NodeRadio>("node_level" + l).selectedChildName));
+		scene.childDict["layer1"].Find("layerset/layerbutton1").GetComponent<Toggle>().isOn = true;
+		Assert.Equal("Shallows  Level 1", text["text_layernamearea"].text);
+		Func<int, PrefabRootObject> area = n => scene.childDict["Content"].Cast<Transform>().Single(t => t.name == "areabutton" + n).GetComponent<PrefabRootObject>();
+		Assert.Equal("AREA 1 Cove", area(1).GetComponentInChildren<Text>("text_Aareaname").text);
+		Assert.True(area(1).childDict["text_new"].gameObject.activeSelf && area(1).childDict["img_clearpanel"].gameObject.activeSelf);
+		Assert.Equal(new[] { "img_subA", "img_subA", "img_subN" }, new[] { 1, 2, 3 }.Select(i => area(2).GetComponentInChildren<NodeRadio>("sub" + i).selectedChildName));
+		Assert.True(area(2).childDict["img_datacomplete"].gameObject.activeSelf && !area(2).childDict["img_pointcomplete"].gameObject.activeSelf);
+		// An area Lua doesn't list stays as the screen's default: closed.
+		Assert.False(area(3).GetComponent<Button>().interactable);
+		Assert.True(area(3).childDict["Inaccessible"].gameObject.activeSelf);
+
+		// The area's details, then the start: the map Lua names is loaded and the menu goes with this screen.
+		Click(area(2), "areabutton2");
+		Assert.True(scene.childDict["window_areaselect"].gameObject.activeSelf);
+		Assert.Equal("1,234", text["text_Wtotalfix"].text);
+		Click(scene, "button_submitarea");
+		var player = SearchMapPlayerInfo.GetInstance();
+		Assert.Equal(2, player.mapNo);
+		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Exists(s => s.argument is Dictionary<string, object> a && (int)a["mapNo"] == 2), 300));
+		Assert.True(scene == null && menu == null);
 	}
 }

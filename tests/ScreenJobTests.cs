@@ -227,10 +227,10 @@ public class ScreenJobTests
 
 	/// <summary>
 	/// Boots the Player's boot object past the first screens: the drop demo (its bundle added to the
-	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s. Extra content files (paths under
-	/// ResourcesAssetBundleData) go in as placeholders.
+	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s. Extra content files (path under
+	/// ResourcesAssetBundleData, text) go in too.
 	/// </summary>
-	internal static List<SceneBase> BootToStartScene(params string[] extra)
+	internal static List<SceneBase> BootToStartScene(params (string path, string text)[] extra)
 	{
 		Frames.Reset();
 		m.isLuaInitialized = false;
@@ -259,10 +259,15 @@ public class ScreenJobTests
 		Boot.Setup(dir);
 		Resources.rootPath = null;
 		string from = Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), content = Path.Combine(dir, "content");
-		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Append(Path.Combine(from, "char", "cha_sausage000", "cha_sausage000.prefab")).Concat(extra.Select(f => Path.Combine(from, f))))
+		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Append(Path.Combine(from, "char", "cha_sausage000", "cha_sausage000.prefab")))
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(content + file.Substring(from.Length)));
 			File.WriteAllText(content + file.Substring(from.Length), File.Exists(file) ? File.ReadAllText(file) : "-");
+		}
+		foreach (var (path, text) in extra)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(content, path)));
+			File.WriteAllText(Path.Combine(content, path), text);
 		}
 		AssetBundleBuilder.Build(content, Path.Combine(dir, Boot.CdnFolder, "AssetBundles"), AppUtil.GetPlatformName());
 		Assert.True(Run(() => main.sceneCtl != null && main.sceneCtl.sceneList.Exists(s => s is SceneCtlTests.TestScene), 1200));

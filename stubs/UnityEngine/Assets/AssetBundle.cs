@@ -10,7 +10,8 @@
 //     Master/BGM, Master/SE; floats BgmVolume and SeVolume at 0 dB);
 //   any other entry: a blank placeholder of the type asked for, named after the entry. An extension
 //     that names a type (.png .wav .prefab .mat .controller .mixer .spriteatlas) gives only
-//     that type (a texture also gives a Sprite); any other extension (e.g. .asset) gives whatever is asked.
+//     that type (a texture also gives a Sprite; a texture whose text is names, one a line, is a sliced sheet whose
+//     sub-assets are a Sprite of each name); any other extension (e.g. .asset) gives whatever is asked.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -140,11 +141,22 @@ namespace UnityEngine
 			return new AssetBundleRequest(asset, asset == null ? new Object[0] : new[] { asset });
 		}
 
-		/// <summary>The stand-in's assets have no sub-assets: the asset itself, when it is of the type.</summary>
+		/// <summary>
+		/// The asset itself, when it is of the type; but Sprites of a texture whose text is names, one a line
+		/// (a sliced sheet), are a Sprite of each name.
+		/// </summary>
 		public Object[] LoadAssetWithSubAssets(string name) { return LoadAssetWithSubAssets(name, typeof(Object)); }
 		public T[] LoadAssetWithSubAssets<T>(string name) where T : Object { return LoadAssetWithSubAssets(name, typeof(T)).Cast<T>().ToArray(); }
 		public Object[] LoadAssetWithSubAssets(string name, Type type)
 		{
+			var entry = Find(name);
+			Type natural;
+			if (entry != null && type == typeof(Sprite) && sTypedExtensions.TryGetValue(entry.extension, out natural) && natural == typeof(Texture2D))
+			{
+				var names = entry.text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
+				if (names.Length > 0 && names.All(l => l.All(c => char.IsLetterOrDigit(c) || c == '_')))
+					return names.Select(n => Placeholder(type, n)).ToArray();
+			}
 			var asset = LoadAsset(name, type);
 			return asset == null ? new Object[0] : new[] { asset };
 		}

@@ -9,7 +9,7 @@ using UniRx;
 using Xunit;
 using static WindowJobTests;
 
-/// <summary>The base-camp screens: the main menu, the area selection and the ticket shop.</summary>
+/// <summary>The base-camp area selection and ticket shop.</summary>
 [Collection("Engine")]
 public class BaseCampJobTests
 {
@@ -20,7 +20,7 @@ public class BaseCampJobTests
 	}
 
 	/// <summary>A "window" with its panels "window_&lt;name&gt;", header and footer wired as in the inspector.</summary>
-	static WindowSetting Window(Component parent, params string[] panels)
+	static void Window(Component parent, params string[] panels)
 	{
 		var window = Node<WindowSetting>(parent, "window");
 		var radio = Node<NodeRadio>(window, "node_windows");
@@ -29,7 +29,6 @@ public class BaseCampJobTests
 		var footer = Node<Text>(window, "footer");
 		Set(window, "mNodeWindow", radio, "mObjHeader", header.gameObject, "mObjFooter", footer.gameObject, "mTextTitleWindow", header, "mTextCloseWindow", footer);
 		window.ButtonList = new List<WindowSetting.ButtonStatus>();
-		return window;
 	}
 
 	static void Nodes(Component parent, string names, Type type = null)
@@ -39,12 +38,7 @@ public class BaseCampJobTests
 
 	static void Texts(Component parent, string names) { Nodes(parent, names, typeof(Text)); }
 
-	static NodeRadio Radio(Component parent, string name, params string[] children)
-	{
-		var radio = Node<NodeRadio>(parent, name);
-		foreach (var child in children) { Node(radio, child); }
-		return radio;
-	}
+	static void Radio(Component parent, string name, params string[] children) { Nodes(Node<NodeRadio>(parent, name), string.Join(" ", children)); }
 
 	/// <summary>A screen's root, built inactive: it wakes with its children, as a loaded scene does.</summary>
 	static T Screen<T>() where T : SceneBase
@@ -58,12 +52,7 @@ public class BaseCampJobTests
 	{
 		SceneBase opened = null;
 		main.sceneCtl.Overlap(null, scene, argument).Subscribe(s => opened = s);
-		var logs = new List<string>();
-		Application.LogCallback onLog = (c, st, t) => logs.Add(t + ": " + c + st);
-		Application.logMessageReceived += onLog;
-		bool ok = Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return opened != null; }, 300);
-		Application.logMessageReceived -= onLog;
-		Assert.True(ok, string.Join("\n", logs));
+		Assert.True(Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return opened != null; }, 300));
 		return opened;
 	}
 

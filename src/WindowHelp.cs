@@ -52,6 +52,6 @@ public class WindowHelp : SceneBase
 	{
 		base.Dispose();
 		// Clearing instance lets InitializeAsync load the window again.
-		instance = null;
+		if (instance == this) instance = null;
 	}
 }

@@ -229,7 +229,7 @@ public class ScreenJobTests
 	/// Boots the Player's boot object past the first screens: the drop demo (its bundle added to the
 	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s.
 	/// </summary>
-	static List<SceneBase> BootToStartScene()
+	internal static List<SceneBase> BootToStartScene()
 	{
 		Frames.Reset();
 		m.isLuaInitialized = false;

@@ -13,13 +13,13 @@ using Sp = WindowSetting.SePattern;
 public class WindowJobTests
 {
 	/// <summary>The SEs asked for: no bank is loaded, so each Play logs "not found name".</summary>
-	static readonly List<string> sSounds = new List<string>();
+	internal static readonly List<string> sSounds = new List<string>();
 	static WindowJobTests()
 	{
 		Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("not found ")) { sSounds.Add(text.Substring(10)); } };
 	}
 
-	static m Setup()
+	internal static m Setup()
 	{
 		Frames.Reset();
 		var root = TestRoot.Boot();
@@ -32,17 +32,17 @@ public class WindowJobTests
 		return root;
 	}
 
-	static Transform Node(Component parent, string name)
+	internal static Transform Node(Component parent, string name)
 	{
 		var t = new GameObject(name).transform;
 		t.SetParent(parent.transform, false);
 		return t;
 	}
 
-	static T Node<T>(Component parent, string name) where T : Component { return Node(parent, name).gameObject.AddComponent<T>(); }
+	internal static T Node<T>(Component parent, string name) where T : Component { return Node(parent, name).gameObject.AddComponent<T>(); }
 
 	/// <summary>Sets inspector fields, given as name, value...; a string names a value of an enum field.</summary>
-	static void Set(object target, params object[] pairs)
+	internal static void Set(object target, params object[] pairs)
 	{
 		for (int i = 0; i < pairs.Length; i += 2)
 		{
@@ -51,7 +51,7 @@ public class WindowJobTests
 		}
 	}
 
-	static void Click(RootObjectBase root, string name) { root.GetComponentInChildren<Button>(name).onClick.Invoke(); }
+	internal static void Click(RootObjectBase root, string name) { root.GetComponentInChildren<Button>(name).onClick.Invoke(); }
 
 	[Fact]
 	public void DialogCommonShowsItsArgumentsAndReturnsTheButtonsResultWithItsSe()

@@ -72,8 +72,7 @@ public class PopupJobTests
 		// Two screens asking in the same frame still leave one window, known as the instance.
 		WindowHelp.InitializeAsync(null).ToObservable().Subscribe();
 		WindowHelp.InitializeAsync(null).ToObservable().Subscribe();
-		Assert.True(Frames.RunUntil(() => WindowHelp.instance != null && main.sceneCtl.sceneList.Count == 1, 60));
-		Frames.Step(10);
+		Frames.Step(30);
 		var help = WindowHelp.instance;
 		Assert.NotNull(help);
 		Assert.Equal(new[] { help }, main.sceneCtl.sceneList);

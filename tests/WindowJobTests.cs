@@ -13,13 +13,13 @@ using Sp = WindowSetting.SePattern;
 public class WindowJobTests
 {
 	/// <summary>The SEs asked for: no bank is loaded, so each Play logs "not found name".</summary>
-	static readonly List<string> sSounds = new List<string>();
+	internal static readonly List<string> sSounds = new List<string>();
 	static WindowJobTests()
 	{
 		Application.logMessageReceived += (text, stack, type) => { if (text.StartsWith("not found ")) { sSounds.Add(text.Substring(10)); } };
 	}
 
-	static m Setup()
+	internal static m Setup()
 	{
 		Frames.Reset();
 		var root = TestRoot.Boot();

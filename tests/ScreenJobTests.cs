@@ -86,7 +86,7 @@ public class ScreenJobTests
 	}
 
 	/// <summary>Sets main's statics as main.Start does, on a root that never starts.</summary>
-	class Root : m
+	internal class Root : m
 	{
 		public static Image Boot()
 		{
@@ -227,9 +227,10 @@ public class ScreenJobTests
 
 	/// <summary>
 	/// Boots the Player's boot object past the first screens: the drop demo (its bundle added to the
-	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s.
+	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s. Extra content files (path under
+	/// ResourcesAssetBundleData, text) go in too.
 	/// </summary>
-	static List<SceneBase> BootToStartScene()
+	internal static List<SceneBase> BootToStartScene(params (string path, string text)[] extra)
 	{
 		Frames.Reset();
 		m.isLuaInitialized = false;
@@ -262,6 +263,11 @@ public class ScreenJobTests
 		{
 			Directory.CreateDirectory(Path.GetDirectoryName(content + file.Substring(from.Length)));
 			File.WriteAllText(content + file.Substring(from.Length), File.Exists(file) ? File.ReadAllText(file) : "-");
+		}
+		foreach (var (path, text) in extra)
+		{
+			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(content, path)));
+			File.WriteAllText(Path.Combine(content, path), text);
 		}
 		AssetBundleBuilder.Build(content, Path.Combine(dir, Boot.CdnFolder, "AssetBundles"), AppUtil.GetPlatformName());
 		Assert.True(Run(() => main.sceneCtl != null && main.sceneCtl.sceneList.Exists(s => s is SceneCtlTests.TestScene), 1200));

@@ -1,0 +1,208 @@
+using System;
+using System.Collections;
+using System.Collections.Generic;
+using System.Linq;
+using UnityEngine;
+using UnityEngine.SceneManagement;
+using UnityEngine.UI;
+using UniRx;
+using Xunit;
+using static WindowJobTests;
+
+/// <summary>The base-camp area selection and ticket shop.</summary>
+[Collection("Engine")]
+public class BaseCampJobTests
+{
+	/// <summary>The effect shop (a job of its own) stands ready without its window.</summary>
+	class NoEffectShop : WindowEffectShop
+	{
+		public override IEnumerator PrepareAsync() { instance = this; yield break; }
+	}
+
+	/// <summary>A "window" with its panels "window_&lt;name&gt;", header and footer wired as in the inspector.</summary>
+	static void Window(Component parent, params string[] panels)
+	{
+		var window = Node<WindowSetting>(parent, "window");
+		var radio = Node<NodeRadio>(window, "node_windows");
+		foreach (var name in panels) { Node(radio, "window_" + name); }
+		var header = Node<Text>(window, "header");
+		var footer = Node<Text>(window, "footer");
+		Set(window, "mNodeWindow", radio, "mObjHeader", header.gameObject, "mObjFooter", footer.gameObject, "mTextTitleWindow", header, "mTextCloseWindow", footer);
+		window.ButtonList = new List<WindowSetting.ButtonStatus>();
+	}
+
+	static void Nodes(Component parent, string names, Type type = null)
+	{
+		foreach (var name in names.Split(' ')) { var node = Node(parent, name); if (type != null) { node.gameObject.AddComponent(type); } }
+	}
+
+	static void Texts(Component parent, string names) { Nodes(parent, names, typeof(Text)); }
+
+	static void Radio(Component parent, string name, params string[] children) { Nodes(Node<NodeRadio>(parent, name), string.Join(" ", children)); }
+
+	/// <summary>A screen's root, built inactive: it wakes with its children, as a loaded scene does.</summary>
+	static T Screen<T>() where T : SceneBase
+	{
+		var go = new GameObject(typeof(T).Name);
+		go.SetActive(false);
+		return go.AddComponent<T>();
+	}
+
+	static SceneBase Open(string scene, object argument = null)
+	{
+		SceneBase opened = null;
+		main.sceneCtl.Overlap(null, scene, argument).Subscribe(s => opened = s);
+		Assert.True(Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return opened != null; }, 300));
+		return opened;
+	}
+
+	[Fact]
+	public void ShopListsProductsAndABuySpendsTicketsAndRefreshesTheList()
+	{
+		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_menu1.png", "-"));
+		m.lua.luaState.doString(@"bcShop = { products = {
+			a = { state = 1, new = true, saleRate = 20, price = 3, pp = { name = { 'Scope' }, icon = 'ui_menu1', ex_s = 'Sees far.', ex_d = 'More.', icon_sz = 35, icon_col = 'blue' } },
+			b = { state = 2, new = false, saleRate = 0, price = 1, pp = { name = { 'Lamp' }, icon = 'none', ex_s = 'Lights.', ex_d = '', icon_sz = 70, icon_col = 'white' } } } }
+			function bcShop.setupParameter() end
+			function bcShop.getProductList() return bcShop.products end
+			function bcShop.buyProduct(id) plConsumeTicket(bcShop.products[id].price) bcShop.products[id].state = 2 end
+			function bcShop.clearNew() for _, p in pairs(bcShop.products) do p.new = false end end");
+		SceneManager.RegisterScene("WindowEffectShop", () => new GameObject("WindowEffectShop").AddComponent<NoEffectShop>());
+		SceneManager.RegisterScene("BaseCampShop", () =>
+		{
+			var shop = Screen<BaseCampShop>();
+			foreach (var name in new[] { "party", "touch" }) { Node<Button>(Node<PrefabRootObject>(shop, "node_" + name + "effect"), "button_" + name + "effect"); }
+			Window(shop, "shop");
+			Node<Button>(shop, "backbutton");
+			Texts(shop, "text_myticket text_Wshopnownum text_Wshopname text_Wshopex text_Wshopadd text_Wshopclose text_Wshopprice");
+			Node<RectTransform>(shop, "node_Wshopprice");
+			Node<Button>(shop, "button_Wshopbuy");
+			Node<Image>(shop, "img_Wshopicon");
+			var row = Node<PrefabRootObject>(Node(shop, "Content_shop"), "row");
+			Texts(row, "text_shopname text_shopex text_shopbutton text_panel");
+			Node<Image>(row, "img_getpanel");
+			Node<Image>(row, "img_shopicon");
+			Node(row, "new");
+			var button = Node<NodeRadio>(row, "button_shop");
+			button.gameObject.AddComponent<Button>();
+			Node(button, "ShopButtonDetail");
+			Node(button, "ShopButtonTicket");
+			shop.gameObject.SetActive(true);
+		});
+		var player = SearchMapPlayerInfo.GetInstance();
+		var scene = (BaseCampShop)Open("BaseCampShop");
+		Assert.NotNull(WindowEffectShop.instance);
+		var text = scene.GetComponentDict<Text>();
+		Func<string, PrefabRootObject> row = name => scene.childDict["Content_shop"].Cast<Transform>().Select(t => t.GetComponent<PrefabRootObject>())
+			.Single(r => r.gameObject.activeSelf && r.GetComponentInChildren<Text>("text_shopname").text == name);
+		Func<string, string> state = name => row(name).GetComponentInChildren<NodeRadio>("button_shop").selectedChildName + " " + row(name).GetComponentInChildren<Text>("text_panel").text;
+		Assert.Equal("x 5", text["text_myticket"].text);
+		Assert.Equal("ShopButtonTicket <color=#EE8282FF>20%OFF</color>", state("Scope"));
+		Assert.Equal("ShopButtonDetail SOLD OUT", state("Lamp"));
+		Assert.Equal("x 3", row("Scope").GetComponentInChildren<Text>("text_shopbutton").text);
+		Assert.Equal(new Vector2(69, 69), row("Scope").GetComponentInChildren<RectTransform>("img_shopicon").sizeDelta);
+		Assert.True(scene.haveNewProduct && row("Scope").childDict["new"].gameObject.activeSelf);
+
+		// The detail window offers the buy; the buy spends the tickets in Lua and the row turns sold out.
+		Click(row("Scope"), "button_shop");
+		var window = scene.childDict["window"].gameObject;
+		Assert.True(window.activeSelf && scene.childDict["window_shop"].gameObject.activeSelf);
+		Assert.Equal("x 3", text["text_Wshopprice"].text);
+		Assert.Equal("キャンセル", text["text_Wshopclose"].text);
+		Assert.True(scene.GetComponentInChildren<Button>("button_Wshopbuy").interactable);
+		Click(scene, "button_Wshopbuy");
+		Assert.Equal(2, player.ticket.value);
+		Assert.Equal("x 2", text["text_myticket"].text);
+		Assert.False(window.activeSelf);
+		Assert.Equal("ShopButtonDetail SOLD OUT", state("Scope"));
+		Assert.Equal(2, scene.childDict["Content_shop"].Cast<Transform>().Count(t => t.gameObject.activeSelf));
+
+		// A sold-out product's detail has no buy; clearing the new marks clears them in Lua too.
+		Click(row("Lamp"), "button_shop");
+		Assert.False(scene.GetComponentInChildren<Button>("button_Wshopbuy").gameObject.activeSelf);
+		Assert.Equal("OK", text["text_Wshopclose"].text);
+		scene.ClearNewProdcut();
+		Assert.False(scene.haveNewProduct);
+		Assert.Equal(false, m.lua.luaState["bcShop.products.a.new"]);
+	}
+
+	[Fact]
+	public void AreaSelectionGoesLayerLevelAreaFromTheLuaStatesAndStartsTheChosenMap()
+	{
+		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_areaicon.png", "layer_areaicon_cove\nlayer_areaicon_reef"));
+		m.lua.luaState.doString(@"globalFlag.area['1-1-2'] = { dataRate = 1, nodeRate = 0.5, scanRate = 1, point = 1234 }
+			function bcGetFirstOpenAreas() return { '1-1-1' } end
+			function bcIsAreaNew(id) return id == '1-1-1' end
+			function bcIsAreaOpen(id) return id ~= '1-2-1' end
+			function bcIsAreaReleased(id) return true end
+			function bcIsAreaCleared(id) return id == '1-1-1' end
+			function bcIsSumissionCleard(id, i) return id == '1-1-2' and i < 3 end
+			function smSelectArea(id) return area.info[id].map end");
+		SceneManager.RegisterScene("BaseCampAreaSelect", () =>
+		{
+			var select = Screen<BaseCampAreaSelect>();
+			Window(select, "areaselect", "waitarea");
+			var row = Node<PrefabRootObject>(Node(select, "Content"), "row");
+			row.gameObject.AddComponent<Button>();
+			row.gameObject.AddComponent<Image>();
+			Nodes(row, "Accessible Inaccessible text_new img_datacomplete img_pointcomplete img_scancomplete img_subtargetcomplete img_clearpanel img_completepanel");
+			Texts(row, "text_arearank text_Aareaname text_totalfix text_Iareanum text_Iareaname");
+			Nodes(row, "img_Aareaicon rate_datanow rate_pointnow rate_scannow", typeof(Image));
+			for (int i = 1; i <= 3; i++)
+			{
+				Radio(row, "sub" + i, "img_subA", "img_subN");
+				Radio(select, "Wsub" + i, "img_subA", "img_subN");
+				Radio(select, "node_level" + i, "level_locked", "level_new", "level_empty");
+				var layer = Node<ToggleGroup>(select, "layer" + i);
+				layer.gameObject.AddComponent<Animator>();
+				var set = Node<CanvasGroup>(layer, "layerset");
+				set.gameObject.AddComponent<Button>();
+				Node(Node(set, "img_namebk"), "text_new");
+				Node(layer, "layerset_locked");
+				for (int level = 1; level <= 3; level++) { Node<Toggle>(set, "layerbutton" + level).group = layer; }
+			}
+			Texts(select, "text_layer1 text_layer2 text_layer3 text_userrank text_layernameall text_levelnum1 text_levelnum2 text_levelnum3 text_level1 text_level2 text_level3 text_layernamearea text_Wareanum text_Wtotalfix");
+			Node<Utage.UguiNovelText>(select, "text_Wareaname");
+			Nodes(select, "img_Wareaicon rate_Wdatanow rate_Wpointnow rate_Wscannow", typeof(Image));
+			Nodes(select, "closebutton img_Wdatacomplete img_Wpointcomplete img_Wscancomplete img_Wsubtargetcomplete img_Wclearpanel img_Wcompletepanel");
+			Nodes(select, "backbutton button_submitarea button_Wwaitofficial button_Wwaittwitter button_buyclass1 button_buyclass2 button_buyclass3 button_buyarea", typeof(Button));
+			Node<RectTransform>(select, "panel_levelselect");
+			Node<Animator>(select, "node");
+			Node<CanvasGroup>(select, "area");
+			Node<CanvasGroup>(select, "layer");
+			select.gameObject.SetActive(true);
+		});
+		var menuObject = new GameObject("BaseCampMainMenu");
+		menuObject.SetActive(false);
+		var menu = menuObject.AddComponent<BaseCampMainMenu>();
+		var scene = Open("BaseCampAreaSelect", menu);
+		var text = scene.GetComponentDict<Text>();
+		Assert.Equal("User Level\n<size=28>1</size>", text["text_userrank"].text);
+		Assert.Equal("<color=#C8FFFFFF>CLEAR</color> 1  \t<color=#F1C232>COMPLETE</color> 0", text["text_layer1"].text);
+
+		// The layer, then the level: its levels are new, open or locked as Lua says.
+		scene.childDict["layer1"].Find("layerset").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("Shallows", text["text_layernameall"].text);
+		Assert.Equal(new[] { "level_new", "level_locked" }, new[] { 1, 2 }.Select(l => scene.GetComponentInChildren<NodeRadio>("node_level" + l).selectedChildName));
+		scene.childDict["layer1"].Find("layerset/layerbutton1").GetComponent<Toggle>().isOn = true;
+		Assert.Equal("Shallows  Level 1", text["text_layernamearea"].text);
+		Func<int, PrefabRootObject> area = n => scene.childDict["Content"].Cast<Transform>().Single(t => t.name == "areabutton" + n).GetComponent<PrefabRootObject>();
+		Assert.Equal("AREA 1 Cove", area(1).GetComponentInChildren<Text>("text_Aareaname").text);
+		Assert.True(area(1).childDict["text_new"].gameObject.activeSelf && area(1).childDict["img_clearpanel"].gameObject.activeSelf);
+		Assert.Equal(new[] { "img_subA", "img_subA", "img_subN" }, new[] { 1, 2, 3 }.Select(i => area(2).GetComponentInChildren<NodeRadio>("sub" + i).selectedChildName));
+		Assert.True(area(2).childDict["img_datacomplete"].gameObject.activeSelf && !area(2).childDict["img_pointcomplete"].gameObject.activeSelf);
+		// An area Lua doesn't list stays as the screen's default: closed.
+		Assert.False(area(3).GetComponent<Button>().interactable);
+		Assert.True(area(3).childDict["Inaccessible"].gameObject.activeSelf);
+
+		// The area's details, then the start: the map Lua names is loaded and the menu goes with this screen.
+		Click(area(2), "areabutton2");
+		Assert.True(scene.childDict["window_areaselect"].gameObject.activeSelf);
+		Assert.Equal("1,234", text["text_Wtotalfix"].text);
+		Click(scene, "button_submitarea");
+		var player = SearchMapPlayerInfo.GetInstance();
+		Assert.Equal(2, player.mapNo);
+		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Exists(s => s.argument is Dictionary<string, object> a && (int)a["mapNo"] == 2), 300));
+		Assert.True(scene == null && menu == null);
+	}
+}

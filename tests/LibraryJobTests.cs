@@ -248,6 +248,6 @@ public class LibraryJobTests
 			Assert.True(EchoScene.instance == null && main.IsFading());
 			Assert.Equal(5, state.getTable("steps").Cast<LuaTable.TablePair>().Count());
 		}
-		finally { Directory.SetCurrentDirectory(dir); }
+		finally { Directory.SetCurrentDirectory(dir); Directory.Delete(work, true); }
 	}
 }

@@ -42,12 +42,13 @@ public class BgmCtl : SoundCtl
         if (tag == null) { tag = string.Empty; }
         string assetBundleName = assetBundlePathBase + name;
 
-        var current = GetPlayingHandles(tag).Find((h) => h.assetBundleName == assetBundleName && h.isFadeOutTarget);
+        var handles = GetHandles(tag);
+        var current = handles.FirstOrDefault((h) => h.assetBundleName == assetBundleName);
         if (current != null)
         {
             return current;
         }
-        foreach (var handle in GetPlayingHandles(tag).Where((h) => h.isFadeOutTarget).ToList())
+        foreach (var handle in handles)
         {
             MarkFadeOut(handle).Stop(crossFadeTime);
         }

@@ -11,8 +11,7 @@ using SLua;
 public class OrderedDictionary<TKey, TValue> : Dictionary<TKey, TValue>
 {
 	/// <summary>
-	/// Each entry keeps the value it had when first added; later changes through the indexer do not
-	/// update it.
+	/// Each entry keeps its key's first position and its latest value.
 	/// </summary>
 	private List<KeyValuePair<TKey, TValue>> mPairList = new List<KeyValuePair<TKey, TValue>>();
 
@@ -55,9 +54,12 @@ public class OrderedDictionary<TKey, TValue> : Dictionary<TKey, TValue>
 		set {
 			TValue value2;
 			// A key is appended to the order list only on first insertion, so overwriting keeps
-			// its position.
+			// its position and replaces its value there.
 			if (!TryGetValue(key, out value2) ) {
 				mPairList.Add (new KeyValuePair<TKey, TValue> (key, value));
+			}
+			else {
+				mPairList[mPairList.FindIndex(pair => key.Equals(pair.Key))] = new KeyValuePair<TKey, TValue> (key, value);
 			}
 			base [key] = value;
 			}

@@ -196,6 +196,20 @@ public class LogicJobTests
 	}
 
 	[Fact]
+	public void AnAnimatorPlayedAgainRunsTheOldCallbackAtOnceAndTheNewOneWhenItEnds()
+	{
+		Frames.Reset();
+		var animator = new GameObject("anim").AddComponent<Animator>();
+		var ctl = new AnimCtl();
+		var seen = new List<string>();
+		ctl.Play(animator, "in", () => seen.Add("first"));
+		ctl.Play(animator, "out", () => seen.Add("second"));
+		Frames.Step(70);
+		ctl.Update();
+		Assert.Equal(new[] { "first", "second" }, seen);
+	}
+
+	[Fact]
 	public void UtilitiesKeepOrderAndFindByNameAndTag()
 	{
 		var seen = new List<string>();
@@ -215,7 +229,7 @@ public class LogicJobTests
 		Assert.True(ordered.Remove("a"));
 		Assert.Equal("c", ordered.GetKeyValuePair(1).Key);
 		ordered.Sort(p => -p.Value);
-		Assert.Equal(new[] { "c", "b" }, new[] { ordered.GetKeyValuePair(0).Key, ordered.GetKeyValuePair(1).Key });
+		Assert.Equal(new[] { "b", "c" }, new[] { ordered.GetKeyValuePair(0).Key, ordered.GetKeyValuePair(1).Key });
 
 		Frames.Reset();
 		var root = new GameObject("root");

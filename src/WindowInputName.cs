@@ -97,8 +97,8 @@ public class WindowInputName : SceneBase
 					this.buttonDecide.interactable = a;
 				});
 
-			// Setting decided ends the wait loop in Input.
-			WindowSetting.setButtonOnClick(this.buttonDecide, WindowSetting.SePattern.Decide, () => { this.decided = true; if (this.valid != null) { this.valid.Dispose(); this.valid = null; } });
+			// Setting decided ends the wait loop in Input; the check stays for later inputs.
+			WindowSetting.setButtonOnClick(this.buttonDecide, WindowSetting.SePattern.Decide, () => { this.decided = true; });
 		}
 
 		public string name

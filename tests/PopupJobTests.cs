@@ -137,6 +137,15 @@ public class PopupJobTests
 		Assert.False(window.gameObject.activeSelf);
 		Assert.Equal(0, main.lockEventSystemLevel);
 		Assert.Equal(new[] { "se/system/decide" }, sSounds);
+
+		// A second input checks the name again.
+		LuaBind.SmInput("Name", "Again?", "Ann", svr.luaState.getFunction("done")).ToObservable().Subscribe();
+		Frames.Step(3);
+		foreach (var name in new[] { "", "abcdefgh" })
+		{
+			input.inputName.text = name;
+			Assert.False(input.buttonDecide.interactable);
+		}
 	}
 
 	[Fact]

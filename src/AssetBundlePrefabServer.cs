@@ -18,7 +18,7 @@ public class AssetBundlePrefabServer
     /// </summary>
     public Stack<AssetBundlePrefabObject> cloneStack = new Stack<AssetBundlePrefabObject>();
     /// <summary>
-    /// Release only accepts instances listed here; Rental does not add to it.
+    /// Release only accepts instances listed here; Rental adds each instance it hands out.
     /// </summary>
     public List<AssetBundlePrefabObject> usingList = new List<AssetBundlePrefabObject>();
 
@@ -35,6 +35,7 @@ public class AssetBundlePrefabServer
         yield return ResourceCtl.instance.LoadAssetBundleAssetAsync(assetBundleName, assetName, (GameObject gameObject) =>
         {
 			this.original = gameObject;
+			main.TryAction(endAction, gameObject);
         });
     }
 
@@ -60,6 +61,8 @@ public class AssetBundlePrefabServer
         {
             instance = this.cloneStack.Pop();
         }
+        instance.server = this;
+        this.usingList.Add(instance);
         return instance;
     }
 

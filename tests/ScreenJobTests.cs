@@ -39,6 +39,12 @@ public class ScreenJobTests
 		Frames.Step(16);
 		Assert.False(Child("CrossFadeCamera").activeSelf || main.crossFade.screenOverlay.enabled);
 
+		// The cameras' animations and LUTs, the split screen and the effect root are there for the screens.
+		m.instance.CameraReset();
+		m.instance.SetLutTexture("CrossFadeCamera", new Texture2D(1, 1));
+		Assert.NotNull(main.instance.mainCamera.GetComponent<CameraFilterPack_Blend2Camera_SplitScreen>());
+		Assert.NotNull(Child("EffectRoot"));
+
 		// A busy mark lingers 0.8 s after its last holder lets go.
 		var wait = Child("Wait");
 		using (main.nowBusy.Busy()) { Frames.Step(90); Assert.True(wait.activeSelf); }

@@ -49,8 +49,8 @@ public static class Boot
 	}
 
 	/// <summary>
-	/// The boot object: m and ProgressController on the root, and the children main.cs, m.cs and
-	/// the components on them look up by name, each with the component asked for. It is built
+	/// The boot object: m and ProgressController on the root, and the children main.cs, m.cs, the
+	/// components on them and the screens look up by name, each with the component asked for. It is built
 	/// inactive and then activated, as a loaded scene wakes all its objects together.
 	/// </summary>
 	static GameObject CreateBootObject()
@@ -60,10 +60,11 @@ public static class Boot
 		root.AddComponent<m>();
 		root.AddComponent<ProgressController>();
 
-		var camera = Child(root, "Main Camera", typeof(Camera), typeof(Lib.AlphaBlend), typeof(AmplifyColorEffect));
+		// m.CameraPlay/UiCameraPlay play the cameras' Animators; SearchMap takes the split screen.
+		var camera = Child(root, "Main Camera", typeof(Camera), typeof(Lib.AlphaBlend), typeof(AmplifyColorEffect), typeof(Animator), typeof(CameraFilterPack_Blend2Camera_SplitScreen));
 		camera.tag = "MainCamera";
-		Child(root, "CrossFadeCamera", typeof(Camera));
-		Child(root, "CameraUI", typeof(Camera));
+		Child(root, "CrossFadeCamera", typeof(Camera), typeof(AmplifyColorEffect));
+		Child(root, "CameraUI", typeof(Camera), typeof(Animator));
 		Child(root, "CameraFinish", typeof(Camera));
 
 		var canvas = Child(root, "CanvasOverlay", typeof(Canvas), typeof(CanvasScaler));
@@ -73,6 +74,8 @@ public static class Boot
 		Child(canvas, "Wait").SetActive(false);
 		Child(canvas, "Saving").SetActive(false);
 		Child(canvas, "EventLock");
+		// Adv.Initialize puts the tutorial arrows under it.
+		Child(canvas, "EffectRoot");
 		var progressBar = Child(canvas, "ProgressBar");
 		progressBar.SetActive(false);
 		Child(progressBar, "ImageProgressGage", typeof(Image));

@@ -226,11 +226,14 @@ return S
 		public static LuaState get(IntPtr l)
 		{
 			LuaState state;
-			if(!sStates.TryGetValue(l, out state)) {
-				state = sStates[L(l).MainThread.Handle];
-				sStates[l] = state;
-			}
-			return state;
+			if(sStates.TryGetValue(l, out state)) { return state; }
+			// A thread: its state's main thread, from the registry each time, as Lua may give the
+			// address of a thread it has collected to another state's thread.
+			var lua = L(l);
+			lua.RawGetInteger(LuaRegistry.Index, (long)LuaRegistryIndex.MainThread);
+			IntPtr main = lua.ToPointer(-1);
+			lua.Pop(1);
+			return sStates[main];
 		}
 
 		/// <summary>Runs a chunk; a Lua error is logged, not thrown, and gives null.</summary>

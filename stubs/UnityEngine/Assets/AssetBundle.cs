@@ -3,7 +3,8 @@
 // extension being the asset's name (kept as written, looked up without regard to case); the zip's
 // comment holds the bundle's name. What an entry gives:
 //   .txt .lua .bytes .csv .xml .html or no extension: TextAsset;
-//   .json: a ScriptableObject of the type asked for, through JsonUtility (a TextAsset otherwise);
+//   .json: a ScriptableObject of the type asked for, through JsonUtility (a TextAsset otherwise; an
+//     asset it refers to, written as the asset's name, is a blank placeholder so named);
 //   the entry "AssetBundleManifest": the manifest, from the builder's JSON;
 //   an AudioMixer: from JSON {"groups":["Master","Master/BGM"],"floats":{"BgmVolume":0}} in a .json or
 //     .mixer entry; an empty .mixer entry (or other extension) is the placeholder mixer (groups Master,
@@ -243,7 +244,7 @@ namespace UnityEngine
 		}
 
 		/// <summary>A blank object of the type; null for a type that can't stand alone (a component).</summary>
-		static Object Placeholder(Type type, string name)
+		internal static Object Placeholder(Type type, string name)
 		{
 			Object o;
 			if (type == typeof(GameObject))

@@ -13,6 +13,7 @@ namespace UnityEngine {
 
 	/// JSON of the fields Unity serializes: public or [SerializeField] instance fields (not [NonSerialized]),
 	/// of primitive, string, enum (as its number), [Serializable] class or struct, List<T> and T[] types.
+	/// Reading, an asset reference given as a name is a blank placeholder of its type with that name.
 	public static class JsonUtility {
 		const int kMaxDepth = 10;
 
@@ -151,7 +152,12 @@ namespace UnityEngine {
 					value = t == typeof(char) ? (object)(char)(int)d : t == typeof(float) || t == typeof(double) ? Convert.ChangeType(d, t, CultureInfo.InvariantCulture) : Convert.ChangeType(Math.Truncate(d), t, CultureInfo.InvariantCulture);
 					return true;
 				}
-				if (typeof(Object).IsAssignableFrom(t)) return false;
+				// An asset reference written as the asset's name (the content's JSON) is a blank placeholder of the field's type, so named.
+				if (typeof(Object).IsAssignableFrom(t)) {
+					if (v.ValueKind != JsonValueKind.String) return false;
+					value = AssetBundle.Placeholder(t, v.GetString());
+					return value != null;
+				}
 				if (t.IsArray || t.IsGenericType && t.GetGenericTypeDefinition() == typeof(List<>)) {
 					if (v.ValueKind != JsonValueKind.Array) return false;
 					Type et = t.IsArray ? t.GetElementType() : t.GetGenericArguments()[0];

@@ -6,164 +6,151 @@ using UniRx;
 using Xunit;
 using Dir = SearchMap.Direction;
 
-/// <summary>A SearchMap that never starts; the test hands it the settings StaticInitialize would load.</summary>
-class TestMap : SearchMap
-{
-	internal static void Use(SoSearchMapSettings s) { settings = s; }
-}
-
-/// <summary>The map's rules, LUT, HUD gauge level and scenario events on an inactive SearchMap, with the map's Lua in its data.</summary>
+/// <summary>Map 1 from the shipped content, run by the map's and main's own Lua on an inactive SearchMap.</summary>
 [Collection("Engine")]
 public class MapJobTests
 {
-	// The map's own Lua (SoSearchMapData.scripts), run on each load.
-	const string MapLua = @"
-moved = { ['0-1'] = true, ['1-0'] = true, ['1-3'] = true }
-function smIsMovable(n, nx, dir, j) lastDir = dir return j ~= 'locked' end
-function smIsMovedTo(n, nx) return moved[string.format('%d-%d', n, nx)] == true end
-function plGetMoveEffector() return { en_rate = 1.5 } end
-function getRouteConsumeFlag(n, nx) return string.format('r%d%d', n, nx) end
-globalMapFlag = { alwaysConsumeRoute = { r01 = true, r13 = false } }
-scenario = scenario or { busyEventCount = 0, init = { time_zone = { { e = 5, n = 'dawn' }, { e = 12, n = 'dusk' } } } }
-hour = hour or 7
-function SMTM_GETTIME() return hour end
-function smSetup() setups = (setups or 0) + 1 end
-function callScenarioEvent(done, node, ev, p) sent = string.format('%d %s %s', node, ev, tostring(p)) scenario.busyEventCount = 1 pending = done end
-function callObjectEvent(done, node, obj, ev) sent = string.format('%d %s %s', node, obj, ev) done:Invoke(nil) end
-adv = { endEvent = function() closed = (closed or 0) + 1 end }";
-
-	// Nodes at (0,0) (1,0) (0,1) (4,1): 0 right to 1 (cost 5) and down to 2 (2-4); 1 down to 3 (locked, always consumes); 3 up to 1 (always consumes).
-	const string Nodes = @"[
-{""x"":0,""y"":0,""sn"":-1,""l"":[{""n"":-1},{""n"":-1},{""n"":1,""mc"":""5""},{""n"":2,""mc"":""2-4""}]},
-{""x"":1,""y"":0,""sn"":3,""l"":[{""n"":-1},{""n"":0,""mc"":""3""},{""n"":-1},{""n"":3,""mc"":""7"",""j"":""locked"",""ac"":true}]},
-{""x"":0,""y"":1,""sn"":-1,""l"":[{""n"":0},{""n"":-1},{""n"":-1},{""n"":-1}]},
-{""x"":4,""y"":1,""sn"":1,""l"":[{""n"":1,""ac"":true},{""n"":-1},{""n"":-1},{""n"":-1}]}]";
-
 	static AmplifyColorEffect sCamera;
 
 	/// <summary>
-	/// Main's statics and scripts, bundle "searchmap/data/mapevent/sm001" (the map above; root type 右下
-	/// has scene 4, the others none) and "luttexture", then SearchMap.ReloadScriptAsync on map 1.
+	/// Main's scripts, the bundles of src/ResourcesAssetBundleData, SearchMap's statics (the settings),
+	/// then SearchMap.ReloadScriptAsync on map 1: its data and script, smSetup and the LUT.
 	/// </summary>
-	static SearchMap Load(SoSearchMapSettings settings = null)
+	static SearchMap Load()
 	{
 		Frames.Reset();
 		LuaScriptTests.StartScripts();
 		var root = TestRoot.Boot();
 		sCamera = new GameObject("Main Camera").AddComponent<AmplifyColorEffect>();
 		sCamera.transform.SetParent(root.transform);
-		var content = Path.Combine(Application.persistentDataPath, "content");
-		var data = Path.Combine(content, "searchmap", "data", "mapevent", "sm001");
-		Directory.CreateDirectory(data);
-		Directory.CreateDirectory(Path.Combine(content, "luttexture"));
-		foreach (var lut in new[] { "dawn", "dusk", "night" }) { File.WriteAllText(Path.Combine(content, "luttexture", lut + ".png"), "-"); }
-		var roots = string.Join(",", Enumerable.Range(0, 15).Select(i => i == 2 ? "{\"n\":[4]}" : "{\"n\":[]}"));
-		File.WriteAllText(Path.Combine(data, "sm001.json"), "{\"mapInfo\":{\"scenes\":[{},{},{},{\"tags\":\"cave,portal\"},{}],\"nodes\":" + Nodes + ",\"defaultScenes\":[" + roots
-			+ "]},\"scripts\":[{\"name\":\"sm001\",\"text\":" + System.Text.Json.JsonSerializer.Serialize(MapLua) + "}]}");
-		var cdn = Path.Combine(content, "cdn");
-		AssetBundleBuilder.Build(content, cdn, AppUtil.GetPlatformName());
+		var cdn = Path.Combine(Application.persistentDataPath, "cdn");
+		AssetBundleBuilder.Build(Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), cdn, AppUtil.GetPlatformName());
 		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
 		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + Path.Combine(cdn, AppUtil.GetPlatformName()) + "/").Initialize());
+		ResourceLoadTests.Run(SearchMap.StaticInitialize());
 
 		var go = new GameObject("SearchMap");
 		go.SetActive(false);
-		var map = go.AddComponent<TestMap>();
+		var map = go.AddComponent<SearchMap>();
 		map.mapNo = 1;
-		TestMap.Use(settings ?? ScriptableObject.CreateInstance<SoSearchMapSettings>());
+		map.playerInfo = SearchMapPlayerInfo.GetInstance();
 		ResourceLoadTests.Run(map.ReloadScriptAsync());
 		return map;
 	}
 
 	[Fact]
-	public void LoadedMapPicksScenesByLinksAndMoveRulesAskLua()
+	public void SetUpStartsARunInTheMapsAreaAndTheMapFileKeepsWhatItsRunsShare()
 	{
 		var map = Load();
-		var info = map.mapInfo;
 		var lua = m.lua.luaState;
-		Assert.Equal(new[] { 4, 3, -1, 1 }, info.nodes.Select(n => n.sn));
-		Assert.Equal(1.0, lua["setups"]);
+		Assert.Equal(new[] { 0, 1, 1, 0, 2 }, map.mapInfo.nodes.Select(n => n.sn));
+		Assert.True(map.mapInfo.IsPortal(map.mapInfo.nodes[4]));
+		Assert.Equal("1-1-1", lua["globalMapFlag.areaId"]);
+		Assert.Equal(0.0, lua.getFunction("getLocalCounter").call("moveStep"));
 
-		// Movable: a link whose condition Lua accepts; Lua gets the direction one higher.
-		Assert.True(info.IsMovable(0, Dir.Down));
-		Assert.Equal(4.0, lua["lastDir"]);
-		Assert.False(info.IsMovable(1, Dir.Down));
-		Assert.False(info.IsMovable(2, Dir.Left));
-		Assert.Equal(Dir.Down, map.GetMoveDirection(0, 2));
-		Assert.Equal(Dir.Max, map.GetMoveDirection(1, 3));
-
-		// Cost: an always-consume flag charges a travelled route, a travelled one is free, a range is random, all × en_rate.
-		Assert.Equal(7, map.GetMoveCost(0, Dir.Right));
-		Assert.Equal(0, map.GetMoveCost(1, Dir.Left));
-		Assert.Contains(map.GetMoveCost(0, Dir.Down), new[] { 3, 4 });
-		// A flag entry overrides the link's ac; without one, ac holds.
-		Assert.False(map.IsAlwaysConsumeMoveEnergy(1, Dir.Down));
-		Assert.True(map.IsAlwaysConsumeMoveEnergy(3, Dir.Up));
-
-		// Removing node 1 cuts the links to it and shifts the later ones down.
-		info.RemoveSceneNodeAt(1);
-		Assert.Equal(new[] { -1, 1 }, new[] { info.nodes[0].l[2].n, info.nodes[0].l[3].n });
-		Assert.Equal(new[] { 0, -1 }, new[] { info.nodes[1].l[0].n, info.nodes[2].l[0].n });
+		// Saved and loaded back: the run and the nodes visited; a new run keeps only the nodes.
+		lua.doString("smSceneInit(-1, 0) smSceneInit(0, 2) smApplyPlayTime(12.5)");
+		ResourceLoadTests.Run(SearchMap.SaveSaveData(1));
+		lua.getFunction("resetSaveData").call();
+		SearchMap.LoadSaveData(1);
+		Assert.Equal(12.5, lua.getFunction("getLocalCounter").call("playTime"));
+		Assert.Equal(true, lua["localFlag.movedRoute.0-2"]);
+		ResourceLoadTests.Run(map.ReloadScriptAsync());
+		Assert.Null(lua["localFlag.movedRoute.0-2"]);
+		Assert.Equal(true, lua.doString("return globalMapFlag.movedNode[2]"));
 	}
 
 	[Fact]
-	public void LutFollowsTheTimeZonesTheOverrideAndTheSettingsTable()
+	public void LinksAreMovableAsTheirConditionsAndRemovingANodeCutsItsLinks()
 	{
-		var settings = ScriptableObject.CreateInstance<SoSearchMapSettings>();
-		settings.time.lutTable = new[] { 5, 9, 12 }.Select(e => new SoSearchMapSettings.TimeLut { endTime = e, lutTexture = new Texture2D(1, 1) { name = "s" + e } }).ToArray();
-		var map = Load(settings);
+		var map = Load();
+		var info = map.mapInfo;
+		Assert.Equal(Dir.Down, map.GetMoveDirection(0, 2));
+		Assert.False(info.IsMovable(0, Dir.Up));
+		// 3 to 4 opens with the hatch.
+		Assert.Equal(Dir.Max, map.GetMoveDirection(3, 4));
+		m.lua.luaState.doString("localFlag.hatchOpened = true");
+		Assert.True(info.IsMovable(3, Dir.Right));
+
+		info.RemoveSceneNodeAt(1);
+		Assert.Equal(-1, info.nodes[0].l[(int)Dir.Right].n);
+		Assert.Equal(new[] { -1, 1, 3 }, info.nodes[2].l.Take(3).Select(l => l.n));
+	}
+
+	[Fact]
+	public void MovedRoutesAreFreeBothWaysUnlessTheyAlwaysConsume()
+	{
+		var map = Load();
 		var lua = m.lua.luaState;
-		Assert.Equal("dusk", sCamera.LutTexture.name);
+		Assert.Equal(2, map.GetMoveCost(0, Dir.Right));
+		Assert.Contains(map.GetMoveCost(0, Dir.Down), new[] { 1, 2 });
 
-		lua.doString("localFlag.lutTextureName = 'night'");
-		ResourceLoadTests.Run(map.ReloadScriptAsync());
-		Assert.Equal("night", sCamera.LutTexture.name);
-
-		// Without Lua zones the settings' table is used; a time past its last zone keeps the LUT.
-		lua.doString("localFlag.lutTextureName = nil scenario.init.time_zone = nil hour = 9");
-		ResourceLoadTests.Run(map.ReloadScriptAsync());
-		Assert.Equal("s9", sCamera.LutTexture.name);
-		lua.doString("hour = 13");
-		ResourceLoadTests.Run(map.ReloadScriptAsync());
-		Assert.Equal("s9", sCamera.LutTexture.name);
+		// Entering 1 from 0, 3 from 1, 4 from 3.
+		lua.doString("smSceneInit(0, 1) smSceneInit(1, 3) smSceneInit(3, 4)");
+		Assert.Equal(new[] { 0, 0, 0 }, new[] { map.GetMoveCost(0, Dir.Right), map.GetMoveCost(1, Dir.Left), map.GetMoveCost(3, Dir.Right) });
+		Assert.Equal(2, map.GetMoveCost(4, Dir.Left));
+		lua.doString("globalMapFlag.alwaysConsumeRoute['4-3'] = false");
+		Assert.Equal(0, map.GetMoveCost(4, Dir.Left));
+		Assert.Equal(3.0, lua.getFunction("getLocalCounter").call("moveStep"));
 	}
 
 	[Fact]
 	public void EnergyGaugeLevelFromLuaFollowsTheUiColorTable()
 	{
 		SearchMap.instance = Load();
-		var player = SearchMap.instance.playerInfo = SearchMapPlayerInfo.GetInstance();
+		var player = SearchMap.instance.playerInfo;
 		var level = m.lua.luaState.getFunction("LuaBind.SmPlayerGetEnergyLevel");
 		var levels = new[] { 0, 15, 100 }.Select(e => { player.energy.value = e; return (double)level.call(); });
 		Assert.Equal(new[] { 0.0, 1.0, 2.0 }, levels);
 	}
 
 	[Fact]
-	public void ScenarioEventHoldsTheLockUntilLuaCallsBack()
+	public void NodeAndObjectEventsRunTheMapsHandlersWithTheInputLocked()
 	{
 		var map = Load();
-		var sceneRoot = new GameObject("000").AddComponent<RootObjectBase>();
-		new GameObject("scene").transform.SetParent(map.transform);
-		sceneRoot.transform.SetParent(map.transform.Find("scene"));
-		Adv.instance = new SearchMapAdvCharactor(map.transform);
 		var lua = m.lua.luaState;
-
+		new GameObject("scene").transform.SetParent(map.transform);
+		new GameObject("000").AddComponent<RootObjectBase>().transform.SetParent(map.transform.Find("scene"));
+		Adv.instance = new SearchMapAdvCharactor(map.transform);
 		bool done = false;
-		map.CallCurrentNodeEvent("map", 2).ToObservable().Subscribe(_ => { }, () => done = true);
-		Frames.Step(3);
-		Assert.Equal("0 map 2", lua["sent"]);
-		Assert.Same(sceneRoot.transform, Adv.instance.rootTransform);
-		Assert.True(map.isEventBusy && !done);
-		Assert.Equal(1, main.lockEventSystemLevel);
 
-		lua.doString("scenario.busyEventCount = 0 pending:Invoke(nil)");
+		// The wreck's action opens the hatch, and the way on.
+		map.SetNodeNo(3);
+		map.CallObjectEvent("wreck", "open").Subscribe(_ => { }, () => done = true);
 		Assert.True(Frames.RunUntil(() => done, 20));
+		Assert.True(map.IsMovable(3, Dir.Right));
+
+		// The end's start event sends the run to its result; a node event with no handler just ends.
+		map.SetNodeNo(4);
+		foreach (var ev in new[] { "start", "gameover" })
+		{
+			done = false;
+			map.CallCurrentNodeEvent(ev).ToObservable().Subscribe(_ => { }, () => done = true);
+			Assert.True(Frames.RunUntil(() => done, 20));
+		}
+		Assert.Equal("SearchMapResult", lua["scenario.nextSceneName"]);
+		Assert.False(map.isEventBusy);
 		Assert.Equal(0, main.lockEventSystemLevel);
-		Assert.Equal(1.0, lua["closed"]);
+	}
 
-		done = false;
-		map.CallObjectEvent("rock", "search").Subscribe(_ => { }, () => done = true);
-		Assert.True(Frames.RunUntil(() => done, 20));
-		Assert.Equal("0 rock search", lua["sent"]);
+	[Fact]
+	public void TheRunStartsInTheMorningsLutAndEachMoveTurnsTheWatchAnHour()
+	{
+		var map = SearchMap.instance = Load();
+		var lua = m.lua.luaState;
+		Assert.Equal("lut_morning", sCamera.LutTexture.name);
+
+		var go = new GameObject("SearchMapMenu");
+		go.SetActive(false);
+		map.mInterface = go.AddComponent<SearchMapMenu>();
+		new GameObject("header_watch").transform.SetParent(go.transform);
+		var label = new GameObject("text_watch").AddComponent<Text>();
+		label.transform.SetParent(go.transform);
+		lua.getFunction("scenario.sendTime").call();
+		Assert.Equal((2.0, "Morning"), ((double)lua.getFunction("SMTM_GETTIME").call(), label.text));
+		// Past the end of the day the hours start again.
+		lua.getFunction("SMTM_REST").call(16);
+		Assert.Equal((6.0, "Day"), ((double)lua.getFunction("SMTM_GETTIME").call(), label.text));
 	}
 
 	[Fact]
@@ -171,12 +158,14 @@ adv = { endEvent = function() closed = (closed or 0) + 1 end }";
 	{
 		var map = Load();
 		var lua = m.lua.luaState;
-		lua.doString(@"playInfoCtl = { getMapClearCount = function() return 0 end }
-globalMapFlag.targetNode = 3
-charCtl = { getMapMarks = function() return {} end }
+		// Visited: 0 (the start) and 1; the start event marks 4 as the target.
+		lua.doString(@"smSceneInit(-1, 0) smSceneInit(0, 1) scenario.n000:start()
+clears = 0
+function getMapClearCount() return clears end
+function charCtl.getMapMarks() return {} end
 function smObjGetSearchedNodeRate() return 0.5 end
 function SMNODE_GETTAGS() return nil end
-function smIsMovedNodeGlobal(n) return n <= 1 end");
+function smIsMovedNodeGlobal(n) return globalMapFlag.movedNode[n] == true end");
 		// The map screen's children that ViewMap looks up, and the sprites of ui_menu0.
 		var scene = new GameObject("SearchMapMap").AddComponent<SceneBase>();
 		GameObject Part(string name, Transform parent, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(parent); return go; }
@@ -200,14 +189,14 @@ function smIsMovedNodeGlobal(n) return n <= 1 end");
 		var view = new SearchMapScenes.ViewMap();
 		view.Initialize(scene, sprites);
 		view.Setup(map.mapInfo);
-		// x 0-4 and y 0-1 with a two-cell margin, at least 6: cell (0,0) is at (200,-200).
-		Assert.Equal(new Vector2(9, 6), view.mapSize);
-		// Visited: start and portal; unvisited: hidden, or unknown for the target node. Routes: travelled, unknown from a visited node, closed.
-		Assert.Equal("200,-200:uimap_icon003 300,-200:uimap_icon002 600,-300:uimap_icon000", Shown(true));
-		Assert.Equal("uimap_route000 uimap_route001 uimap_route002", Shown(false));
+		// x 0-2 and y 0-1 with a two-cell margin, at least 6: cell (0,0) is at (200,-200).
+		Assert.Equal(new Vector2(7, 6), view.mapSize);
+		// Visited: the start and a rest point; unvisited: hidden, or unknown for the target node. Routes: travelled, unknown from a visited node.
+		Assert.Equal("200,-200:uimap_icon003 300,-200:uimap_icon001 400,-300:uimap_icon000", Shown(true));
+		Assert.Equal("uimap_route000 uimap_route001 uimap_route001", Shown(false));
 
 		// A cleared map opens the normal points.
-		lua.doString("playInfoCtl.getMapClearCount = function() return 1 end");
+		lua.doString("clears = 1");
 		view.ResetOpenLevel();
 		view.UpdateMap();
 		Assert.Contains("200,-300:uimap_icon000", Shown(true));

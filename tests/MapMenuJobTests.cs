@@ -45,20 +45,18 @@ public class MapMenuJobTests
 	}
 
 	[Fact]
-	public void EnergyIsSpentWithinItsRangeAfterThePopupAndTheBarThenRetiringSavesAndGoesToBaseCamp()
+	public void EnergyIsSpentWithinItsRangeAfterThePopupAndTheBarAGutsGearLeavesOneAndAGameOverSavesAndGoesToBaseCamp()
 	{
 		Frames.Reset();
 		ScreenJobTests.Root.Boot();
 		var lua = LuaScriptTests.StartScripts();
-		lua.doString(@"function plApplySrGear(kind) applied = (applied or '') .. kind end
-function smApplyPlayTime(t) end
-function applyGameOver() localFlag.gameOver = 'yes' end");
 		var go = new GameObject("SearchMap");
 		go.SetActive(false);
-		var map = go.AddComponent<TestMap>();
+		var map = go.AddComponent<SearchMap>();
 		map.mapNo = 1;
 		SearchMap.instance = map;
 		var player = map.playerInfo = SearchMapPlayerInfo.GetInstance();
+		map.SetNodeNo(2);
 		var menu = map.mInterface = TestMenu.Make();
 		player.energy.value = 3;
 		menu.playerEnergy.Value = 3;
@@ -73,18 +71,26 @@ function applyGameOver() localFlag.gameOver = 'yes' end");
 		Assert.True(menu.playerEnergy.isTweening && !done);
 		Assert.True(Frames.RunUntil(() => done, 60));
 		Assert.Equal(0f, menu.playerEnergy.Value);
-		Assert.Equal("damage_postprocess", lua["applied"]);
 		done = false;
 		map.ConsumeEnergy(0).ToObservable().Subscribe(_ => { }, () => done = true);
 		Assert.True(done && menu.playerEnergyPopup.entryCount == 0);
 		ResourceLoadTests.Run(map.AddEnergy(player.energyMax.value + 5));
 		Assert.Equal(player.energyMax.value, player.energy.value);
 		Assert.Contains((player.energyMax.value + 5).ToString(), shown());
+		// At no energy, a guts gear in use is used up to leave 1.
+		lua.getFunction("plEquipSrGear").call("guard");
+		done = false;
+		map.ConsumeEnergy(player.energyMax.value).ToObservable().Subscribe(_ => { }, () => done = true);
+		Assert.True(Frames.RunUntil(() => done, 150));
+		Assert.Equal((1, 1f), (player.energy.value, menu.playerEnergy.Value));
+		Assert.Null(lua["player.sr_gear_list.guard"]);
 
 		ResourceLoadTests.Run(map.ApplyGameOver());
 		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Count == 1, 100));
-		// The map's own file holds the game over.
-		Assert.Contains("gameOver", AesCryptgraphy.DecryptString(File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "savedata", "savedata.m001"))));
+		// The run has ended in the main file; the map's own file holds its flags.
+		string Saved(string file) => AesCryptgraphy.DecryptString(File.ReadAllBytes(Path.Combine(Application.persistentDataPath, "savedata", file)));
+		Assert.Contains("[\"nodeNo\"]=-1", Saved("savedata"));
+		Assert.Contains("playTime", Saved("savedata.m001"));
 	}
 
 	[Fact]

@@ -98,9 +98,6 @@ function applyGameOver() localFlag.gameOver = 'yes' end");
 		AssetBundleBuilder.Build(content, Path.Combine(content, "cdn"), AppUtil.GetPlatformName());
 		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + Path.Combine(content, "cdn", AppUtil.GetPlatformName()) + "/").Initialize());
 		var lua = LuaScriptTests.StartScripts();
-		lua.doString(@"player.itemMax = 6
-function SMIT_GET(name, icon, important) table.insert(localFlag.itemList, { name = name, icon = icon, important = important or nil }) end
-function SMIT_RELEASE() for i, v in ipairs(localFlag.itemList) do if v == localFlag.item then table.remove(localFlag.itemList, i) end end end");
 		m.isLuaInitialized = true;
 		SearchMap.instance = null;
 		Register<SceneCtlTests.TestScene>("DialogCommon", s =>

@@ -210,14 +210,14 @@ return S
 			lua.SetField(-2, name);
 		}
 
-		/// <summary>The KeraLua handle on a state or thread pointer a callback got. A thread's is not kept:
-		/// once Lua collects the thread, another state's thread may get its address.</summary>
+		/// <summary>The KeraLua handle on a state or thread pointer a callback got.</summary>
 		public static KLua L(IntPtr l)
 		{
 			KLua lua;
 			if(!sLuas.TryGetValue(l, out lua)) {
 				lua = KLua.FromIntPtr(l);
 				lua.Encoding = System.Text.Encoding.UTF8;
+				sLuas[l] = lua;
 			}
 			return lua;
 		}
@@ -226,10 +226,14 @@ return S
 		public static LuaState get(IntPtr l)
 		{
 			LuaState state;
-			if(!sStates.TryGetValue(l, out state)) {
-				state = sStates[L(l).MainThread.Handle];
-			}
-			return state;
+			if(sStates.TryGetValue(l, out state)) { return state; }
+			// A thread: its state's main thread, from the registry each time, as Lua may give the
+			// address of a thread it has collected to another state's thread.
+			var lua = L(l);
+			lua.RawGetInteger(LuaRegistry.Index, (long)LuaRegistryIndex.MainThread);
+			IntPtr main = lua.ToPointer(-1);
+			lua.Pop(1);
+			return sStates[main];
 		}
 
 		/// <summary>Runs a chunk; a Lua error is logged, not thrown, and gives null.</summary>

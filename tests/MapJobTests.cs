@@ -16,7 +16,7 @@ public class MapJobTests
 	/// Main's scripts, the bundles of src/ResourcesAssetBundleData, SearchMap's statics (the settings),
 	/// then SearchMap.ReloadScriptAsync on map 1: its data and script, smSetup and the LUT.
 	/// </summary>
-	static SearchMap Load()
+	internal static SearchMap Load()
 	{
 		Frames.Reset();
 		LuaScriptTests.StartScripts();
@@ -151,54 +151,5 @@ public class MapJobTests
 		// Past the end of the day the hours start again.
 		lua.getFunction("SMTM_REST").call(16);
 		Assert.Equal((6.0, "Day"), ((double)lua.getFunction("SMTM_GETTIME").call(), label.text));
-	}
-
-	[Fact]
-	public void MapViewShowsVisitedPointsAndRoutesByTheOpenLevel()
-	{
-		var map = Load();
-		var lua = m.lua.luaState;
-		// Visited: 0 (the start) and 1; the start event marks 4 as the target.
-		lua.doString(@"smSceneInit(-1, 0) smSceneInit(0, 1) scenario.n000:start()
-clears = 0
-function getMapClearCount() return clears end
-function charCtl.getMapMarks() return {} end
-function smObjGetSearchedNodeRate() return 0.5 end
-function SMNODE_GETTAGS() return nil end
-function smIsMovedNodeGlobal(n) return globalMapFlag.movedNode[n] == true end");
-		// The map screen's children that ViewMap looks up, and the sprites of ui_menu0.
-		var scene = new GameObject("SearchMapMap").AddComponent<SceneBase>();
-		GameObject Part(string name, Transform parent, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(parent); return go; }
-		var content = Part("content_offset", scene.transform, typeof(RectTransform)).transform;
-		Part("panel_select", content, typeof(RectTransform));
-		var point = Part("toggle_mapicon", content, typeof(PrefabRootObject), typeof(Image), typeof(Toggle)).transform;
-		Part("rate_mapicon", point, typeof(Image));
-		Part("img_mapevent", point, typeof(Image));
-		Part("img_route", content, typeof(PrefabRootObject), typeof(Image));
-		Part("col", Part("lineColumn", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
-		Part("row", Part("lineRow", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
-		var sprites = new SpriteDictionary();
-		foreach (var name in new[] { "icon", "route", "event" }.SelectMany(k => Enumerable.Range(0, 8).Select(i => "uimap_" + k + i.ToString("D3")))) {
-			sprites.spriteDict[name] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-			sprites.spriteDict[name].name = name;
-		}
-		// Active points as "x,y:sprite", or active routes' sprites.
-		string Shown(bool points) => string.Join(" ", content.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Image>() != null && (t.GetComponent<Toggle>() != null) == points)
-			.Select(t => (points ? t.localPosition.x + "," + t.localPosition.y + ":" : "") + t.GetComponent<Image>().sprite.name));
-
-		var view = new SearchMapScenes.ViewMap();
-		view.Initialize(scene, sprites);
-		view.Setup(map.mapInfo);
-		// x 0-2 and y 0-1 with a two-cell margin, at least 6: cell (0,0) is at (200,-200).
-		Assert.Equal(new Vector2(7, 6), view.mapSize);
-		// Visited: the start and a rest point; unvisited: hidden, or unknown for the target node. Routes: travelled, unknown from a visited node.
-		Assert.Equal("200,-200:uimap_icon003 300,-200:uimap_icon001 400,-300:uimap_icon000", Shown(true));
-		Assert.Equal("uimap_route000 uimap_route001 uimap_route001", Shown(false));
-
-		// A cleared map opens the normal points.
-		lua.doString("clears = 1");
-		view.ResetOpenLevel();
-		view.UpdateMap();
-		Assert.Contains("200,-300:uimap_icon000", Shown(true));
 	}
 }

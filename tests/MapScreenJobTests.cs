@@ -1,0 +1,185 @@
+using System.Linq;
+using SLua;
+using UnityEngine;
+using UnityEngine.UI;
+using Xunit;
+using SearchMapScenes;
+using SearchMapScenes.Data;
+using W = WindowJobTests;
+
+/// <summary>The map's screens on map 1 and the game's own Lua: scanning and the HUD, the map view, the database, gear, the result, the event viewer.</summary>
+[Collection("Engine")]
+public class MapScreenJobTests
+{
+	/// <summary>Map 1 loaded as MapJobTests loads it, made the running map with a bare HUD, and its set-up's last step (smObjResume) run.</summary>
+	static SearchMap Start()
+	{
+		var map = SearchMap.instance = MapJobTests.Load();
+		W.Set(map.mInterface = new GameObject("SearchMapMenu").AddComponent<SearchMapMenu>(), "mSearchMap", map);
+		ResourceLoadTests.Run(LuaCtl.CallAsCoroutineAsync("smObjResume"));
+		return map;
+	}
+
+	[Fact]
+	public void AScanMarksTheObjectSearchedRegistersItsEntryAndSetsTheHudAndANewRunSeesItUnsearched()
+	{
+		var map = Start();
+		var lua = m.lua.luaState;
+		var menu = map.mInterface;
+		map.SetNodeNo(0);
+		// The start holds the rock alone.
+		Assert.True(menu.IsSearchable("rock") && !menu.IsSearchable("kelp"));
+		Assert.Equal(ObjectState.Unknown, SearchMapMenu.GetObjectState("rock"));
+		Assert.Equal(1f, menu.GetObjectSearchTime("rock"));
+		Assert.Equal(new[] { "rock" }, menu.GetObjectDatas("rock"));
+
+		ResourceLoadTests.Run(LuaCtl.CallAsCoroutineAsync("smObjSearchAfter", "rock"));
+		Assert.True(SearchMapMenu.IsSearched("rock"));
+		Assert.Equal(ObjectState.Searched, SearchMapMenu.GetObjectState("rock"));
+		Assert.Equal(1.0, lua["globalFlag.data.rock.open"]);
+		// The HUD: one of the map's six objects scanned, and the map script's tips.
+		Assert.Equal(1 / 6f, menu.searchedObjectRateInMap.Value);
+		W.Set(menu, "<textTips>k__BackingField", W.Node<Text>(menu, "header_msg_text"));
+		lua.doString("localFlag.tips = 'The camp lies east.'");
+		menu.SetTipsMessage();
+		Assert.Equal("The camp lies east.", menu.textTips.text);
+
+		// A new run: scanned before, not yet in this one.
+		ResourceLoadTests.Run(map.ReloadScriptAsync());
+		Assert.Equal(ObjectState.UnSearched, SearchMapMenu.GetObjectState("rock"));
+		Assert.False(SearchMapMenu.IsSearched("rock"));
+	}
+
+	[Fact]
+	public void MapViewShowsVisitedPointsTheCampAndRoutesByTheOpenLevel()
+	{
+		var map = Start();
+		// Visited: 0 (the start) and 1; the start event marks 4 as the target.
+		m.lua.luaState.doString("smSceneInit(-1, 0) smSceneInit(0, 1) scenario.n000:start()");
+		// The map screen's children that ViewMap looks up, and the sprites of ui_menu0.
+		var scene = new GameObject("SearchMapMap").AddComponent<SceneBase>();
+		GameObject Part(string name, Transform parent, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(parent); return go; }
+		var content = Part("content_offset", scene.transform, typeof(RectTransform)).transform;
+		Part("panel_select", content, typeof(RectTransform));
+		var point = Part("toggle_mapicon", content, typeof(PrefabRootObject), typeof(Image), typeof(Toggle)).transform;
+		Part("rate_mapicon", point, typeof(Image));
+		Part("img_mapevent", point, typeof(Image));
+		Part("img_route", content, typeof(PrefabRootObject), typeof(Image));
+		Part("col", Part("lineColumn", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
+		Part("row", Part("lineRow", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
+		var sprites = new SpriteDictionary();
+		foreach (var name in new[] { "icon", "route", "event" }.SelectMany(k => Enumerable.Range(0, 8).Select(i => "uimap_" + k + i.ToString("D3")))) {
+			sprites.spriteDict[name] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
+			sprites.spriteDict[name].name = name;
+		}
+		// Active points as "x,y:sprite", or active routes' sprites.
+		string Shown(bool points) => string.Join(" ", content.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Image>() != null && (t.GetComponent<Toggle>() != null) == points)
+			.Select(t => (points ? t.localPosition.x + "," + t.localPosition.y + ":" : "") + t.GetComponent<Image>().sprite.name));
+
+		var view = new ViewMap();
+		view.Initialize(scene, sprites);
+		view.Setup(map.mapInfo);
+		// x 0-2 and y 0-1 with a two-cell margin, at least 6: cell (0,0) is at (200,-200).
+		Assert.Equal(new Vector2(7, 6), view.mapSize);
+		// Visited: the start and a rest point; unvisited: hidden, or unknown for the camp (its node's tag) and the target. Routes: travelled, unknown from a visited node.
+		Assert.Equal("200,-200:uimap_icon003 300,-200:uimap_icon001 300,-300:uimap_icon000 400,-300:uimap_icon000", Shown(true));
+		Assert.Equal("uimap_route000 uimap_route001 uimap_route001", Shown(false));
+
+		// A cleared area opens the normal points.
+		ResourceLoadTests.Run(LuaCtl.CallAsCoroutineAsync("smResultToBase"));
+		view.ResetOpenLevel();
+		view.UpdateMap();
+		Assert.Contains("200,-300:uimap_icon000", Shown(true));
+	}
+
+	[Fact]
+	public void AnEntryRegisteredListsUnderItsCategoryWithItsSectionsAndReadingItClearsTheNew()
+	{
+		LuaScriptTests.StartScripts();
+		SearchMapData.EntryData("rock");
+		SearchMapData.EntryData("wreck");
+		Assert.Null(SearchMapData.EntryData("nothing"));
+		var data = new GameObject("SearchMapData").AddComponent<SearchMapData>();
+		typeof(SearchMapData).GetMethod("InitializeCategoryData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(data, new object[] { new SpriteDictionary() });
+		typeof(SearchMapData).GetMethod("InitializeDataElements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(data, null);
+
+		Assert.True(data.TryGetDataElement("rock", out var rock));
+		Assert.True(data.TryGetDataElement("wreck", out var wreck));
+		Assert.False(data.TryGetDataElement("shell", out _));
+		Assert.Equal(("nature", "N-001", 1, "relic", 2), (rock.category.name, rock.serialCode, rock.openIndex, wreck.category.name, wreck.openIndex));
+		// A section that costs tickets waits for them; read, the new one is open.
+		Assert.Equal(new[] { DataSectionState.New, DataSectionState.Ticket }, rock.sectionStates);
+		rock.ClearNew();
+		Assert.Equal(new[] { DataSectionState.Open, DataSectionState.Ticket }, rock.sectionStates);
+	}
+
+	[Fact]
+	public void AGearInUseCantBeSetAgainAndTheChartOpensTheMapView()
+	{
+		var map = Start();
+		var usable = m.lua.luaState.getFunction("isSrGearUsable");
+		var gearScene = new GameObject("SearchMapGear").AddComponent<SearchMapGear>();
+		W.Set(gearScene, "<searchMap>k__BackingField", map);
+		map.mapScene = new GameObject("SearchMapMap").AddComponent<SearchMapMap>();
+		W.Set(map.mapScene, "<viewMap>k__BackingField", new ViewMap());
+
+		Assert.Null(usable.call("chart"));
+		ResourceLoadTests.Run(map.playerInfo.EquipSrGear("chart"));
+		Assert.NotNull(usable.call("chart"));
+		gearScene.ApplyGearAbility();
+		Assert.Equal(OpenLevel.AllPoint, map.mapScene.openLevel);
+		Assert.True(map.mapScene.isShowCampAllways && !map.mapScene.isShowEnemyAllways);
+	}
+
+	[Fact]
+	public void AClearsResultCountsTheAreaGivesItsBonusAndIsKeptForTheNextClear()
+	{
+		var map = Start();
+		var lua = m.lua.luaState;
+		// 0, 1, 3 (the camp) and 4 (the end) visited; the rock scanned.
+		lua.doString("smSceneInit(-1, 0) smSceneInit(0, 1) smSceneInit(1, 3) smSceneInit(3, 4)");
+		map.SetNodeNo(0);
+		ResourceLoadTests.Run(LuaCtl.CallAsCoroutineAsync("smObjSearchAfter", "rock"));
+
+		var result = (LuaTable)lua.getFunction("smSetupResult").call();
+		Assert.Equal(("1-1-1", "Cove", "cove"), ((string)result["areaId"], (string)result["areaName"], (string)result["areaIcon"]));
+		// 1 of 6 entries, 4 of 5 nodes, 1 of 6 objects, 100 points each.
+		Assert.Equal(new[] { 0, 1, 6, 4, 5, 1, 6, 600, 1700, 1 }, new[] { "old.point", "new.dataCnt", "new.dataMax", "new.nodeCnt", "new.nodeMax", "new.scanCnt", "new.scanMax", "new.point", "new.pointMax", "new.clearCnt" }
+			.Select(k => result.GetIntValue(k)));
+		// The end reached and the camp found; five scans not yet.
+		Assert.Equal(new object[] { true, false, true }, ((LuaTable)result["new.subMission"]).Select(p => p.value));
+		lua.getFunction("smGetResultBonus").call(result);
+		Assert.Equal(new[] { "Map cleared 1", "New entries 1", "Sub-missions 4" }, ((LuaTable)result["bonus"]).Select(p => (LuaTable)p.value)
+			.Select(b => b["name"] + " " + b.GetIntValue("t") * (b["c"] == null ? 1 : b.GetIntValue("c"))));
+
+		// Back at base the area keeps the clear: the next result starts from it.
+		ResourceLoadTests.Run(LuaCtl.CallAsCoroutineAsync("smResultToBase"));
+		Assert.Equal(1.0, lua.getFunction("getMapClearCount").call("1-1-1"));
+		Assert.Equal(0.8, lua["globalFlag.area.1-1-1.nodeRate"]);
+		result = (LuaTable)lua.getFunction("smSetupResult").call();
+		Assert.Equal(new[] { 600, 2 }, new[] { "old.point", "new.clearCnt" }.Select(k => result.GetIntValue(k)));
+		Assert.Equal(new object[] { true, false, true }, ((LuaTable)result["old.subMission"]).Select(p => p.value));
+	}
+
+	[Fact]
+	public void AViewerEventRunsWithTheFlagsAndEntriesPutBackAfterIt()
+	{
+		var map = Start();
+		var lua = m.lua.luaState;
+		SearchMapData.EntryData("rock");
+		var ev = (LuaTable)lua.getTable("scenario.viewer").getValueDirect("scenario.n003.wreck.open");
+		Assert.Equal(("Open the hatch", 3), ((string)ev["title"], ev.GetIntValue("nodeNo")));
+
+		// As the viewer runs it: flags saved, entries cleared, the event's prepare, then the event.
+		lua.getFunction("smvSaveFlags").call();
+		lua.getFunction("smvClearEntryEvent").call();
+		Assert.Null(lua["globalFlag.data.rock"]);
+		ResourceLoadTests.Run(LuaCtl.CallEventAsync(ev, "prepare"));
+		ResourceLoadTests.Run(LuaCtl.CallEventAsync("scenario.n003.wreck", "open"));
+		Assert.True(map.mapInfo.IsMovable(3, SearchMap.Direction.Right));
+
+		lua.getFunction("smvResumeFlags").call();
+		Assert.False(map.mapInfo.IsMovable(3, SearchMap.Direction.Right));
+		Assert.NotNull(lua["globalFlag.data.rock"]);
+	}
+}

@@ -210,14 +210,16 @@ return S
 			lua.SetField(-2, name);
 		}
 
-		/// <summary>The KeraLua handle on a state or thread pointer a callback got.</summary>
+		/// <summary>
+		/// The KeraLua handle on a state or thread pointer a callback got. Only states are kept: a
+		/// dead coroutine's pointer can come back as another state's thread.
+		/// </summary>
 		public static KLua L(IntPtr l)
 		{
 			KLua lua;
 			if(!sLuas.TryGetValue(l, out lua)) {
 				lua = KLua.FromIntPtr(l);
 				lua.Encoding = System.Text.Encoding.UTF8;
-				sLuas[l] = lua;
 			}
 			return lua;
 		}
@@ -228,7 +230,6 @@ return S
 			LuaState state;
 			if(!sStates.TryGetValue(l, out state)) {
 				state = sStates[L(l).MainThread.Handle];
-				sStates[l] = state;
 			}
 			return state;
 		}

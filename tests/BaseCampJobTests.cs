@@ -14,7 +14,7 @@ using static WindowJobTests;
 public class BaseCampJobTests
 {
 	/// <summary>The effect shop (a job of its own) stands ready without its window.</summary>
-	class NoEffectShop : WindowEffectShop
+	internal class NoEffectShop : WindowEffectShop
 	{
 		public override IEnumerator PrepareAsync() { instance = this; yield break; }
 	}
@@ -56,23 +56,16 @@ public class BaseCampJobTests
 		return opened;
 	}
 
-	[Fact]
-	public void ShopListsProductsAndABuySpendsTicketsAndRefreshesTheList()
+	/// <summary>The shop screen, as its scene holds it: the effect shops' buttons, the detail window and a row template.</summary>
+	internal static void RegisterShop()
 	{
-		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_menu1.png", "-"));
-		m.lua.luaState.doString(@"bcShop = { products = {
-			a = { state = 1, new = true, saleRate = 20, price = 3, pp = { name = { 'Scope' }, icon = 'ui_menu1', ex_s = 'Sees far.', ex_d = 'More.', icon_sz = 35, icon_col = 'blue' } },
-			b = { state = 2, new = false, saleRate = 0, price = 1, pp = { name = { 'Lamp' }, icon = 'none', ex_s = 'Lights.', ex_d = '', icon_sz = 70, icon_col = 'white' } } } }
-			function bcShop.setupParameter() end
-			function bcShop.getProductList() return bcShop.products end
-			function bcShop.buyProduct(id) plConsumeTicket(bcShop.products[id].price) bcShop.products[id].state = 2 end
-			function bcShop.clearNew() for _, p in pairs(bcShop.products) do p.new = false end end");
 		SceneManager.RegisterScene("WindowEffectShop", () => new GameObject("WindowEffectShop").AddComponent<NoEffectShop>());
 		SceneManager.RegisterScene("BaseCampShop", () =>
 		{
 			var shop = Screen<BaseCampShop>();
 			foreach (var name in new[] { "party", "touch" }) { Node<Button>(Node<PrefabRootObject>(shop, "node_" + name + "effect"), "button_" + name + "effect"); }
 			Window(shop, "shop");
+			Nodes(shop, "bg");
 			Node<Button>(shop, "backbutton");
 			Texts(shop, "text_myticket text_Wshopnownum text_Wshopname text_Wshopex text_Wshopadd text_Wshopclose text_Wshopprice");
 			Node<RectTransform>(shop, "node_Wshopprice");
@@ -89,6 +82,13 @@ public class BaseCampJobTests
 			Node(button, "ShopButtonTicket");
 			shop.gameObject.SetActive(true);
 		});
+	}
+
+	[Fact]
+	public void ShopListsProductsAndABuySpendsTicketsAndRefreshesTheList()
+	{
+		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_menu1.png", "-"));
+		RegisterShop();
 		var player = SearchMapPlayerInfo.GetInstance();
 		var scene = (BaseCampShop)Open("BaseCampShop");
 		Assert.NotNull(WindowEffectShop.instance);
@@ -96,52 +96,47 @@ public class BaseCampJobTests
 		Func<string, PrefabRootObject> row = name => scene.childDict["Content_shop"].Cast<Transform>().Select(t => t.GetComponent<PrefabRootObject>())
 			.Single(r => r.gameObject.activeSelf && r.GetComponentInChildren<Text>("text_shopname").text == name);
 		Func<string, string> state = name => row(name).GetComponentInChildren<NodeRadio>("button_shop").selectedChildName + " " + row(name).GetComponentInChildren<Text>("text_panel").text;
+		Func<string, bool> buy = name => { Click(row(name), "button_shop"); var b = scene.GetComponentInChildren<Button>("button_Wshopbuy"); if (b.gameObject.activeSelf && b.interactable) { Click(scene, "button_Wshopbuy"); return true; } return false; };
 		Assert.Equal("x 5", text["text_myticket"].text);
-		Assert.Equal("ShopButtonTicket <color=#EE8282FF>20%OFF</color>", state("Scope"));
-		Assert.Equal("ShopButtonDetail SOLD OUT", state("Lamp"));
-		Assert.Equal("x 3", row("Scope").GetComponentInChildren<Text>("text_shopbutton").text);
-		Assert.Equal(new Vector2(69, 69), row("Scope").GetComponentInChildren<RectTransform>("img_shopicon").sizeDelta);
-		Assert.True(scene.haveNewProduct && row("Scope").childDict["new"].gameObject.activeSelf);
+		Assert.Equal(4, scene.childDict["Content_shop"].Cast<Transform>().Count(t => t.gameObject.activeSelf));
+		Assert.Equal("ShopButtonTicket <color=#EE8282FF>50%OFF</color>", state("Name Change"));
+		Assert.Equal("x 1", row("Name Change").GetComponentInChildren<Text>("text_shopbutton").text);
+		Assert.True(scene.haveNewProduct && row("Music Player").childDict["new"].gameObject.activeSelf);
 
-		// The detail window offers the buy; the buy spends the tickets in Lua and the row turns sold out.
-		Click(row("Scope"), "button_shop");
-		var window = scene.childDict["window"].gameObject;
-		Assert.True(window.activeSelf && scene.childDict["window_shop"].gameObject.activeSelf);
-		Assert.Equal("x 3", text["text_Wshopprice"].text);
+		// The detail window offers the buy; a passive product can be bought again, and the ticket case holds more.
+		Click(row("Ticket Case"), "button_shop");
+		Assert.True(scene.childDict["window"].gameObject.activeSelf && scene.childDict["window_shop"].gameObject.activeSelf);
+		Assert.Equal("x 2", text["text_Wshopprice"].text);
 		Assert.Equal("キャンセル", text["text_Wshopclose"].text);
-		Assert.True(scene.GetComponentInChildren<Button>("button_Wshopbuy").interactable);
-		Click(scene, "button_Wshopbuy");
-		Assert.Equal(2, player.ticket.value);
-		Assert.Equal("x 2", text["text_myticket"].text);
-		Assert.False(window.activeSelf);
-		Assert.Equal("ShopButtonDetail SOLD OUT", state("Scope"));
-		Assert.Equal(2, scene.childDict["Content_shop"].Cast<Transform>().Count(t => t.gameObject.activeSelf));
+		Assert.True(buy("Ticket Case"));
+		Assert.Equal((3, 15), (player.ticket.value, player.ticketMax.value));
+		Assert.Equal("x 3", text["text_myticket"].text);
+		Assert.False(scene.childDict["window"].gameObject.activeSelf);
+		Assert.Equal("ShopButtonTicket", row("Ticket Case").GetComponentInChildren<NodeRadio>("button_shop").selectedChildName);
 
-		// A sold-out product's detail has no buy; clearing the new marks clears them in Lua too.
-		Click(row("Lamp"), "button_shop");
-		Assert.False(scene.GetComponentInChildren<Button>("button_Wshopbuy").gameObject.activeSelf);
+		// An extension is bought once; then its detail has no buy, and one that costs more than is left can't be pressed.
+		Assert.True(buy("Music Player"));
+		Assert.Equal(0, player.ticket.value);
+		Assert.Equal("ShopButtonDetail SOLD OUT", state("Music Player"));
+		Assert.False(buy("Music Player"));
 		Assert.Equal("OK", text["text_Wshopclose"].text);
+		Assert.False(buy("Echo Player"));
+		Assert.Equal(new[] { "music_player", "ticket_case" }, ((SLua.LuaTable)m.lua.luaState["player.purchased.product"]).Select(p => (string)p.key).OrderBy(k => k));
+
+		// Leaving the shop clears the new marks, in Lua too.
 		scene.ClearNewProdcut();
 		Assert.False(scene.haveNewProduct);
-		Assert.Equal(false, m.lua.luaState["bcShop.products.a.new"]);
+		Assert.Equal(true, m.lua.luaState["globalFlag.bc.shopSeen.music_player"]);
 	}
 
-	[Fact]
-	public void AreaSelectionGoesLayerLevelAreaFromTheLuaStatesAndStartsTheChosenMap()
+	/// <summary>The area selection screen: three layers of three levels, the area detail window and an area button template.</summary>
+	internal static void RegisterAreaSelect()
 	{
-		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_areaicon.png", "layer_areaicon_cove\nlayer_areaicon_reef"));
-		m.lua.luaState.doString(@"globalFlag.area['1-1-2'] = { dataRate = 1, nodeRate = 0.5, scanRate = 1, point = 1234 }
-			function bcGetFirstOpenAreas() return { '1-1-1' } end
-			function bcIsAreaNew(id) return id == '1-1-1' end
-			function bcIsAreaOpen(id) return id ~= '1-2-1' end
-			function bcIsAreaReleased(id) return true end
-			function bcIsAreaCleared(id) return id == '1-1-1' end
-			function bcIsSumissionCleard(id, i) return id == '1-1-2' and i < 3 end
-			function smSelectArea(id) return area.info[id].map end");
 		SceneManager.RegisterScene("BaseCampAreaSelect", () =>
 		{
 			var select = Screen<BaseCampAreaSelect>();
 			Window(select, "areaselect", "waitarea");
+			Nodes(select, "bg");
 			var row = Node<PrefabRootObject>(Node(select, "Content"), "row");
 			row.gameObject.AddComponent<Button>();
 			row.gameObject.AddComponent<Image>();
@@ -172,6 +167,15 @@ public class BaseCampJobTests
 			Node<CanvasGroup>(select, "layer");
 			select.gameObject.SetActive(true);
 		});
+	}
+
+	[Fact]
+	public void AreaSelectionGoesLayerLevelAreaFromTheLuaStatesAndStartsTheChosenMap()
+	{
+		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_areaicon.png", "layer_areaicon_cove\nlayer_areaicon_reef"));
+		// The save holds the first area cleared, with two of its missions.
+		m.lua.luaState.doString("globalFlag.area['1-1-1'] = { dataRate = 1, nodeRate = 0.5, scanRate = 1, point = 1234, clearCnt = 1, subMission = { true, true } }");
+		RegisterAreaSelect();
 		var menuObject = new GameObject("BaseCampMainMenu");
 		menuObject.SetActive(false);
 		var menu = menuObject.AddComponent<BaseCampMainMenu>();
@@ -180,28 +184,31 @@ public class BaseCampJobTests
 		Assert.Equal("User Level\n<size=28>1</size>", text["text_userrank"].text);
 		Assert.Equal("<color=#C8FFFFFF>CLEAR</color> 1  \t<color=#F1C232>COMPLETE</color> 0", text["text_layer1"].text);
 
-		// The layer, then the level: its levels are new, open or locked as Lua says.
+		// The layer, then the level: the next area is open and new, the next level waits for it to be cleared.
 		scene.childDict["layer1"].Find("layerset").GetComponent<Button>().onClick.Invoke();
 		Assert.Equal("Shallows", text["text_layernameall"].text);
-		Assert.Equal(new[] { "level_new", "level_locked" }, new[] { 1, 2 }.Select(l => scene.GetComponentInChildren<NodeRadio>("node_level" + l).selectedChildName));
+		Assert.Equal(new[] { "level_new", "level_locked", "level_locked" }, new[] { 1, 2, 3 }.Select(l => scene.GetComponentInChildren<NodeRadio>("node_level" + l).selectedChildName));
 		scene.childDict["layer1"].Find("layerset/layerbutton1").GetComponent<Toggle>().isOn = true;
 		Assert.Equal("Shallows  Level 1", text["text_layernamearea"].text);
 		Func<int, PrefabRootObject> area = n => scene.childDict["Content"].Cast<Transform>().Single(t => t.name == "areabutton" + n).GetComponent<PrefabRootObject>();
 		Assert.Equal("AREA 1 Cove", area(1).GetComponentInChildren<Text>("text_Aareaname").text);
-		Assert.True(area(1).childDict["text_new"].gameObject.activeSelf && area(1).childDict["img_clearpanel"].gameObject.activeSelf);
-		Assert.Equal(new[] { "img_subA", "img_subA", "img_subN" }, new[] { 1, 2, 3 }.Select(i => area(2).GetComponentInChildren<NodeRadio>("sub" + i).selectedChildName));
-		Assert.True(area(2).childDict["img_datacomplete"].gameObject.activeSelf && !area(2).childDict["img_pointcomplete"].gameObject.activeSelf);
+		Assert.True(area(1).childDict["img_clearpanel"].gameObject.activeSelf && !area(1).childDict["text_new"].gameObject.activeSelf);
+		Assert.Equal(new[] { "img_subA", "img_subA", "img_subN" }, new[] { 1, 2, 3 }.Select(i => area(1).GetComponentInChildren<NodeRadio>("sub" + i).selectedChildName));
+		Assert.True(area(1).childDict["img_datacomplete"].gameObject.activeSelf && !area(1).childDict["img_pointcomplete"].gameObject.activeSelf);
+		Assert.True(area(2).GetComponent<Button>().interactable && area(2).childDict["text_new"].gameObject.activeSelf);
 		// An area Lua doesn't list stays as the screen's default: closed.
 		Assert.False(area(3).GetComponent<Button>().interactable);
 		Assert.True(area(3).childDict["Inaccessible"].gameObject.activeSelf);
 
-		// The area's details, then the start: the map Lua names is loaded and the menu goes with this screen.
-		Click(area(2), "areabutton2");
+		// The area's details, then the start: the map Lua names is loaded, the camp is left and the menu goes with this screen.
+		Click(area(1), "areabutton1");
 		Assert.True(scene.childDict["window_areaselect"].gameObject.activeSelf);
 		Assert.Equal("1,234", text["text_Wtotalfix"].text);
+		Click(area(2), "areabutton2");
 		Click(scene, "button_submitarea");
-		var player = SearchMapPlayerInfo.GetInstance();
-		Assert.Equal(2, player.mapNo);
+		Assert.Equal(2, SearchMapPlayerInfo.GetInstance().mapNo);
+		Assert.Equal("1-1-2", m.lua.luaState["globalFlag.selectedArea"]);
+		Assert.Equal(false, m.lua.luaState.getFunction("bcIsAreaNew").call("1-1-2"));
 		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Exists(s => s.argument is Dictionary<string, object> a && (int)a["mapNo"] == 2), 300));
 		Assert.True(scene == null && menu == null);
 	}

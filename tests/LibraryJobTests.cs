@@ -12,16 +12,26 @@ using Xunit;
 [Collection("Engine")]
 public class LibraryJobTests
 {
-	/// <summary>The scripts, then main's sound (bundles bgm/town and bgm/field), scenes and fade; "town" plays.</summary>
-	static void Setup(string lua)
+	/// <summary>Main's loader over the project's own bundles, its mixer, sound and settings, then the scripts, scenes and fade.</summary>
+	static LuaState Setup()
 	{
-		LuaScriptTests.StartScripts().doString(lua, "library");
-		SoundTests.Setup();
+		Frames.Reset();
+		var root = TestRoot.Boot();
+		TestRoot.StartScreen();
+		root.mainSettings = ScriptableObject.CreateInstance<SoSystemSettings>();
+		root.systemSaveData = new SystemSaveData();
+		Resources.rootPath = null;
+		var cdn = Path.Combine(Application.persistentDataPath, "cdn", AppUtil.GetPlatformName());
+		AssetBundleBuilder.Build(Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
+		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
+		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
+		ResourceLoadTests.Run(main.audioMixerCtl.EntryAssetBundleAudioMixer("Main"));
+		ResourceLoadTests.Run(SoundCtl.Initialize());
+		TestRoot.StartSound();
+		var state = LuaScriptTests.StartScripts();
 		m.isLuaInitialized = true;
 		TestRoot.StartScenes();
-		TestRoot.StartScreen();
-		BaseCampMainMenu.defaultBgm = "field";
-		main.bgmCtl.Play("town");
+		return state;
 	}
 
 	static Transform Node(Component parent, string name)
@@ -63,46 +73,51 @@ public class LibraryJobTests
 
 	static string[] Playing() { return main.bgmCtl.GetPlayingHandles().Select(h => h.assetBundleName).ToArray(); }
 
-	static bool Run(Func<bool> done) { return Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return done(); }, 600); }
+	/// <summary>Runs frames with main's per-frame updates (the TestRoot stays asleep).</summary>
+	static bool Run(Func<bool> done) { return Frames.RunUntil(() => { ResourceCtl.instance.Update(); main.animCtl.Update(); System.Threading.Thread.Sleep(1); return done(); }, 600); }
+
+	/// <summary>Runs, sending each message on once it is typed out.</summary>
+	static bool RunEcho(Func<bool> done) { return Run(() => { if (Adv.messageWindow.message.state == Message.State.End) { Adv.messageWindow.sendMessageButton.onClick.Invoke(); } return done(); }); }
 
 	[Fact]
 	public void MusicLibraryLocksUnheardTracksAndFallsBackToTheDefaultWhenTheLastIsTurnedOff()
 	{
-		Setup(@"musicPlayer = { info = { { bgm = 'town', title = 'Town', detail = 'T', open = 1 }, { bgm = 'field', title = 'Field', detail = 'F', open = 0 },
-			{ bgm = 'cave', title = 'Cave', detail = 'C', open = 0 } } }
-			bgmFlag.open.field = true");
+		var play = Setup().getFunction("BGM_PLAY");
+		play.call("m05_acple_TheEdge");
 		Register<MusicPlayer>("MusicPlayer", row => { Node<Text>(row, "text_play"); Node<Toggle>(row, "button_play").group = row.parent.GetComponent<ToggleGroup>(); });
 		var player = Open<MusicPlayer>("MusicPlayer");
 		var text = player.GetComponentDict<Text>();
-		var rows = player.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
-		Func<int, Toggle> toggle = i => rows[i].Find("button_play").GetComponent<Toggle>();
-		Assert.Equal(new[] { "Town", "Field", "？？？？？" }, Rows(player));
-		Assert.False(toggle(2).interactable);
+		Func<int, Transform> row = i => player.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).ElementAt(i);
+		Func<int, Toggle> toggle = i => row(i).Find("button_play").GetComponent<Toggle>();
+		Assert.Equal(new[] { "The Edge", "？？？？？" }, Rows(player));
+		Assert.False(toggle(1).interactable);
 		// The track already playing is shown and its row is on.
-		Assert.Equal("Town", text["text_title"].text);
-		Assert.Equal("T", text["text_detail"].text);
+		Assert.Equal("The Edge", text["text_title"].text);
+		Assert.Equal("The base camp.", text["text_detail"].text);
 		Assert.True(toggle(0).isOn && toggle(0).interactable);
 
-		toggle(1).isOn = true;
-		Assert.Equal("Play", rows[1].Find("text_play").GetComponent<Text>().text);
-		Assert.False(toggle(0).isOn);
-		toggle(0).isOn = true;
-		Assert.Equal("Stop", rows[0].Find("text_play").GetComponent<Text>().text);
-		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/town" })));
-		Assert.Equal("Town", text["text_title"].text);
+		// A track played once (as a map plays it) is open the next time the library shows.
+		play.call("m01_shallows");
+		player.Hide();
+		player.Show();
+		Assert.Equal(new[] { "The Edge", "Shallows" }, Rows(player));
+		Assert.Equal("Shallows", text["text_title"].text);
+		Assert.True(toggle(1).isOn && !toggle(0).isOn);
+		Assert.Equal("Stop", row(1).Find("text_play").GetComponent<Text>().text);
+		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/m01_shallows" })));
 
 		// Turning the last row off plays the default track, and its row goes on.
-		toggle(0).isOn = false;
-		Assert.True(toggle(1).isOn);
-		Assert.Equal("Field", text["text_title"].text);
-		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/field" })));
+		toggle(1).isOn = false;
+		Assert.True(toggle(0).isOn);
+		Assert.Equal("Play", row(0).Find("text_play").GetComponent<Text>().text);
+		Assert.Equal("The Edge", text["text_title"].text);
+		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/m05_acple_TheEdge" })));
 	}
 
 	[Fact]
 	public void EchoLibraryJudgesLocksAndPlaysAnEventBetweenFades()
 	{
-		Setup(@"echoPlayer = { info = { { id = 'ec001', title = 'One', detail = 'D1' }, { id = 'ec002', title = 'Two', open = 'after', param = { 'ec001', 3 } },
-			{ id = 'ec003', title = 'Three', detail = 'D3', open = 'unknown' } }, judgeOpen = { after = function(id, n) return n > 5 end } }");
+		var state = Setup();
 		Register<EchoPlayer>("EchoPlayer", row => { row.gameObject.AddComponent<Button>(); Node<Button>(row, "button_play"); });
 		// The echo scene stands for the event: it returns after a second.
 		SceneBase echo = null;
@@ -115,18 +130,22 @@ public class LibraryJobTests
 		});
 		var player = Open<EchoPlayer>("EchoPlayer");
 		var text = player.GetComponentDict<Text>();
-		Assert.Equal(new[] { "One", "？？？？？", "Three" }, Rows(player));
-		var rows = player.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
-		Assert.False(rows[1].GetComponent<Button>().interactable || rows[1].Find("button_play").GetComponent<Button>().interactable);
+		Assert.Equal(new[] { "First Echo", "？？？？？" }, Rows(player));
+		Func<int, Transform> row = i => player.childDict["Content"].Cast<Transform>().Where(t => t.gameObject.activeSelf).ElementAt(i);
+		Assert.False(row(1).GetComponent<Button>().interactable || row(1).Find("button_play").GetComponent<Button>().interactable);
 		Assert.Equal("", text["text_title"].text);
-		rows[0].GetComponent<Button>().onClick.Invoke();
-		Assert.Equal("D1", text["text_detail"].text);
+		row(0).GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("A voice from the shallows.", text["text_detail"].text);
 
-		rows[2].Find("button_play").GetComponent<Button>().onClick.Invoke();
-		Assert.Equal("Three", text["text_title"].text);
+		// The second echo's judge opens it once its area is cleared.
+		state.doString("globalFlag.area['1-1-1'] = { clearCnt = 1 }");
+		player.Show();
+		Assert.Equal(new[] { "First Echo", "Second Echo" }, Rows(player));
+		row(1).Find("button_play").GetComponent<Button>().onClick.Invoke();
+		Assert.Equal("Second Echo", text["text_title"].text);
 		Assert.True(main.isLockEventSystem && main.IsFading());
 		Assert.True(Run(() => echo != null));
-		Assert.Equal("ec003", ((System.Collections.Generic.Dictionary<string, object>)echo.argument)["eventName"]);
+		Assert.Equal("ec002", ((System.Collections.Generic.Dictionary<string, object>)echo.argument)["eventName"]);
 		Assert.False(player.gameObject.activeSelf || main.isLockEventSystem);
 		Assert.Equal(Color.black, main.fadePlaneCtl.fadePlaneOverlay.color);
 		Assert.Empty(Playing());
@@ -136,7 +155,7 @@ public class LibraryJobTests
 		Assert.True(main.isLockEventSystem && main.IsFading());
 		Assert.True(Run(() => !main.isLockEventSystem));
 		Assert.Equal(0f, main.fadePlaneCtl.fadePlaneOverlay.color.a);
-		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/field" })));
+		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/m05_acple_TheEdge" })));
 	}
 
 	/// <summary>The message window up, as Adv.Initialize leaves it (its prefabs can't come from the stand-in bundles).</summary>
@@ -166,31 +185,10 @@ public class LibraryJobTests
 		}
 	}
 
-	static System.Collections.IEnumerator Wait() { for (int i = 0; i < 30; i++) { yield return null; } }
-
-	/// <summary>Main's scenes, the message window and the scripts; the bundle "echo/event" holds ec001, whose start waits 30 frames.</summary>
+	/// <summary>The set-up above, the message window and the echo scene.</summary>
 	static LuaState StartEcho()
 	{
-		Frames.Reset();
-		var root = TestRoot.Boot();
-		TestRoot.StartScreen();
-		root.mainSettings = ScriptableObject.CreateInstance<SoSystemSettings>();
-		var content = Path.Combine(Application.persistentDataPath, "content");
-		Directory.CreateDirectory(Path.Combine(content, "echo", "event"));
-		File.WriteAllText(Path.Combine(content, "echo", "event", "ec001.txt"),
-			"echoEvents = { main = { prepare = function(self) steps[#steps + 1] = 'prepare' end, start = function(self) Yield(wait) steps[#steps + 1] = 'start' end } }");
-		var cdn = Path.Combine(content, "cdn", AppUtil.GetPlatformName());
-		AssetBundleBuilder.Build(content, Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
-		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
-		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
-		var state = LuaScriptTests.StartScripts();
-		state.doString(@"steps = {}
-			local function step(name) return function(self) steps[#steps + 1] = name end end
-			common = { echo = { start_effect = step('in'), end_effect = step('out') } }
-			adv = { endEvent = step('end') }", "library");
-		state["wait"] = Wait();
-		m.isLuaInitialized = true;
-		TestRoot.StartScenes();
+		var state = Setup();
 		AdvUp.Open();
 		SceneManager.RegisterScene("EchoScene", () => Node(new GameObject("EchoScene").AddComponent<EchoScene>(), "scene"));
 		return state;
@@ -200,20 +198,26 @@ public class LibraryJobTests
 	public void EchoSceneRunsTheEventFromItsBundleBetweenTheEffectsThenReturns()
 	{
 		var state = StartEcho();
+		state["globalFlag.ui.hilight"] = "button_play";
 		bool done = false;
 		EchoScene.CallEvent(null, "ec001").ToObservable().Subscribe(_ => { }, () => done = true);
-		// The event's start waits 30 frames: the scene is up meanwhile.
-		Assert.True(Run(() => EchoScene.instance != null && EchoScene.instance.currentSceneRoot != null));
+		// The event, from the bundle echo/event, fades in and waits on its message: the scene is up meanwhile.
+		Assert.True(Run(() => Adv.messageWindow.message.state == Message.State.End));
 		var echo = EchoScene.instance;
 		Assert.Equal("scene/000", echo.currentSceneRoot.transform.parent.name + "/" + echo.currentSceneRoot.name);
+		Assert.Equal("If you find this, keep going down.", Adv.messageWindow.childDict["Text"].GetComponent<Utage.UguiNovelText>().text);
+		Assert.Equal(0f, main.fadePlaneCtl.fadePlaneOverlay.color.a);
 		// Only one echo scene: a second one drops its own component.
 		var second = new GameObject("second").AddComponent<EchoScene>();
 		ResourceLoadTests.Run(second.PrepareAsync());
 		Frames.Step();
 		Assert.True(second == null);
 		Assert.Same(echo, EchoScene.instance);
-		Assert.True(Run(() => done));
-		Assert.Equal(new object[] { "prepare", "in", "start", "out", "end" }, state.getTable("steps").Cast<LuaTable.TablePair>().Select(p => p.value));
+
+		// Sent through, it fades out to black and the event's close clears the highlight flag.
+		Assert.True(RunEcho(() => done));
+		Assert.Equal(Color.black, main.fadePlaneCtl.fadePlaneOverlay.color);
+		Assert.Null(state["globalFlag.ui.hilight"]);
 		Frames.Step();
 		Assert.True(echo == null && EchoScene.instance == null);
 	}
@@ -221,7 +225,7 @@ public class LibraryJobTests
 	[Fact]
 	public void EchoEventViewerListsTheWorkbooksAndPlaysOneAwayFromView()
 	{
-		var state = StartEcho();
+		StartEcho();
 		m.instance.mainCamera = new GameObject("Main Camera", typeof(Camera), typeof(Animator)).GetComponent<Camera>();
 		m.instance.uiCamera = new GameObject("CameraUI", typeof(Camera), typeof(Animator)).GetComponent<Camera>();
 		// The viewer reads the project folder, from the working folder.
@@ -244,9 +248,8 @@ public class LibraryJobTests
 			viewer.childDict["Content_eventList"].GetChild(1).Find("button_ok").GetComponent<Button>().onClick.Invoke();
 			Assert.True(Run(() => EchoScene.instance != null));
 			Assert.Equal(new Vector3(0, -20, 0), viewer.transform.localPosition);
-			Assert.True(Run(() => viewer.transform.localPosition == Vector3.zero));
+			Assert.True(RunEcho(() => viewer.transform.localPosition == Vector3.zero));
 			Assert.True(EchoScene.instance == null && main.IsFading());
-			Assert.Equal(5, state.getTable("steps").Cast<LuaTable.TablePair>().Count());
 		}
 		finally { Directory.SetCurrentDirectory(dir); Directory.Delete(work, true); }
 	}

@@ -63,11 +63,15 @@ public class LogicJobTests
 				.Select(p => Field(p, "id") + ":" + Field(p, "isPurchased") + "/" + Field(p, "buyable")));
 		};
 		// 1-1 is free, so owned; 1-2 is the first unbought one, so the only buyable one.
-		Assert.Equal("1-1:True/False 1-2:False/True", states());
+		Assert.StartsWith("1-1:True/False 1-2:False/True 1-3:False/False", states());
 		var iapId = select.GetType().GetNestedType("PurchaseInfo", BindingFlags.NonPublic).GetMethod("GetIapId", BindingFlags.Static | BindingFlags.Public).Invoke(null, new object[] { 1, 2 });
 		Assert.EndsWith(".1_2_2", (string)iapId);
+		var released = m.lua.luaState.getFunction("bcIsAreaReleased");
+		Assert.False((bool)released.call("1-2-1"));
 		m.lua.luaState.getFunction("plPurchase").call(iapId);
-		Assert.Equal("1-1:True/False 1-2:True/False", states());
+		Assert.StartsWith("1-1:True/False 1-2:True/False 1-3:False/True", states());
+		// The bought permit releases its level's areas.
+		Assert.True((bool)released.call("1-2-1"));
 	}
 
 	static GameObject Child(GameObject parent, string name, Type type = null)
@@ -125,7 +129,7 @@ public class LogicJobTests
 			Assert.True(Frames.RunUntil(() => main.lockEventSystemLevel == level, 60));
 		});
 		Assert.Equal(new byte[] { 0x89, (byte)'P', (byte)'N', (byte)'G' }, File.ReadAllBytes(image).Take(4));
-		Assert.Contains("[Share] text: " + m.GetMessage("System", "Share") + ", image: " + image, output);
+		Assert.Contains("[Share] text: Exploring the depths, one area at a time., image: " + image, output);
 		Assert.False(main.isLockEventSystem);
 	}
 

@@ -98,14 +98,9 @@ public class PopupJobTests
 		Assert.Null(WindowHelp.instance);
 	}
 
-	[Fact]
-	public void NameInputTakesOneToSixCharactersAndHandsTheNameToLua()
+	/// <summary>The name input window: its panel with the field, the decide button and the texts.</summary>
+	internal static void RegisterInputName()
 	{
-		Setup();
-		var svr = new LuaSvr();
-		svr.init(null, null);
-		svr.luaState.doString("function done(s) name = s end", "test");
-		Assert.Throws<LuaBind.BreakLuaException>(() => LuaBind.SmInput("", "", "", svr.luaState.getFunction("done")).MoveNext());
 		SceneManager.RegisterScene("WindowInputName", () => {
 			var w = new GameObject("WindowInputName").AddComponent<WindowInputName>();
 			var root = Node<PrefabRootObject>(w, "window_inputname");
@@ -114,18 +109,28 @@ public class PopupJobTests
 			Node<Text>(root, "text_title");
 			Node<Text>(root, "text_message");
 		});
+	}
+
+	[Fact]
+	public void NameInputTakesOneToSixCharactersAndHandsTheNameToLua()
+	{
+		Setup();
+		var lua = LuaScriptTests.StartScripts();
+		Assert.Throws<LuaBind.BreakLuaException>(() => LuaBind.SmInput("", "", "", null).MoveNext());
+		RegisterInputName();
 		ResourceLoadTests.Run(WindowInputName.Initialize());
 		var window = WindowInputName.instance;
 		Assert.False(window.gameObject.activeSelf);
 
+		// The rename slot's Lua asks for the name, the current one filled in.
+		lua["player.name"] = "Bob";
 		bool done = false;
-		LuaBind.SmInput("Name", "Your name?", null, svr.luaState.getFunction("done")).ToObservable().Subscribe(_ => { }, () => done = true);
+		LuaCtl.CallAsCoroutineAsync("SM_INPUTNAME").ToObservable().Subscribe(_ => { }, () => done = true);
 		Frames.Step(3);
 		var input = window.inputName;
 		Assert.True(window.gameObject.activeSelf && input.root.gameObject.activeSelf);
-		Assert.Equal("Your name?", input.root.GetComponentInChildren<Text>("text_message").text);
-		Assert.Equal("", input.name);
-		Assert.False(input.buttonDecide.interactable);
+		Assert.Equal("Your new name (up to 6 letters)", input.root.GetComponentInChildren<Text>("text_message").text);
+		Assert.Equal("Bob", input.name);
 		foreach (var (name, valid) in new[] { ("abcdefg", false), ("abcdef", true), ("", false), ("Ann", true) })
 		{
 			input.inputName.text = name;
@@ -133,7 +138,7 @@ public class PopupJobTests
 		}
 		input.buttonDecide.onClick.Invoke();
 		Assert.True(Frames.RunUntil(() => done, 5));
-		Assert.Equal("Ann", svr.luaState["name"]);
+		Assert.Equal("Ann", lua["player.name"]);
 		Assert.False(window.gameObject.activeSelf);
 		Assert.Equal(0, main.lockEventSystemLevel);
 		Assert.Equal(new[] { "se/system/decide" }, sSounds);

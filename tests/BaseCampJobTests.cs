@@ -19,6 +19,11 @@ public class BaseCampJobTests
 		public override IEnumerator PrepareAsync() { instance = this; yield break; }
 	}
 
+	/// <summary>The data screens and the sub-menu (jobs of their own) stand ready unprepared.</summary>
+	class NoData : SearchMapScenes.Data.SearchMapData { public override IEnumerator PrepareAsync() { yield break; } }
+	class NoDataWindow : SearchMapScenes.Data.SearchMapDataWindow { public override IEnumerator PrepareAsync() { yield break; } }
+	class NoSubMenu : SearchMapSubMenu { public override IEnumerator PrepareAsync() { yield break; } }
+
 	/// <summary>A "window" with its panels "window_&lt;name&gt;", header and footer wired as in the inspector.</summary>
 	static void Window(Component parent, params string[] panels)
 	{
@@ -211,5 +216,76 @@ public class BaseCampJobTests
 		Assert.Equal(false, m.lua.luaState.getFunction("bcIsAreaNew").call("1-1-2"));
 		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Exists(s => s.argument is Dictionary<string, object> a && (int)a["mapNo"] == 2), 300));
 		Assert.True(scene == null && menu == null);
+	}
+
+	[Fact]
+	public void MainMenuFirstEntryRunsTheLuaStartFillsTheSlotsAndTheSlotsOpenTheirScreens()
+	{
+		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_menu1.png", "icon_music\nicon_echo\nicon_name\nicon_ticket"), ("SearchMap/Common/ui_areaicon.png", "-"));
+		foreach (var camera in new[] { m.instance.mainCamera, m.instance.uiCamera }) { camera.gameObject.AddComponent<Animator>(); }
+		LibraryJobTests.AdvUp.Open();
+		SceneManager.RegisterScene("SearchMapData", () => new GameObject("SearchMapData").AddComponent<NoData>());
+		SceneManager.RegisterScene("SearchMapDataWindow", () => new GameObject("SearchMapDataWindow").AddComponent<NoDataWindow>());
+		SceneManager.RegisterScene("SearchMapSubMenu", () => { var sub = Screen<NoSubMenu>(); Node(sub, "dialog_retire"); sub.gameObject.SetActive(true); });
+		RegisterShop();
+		RegisterAreaSelect();
+		PopupJobTests.RegisterInputName();
+		LibraryJobTests.Register<MusicPlayer>("MusicPlayer", row => { Node<Text>(row, "text_play"); Node<Toggle>(row, "button_play"); });
+		LibraryJobTests.Register<EchoPlayer>("EchoPlayer", row => { row.gameObject.AddComponent<Button>(); Node<Button>(row, "button_play"); });
+		SceneManager.RegisterScene("BaseCampMainMenu", () =>
+		{
+			var menu = Screen<BaseCampMainMenu>();
+			Window(menu);
+			Nodes(menu, "Console text_goshop shop_new offset");
+			Nodes(menu, "button_shop button_info button_areaselect button_data button_menu button_optional button_chara button_Wbuynow", typeof(Button));
+			Texts(menu, "text_level text_enmin text_enmax text_ticketmin text_ticketmax text_scanrate text_optional text_charaballoon text_WbuynownameJ text_WbuynownameE text_Wbuynowex");
+			Nodes(menu, "rate_fxp img_optional img_Wbuynowicon img_bkareabuy", typeof(Image));
+			for (int i = 1; i <= 3; i++)
+			{
+				Nodes(menu, "img_fixrate" + i + " img_areabuy" + i + "-1 img_areabuy" + i + "-2 img_areabuy" + i + "-3", typeof(Image));
+				Texts(menu, "text_fixrate" + i);
+			}
+			Node<Button>(menu, "button_charaballoon").gameObject.AddComponent<TweenSet>();
+			var slot = Node<PrefabRootObject>(Node(menu, "OpMain"), "slot");
+			slot.gameObject.AddComponent<Button>();
+			slot.gameObject.AddComponent<Image>();
+			Texts(slot, "text_nameJ text_nameE");
+			Nodes(slot, "img_circle img_icon", typeof(Image));
+			var passive = Node<PrefabRootObject>(Node(menu, "OpContent"), "passive");
+			passive.gameObject.AddComponent<Button>();
+			Texts(passive, "text_nameE text_buynum");
+			Node<Image>(passive, "img_icon");
+			menu.gameObject.SetActive(true);
+		});
+		var scene = (BaseCampMainMenu)Open("BaseCampMainMenu");
+		var lua = m.lua.luaState;
+		// The first entry's start events run, then the camp's scene is kept for a resume.
+		Assert.True(Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return "main".Equals(lua["globalFlag.bc.scene"]); }, 600));
+		var text = scene.GetComponentDict<Text>();
+		Assert.Equal(("1", "5"), (text["text_level"].text, text["text_ticketmin"].text));
+		Assert.Equal("New area open: 1-1-1", text["text_charaballoon"].text);
+		Assert.True(scene.childDict["button_charaballoon"].gameObject.activeSelf && scene.childDict["shop_new"].gameObject.activeSelf);
+		Assert.Equal(true, lua["bgmFlag.open.m05_acple_TheEdge"]);
+		Assert.Contains(main.bgmCtl.GetPlayingHandles(), h => h.assetBundleName == "bgm/m05_acple_TheEdge");
+
+		// Four slots: the three extensions offered, none bought, and an empty one; the passive shows its name.
+		Func<PrefabRootObject[]> slots = () => scene.childDict["OpMain"].Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<PrefabRootObject>()).ToArray();
+		Assert.Equal(new[] { "Music Player", "Echo Player", "Name Change" }, slots().Take(3).Select(o => o.GetComponentInChildren<Text>("text_nameJ").text));
+		Assert.Equal(new[] { true, true, true, false }, slots().Select(o => o.GetComponent<Button>().interactable));
+		var passives = scene.childDict["OpContent"].Cast<Transform>().Where(t => t.gameObject.activeSelf).ToArray();
+		Assert.Equal("Ticket\nCase", passives.Single().Find("text_nameE").GetComponent<Text>().text);
+
+		// The navigator answers a tap.
+		Click(scene, "button_chara");
+		Assert.True(Frames.RunUntil(() => text["text_charaballoon"].text == "Rank 1, 5 tickets. Ready?", 30));
+
+		// Bought, the slots open their screens: the name change asks Lua for the name, the music player shows.
+		lua.getFunction("plPurchase").call("change_name");
+		lua.getFunction("plPurchase").call("music_player");
+		scene.UpdateExtensions();
+		slots()[2].GetComponent<Button>().onClick.Invoke();
+		Assert.True(Frames.RunUntil(() => WindowInputName.instance.gameObject.activeSelf, 30));
+		slots()[0].GetComponent<Button>().onClick.Invoke();
+		Assert.True(scene.musicPlayerScene.gameObject.activeSelf && !scene.isShow);
 	}
 }

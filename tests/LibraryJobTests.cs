@@ -44,7 +44,7 @@ public class LibraryJobTests
 	static T Node<T>(Component parent, string name) where T : Component { return Node(parent, name).gameObject.AddComponent<T>(); }
 
 	/// <summary>Registers a library scene: "Content" holding one row template with the given children, and the header texts.</summary>
-	static void Register<T>(string name, Action<Transform> row) where T : SceneBase
+	internal static void Register<T>(string name, Action<Transform> row) where T : SceneBase
 	{
 		SceneManager.RegisterScene(name, () =>
 		{
@@ -158,8 +158,8 @@ public class LibraryJobTests
 		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/m05_acple_TheEdge" })));
 	}
 
-	/// <summary>The message window up, as Adv.Initialize leaves it (its prefabs can't come from the stand-in bundles).</summary>
-	class AdvUp : Adv
+	/// <summary>The message window and the character stage up, as Adv.Initialize leaves them (its prefabs can't come from the stand-in bundles).</summary>
+	internal class AdvUp : Adv
 	{
 		internal static void Open()
 		{
@@ -168,7 +168,8 @@ public class LibraryJobTests
 				var t = new GameObject("SearchMapMessage").transform;
 				foreach (var name in new[] { "MessageIcon", "TextGroup" }) { Node(t, name); }
 				Node<Button>(t, "button_log");
-				Node<Animator>(t, "MessageWindow");
+				Node<RectTransform>(t, "MessageWindow").gameObject.AddComponent<Animator>();
+				Node<RectTransform>(t, "TextPosition");
 				Node<Button>(t, "Button");
 				var text = Node<Utage.UguiNovelText>(t, "Text").gameObject;
 				text.AddComponent<Utage.UguiNovelTextGenerator>();
@@ -182,6 +183,7 @@ public class LibraryJobTests
 			main.sceneCtl.Overlap(null, "SearchMapMessage").Subscribe(s => messageWindow = (SearchMapMessage)s);
 			Assert.True(Frames.RunUntil(() => messageWindow != null, 100));
 			messageWindow.gameObject.SetActive(false);
+			instance = new SearchMapAdvCharactor();
 		}
 	}
 

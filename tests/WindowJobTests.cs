@@ -238,6 +238,24 @@ public class WindowJobTests
 	}
 
 	[Fact]
+	public void AdvStagePositionsAndCharactersComeFromTheLuaAtTheFirstCharacterShown()
+	{
+		Frames.Reset();
+		var lua = LuaScriptTests.StartScripts();
+		Adv.isInitializedLua = false;
+		Adv.instance = new SearchMapAdvCharactor();
+		// A character the Lua doesn't define shows no one, once the definitions are read.
+		ResourceLoadTests.Run(LuaBind.AdvShowCharacter("nobody", "", "左"));
+		Assert.True(Adv.isInitializedLua);
+		var positions = (Dictionary<string, Vector3>)typeof(SearchMapAdvCharactor).GetField("characterPositionDict", System.Reflection.BindingFlags.Static | System.Reflection.BindingFlags.NonPublic).GetValue(null);
+		Assert.Equal(new Vector3(-240, 0, 0), positions["左"]);
+		// The navigator's prefab follows the judges: the later one once the rank reaches 3.
+		Assert.Equal("cha_navi000", SearchMapAdvCharactor.GetCharacterFileName("navi", "smile"));
+		lua["player.rank"] = 3;
+		Assert.Equal("cha_navi001", SearchMapAdvCharactor.GetCharacterFileName("navi", "smile"));
+	}
+
+	[Fact]
 	public void TweenSetAddedAgainReplacesItsTweenAndTweenFloatFollowsItsGroupSpeed()
 	{
 		Frames.Reset();

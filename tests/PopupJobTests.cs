@@ -6,7 +6,6 @@ using UnityEngine.EventSystems;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using UniRx;
-using SLua;
 using Xunit;
 using static WindowJobTests;
 using Sp = WindowSetting.SePattern;

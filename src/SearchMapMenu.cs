@@ -697,8 +697,8 @@ public class SearchMapMenu : SceneBase
     {
         var index = (int)dir;
         var go = menuScene.childDict[name].GetComponent<PrefabRootObject>();
-        go.gameObject.SetActive(false);
         var button = go.GetComponentInChildren<Button>();
+        go.gameObject.SetActive(false);
         button.onClick.AddListener(() =>
             {
                 DecideMoveDirection(dir);

@@ -92,7 +92,7 @@ public class BaseCampJobTests
 	[Fact]
 	public void ShopListsProductsAndABuySpendsTicketsAndRefreshesTheList()
 	{
-		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_menu1.png", "-"));
+		ScreenJobTests.BootToStartScene();
 		RegisterShop();
 		var player = SearchMapPlayerInfo.GetInstance();
 		var scene = (BaseCampShop)Open("BaseCampShop");
@@ -177,7 +177,7 @@ public class BaseCampJobTests
 	[Fact]
 	public void AreaSelectionGoesLayerLevelAreaFromTheLuaStatesAndStartsTheChosenMap()
 	{
-		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_areaicon.png", "layer_areaicon_cove\nlayer_areaicon_reef"));
+		ScreenJobTests.BootToStartScene();
 		// The save holds the first area cleared, with two of its missions.
 		m.lua.luaState.doString("globalFlag.area['1-1-1'] = { dataRate = 1, nodeRate = 0.5, scanRate = 1, point = 1234, clearCnt = 1, subMission = { true, true } }");
 		RegisterAreaSelect();
@@ -201,7 +201,7 @@ public class BaseCampJobTests
 		Assert.Equal(new[] { "img_subA", "img_subA", "img_subN" }, new[] { 1, 2, 3 }.Select(i => area(1).GetComponentInChildren<NodeRadio>("sub" + i).selectedChildName));
 		Assert.True(area(1).childDict["img_datacomplete"].gameObject.activeSelf && !area(1).childDict["img_pointcomplete"].gameObject.activeSelf);
 		Assert.True(area(2).GetComponent<Button>().interactable && area(2).childDict["text_new"].gameObject.activeSelf);
-		// An area Lua doesn't list stays as the screen's default: closed.
+		// The third waits for the second to be cleared.
 		Assert.False(area(3).GetComponent<Button>().interactable);
 		Assert.True(area(3).childDict["Inaccessible"].gameObject.activeSelf);
 
@@ -211,17 +211,17 @@ public class BaseCampJobTests
 		Assert.Equal("1,234", text["text_Wtotalfix"].text);
 		Click(area(2), "areabutton2");
 		Click(scene, "button_submitarea");
-		Assert.Equal(2, SearchMapPlayerInfo.GetInstance().mapNo);
+		Assert.Equal(1, SearchMapPlayerInfo.GetInstance().mapNo);
 		Assert.Equal("1-1-2", m.lua.luaState["globalFlag.selectedArea"]);
 		Assert.Equal(false, m.lua.luaState.getFunction("bcIsAreaNew").call("1-1-2"));
-		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Exists(s => s.argument is Dictionary<string, object> a && (int)a["mapNo"] == 2), 300));
+		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Exists(s => s.argument is Dictionary<string, object> a && (int)a["mapNo"] == 1), 300));
 		Assert.True(scene == null && menu == null);
 	}
 
 	[Fact]
 	public void MainMenuFirstEntryRunsTheLuaStartFillsTheSlotsAndTheSlotsOpenTheirScreens()
 	{
-		ScreenJobTests.BootToStartScene(("SearchMap/Common/ui_menu1.png", "icon_music\nicon_echo\nicon_name\nicon_ticket"), ("SearchMap/Common/ui_areaicon.png", "-"));
+		ScreenJobTests.BootToStartScene();
 		foreach (var camera in new[] { m.instance.mainCamera, m.instance.uiCamera }) { camera.gameObject.AddComponent<Animator>(); }
 		LibraryJobTests.AdvUp.Open();
 		SceneManager.RegisterScene("SearchMapData", () => new GameObject("SearchMapData").AddComponent<NoData>());

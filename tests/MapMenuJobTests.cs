@@ -98,11 +98,10 @@ public class MapMenuJobTests
 	{
 		SoundTests.Setup();
 		ScreenJobTests.Root.Boot();
-		var content = Path.Combine(Application.persistentDataPath, "content");
-		Directory.CreateDirectory(Path.Combine(content, "searchmap", "common"));
-		File.WriteAllText(Path.Combine(content, "searchmap", "common", "ui_data0.png"), "-");
-		AssetBundleBuilder.Build(content, Path.Combine(content, "cdn"), AppUtil.GetPlatformName());
-		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + Path.Combine(content, "cdn", AppUtil.GetPlatformName()) + "/").Initialize());
+		Resources.rootPath = null;
+		var cdn = Path.Combine(Application.persistentDataPath, "cdn");
+		AssetBundleBuilder.Build(Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), cdn, AppUtil.GetPlatformName());
+		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + Path.Combine(cdn, AppUtil.GetPlatformName()) + "/").Initialize());
 		var lua = LuaScriptTests.StartScripts();
 		m.isLuaInitialized = true;
 		SearchMap.instance = null;

@@ -68,18 +68,17 @@ public class ResourceLoadTests
 	{
 		Frames.Reset();
 		var root = Directory.CreateTempSubdirectory().FullName;
-		Directory.CreateDirectory(Path.Combine(root, "content", "effect"));
-		File.WriteAllText(Path.Combine(root, "content", "effect", "spark.prefab"), "-");
 		var platform = AppUtil.GetPlatformName();
-		AssetBundleBuilder.Build(Path.Combine(root, "content"), Path.Combine(root, "cdn"), platform);
+		Resources.rootPath = null;
+		AssetBundleBuilder.Build(Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), Path.Combine(root, "cdn"), platform);
 		Application.persistentDataPath = Path.Combine(root, "data");
 		main.nowLoading = new BusyEffectCtl().Entry(new GameObject("NowLoading"));
 		Run(new ResourceLoadWWWOwnCache("file://" + Path.Combine(root, "cdn", platform) + "/").Initialize());
 
 		var server = new AssetBundlePrefabServer();
 		GameObject loaded = null;
-		Run(server.Initialize("effect", "spark", g => loaded = g));
-		Assert.Equal("spark", loaded.name);
+		Run(server.Initialize("effect/toucheffect/et_onion000", "et_onion000", g => loaded = g));
+		Assert.Equal("et_onion000", loaded.name);
 		var copy = server.Rental();
 		copy.Release();
 		// Already back in the pool, so a second release is refused; the next rental reuses it.

@@ -148,45 +148,40 @@ public class ScreenJobTests
 		Frames.Reset();
 		var root = TestRoot.Boot();
 		root.systemSaveData = new SystemSaveData();
-		var content = Path.Combine(Application.persistentDataPath, "content");
-		foreach (var name in new[] { "ep_a", "ep_b" })
-		{
-			Directory.CreateDirectory(Path.Combine(content, "effect", "partyeffect", name));
-			File.WriteAllText(Path.Combine(content, "effect", "partyeffect", name, name + ".prefab"), "-");
-		}
-		var cdn = Path.Combine(content, "cdn", AppUtil.GetPlatformName());
-		AssetBundleBuilder.Build(content, Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
+		Resources.rootPath = null;
+		var cdn = Path.Combine(Application.persistentDataPath, "cdn", AppUtil.GetPlatformName());
+		AssetBundleBuilder.Build(Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), Path.GetDirectoryName(cdn), AppUtil.GetPlatformName());
 		main.nowLoading = main.nowBusy = new BusyEffectCtl().Entry(new GameObject("Wait"));
 		ResourceLoadTests.Run(new ResourceLoadWWWOwnCache("file://" + cdn + "/").Initialize());
 
 		// With the preview off the shop only notes the choice; the search map then shows the saved one.
 		var ctl = PartyEffectCtl.GetInstance();
-		ctl.SetCurrent("effect/partyeffect/ep_a");
-		Assert.Equal("effect/partyeffect/ep_a", root.systemSaveData.partyEffect);
+		ctl.SetCurrent("effect/partyeffect/ep_onion000");
+		Assert.Equal("effect/partyeffect/ep_onion000", root.systemSaveData.partyEffect);
 		GameObject a = null, again = null, b = null;
 		bool cleared = false;
 		ResourceLoadTests.Run(ctl.GetEffect(ctl.GetSavedValue(), g => a = g));
-		ResourceLoadTests.Run(ctl.GetEffect("effect/partyeffect/ep_a", g => again = g));
-		Assert.True(a != null && a.name.StartsWith("ep_a"));
+		ResourceLoadTests.Run(ctl.GetEffect("effect/partyeffect/ep_onion000", g => again = g));
+		Assert.True(a != null && a.name.StartsWith("ep_onion000"));
 		Assert.Same(a, again);
 
-		ResourceLoadTests.Run(ctl.GetEffect("effect/partyeffect/ep_b", g => b = g));
+		ResourceLoadTests.Run(ctl.GetEffect("effect/partyeffect/ep_botkun000", g => b = g));
 		Frames.Step();
 		Assert.True(a == null && b != null);
 		AesCryptgraphy.password = "test";
 		root.SaveSystemSaveData();
 		root.systemSaveData = null;
 		root.LoadSystemSaveData();
-		Assert.Equal("effect/partyeffect/ep_b", ctl.GetSavedValue());
+		Assert.Equal("effect/partyeffect/ep_botkun000", ctl.GetSavedValue());
 		// Closing the shop keeps only the current effect's bundle.
 		ctl.UnloadUnusedAssets();
-		Assert.Equal(-1, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_a"));
+		Assert.Equal(-1, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_onion000"));
 
 		ResourceLoadTests.Run(ctl.GetEffect("", g => cleared = g == null));
 		Frames.Step();
 		Assert.True(cleared && b == null);
 		Assert.Equal("", root.systemSaveData.partyEffect);
-		Assert.Equal(0, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_b"));
+		Assert.Equal(0, ResourceCtl.instance.UnloadAssetBundle("effect/partyeffect/ep_botkun000"));
 	}
 
 	[Fact]
@@ -232,11 +227,10 @@ public class ScreenJobTests
 	}
 
 	/// <summary>
-	/// Boots the Player's boot object past the first screens: the drop demo (its bundle added to the
-	/// stand-in CDN), a start scene and a DialogCommon that answers "ok" after 2 s. Extra content files (path under
-	/// ResourcesAssetBundleData, text) go in too.
+	/// Boots the Player's boot object past the first screens, on the shipped content: the drop demo,
+	/// a start scene and a DialogCommon that answers "ok" after 2 s.
 	/// </summary>
-	internal static List<SceneBase> BootToStartScene(params (string path, string text)[] extra)
+	internal static List<SceneBase> BootToStartScene()
 	{
 		Frames.Reset();
 		m.isLuaInitialized = false;
@@ -264,18 +258,6 @@ public class ScreenJobTests
 		var dir = Directory.CreateTempSubdirectory().FullName;
 		Boot.Setup(dir);
 		Resources.rootPath = null;
-		string from = Path.Combine(Path.GetDirectoryName(Resources.rootPath), "ResourcesAssetBundleData"), content = Path.Combine(dir, "content");
-		foreach (var file in Directory.GetFiles(from, "*", SearchOption.AllDirectories).Append(Path.Combine(from, "char", "cha_sausage000", "cha_sausage000.prefab")))
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(content + file.Substring(from.Length)));
-			File.WriteAllText(content + file.Substring(from.Length), File.Exists(file) ? File.ReadAllText(file) : "-");
-		}
-		foreach (var (path, text) in extra)
-		{
-			Directory.CreateDirectory(Path.GetDirectoryName(Path.Combine(content, path)));
-			File.WriteAllText(Path.Combine(content, path), text);
-		}
-		AssetBundleBuilder.Build(content, Path.Combine(dir, Boot.CdnFolder, "AssetBundles"), AppUtil.GetPlatformName());
 		Assert.True(Run(() => main.sceneCtl != null && main.sceneCtl.sceneList.Exists(s => s is SceneCtlTests.TestScene), 1200));
 		return dialogs;
 	}
@@ -294,8 +276,8 @@ public class ScreenJobTests
 		Assert.True(Run(() => main.sceneCtl.sceneList.Count > 0 && main.sceneCtl.sceneList.TrueForAll(s => s is SceneCtlTests.TestScene || s is Demo.TakosanDemo) && start == null, 2000));
 		Assert.NotNull(m.lua.luaState.getTable("player"));
 		Assert.False(File.Exists(stray));
-		// Every bundle is downloaded again, the demo's too (loaded ones were skipped at the boot).
-		Assert.Equal(Boot.bundles.Length + 1, Directory.GetFiles(cache).Length);
+		// Every bundle is downloaded again, the demo's too (loaded ones were skipped at the boot), but the map prefabs, that the rules leave to their first load.
+		Assert.Equal(Boot.bundles.Count(b => !b.StartsWith("searchmap/prefab")), Directory.GetFiles(cache).Length);
 		Assert.Equal(new[] { "キャッシュをクリアしています", "終了しました。\nタイトルに戻ります" }, dialogs.Select(d => (string)((Dictionary<string, object>)d.argument)["message"]));
 	}
 }

@@ -107,7 +107,7 @@ namespace SearchMapScenes
 				yield return null;
 
 			// The values below are used as placeholders in demo (startup) mode. Outside demo mode
-			// they are replaced by the table returned from smSetupResult.
+			// they are replaced by the table returned from smSetupResult, the area by its areaId.
 			var area = Area.GetParameter("1-1-2");
 			var areaId = "1-1-2";
 			var areaName = "St.01";
@@ -120,6 +120,7 @@ namespace SearchMapScenes
 			if ( ! this.isDemo ) {
 				resultTable = (LuaTable)m.lua.luaState.getFunction("smSetupResult").call();
 				areaId = (string)resultTable["areaId"];
+				area = Area.GetParameter(areaId);
 				areaName = area != null ? area.shortName : areaId;
 				areaNameShort = (string)resultTable["areaName"];
 				areaIcon = (string)resultTable["areaIcon"];

@@ -13,6 +13,10 @@
 //     that names a type (.png .wav .prefab .mat .controller .mixer .spriteatlas) gives only
 //     that type (a texture also gives a Sprite; a texture whose text is names, one a line, is a sliced sheet whose
 //     sub-assets are a Sprite of each name); any other extension (e.g. .asset) gives whatever is asked.
+//   a .prefab entry's text names the components of its root and, by child path, of its children, one
+//     a line: "RootObjectBase+Animator" for the root, "all/rock:PrefabRootObject+SpriteRenderer" for a
+//     child (the path's objects made as needed); a type is named as in its namespace, UnityEngine's
+//     without it. An empty entry is a bare GameObject.
 using System;
 using System.Collections.Generic;
 using System.IO;
@@ -155,7 +159,7 @@ namespace UnityEngine
 			if (entry != null && type == typeof(Sprite) && sTypedExtensions.TryGetValue(entry.extension, out natural) && natural == typeof(Texture2D))
 			{
 				var names = entry.text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0).ToArray();
-				if (names.Length > 0 && names.All(l => l.All(c => char.IsLetterOrDigit(c) || c == '_')))
+				if (names.Length > 0 && names.All(l => l.All(c => char.IsLetterOrDigit(c) || c == '_' || c == '-')))
 					return names.Select(n => Placeholder(type, n)).ToArray();
 			}
 			var asset = LoadAsset(name, type);
@@ -235,7 +239,37 @@ namespace UnityEngine
 			}
 			else if (type == typeof(Object)) return null;
 			if (type == typeof(AudioMixer) && entry.text.TrimStart().StartsWith("{")) return MixerFromJson(name, entry.text);
+			if (type == typeof(GameObject)) return Prefab(name, entry.text);
 			return Placeholder(type, name);
+		}
+
+		/// <summary>A prefab carrying the components its text names (see the header).</summary>
+		static GameObject Prefab(string name, string text)
+		{
+			var root = (GameObject)Placeholder(typeof(GameObject), name);
+			foreach (var line in text.Split('\n').Select(l => l.Trim()).Where(l => l.Length > 0))
+			{
+				int colon = line.IndexOf(':');
+				var go = root;
+				foreach (var part in colon < 0 ? new string[0] : line.Substring(0, colon).Split('/'))
+				{
+					var child = go.transform.Find(part);
+					if (child == null)
+					{
+						child = GameObject.CreateAsset(part).transform;
+						child.SetParent(go.transform, false);
+					}
+					go = child.gameObject;
+				}
+				foreach (var typeName in line.Substring(colon + 1).Split('+').Select(t => t.Trim()))
+				{
+					var component = AppDomain.CurrentDomain.GetAssemblies().Select(a => a.GetType(typeName) ?? a.GetType("UnityEngine." + typeName))
+						.FirstOrDefault(t => t != null && typeof(Component).IsAssignableFrom(t));
+					if (component == null) throw new InvalidDataException("The prefab '" + name + "' names an unknown component '" + typeName + "'.");
+					go.AddComponent(component);
+				}
+			}
+			return root;
 		}
 
 		static Object MakeText(Entry entry, string name)

@@ -158,40 +158,52 @@ public class LibraryJobTests
 		Assert.True(Run(() => Playing().SequenceEqual(new[] { "bgm/m05_acple_TheEdge" })));
 	}
 
-	/// <summary>The message window and the character stage up, as Adv.Initialize leaves them (its prefabs can't come from the stand-in bundles).</summary>
-	internal class AdvUp : Adv
+	/// <summary>The ADV's scenes with what they look up: the message window with its log, and the choices with a row.</summary>
+	internal static void RegisterAdv()
 	{
-		internal static void Open()
+		SceneManager.RegisterScene("SearchMapMessage", () =>
 		{
-			SceneManager.RegisterScene("SearchMapMessage", () =>
-			{
-				var t = new GameObject("SearchMapMessage").transform;
-				foreach (var name in new[] { "MessageIcon", "TextGroup" }) { Node(t, name); }
-				Node<Button>(t, "button_log");
-				Node<RectTransform>(t, "MessageWindow").gameObject.AddComponent<Animator>();
-				Node<RectTransform>(t, "TextPosition");
-				Node<Button>(t, "Button");
-				var text = Node<Utage.UguiNovelText>(t, "Text").gameObject;
-				text.AddComponent<Utage.UguiNovelTextGenerator>();
-				text.AddComponent<Utage.UguiNovelTextEventTrigger>();
-				var content = Node(Node<ScrollRect>(Node<Button>(t, "window_log"), "ScrollView"), "Content");
-				Node<Text>(Node<PrefabRootObject>(content, "node_logname"), "text_logname");
-				Node<Utage.UguiNovelText>(Node<PrefabRootObject>(content, "node_logmessage"), "text_logmessage").gameObject.AddComponent<Utage.UguiNovelTextEventTrigger>();
-				Node<Text>(Node<PrefabRootObject>(content, "node_logchoice"), "text_logchoice");
-				t.gameObject.AddComponent<SearchMapMessage>();
-			});
-			main.sceneCtl.Overlap(null, "SearchMapMessage").Subscribe(s => messageWindow = (SearchMapMessage)s);
-			Assert.True(Frames.RunUntil(() => messageWindow != null, 100));
-			messageWindow.gameObject.SetActive(false);
-			instance = new SearchMapAdvCharactor();
-		}
+			var t = new GameObject("SearchMapMessage").transform;
+			foreach (var name in new[] { "MessageIcon", "TextGroup" }) { Node(t, name); }
+			Node<Button>(t, "button_log");
+			Node<RectTransform>(t, "MessageWindow").gameObject.AddComponent<Animator>();
+			Node<RectTransform>(t, "TextPosition");
+			Node<Button>(t, "Button");
+			var text = Node<Utage.UguiNovelText>(t, "Text").gameObject;
+			text.AddComponent<Utage.UguiNovelTextGenerator>();
+			text.AddComponent<Utage.UguiNovelTextEventTrigger>();
+			var content = Node(Node<ScrollRect>(Node<Button>(t, "window_log"), "ScrollView"), "Content");
+			Node<Text>(Node<PrefabRootObject>(content, "node_logname"), "text_logname");
+			Node<Utage.UguiNovelText>(Node<PrefabRootObject>(content, "node_logmessage"), "text_logmessage").gameObject.AddComponent<Utage.UguiNovelTextEventTrigger>();
+			Node<Text>(Node<PrefabRootObject>(content, "node_logchoice"), "text_logchoice");
+			t.gameObject.AddComponent<SearchMapMessage>();
+		});
+		SceneManager.RegisterScene("SearchMapSelect", () =>
+		{
+			var t = new GameObject("SearchMapSelect").transform;
+			var row = Node<PrefabRootObject>(Node(t, "Actions"), "row");
+			row.gameObject.AddComponent<Button>();
+			Node<Text>(row, "TextAnswer");
+			Node<Text>(row, "TextTicketNum");
+			Node(row, "ImageTicket");
+			Node(row, "node_arrow");
+			t.gameObject.AddComponent<SceneSearchMapSelect>();
+		});
+	}
+
+	/// <summary>The ADV set up by Adv.Initialize.</summary>
+	internal static void OpenAdv()
+	{
+		RegisterAdv();
+		ResourceLoadTests.Run(Adv.Initialize());
+		Assert.NotNull(Adv.messageWindow);
 	}
 
 	/// <summary>The set-up above, the message window and the echo scene.</summary>
 	static LuaState StartEcho()
 	{
 		var state = Setup();
-		AdvUp.Open();
+		OpenAdv();
 		SceneManager.RegisterScene("EchoScene", () => Node(new GameObject("EchoScene").AddComponent<EchoScene>(), "scene"));
 		return state;
 	}
@@ -209,6 +221,11 @@ public class LibraryJobTests
 		Assert.Equal("scene/000", echo.currentSceneRoot.transform.parent.name + "/" + echo.currentSceneRoot.name);
 		Assert.Equal("If you find this, keep going down.", Adv.messageWindow.childDict["Text"].GetComponent<Utage.UguiNovelText>().text);
 		Assert.Equal(0f, main.fadePlaneCtl.fadePlaneOverlay.color.a);
+		// The navigator shows on the right of the stage, from the char bundle.
+		ResourceLoadTests.Run(LuaBind.AdvShowCharacter("navi", "", "右"));
+		var navi = Adv.instance.rootTransform.Find("cha_navi000(Clone)");
+		Assert.True(navi.gameObject.activeInHierarchy && navi.GetComponent<PrefabRootObject>() != null);
+		Assert.Equal(new Vector3(240, 0, 0), navi.localPosition);
 		// Only one echo scene: a second one drops its own component.
 		var second = new GameObject("second").AddComponent<EchoScene>();
 		ResourceLoadTests.Run(second.PrepareAsync());

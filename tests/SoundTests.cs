@@ -9,11 +9,12 @@ class TestRoot : m
 {
 	static string sDataPath;
 
-	/// <summary>Boots on a fresh temp folder as persistentDataPath; the last test's folder goes.</summary>
+	/// <summary>Boots on a fresh temp folder as persistentDataPath (the last test's folder goes), with the effect layer the ADV's arrows go on.</summary>
 	internal static m Boot()
 	{
 		var go = new GameObject("m");
 		go.SetActive(false);
+		new GameObject("EffectRoot").transform.SetParent(go.transform, false);
 		main.instance = go.AddComponent<TestRoot>();
 		audioMixerCtl = new AudioMixerCtl();
 		if (sDataPath != null) { Directory.Delete(sDataPath, true); }

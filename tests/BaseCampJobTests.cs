@@ -219,6 +219,20 @@ public class BaseCampJobTests
 	}
 
 	[Fact]
+	public void ALevelWithItsThreeAreasClearedOffersTheNextLevelsPermit()
+	{
+		ScreenJobTests.BootToStartScene();
+		foreach (var id in new[] { "1-1-1", "1-1-2", "1-1-3" }) { m.lua.luaState.doString("globalFlag.area['" + id + "'] = { dataRate = 0, nodeRate = 0, scanRate = 0, point = 0, clearCnt = 1, subMission = {} }"); }
+		RegisterAreaSelect();
+		var menu = new GameObject("BaseCampMainMenu");
+		menu.SetActive(false);
+		var scene = Open("BaseCampAreaSelect", menu.AddComponent<BaseCampMainMenu>());
+		scene.childDict["layer1"].Find("layerset").GetComponent<Button>().onClick.Invoke();
+		// Level 2 is not bought, so it offers its permit; level 3 waits for level 2.
+		Assert.Equal(new[] { false, true, false }, new[] { 1, 2, 3 }.Select(l => scene.childDict["button_buyclass" + l].gameObject.activeSelf));
+	}
+
+	[Fact]
 	public void MainMenuFirstEntryRunsTheLuaStartFillsTheSlotsAndTheSlotsOpenTheirScreens()
 	{
 		ScreenJobTests.BootToStartScene();

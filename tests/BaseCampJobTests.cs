@@ -36,12 +36,12 @@ public class BaseCampJobTests
 		window.ButtonList = new List<WindowSetting.ButtonStatus>();
 	}
 
-	static void Nodes(Component parent, string names, Type type = null)
+	internal static void Nodes(Component parent, string names, Type type = null)
 	{
 		foreach (var name in names.Split(' ')) { var node = Node(parent, name); if (type != null) { node.gameObject.AddComponent(type); } }
 	}
 
-	static void Texts(Component parent, string names) { Nodes(parent, names, typeof(Text)); }
+	internal static void Texts(Component parent, string names) { Nodes(parent, names, typeof(Text)); }
 
 	static void Radio(Component parent, string name, params string[] children) { Nodes(Node<NodeRadio>(parent, name), string.Join(" ", children)); }
 

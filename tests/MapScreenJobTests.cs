@@ -50,14 +50,9 @@ public class MapScreenJobTests
 		Assert.False(SearchMapMenu.IsSearched("rock"));
 	}
 
-	[Fact]
-	public void MapViewShowsVisitedPointsTheCampAndRoutesByTheOpenLevel()
+	/// <summary>The map view's children that ViewMap looks up, under its content, which is returned.</summary>
+	static Transform MapView(Component scene)
 	{
-		var map = Start();
-		// Visited: 0 (the start) and 1; the start event marks 4 as the target.
-		m.lua.luaState.doString("smSceneInit(-1, 0) smSceneInit(0, 1) scenario.n000:start()");
-		// The map screen's children that ViewMap looks up, and the sprites of ui_menu0.
-		var scene = new GameObject("SearchMapMap").AddComponent<SceneBase>();
 		GameObject Part(string name, Transform parent, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(parent); return go; }
 		var content = Part("content_offset", scene.transform, typeof(RectTransform)).transform;
 		Part("panel_select", content, typeof(RectTransform));
@@ -67,6 +62,18 @@ public class MapScreenJobTests
 		Part("img_route", content, typeof(PrefabRootObject), typeof(Image));
 		Part("col", Part("lineColumn", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
 		Part("row", Part("lineRow", content).transform, typeof(PrefabRootObject), typeof(LayoutElement));
+		return content;
+	}
+
+	[Fact]
+	public void MapViewShowsVisitedPointsTheCampAndRoutesByTheOpenLevel()
+	{
+		var map = Start();
+		// Visited: 0 (the start) and 1; the start event marks 4 as the target.
+		m.lua.luaState.doString("smSceneInit(-1, 0) smSceneInit(0, 1) scenario.n000:start()");
+		// The map screen's children that ViewMap looks up, and the sprites of ui_menu0.
+		var scene = new GameObject("SearchMapMap").AddComponent<SceneBase>();
+		var content = MapView(scene);
 		var sprites = new SpriteDictionary();
 		foreach (var name in new[] { "icon", "route", "event" }.SelectMany(k => Enumerable.Range(0, 8).Select(i => "uimap_" + k + i.ToString("D3")))) {
 			sprites.spriteDict[name] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);

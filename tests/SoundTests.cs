@@ -9,12 +9,13 @@ class TestRoot : m
 {
 	static string sDataPath;
 
-	/// <summary>Boots on a fresh temp folder as persistentDataPath (the last test's folder goes), with the effect layer the ADV's arrows go on.</summary>
+	/// <summary>Boots on a fresh temp folder as persistentDataPath (the last test's folder goes), with the effect layer the ADV's arrows go on and the input lock.</summary>
 	internal static m Boot()
 	{
 		var go = new GameObject("m");
 		go.SetActive(false);
 		new GameObject("EffectRoot").transform.SetParent(go.transform, false);
+		new GameObject("EventLock").transform.SetParent(go.transform, false);
 		main.instance = go.AddComponent<TestRoot>();
 		audioMixerCtl = new AudioMixerCtl();
 		if (sDataPath != null) { Directory.Delete(sDataPath, true); }
@@ -31,7 +32,6 @@ class TestRoot : m
 	internal static void StartScreen()
 	{
 		fadePlaneCtl = new FadePlaneCtl(new GameObject("ImageFade").AddComponent<UnityEngine.UI.Image>());
-		new GameObject("EventLock").transform.SetParent(instance.transform, false);
 		((TestRoot)instance).ResetEventSystem();
 		animCtl = new AnimCtl();
 	}

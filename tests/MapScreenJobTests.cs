@@ -1,11 +1,15 @@
+using System.Collections;
+using System.Collections.Generic;
 using System.Linq;
 using SLua;
 using UnityEngine;
+using UnityEngine.SceneManagement;
 using UnityEngine.UI;
 using Xunit;
 using SearchMapScenes;
 using SearchMapScenes.Data;
 using W = WindowJobTests;
+using B = BaseCampJobTests;
 
 /// <summary>The map's screens on map 1 and the game's own Lua: scanning and the HUD, the map view, the database, gear, the result, the event viewer.</summary>
 [Collection("Engine")]
@@ -166,6 +170,49 @@ public class MapScreenJobTests
 		result = (LuaTable)lua.getFunction("smSetupResult").call();
 		Assert.Equal(new[] { 600, 2 }, new[] { "old.point", "new.clearCnt" }.Select(k => result.GetIntValue(k)));
 		Assert.Equal(new object[] { true, false, true }, ((LuaTable)result["old.subMission"]).Select(p => p.value));
+	}
+
+	/// <summary>The ticket and help windows (jobs of their own) stand ready unprepared.</summary>
+	class NoTicket : WindowTicket { public override IEnumerator PrepareAsync() { yield break; } }
+	class NoHelp : WindowHelp { public override IEnumerator PrepareAsync() { yield break; } }
+
+	[Fact]
+	public void TheResultScreenOfAClearNamesTheAreaOfTheRun()
+	{
+		var map = Start();
+		TestRoot.StartScenes();
+		TestRoot.StartScreen();
+		ResourceLoadTests.Run(SoundCtl.Initialize());
+		TestRoot.StartSound();
+		m.isLuaInitialized = true;
+		// A run of area 1-1-1 that reached the end.
+		m.lua.luaState.doString("smSceneInit(-1, 0) smSceneInit(0, 1) smSceneInit(1, 3) smSceneInit(3, 4)");
+		map.SetNodeNo(4);
+		SceneManager.RegisterScene("WindowTicket", () => new GameObject("WindowTicket").AddComponent<NoTicket>());
+		SceneManager.RegisterScene("WindowHelp", () => new GameObject("WindowHelp").AddComponent<NoHelp>());
+		LibraryJobTests.RegisterAdv();
+		// The result's children that it and its map view (ViewMap, ViewMapWindow: ReadyAsync sets it up in the same frame) look up.
+		MapMenuJobTests.Register<SearchMapResult>("SearchMapResult", r => {
+			W.Node<WindowSetting>(r, "window").ButtonList = new List<WindowSetting.ButtonStatus>();
+			W.Node<WindowExpSetting>(r, "window_addexp").PanelSetList = new List<WindowExpSetting.PanelStatus>();
+			B.Texts(r, "text_areanum text_areaname text_restfxp");
+			B.Nodes(r, "img_areaicon rate_dataold rate_pointold rate_scanold rate_datanow rate_pointnow rate_scannow rate_fxp", typeof(Image));
+			B.Nodes(r, "text_totalfix text_ranknum text_rankname", typeof(TextFx.TextFxUGUI));
+			B.Nodes(r, "img_datacomplete img_pointcomplete img_scancomplete img_subtargetcomplete", typeof(CanvasGroup));
+			for (int i = 1; i <= 3; i++) { B.Nodes(W.Node(r, "sub" + i), "img_subA img_subN"); }
+			W.Node<Button>(r, "closebutton_report");
+			MapView(r);
+			foreach (var name in new[] { "mapnoColumn", "mapnoRow" }) { W.Node<PrefabRootObject>(W.Node<RectTransform>(r, name), "label").gameObject.AddComponent<Text>(); }
+			W.Node<LayoutElement>(r, "Content");
+			W.Node<ScrollRect>(r, "Scroll View").viewport = W.Node<RectTransform>(r, "Viewport");
+		});
+
+		// As the run's end opens it: once prepared, the result names the area and shows its icon from the shipped sheet.
+		ResourceLoadTests.Run(map.GoResult());
+		Text Named(string name) => SearchMapResult.instance?.GetComponentInChildren<Text>(name);
+		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return !string.IsNullOrEmpty(Named("text_areanum")?.text); }, 600));
+		Assert.Equal(("AREA 1", "Cove"), (Named("text_areanum").text, Named("text_areaname").text));
+		Assert.Equal("layer_areaicon_cove", SearchMapResult.instance.GetComponentInChildren<Image>("img_areaicon").sprite.name);
 	}
 
 	[Fact]

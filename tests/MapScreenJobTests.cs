@@ -79,10 +79,7 @@ public class MapScreenJobTests
 		var scene = new GameObject("SearchMapMap").AddComponent<SceneBase>();
 		var content = MapView(scene);
 		var sprites = new SpriteDictionary();
-		foreach (var name in new[] { "icon", "route", "event" }.SelectMany(k => Enumerable.Range(0, 8).Select(i => "uimap_" + k + i.ToString("D3")))) {
-			sprites.spriteDict[name] = Sprite.Create(new Texture2D(1, 1), new Rect(0, 0, 1, 1), Vector2.zero);
-			sprites.spriteDict[name].name = name;
-		}
+		ResourceLoadTests.Run(sprites.LoadAssetBundleSubAssetsAsync("SearchMap/Common", "ui_menu0.png"));
 		// Active points as "x,y:sprite", or active routes' sprites.
 		string Shown(bool points) => string.Join(" ", content.Cast<Transform>().Where(t => t.gameObject.activeSelf && t.GetComponent<Image>() != null && (t.GetComponent<Toggle>() != null) == points)
 			.Select(t => (points ? t.localPosition.x + "," + t.localPosition.y + ":" : "") + t.GetComponent<Image>().sprite.name));

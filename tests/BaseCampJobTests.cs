@@ -20,12 +20,12 @@ public class BaseCampJobTests
 	}
 
 	/// <summary>The data screens and the sub-menu (jobs of their own) stand ready unprepared.</summary>
-	class NoData : SearchMapScenes.Data.SearchMapData { public override IEnumerator PrepareAsync() { yield break; } }
+	internal class NoData : SearchMapScenes.Data.SearchMapData { public override IEnumerator PrepareAsync() { yield break; } }
 	class NoDataWindow : SearchMapScenes.Data.SearchMapDataWindow { public override IEnumerator PrepareAsync() { yield break; } }
-	class NoSubMenu : SearchMapSubMenu { public override IEnumerator PrepareAsync() { yield break; } }
+	internal class NoSubMenu : SearchMapSubMenu { public override IEnumerator PrepareAsync() { yield break; } }
 
 	/// <summary>A "window" with its panels "window_&lt;name&gt;", header and footer wired as in the inspector.</summary>
-	static void Window(Component parent, params string[] panels)
+	internal static void Window(Component parent, params string[] panels)
 	{
 		var window = Node<WindowSetting>(parent, "window");
 		var radio = Node<NodeRadio>(window, "node_windows");
@@ -36,12 +36,12 @@ public class BaseCampJobTests
 		window.ButtonList = new List<WindowSetting.ButtonStatus>();
 	}
 
-	static void Nodes(Component parent, string names, Type type = null)
+	internal static void Nodes(Component parent, string names, Type type = null)
 	{
 		foreach (var name in names.Split(' ')) { var node = Node(parent, name); if (type != null) { node.gameObject.AddComponent(type); } }
 	}
 
-	static void Texts(Component parent, string names) { Nodes(parent, names, typeof(Text)); }
+	internal static void Texts(Component parent, string names) { Nodes(parent, names, typeof(Text)); }
 
 	static void Radio(Component parent, string name, params string[] children) { Nodes(Node<NodeRadio>(parent, name), string.Join(" ", children)); }
 

@@ -14,7 +14,7 @@ using W = WindowJobTests;
 public class MapMenuJobTests
 {
 	/// <summary>A scene of the given type, its children built before it wakes.</summary>
-	static void Register<T>(string scene, Action<T> build) where T : SceneBase
+	internal static void Register<T>(string scene, Action<T> build) where T : SceneBase
 	{
 		SceneManager.RegisterScene(scene, () =>
 		{

@@ -94,11 +94,9 @@ public class WindowJobTests
 		}
 	}
 
-	[Fact]
-	public void WindowTicketSpendsThroughLuaOrSaysNotEnough()
+	/// <summary>The ticket window: its panels, texts and buttons.</summary>
+	internal static void RegisterTicket()
 	{
-		var root = Setup();
-		root.messageTable = new LuaMessageTable(LuaScriptTests.StartScripts().getTable("messageTable"));
 		SceneManager.RegisterScene("WindowTicket", () =>
 		{
 			var w = new GameObject("WindowTicket").AddComponent<WindowTicket>();
@@ -107,6 +105,14 @@ public class WindowJobTests
 			foreach (var name in "Wtitle Wuseexp Wusebuttonexp Wusenownum Wuserequirenum wngexp Wngrequirenum Wngnownum Wgetnum Wgetnownum Wokexp".Split(' ')) { Node<Text>(w, "text_" + name); }
 			foreach (var name in "close bk use useclose ngclose get".Split(' ')) { Node<Button>(w, "button_W" + name); }
 		});
+	}
+
+	[Fact]
+	public void WindowTicketSpendsThroughLuaOrSaysNotEnough()
+	{
+		var root = Setup();
+		root.messageTable = new LuaMessageTable(LuaScriptTests.StartScripts().getTable("messageTable"));
+		RegisterTicket();
 		ResourceLoadTests.Run(WindowTicket.InitializeAsync());
 		var window = WindowTicket.instance;
 		var player = SearchMapPlayerInfo.GetInstance();

@@ -20,12 +20,12 @@ public class BaseCampJobTests
 	}
 
 	/// <summary>The data screens and the sub-menu (jobs of their own) stand ready unprepared.</summary>
-	class NoData : SearchMapScenes.Data.SearchMapData { public override IEnumerator PrepareAsync() { yield break; } }
+	internal class NoData : SearchMapScenes.Data.SearchMapData { public override IEnumerator PrepareAsync() { yield break; } }
 	class NoDataWindow : SearchMapScenes.Data.SearchMapDataWindow { public override IEnumerator PrepareAsync() { yield break; } }
-	class NoSubMenu : SearchMapSubMenu { public override IEnumerator PrepareAsync() { yield break; } }
+	internal class NoSubMenu : SearchMapSubMenu { public override IEnumerator PrepareAsync() { yield break; } }
 
 	/// <summary>A "window" with its panels "window_&lt;name&gt;", header and footer wired as in the inspector.</summary>
-	static void Window(Component parent, params string[] panels)
+	internal static void Window(Component parent, params string[] panels)
 	{
 		var window = Node<WindowSetting>(parent, "window");
 		var radio = Node<NodeRadio>(window, "node_windows");

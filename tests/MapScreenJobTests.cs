@@ -55,7 +55,7 @@ public class MapScreenJobTests
 	}
 
 	/// <summary>The map view's children that ViewMap looks up, under its content, which is returned.</summary>
-	static Transform MapView(Component scene)
+	internal static Transform MapView(Component scene)
 	{
 		GameObject Part(string name, Transform parent, params System.Type[] types) { var go = new GameObject(name, types); go.transform.SetParent(parent); return go; }
 		var content = Part("content_offset", scene.transform, typeof(RectTransform)).transform;
@@ -199,9 +199,7 @@ public class MapScreenJobTests
 			for (int i = 1; i <= 3; i++) { B.Nodes(W.Node(r, "sub" + i), "img_subA img_subN"); }
 			W.Node<Button>(r, "closebutton_report");
 			MapView(r);
-			foreach (var name in new[] { "mapnoColumn", "mapnoRow" }) { W.Node<PrefabRootObject>(W.Node<RectTransform>(r, name), "label").gameObject.AddComponent<Text>(); }
-			W.Node<LayoutElement>(r, "Content");
-			W.Node<ScrollRect>(r, "Scroll View").viewport = W.Node<RectTransform>(r, "Viewport");
+			MapStartJobTests.MapWindow(r);
 		});
 
 		// As the run's end opens it: once prepared, the result names the area and shows its icon from the shipped sheet.

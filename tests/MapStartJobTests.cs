@@ -24,7 +24,7 @@ public class MapStartJobTests
 	}
 
 	/// <summary>The map window's scroll view and content, and its column and row label templates, as ViewMapWindow looks them up.</summary>
-	static void MapWindow(Component scene)
+	internal static void MapWindow(Component scene)
 	{
 		var scroll = Node<ScrollRect>(scene, "Scroll View");
 		scroll.viewport = Node<RectTransform>(scroll, "Viewport");
@@ -72,15 +72,7 @@ public class MapStartJobTests
 			Texts(map, "text_areanum text_areaname");
 			Node<Image>(map, "img_areaicon");
 			Node(map, "PointDetail");
-			var content = Node<RectTransform>(map, "content_offset");
-			Node<RectTransform>(content, "panel_select");
-			var point = Node<PrefabRootObject>(content, "toggle_mapicon");
-			point.gameObject.AddComponent<Image>();
-			point.gameObject.AddComponent<Toggle>();
-			Nodes(point, "rate_mapicon img_mapevent", typeof(Image));
-			Node<PrefabRootObject>(content, "img_route").gameObject.AddComponent<Image>();
-			Node<PrefabRootObject>(Node(content, "lineColumn"), "col").gameObject.AddComponent<LayoutElement>();
-			Node<PrefabRootObject>(Node(content, "lineRow"), "row").gameObject.AddComponent<LayoutElement>();
+			MapScreenJobTests.MapView(map);
 		});
 		MapMenuJobTests.Register<SearchMapMenu>("SearchMapMenu", menu =>
 		{

@@ -210,11 +210,14 @@ public class BaseCampJobTests
 		Assert.True(scene.childDict["window_areaselect"].gameObject.activeSelf);
 		Assert.Equal("1,234", text["text_Wtotalfix"].text);
 		Click(area(2), "areabutton2");
+		MapStartJobTests.RegisterMap();
 		Click(scene, "button_submitarea");
 		Assert.Equal(1, SearchMapPlayerInfo.GetInstance().mapNo);
 		Assert.Equal("1-1-2", m.lua.luaState["globalFlag.selectedArea"]);
 		Assert.Equal(false, m.lua.luaState.getFunction("bcIsAreaNew").call("1-1-2"));
-		Assert.True(Frames.RunUntil(() => main.sceneCtl.sceneList.Exists(s => s.argument is Dictionary<string, object> a && (int)a["mapNo"] == 1), 300));
+		// Map 1 starts, its run in area 1-1-2.
+		Assert.True(Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return SearchMap.instance?.areaId != null; }, 3000));
+		Assert.Equal((1, "1-1-2"), (SearchMap.instance.mapNo, SearchMap.instance.areaId));
 		Assert.True(scene == null && menu == null);
 	}
 

@@ -34,7 +34,7 @@ public class MapStartJobTests
 	}
 
 	/// <summary>The map's scenes as SearchMap.PrepareAsync opens them; the data screen and the sub-menu stand ready unprepared.</summary>
-	static void RegisterMap()
+	internal static void RegisterMap()
 	{
 		LibraryJobTests.RegisterAdv();
 		PopupJobTests.RegisterInputName();

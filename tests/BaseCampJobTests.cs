@@ -240,7 +240,7 @@ public class BaseCampJobTests
 	{
 		ScreenJobTests.BootToStartScene();
 		foreach (var camera in new[] { m.instance.mainCamera, m.instance.uiCamera }) { camera.gameObject.AddComponent<Animator>(); }
-		LibraryJobTests.OpenAdv();
+		LibraryJobTests.RegisterAdv();
 		SceneManager.RegisterScene("SearchMapData", () => new GameObject("SearchMapData").AddComponent<NoData>());
 		SceneManager.RegisterScene("SearchMapDataWindow", () => new GameObject("SearchMapDataWindow").AddComponent<NoDataWindow>());
 		SceneManager.RegisterScene("SearchMapSubMenu", () => { var sub = Screen<NoSubMenu>(); Node(sub, "dialog_retire"); sub.gameObject.SetActive(true); });

@@ -77,7 +77,7 @@ public class LibraryJobTests
 	static bool Run(Func<bool> done) { return Frames.RunUntil(() => { ResourceCtl.instance.Update(); main.animCtl.Update(); System.Threading.Thread.Sleep(1); return done(); }, 600); }
 
 	/// <summary>Runs, sending each message on once it is typed out.</summary>
-	static bool RunEcho(Func<bool> done) { return Run(() => { if (Adv.messageWindow.message.state == Message.State.End) { Adv.messageWindow.sendMessageButton.onClick.Invoke(); } return done(); }); }
+	static bool RunEcho(Func<bool> done) { return Run(() => { if (Adv.messageWindow != null && Adv.messageWindow.message.state == Message.State.End) { Adv.messageWindow.sendMessageButton.onClick.Invoke(); } return done(); }); }
 
 	[Fact]
 	public void MusicLibraryLocksUnheardTracksAndFallsBackToTheDefaultWhenTheLastIsTurnedOff()
@@ -191,19 +191,11 @@ public class LibraryJobTests
 		});
 	}
 
-	/// <summary>The ADV set up by Adv.Initialize.</summary>
-	internal static void OpenAdv()
-	{
-		RegisterAdv();
-		ResourceLoadTests.Run(Adv.Initialize());
-		Assert.NotNull(Adv.messageWindow);
-	}
-
-	/// <summary>The set-up above, the message window and the echo scene.</summary>
+	/// <summary>The set-up above, the ADV's scenes and the echo scene.</summary>
 	static LuaState StartEcho()
 	{
 		var state = Setup();
-		OpenAdv();
+		RegisterAdv();
 		SceneManager.RegisterScene("EchoScene", () => Node(new GameObject("EchoScene").AddComponent<EchoScene>(), "scene"));
 		return state;
 	}
@@ -214,9 +206,9 @@ public class LibraryJobTests
 		var state = StartEcho();
 		state["globalFlag.ui.hilight"] = "button_play";
 		bool done = false;
-		EchoScene.CallEvent(null, "ec001").ToObservable().Subscribe(_ => { }, () => done = true);
-		// The event, from the bundle echo/event, fades in and waits on its message: the scene is up meanwhile.
-		Assert.True(Run(() => Adv.messageWindow.message.state == Message.State.End));
+		LuaBind.EchoCallEvent("ec001").ToObservable().Subscribe(_ => { }, () => done = true);
+		// The echo scene sets the ADV up; the event, from the bundle echo/event, fades in and waits on its message: the scene is up meanwhile.
+		Assert.True(Run(() => Adv.messageWindow != null && Adv.messageWindow.message.state == Message.State.End));
 		var echo = EchoScene.instance;
 		Assert.Equal("scene/000", echo.currentSceneRoot.transform.parent.name + "/" + echo.currentSceneRoot.name);
 		Assert.Equal("If you find this, keep going down.", Adv.messageWindow.childDict["Text"].GetComponent<Utage.UguiNovelText>().text);

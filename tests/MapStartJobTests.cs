@@ -105,15 +105,21 @@ public class MapStartJobTests
 		});
 	}
 
-	[Fact]
-	public void MapOneStartsAtItsStartNodeFromTheAreaSelectionsJumpAndItsArrowMovesToTheNextNode()
+	/// <summary>Boots to the start scene and jumps to SearchMap (mapNo 1) as the area selection does, until the search has begun.</summary>
+	internal static SearchMap StartMap()
 	{
 		ScreenJobTests.BootToStartScene();
 		RegisterMap();
 		var start = main.sceneCtl.sceneList.Find(s => s is SceneCtlTests.TestScene);
 		main.sceneCtl.Jump(start, "SearchMap", new Dictionary<string, object> { { "mapNo", 1 }, { "nodeNo", -1 } }, SceneCtl.Effect.WhiteOut).Subscribe();
 		Assert.True(Run(() => SearchMap.instance != null && SearchMap.instance.mInterface != null && SearchMap.instance.mInterface.state == SearchMapMenu.State.None, 3000));
-		var map = SearchMap.instance;
+		return SearchMap.instance;
+	}
+
+	[Fact]
+	public void MapOneStartsAtItsStartNodeFromTheAreaSelectionsJumpAndItsArrowMovesToTheNextNode()
+	{
+		var map = StartMap();
 		var menu = map.mInterface;
 		// The map's screens are open, the ADV set up, the sheets loaded; the run starts at the map's start node, in its scene.
 		Assert.True(map.mapScene != null && map.gearScene != null && map.itemScene != null && map.subMenuScene != null && map.logScene != null && map.menuOverlapScene != null);

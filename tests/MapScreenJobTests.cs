@@ -5,6 +5,7 @@ using SLua;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using UnityEngine.UI;
+using UniRx;
 using Xunit;
 using SearchMapScenes;
 using SearchMapScenes.Data;
@@ -213,22 +214,48 @@ public class MapScreenJobTests
 	[Fact]
 	public void AViewerEventRunsWithTheFlagsAndEntriesPutBackAfterIt()
 	{
-		var map = Start();
+		var map = MapStartJobTests.StartMap();
 		var lua = m.lua.luaState;
+		// The viewer's children that it and a row's set-up look up, the row template in the list under the viewport.
+		MapMenuJobTests.Register<SearchMapEventViewer>("SearchMapEventViewer", v => {
+			var row = W.Node<PrefabRootObject>(W.Node(W.Node<ToggleGroup>(v, "Viewport_eventList"), "Content_eventList"), "row");
+			row.gameObject.AddComponent<Toggle>();
+			B.Texts(row, "text_id text_title");
+			W.Node<Button>(row, "button_ok");
+			B.Nodes(v, "btn_close btn_reload btn_move", typeof(Button));
+			B.Nodes(v, "toggle_saveFlags toggle_clearEntryEvent toggle_alwaysReloadScript", typeof(Toggle));
+			B.Texts(v, "text_detail text_nodeno");
+			W.Node<InputField>(v, "input_nodeno");
+		});
+		SearchMapEventViewer viewer = null;
+		main.sceneCtl.Overlap(map, "SearchMapEventViewer").Subscribe(s => viewer = (SearchMapEventViewer)s);
+		Assert.True(Frames.RunUntil(() => viewer != null, 100));
+
+		// Opened, it lists map 1's viewer entries by title, and the node the player is at.
+		viewer.Open();
+		PrefabRootObject[] Rows() => viewer.childDict["Content_eventList"].Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<PrefabRootObject>()).ToArray();
+		Assert.Equal(new[] { "n003.wreck.open", "n004.start" }, Rows().Select(r => r.GetComponentInChildren<Text>("text_id").text));
+		Assert.Equal(new[] { "Open the hatch", "Reach the end" }, Rows().Select(r => r.GetComponentInChildren<Text>("text_title").text));
+		Assert.Equal("0", viewer.GetComponentInChildren<InputField>("input_nodeno").text);
+
+		// Chosen, the hatch shows its detail; run, it warps to node 3, clears the entries for the event, then puts the flags and entries back and reopens.
 		SearchMapData.EntryData("rock");
-		var ev = (LuaTable)lua.getTable("scenario.viewer").getValueDirect("scenario.n003.wreck.open");
-		Assert.Equal(("Open the hatch", 3), ((string)ev["title"], ev.GetIntValue("nodeNo")));
-
-		// As the viewer runs it: flags saved, entries cleared, the event's prepare, then the event.
-		lua.getFunction("smvSaveFlags").call();
-		lua.getFunction("smvClearEntryEvent").call();
-		Assert.Null(lua["globalFlag.data.rock"]);
-		ResourceLoadTests.Run(LuaCtl.CallEventAsync(ev, "prepare"));
-		ResourceLoadTests.Run(LuaCtl.CallEventAsync("scenario.n003.wreck", "open"));
-		Assert.True(map.mapInfo.IsMovable(3, SearchMap.Direction.Right));
-
-		lua.getFunction("smvResumeFlags").call();
+		Rows()[0].GetComponent<Toggle>().isOn = true;
+		Assert.Equal("The wreck's action opens the way to the end.", viewer.GetComponentInChildren<Text>("text_detail").text);
+		bool cleared = false;
+		bool Ran() => Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); cleared |= lua["globalFlag.data.rock"] == null; return viewer.gameObject.activeSelf; }, 3000);
+		W.Click(Rows()[0], "button_ok");
+		Assert.True(Ran() && cleared);
+		Assert.Equal(3, map.nodeNo);
 		Assert.False(map.mapInfo.IsMovable(3, SearchMap.Direction.Right));
+		Assert.NotNull(lua["globalFlag.data.rock"]);
+
+		// With the flags not saved and the entries kept, the same run leaves the hatch open.
+		viewer.GetComponentInChildren<Toggle>("toggle_saveFlags").isOn = true;
+		viewer.GetComponentInChildren<Toggle>("toggle_clearEntryEvent").isOn = false;
+		W.Click(Rows()[0], "button_ok");
+		Assert.True(Ran());
+		Assert.True(map.mapInfo.IsMovable(3, SearchMap.Direction.Right));
 		Assert.NotNull(lua["globalFlag.data.rock"]);
 	}
 }

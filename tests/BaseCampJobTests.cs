@@ -21,7 +21,7 @@ public class BaseCampJobTests
 
 	/// <summary>The data screens and the sub-menu (jobs of their own) stand ready unprepared.</summary>
 	internal class NoData : SearchMapScenes.Data.SearchMapData { public override IEnumerator PrepareAsync() { yield break; } }
-	class NoDataWindow : SearchMapScenes.Data.SearchMapDataWindow { public override IEnumerator PrepareAsync() { yield break; } }
+	internal class NoDataWindow : SearchMapScenes.Data.SearchMapDataWindow { public override IEnumerator PrepareAsync() { yield break; } }
 	internal class NoSubMenu : SearchMapSubMenu { public override IEnumerator PrepareAsync() { yield break; } }
 
 	/// <summary>A "window" with its panels "window_&lt;name&gt;", header and footer wired as in the inspector.</summary>

@@ -103,18 +103,48 @@ public class MapScreenJobTests
 	[Fact]
 	public void AnEntryRegisteredListsUnderItsCategoryWithItsSectionsAndReadingItClearsTheNew()
 	{
-		LuaScriptTests.StartScripts();
+		Start();
+		TestRoot.StartScenes();
+		m.isLuaInitialized = true;
 		SearchMapData.EntryData("rock");
 		SearchMapData.EntryData("wreck");
 		Assert.Null(SearchMapData.EntryData("nothing"));
-		var data = new GameObject("SearchMapData").AddComponent<SearchMapData>();
-		typeof(SearchMapData).GetMethod("InitializeCategoryData", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(data, new object[] { new SpriteDictionary() });
-		typeof(SearchMapData).GetMethod("InitializeDataElements", System.Reflection.BindingFlags.NonPublic | System.Reflection.BindingFlags.Instance).Invoke(data, null);
+		// The database's scenes with what its set-up and hot topic list look up: a list row and a category button template.
+		W.RegisterTicket();
+		MapMenuJobTests.Register<B.NoDataWindow>("SearchMapDataWindow", s => { });
+		MapMenuJobTests.Register<SearchMapData>("SearchMapData", d =>
+		{
+			W.Node<WindowSetting>(d, "window").ButtonList = new List<WindowSetting.ButtonStatus>();
+			W.Node<WindowExpSetting>(d, "window_addexp").PanelSetList = new List<WindowExpSetting.PanelStatus>();
+			var list = W.Node(W.Node<RectTransform>(d, "node").gameObject.AddComponent<NodeRadio>(), "list");
+			var views = W.Node<RectTransform>(list, "node_scrollviews").gameObject.AddComponent<NodeRadio>();
+			var row = W.Node<PrefabRootObject>(W.Node(W.Node<ScrollRect>(views, "scrollview_list"), "content_list"), "row");
+			row.gameObject.AddComponent<Button>();
+			B.Texts(row, "text_listno text_listname text_listnew");
+			B.Nodes(row, "img_listimg 0", typeof(Image));
+			var category = W.Node<PrefabRootObject>(W.Node(d, "Grid"), "category");
+			category.gameObject.AddComponent<Button>();
+			W.Node<Image>(category, "Image");
+			W.Node<Text>(category, "Text");
+			B.Nodes(d, "SelectTab content_data");
+			B.Texts(d, "text_tab text_tabselected text_sorttype");
+			B.Nodes(d, "button_sort backbutton closebutton header_data button_hottopic", typeof(Button));
+			B.Nodes(d, "toggle_hottopic toggle_category toggle_tag toggle_Wsortasc toggle_Wsortdesc toggle_Wsortnum toggle_Wsortabc toggle_Wsortnew", typeof(Toggle));
+			W.Node<Utage.UguiNovelText>(d, "text_tags").gameObject.AddComponent<Utage.UguiNovelTextEventTrigger>();
+		});
 
+		// Opened as the map and the base camp open it.
+		ResourceLoadTests.Run(SearchMapData.InitializeAsync());
+		var data = SearchMapData.instance;
+		Assert.True(data != null && data.dataWindowScene != null);
 		Assert.True(data.TryGetDataElement("rock", out var rock));
 		Assert.True(data.TryGetDataElement("wreck", out var wreck));
 		Assert.False(data.TryGetDataElement("shell", out _));
 		Assert.Equal(("nature", "N-001", 1, "relic", 2), (rock.category.name, rock.serialCode, rock.openIndex, wreck.category.name, wreck.openIndex));
+		// The hot topics, newest first, show their thumbnails from ui_data0; the category grid its icons from ui_menu0.
+		string Sprites(string parent, string image) => string.Join(" ", data.childDict[parent].Cast<Transform>().Where(t => t.gameObject.activeSelf).Select(t => t.GetComponent<PrefabRootObject>().GetComponentInChildren<Image>(image).sprite.name));
+		Assert.Equal("d000_BTN-010 d000_EVR-003", Sprites("content_list", "img_listimg"));
+		Assert.Equal("data_category0 data_category1", Sprites("Grid", "Image"));
 		// A section that costs tickets waits for them; read, the new one is open.
 		Assert.Equal(new[] { DataSectionState.New, DataSectionState.Ticket }, rock.sectionStates);
 		rock.ClearNew();

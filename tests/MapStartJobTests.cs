@@ -40,7 +40,7 @@ public class MapStartJobTests
 		PopupJobTests.RegisterInputName();
 		RegisterTicket();
 		MapMenuJobTests.Register<NoData>("SearchMapData", s => { });
-		MapMenuJobTests.Register<SearchMapScenes.Data.SearchMapDataWindow>("SearchMapDataWindow", s => { });
+		MapMenuJobTests.Register<NoDataWindow>("SearchMapDataWindow", s => { });
 		MapMenuJobTests.Register<NoSubMenu>("SearchMapSubMenu", s => Node(s, "dialog_retire"));
 		MapMenuJobTests.Register<SearchMapMenuOverlap>("SearchMapMenuOverlap", s => Node<Button>(s, "footer_camera"));
 		MapMenuJobTests.Register<SceneBase>("SearchMapLog", s => { });

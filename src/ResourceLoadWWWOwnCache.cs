@@ -289,8 +289,8 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 }
 
                 // Retries the write until it succeeds. Each failed attempt waits on errorCallBack
-                // to show a storage-full message. When errorCallBack is null, the retry happens on
-                // the next loop iteration with no wait.
+                // to show a storage-full message. When errorCallBack is null, the retry waits a
+                // frame.
                 while (true)
                 {
                         try
@@ -330,6 +330,10 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                         if (null != errorCallBack)
                         {
                                 yield return errorCallBack("ストレージの空き容量が足りません。\n空き容量の確保が必要です");
+                        }
+                        else
+                        {
+                                yield return null;
                         }
                 }
         }

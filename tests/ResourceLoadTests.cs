@@ -39,10 +39,16 @@ public class ResourceLoadTests
 		Run(ctl.Initialize());
 		Assert.True(ctl.IsReady());
 
+		// While the cache folder can't be made (a file stands in its place), each write is tried
+		// again on a later frame, and goes through once it can.
+		var cache = Path.Combine(root, "data", "Cache");
+		Directory.Delete(cache);
+		File.WriteAllText(cache, "");
 		int all = 0;
-		Run(ctl.CacheAll((rate, now, count) => all = count));
+		Assert.True(System.Threading.Tasks.Task.Run(() => Run(ctl.CacheAll((rate, now, count) => all = count))).Wait(10000));
 		Assert.Equal(2, all);
-		Assert.Equal(2, Directory.GetFiles(Path.Combine(root, "data", "Cache")).Length);
+		File.Delete(cache);
+		Assert.True(Frames.RunUntil(() => Directory.Exists(cache) && Directory.GetFiles(cache).Length == 2, 10));
 		Assert.Contains("ui/title", File.ReadAllText(Path.Combine(root, "data", "CacheAssetBundle.json")));
 		// The own cache is up to date, so a second pass has nothing to download.
 		all = 0;

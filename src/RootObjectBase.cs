@@ -192,7 +192,7 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 			this.name = newName;
 		}
 		oldName = this.name;
-		oldParent = this.transform.parent;
+		oldParent = parent;
 		transform.SetParent(parent, worldPositionStays);
 		// Only the closest ancestor root gets the entry, not every root above it.
 		parentRootObject = transform.GetComponentInParentWithoutSelf<RootObjectBase>();

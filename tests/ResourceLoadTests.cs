@@ -121,4 +121,18 @@ public class ResourceLoadTests
 		cache.ReleaseAll();
 		Assert.Equal(0, cache.usingCount);
 	}
+
+	[Fact]
+	public void ARootSetUpUnderAnotherParentMovesBackToTheFormerOne()
+	{
+		Frames.Reset();
+		var list = new GameObject("list", typeof(RootObjectBase)).GetComponent<RootObjectBase>();
+		var other = new GameObject("other", typeof(RootObjectBase)).transform;
+		var row = new GameObject("row", typeof(PrefabRootObject)).GetComponent<PrefabRootObject>();
+		row.Setup("row", list.transform);
+		row.Setup("row", other);
+		RootObjectBase.SetParent(row.transform, list.transform, false);
+		Assert.Same(list.transform, row.transform.parent);
+		Assert.Same(row.transform, list.childDict["row"]);
+	}
 }

@@ -305,7 +305,7 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 
 		sceneOffset = newSceneOffset;
 		transform.position += spanVector;
-		rendererOrderInLayer = spanOrder;
+		rendererOrderInLayer += spanOrder;
 	}
 
 	//オブジェクト配下の表示順序を一律に設定

@@ -61,6 +61,10 @@ public class SceneCtlTests
 		Assert.Same(a, c.parentScene);
 		Assert.Equal("arg", c.argument);
 		Assert.Equal(-2f, c.transform.position.z);
+		// Moved to another offset, the scene shifts by the change alone.
+		c.ApplySceneOffset(new SceneCtl.SceneOffset(3));
+		Assert.Equal(-3f, c.transform.position.z);
+		Assert.Equal(3 * SceneCtl.SceneOffset.offsetOrderInLayerBase, c.rendererOrderInLayer);
 		Assert.Equal(new SceneBase[] { a, c }, ctl.sceneList);
 
 		var b = Run(ctl.Jump(a, "B", null, SceneCtl.Effect.None));

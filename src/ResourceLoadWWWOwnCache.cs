@@ -745,8 +745,19 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 // 別スレッドでキャッシュメモリを削除
                 string targetPath = cacheRootPath;
                 // The file deletion runs on a thread-pool thread. The coroutine polls
-                // isCacheCleaning, which that thread clears when it finishes.
-                System.Threading.ThreadPool.QueueUserWorkItem(RemoveCacheFiles, targetPath);
+                // isCacheCleaning, which that thread clears when it finishes or fails.
+                System.Threading.ThreadPool.QueueUserWorkItem((object path) =>
+                {
+                        try
+                        {
+                                RemoveCacheFiles(path);
+                        }
+                        catch (System.Exception exception)
+                        {
+                                Debug.LogError(exception.ToString());
+                                isCacheCleaning = false;
+                        }
+                }, targetPath);
 
                 while (isCacheCleaning)
                 {

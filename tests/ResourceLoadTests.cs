@@ -66,6 +66,10 @@ public class ResourceLoadTests
 
 		Assert.Equal(0, ctl.UnloadAssetBundle("ui", "title"));
 		Assert.Equal(-1, ctl.UnloadAssetBundle("ui/title"));
+		// A folder left in the cache keeps the cache folder itself; the clean still ends, the bundles gone.
+		Directory.CreateDirectory(Path.Combine(cache, "left"));
+		Run(ctl.CleanCacheAsync());
+		Assert.Empty(Directory.GetFiles(cache));
 		Directory.Delete(root, true);
 	}
 

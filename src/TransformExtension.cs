@@ -83,7 +83,7 @@ public static class TransformExtension
 		Transform t = self;
 		do
 		{
-			if(!includeInactive || t.gameObject.activeSelf)
+			if(includeInactive || t.gameObject.activeSelf)
 			{
 				T component = t.GetComponent<T>();
 				if (component != null) {

@@ -244,6 +244,10 @@ public class LogicJobTests
 		Assert.Equal(new[] { "inner", "leaf", "nested", "root" }, dict.Keys.OrderBy(k => k, StringComparer.Ordinal));
 		Assert.Same(inner.GetComponent<Text>(), dict["leaf"].GetComponentInParentWithoutSelf<Text>());
 		Assert.Null(inner.transform.GetComponentInParentWithoutSelf<Text>());
+		// A hidden parent's component is found only when inactive ones are included.
+		inner.SetActive(false);
+		Assert.Null(dict["leaf"].GetComponentInParent<Text>(false));
+		Assert.Same(inner.GetComponent<Text>(), dict["leaf"].GetComponentInParent<Text>(true));
 		root.transform.DestroyAllChildImmediate();
 		Assert.Equal(0, root.transform.childCount);
 	}

@@ -106,9 +106,9 @@ public class PageScrollRect : ScrollRect
 				// The index is negated so listeners get a zero-based page number.
 				this.onIndexChanged( -index );
 			}
-		}
 
-		// This is set even when the index is out of range.
-		prevPageIndex	= index;
+			// Only an index in range is kept.
+			prevPageIndex	= index;
+		}
 	}
 }

@@ -637,13 +637,13 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                                 return a.Value.SortValue();
                         });
 
-                // Only entries whose r/s is above that of the incoming bundle are taken. The
-                // incoming CachedInfo usually has s=0, which gives Infinity or NaN. In either case
-                // no entry passes the comparison and the list comes back empty.
+                // Only entries whose r/s is below that of the incoming bundle are taken. The
+                // incoming CachedInfo has no size yet, so its value is taken over the new file's
+                // size.
                 double limit = 0;
                 if (null != lastCachedInfo)
                 {
-                        limit = lastCachedInfo.SortValue();
+                        limit = (double)lastCachedInfo.r / (double)newFileSize;
                 }
 
                 ulong removedSize = 0;
@@ -653,7 +653,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                         // Stops as soon as the freed bytes cover the new file, so the sum can
                         // overshoot. For example a new file of 300 and candidates of 200 and 250
                         // remove 450.
-                        if (limit < it.Value.SortValue())
+                        if (it.Value.SortValue() < limit)
                         {
                                 removedSize += (ulong)it.Value.s;
                                 removeList.Add(it.Value);

@@ -37,6 +37,8 @@ public class FadePlaneCtl
 					mStream = null;
 				}
 				image.color = value;
+				// As after a fade, the image is shown unless the colour is fully transparent.
+				image.enabled = ( value.a != 0.0f );
 			}
 		}
 
@@ -117,9 +119,10 @@ public class FadePlaneCtl
 			mTargetColor = color;
 
 			mStream = FadeObservable(color, time).Subscribe(_ => {
-				main.TryAction(compAction);
-				// Clearing the stream marks the plane as not busy.
+				// Clearing the stream marks the plane as not busy; it is cleared first, so a fade
+				// that the callback starts keeps its own stream.
 				mStream = null;
+				main.TryAction(compAction);
 			});
 
 			return mStream;

@@ -30,6 +30,15 @@ public class ScreenJobTests
 		main.FadeIn(0.5f);
 		Assert.True(Frames.RunUntil(() => !main.IsFading(), 40));
 		Assert.False(image.enabled);
+		// A colour set on the cleared plane shows; a fade started from a fade's callback keeps the plane busy.
+		var plane = main.fadePlaneCtl.fadePlaneOverlay;
+		plane.color = Color.black;
+		Assert.True(image.enabled);
+		plane.Fade(Color.black, 0.25f, () => plane.Fade(Color.clear, 0.25f));
+		Frames.Step(20);
+		Assert.True(main.IsFading());
+		Assert.True(Frames.RunUntil(() => !main.IsFading(), 20));
+		Assert.False(image.enabled);
 
 		// The cross-fade camera is on while the overlay blends in, and off again once it has blended out.
 		main.crossFade.CrossInObservable(0.25f).Subscribe();

@@ -91,7 +91,8 @@ public class TweenFloat : ReactiveProperty<float>
   /// a value is not repeated while it stays still.
   /// </summary>
   System.Collections.IEnumerator ToObserver(IObserver<float> observer, float target, float dulation, Ease ease) {
-    var complete = false;
+    // A zero duration sets the target at once and starts no tween, so there is nothing to wait for.
+    var complete = (dulation == 0);
     To(target, dulation, ease).OnComplete(() => complete = true);
     do{
       var oldValue = Value;

@@ -289,6 +289,9 @@ public class WindowJobTests
 		Assert.True(Frames.RunUntil(() => done, 10));
 		Assert.Equal(1f, value.Value);
 		Assert.Equal(seen.OrderBy(v => v), seen);
+		done = false;
+		value.ToObservable(0.25f, 0).Subscribe(_ => { }, () => done = true);
+		Assert.True(Frames.RunUntil(() => done, 2));
 		value.To(0, 1);
 		Frames.Step(5);
 		value.Value = 0.5f;

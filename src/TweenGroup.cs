@@ -91,6 +91,7 @@ public class TweenGroup{
 
       var time = Time.realtimeSinceStartup;
       var dtime = (time - oldTime) * speed.Value;
+      oldTime = time;
 
       if (Time.maximumDeltaTime < dtime) {
         dtime = Time.maximumDeltaTime;

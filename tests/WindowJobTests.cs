@@ -298,6 +298,12 @@ public class WindowJobTests
 		Frames.Step(40);
 		Assert.Equal(0.5f, value.Value);
 		Assert.False(value.isTweening);
+
+		// A wait in a group counts down by each frame's time at the group's speed: a second at speed 1 takes 60 frames.
+		done = false;
+		new TweenGroup().Wait(1).Subscribe(_ => { }, () => done = true);
+		Assert.False(Frames.RunUntil(() => done, 50));
+		Assert.True(Frames.RunUntil(() => done, 15));
 	}
 
 	[Fact]

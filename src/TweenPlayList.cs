@@ -61,16 +61,18 @@ public class TweenPlayList : MonoBehaviour
 
     public TweenSet[] TweenSetList;
     float second;
+    CompositeDisposable mStageTimers = new CompositeDisposable();
 
     void OnEnable()
     {
         // Reset so the stage schedule starts again from zero on each enable.
         second = 0;
+        mStageTimers = new CompositeDisposable();
         foreach (TweenSet ts in TweenSetList)
         {
             // Each stage is timed from the moment of enabling, at the sum of the earlier
             // ChangeTimes. Example: ChangeTimes 1 and 2 start the stages at 0 s, 1 s and 3 s.
-            Observable.Timer(TimeSpan.FromSeconds(second))
+            mStageTimers.Add(Observable.Timer(TimeSpan.FromSeconds(second))
                 .Subscribe(_ =>
                 {
                     // Pausing everything tagged with the name stops the earlier stage so it does
@@ -81,9 +83,15 @@ public class TweenPlayList : MonoBehaviour
                         SetTweenStatus(tw);
                     }
                 })
-                .AddTo(this);
+                .AddTo(this));
             second += ts.ChangeTime;
         }
+    }
+
+    void OnDisable()
+    {
+        // Stages not started yet are dropped; the next enable schedules them all again.
+        mStageTimers.Dispose();
     }
 
     /// <summary>

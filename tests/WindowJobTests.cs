@@ -307,6 +307,28 @@ public class WindowJobTests
 	}
 
 	[Fact]
+	public void TweenPlayListStartsItsStagesOnlyWhileEnabled()
+	{
+		Frames.Reset();
+		var go = new GameObject("list");
+		go.SetActive(false);
+		var list = go.AddComponent<TweenPlayList>();
+		var move = new TweenPlayList.TweenStatus { target = TweenPlayList.TargetType.Move, toVector = new Vector3(10, 0, 0), duration = 0.1f, looptime = 1 };
+		list.TweenSetList = new[] {
+			new TweenPlayList.TweenSet { TweenStatus = new List<TweenPlayList.TweenStatus>(), ChangeTime = 0.5f },
+			new TweenPlayList.TweenSet { TweenStatus = new List<TweenPlayList.TweenStatus> { move } } };
+		go.SetActive(true);
+		Frames.Step(10);
+		// A stage due while the object is off does not start; enabled again, the stages run once from the start.
+		go.SetActive(false);
+		Frames.Step(40);
+		Assert.Equal(0f, go.transform.localPosition.x);
+		go.SetActive(true);
+		Frames.Step(45);
+		Assert.Equal(10f, go.transform.localPosition.x, 3);
+	}
+
+	[Fact]
 	public void PageScrollRectSnapsAFlickToTheNextPageAndThePageMarkerFollows()
 	{
 		Frames.Reset();

@@ -9,9 +9,8 @@ public class TweenPlayArray : TweenPlayList
 
     void OnEnable()
     {
-        // Tweens are tagged with the object name, so a replay restarts every tween tagged with
-        // that name.
-        if (DOTween.IsTweening(name)) DOTween.Restart(name);
+        // Tweens are tagged with this component, so a replay restarts every tween it made.
+        if (DOTween.IsTweening(this)) DOTween.Restart(this);
         else
         {
             foreach (TweenStatus tw in TweenList)

@@ -6,8 +6,8 @@ using UnityEngine;
 using UnityEngine.UI;
 
 /// <summary>
-/// Runs stages of tweens on enable, tagging every tween with the object name so that stages and
-/// replays can find them.
+/// Runs stages of tweens on enable, tagging every tween with this component so that stages and
+/// replays can find them, apart from other objects of the same name.
 /// </summary>
 public class TweenPlayList : MonoBehaviour
 {
@@ -75,9 +75,9 @@ public class TweenPlayList : MonoBehaviour
             mStageTimers.Add(Observable.Timer(TimeSpan.FromSeconds(second))
                 .Subscribe(_ =>
                 {
-                    // Pausing everything tagged with the name stops the earlier stage so it does
-                    // not fight the new one. Those paused tweens stay alive.
-                    DOTween.Pause(name);
+                    // Pausing everything tagged with this component stops the earlier stage so it
+                    // does not fight the new one. Those paused tweens stay alive.
+                    DOTween.Pause(this);
                     foreach (TweenStatus tw in ts.TweenStatus)
                     {
                         SetTweenStatus(tw);
@@ -95,7 +95,7 @@ public class TweenPlayList : MonoBehaviour
     }
 
     /// <summary>
-    /// Starts the tween that tw describes on this object and tags it with the object name. Colour
+    /// Starts the tween that tw describes on this object and tags it with this component. Colour
     /// and fade targets need the matching component on the same object.
     /// </summary>
     public void SetTweenStatus(TweenStatus tw)
@@ -121,7 +121,7 @@ public class TweenPlayList : MonoBehaviour
                     var toVector2 = 2 * toVector;
                     var looptime2 = looptime - 1;
 
-                    // This opening half swing has no id, so stage pauses and name restarts do not
+                    // This opening half swing has no id, so stage pauses and id restarts do not
                     // reach it.
                     transform.DORotate(-toVector, halfduration).SetRelative().SetEase(easetype);
 
@@ -131,7 +131,7 @@ public class TweenPlayList : MonoBehaviour
                         .SetEase(easetype)
                         .SetLoops(looptime2, looptype)
                         .SetDelay(halfduration)
-                        .SetId(name);
+                        .SetId(this);
 
                     // Infinite loops (-1) never finish, so no closing half swing is queued.
                     if (looptime != -1)
@@ -140,7 +140,7 @@ public class TweenPlayList : MonoBehaviour
                             .SetRelative()
                             .SetEase(easetype)
                             .SetDelay(duration * looptime2 + halfduration)
-                            .SetId(name);
+                            .SetId(this);
                 }
                 else if (fromVector == Vector3.zero)
                 {
@@ -151,18 +151,18 @@ public class TweenPlayList : MonoBehaviour
                         .SetRelative()
                         .SetEase(easetype)
                         .SetLoops(looptime, looptype)
-                        .SetId(name);
+                        .SetId(this);
                 }
                 else
                 {
                     // A zero-duration tween snaps to fromVector so the timed tween always starts
                     // from the same pose.
-                    transform.DORotate(fromVector, 0).SetId(name);
+                    transform.DORotate(fromVector, 0).SetId(this);
                     transform
                         .DORotate(toVector, duration, RotateMode.FastBeyond360)
                         .SetEase(easetype)
                         .SetLoops(looptime, looptype)
-                        .SetId(name);
+                        .SetId(this);
                 }
                 break;
 
@@ -175,16 +175,16 @@ public class TweenPlayList : MonoBehaviour
                     .DOScale(new Vector3(transform.localScale.x * toVector.x, transform.localScale.y * toVector.y, transform.localScale.z * toVector.z), duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 }
                 else
                 {
-                    transform.DOScale(fromVector, 0).SetId(name);
+                    transform.DOScale(fromVector, 0).SetId(this);
                     transform
                         .DOScale(toVector, duration)
                         .SetEase(easetype)
                         .SetLoops(looptime, looptype)
-                        .SetId(name);
+                        .SetId(this);
                 }
                 break;
 
@@ -197,16 +197,16 @@ public class TweenPlayList : MonoBehaviour
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
                     .SetRelative()
-                    .SetId(name);
+                    .SetId(this);
                 }
                 else
                 {
-                    transform.DOLocalMove(fromVector, 0, false).SetId(name);
+                    transform.DOLocalMove(fromVector, 0, false).SetId(this);
                     transform
                         .DOLocalMove(toVector, duration, false)
                         .SetEase(easetype)
                         .SetLoops(looptime, looptype)
-                        .SetId(name);
+                        .SetId(this);
                 }
                 break;
 
@@ -217,7 +217,7 @@ public class TweenPlayList : MonoBehaviour
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
                     .SetRelative()
-                    .SetId(name);
+                    .SetId(this);
                 break;
 
             case TargetType.PunchTzP0R1S2:
@@ -231,7 +231,7 @@ public class TweenPlayList : MonoBehaviour
                             .SetEase(easetype)
                             .SetLoops(looptime, looptype)
                             .SetRelative()
-                            .SetId(name);
+                            .SetId(this);
                         break;
 
                     case 1:
@@ -239,7 +239,7 @@ public class TweenPlayList : MonoBehaviour
                             .SetEase(easetype)
                             .SetLoops(looptime, looptype)
                             .SetRelative()
-                            .SetId(name);
+                            .SetId(this);
                         break;
 
                     case 2:
@@ -247,7 +247,7 @@ public class TweenPlayList : MonoBehaviour
                             .SetEase(easetype)
                             .SetLoops(looptime, looptype)
                             .SetRelative()
-                            .SetId(name);
+                            .SetId(this);
                         break;
                 }
                 break;
@@ -262,7 +262,7 @@ public class TweenPlayList : MonoBehaviour
                             .SetEase(easetype)
                             .SetLoops(looptime, looptype)
                             .SetRelative()
-                            .SetId(name);
+                            .SetId(this);
                         break;
 
                     case 1:
@@ -270,7 +270,7 @@ public class TweenPlayList : MonoBehaviour
                             .SetEase(easetype)
                             .SetLoops(looptime, looptype)
                             .SetRelative()
-                            .SetId(name);
+                            .SetId(this);
                         break;
 
                     case 2:
@@ -278,7 +278,7 @@ public class TweenPlayList : MonoBehaviour
                             .SetEase(easetype)
                             .SetLoops(looptime, looptype)
                             .SetRelative()
-                            .SetId(name);
+                            .SetId(this);
                         break;
                 }
                 break;
@@ -286,74 +286,74 @@ public class TweenPlayList : MonoBehaviour
                 Text text = GetComponent<Text>();
                 // Vector x, y and z are used as red, green and blue with alpha left at 1, so
                 // colour targets always end opaque.
-                text.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                text.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(this);
                 text.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
 
             case TargetType.TextFade:
                 Text textFade = GetComponent<Text>();
                 // Only x is read and used as the alpha or fill value, in both vectors.
-                textFade.DOFade(fromVector.x, 0).SetId(name);
+                textFade.DOFade(fromVector.x, 0).SetId(this);
                 textFade.DOFade(toVector.x, duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
             case TargetType.SpriteColor:
                 SpriteRenderer spriteColor = GetComponent<SpriteRenderer>();
-                spriteColor.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                spriteColor.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(this);
                 spriteColor.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
 
             case TargetType.SpriteFade:
                 SpriteRenderer spriteFade = GetComponent<SpriteRenderer>();
-                spriteFade.DOFade(fromVector.x, 0).SetId(name);
+                spriteFade.DOFade(fromVector.x, 0).SetId(this);
                 spriteFade.DOFade(toVector.x, duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
 
             case TargetType.ImageColor:
                 Image imageColor = GetComponent<Image>();
-                imageColor.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                imageColor.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(this);
                 imageColor.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
 
             case TargetType.ImageFade:
                 Image imageFade = GetComponent<Image>();
-                imageFade.DOFade(fromVector.x, 0).SetId(name);
+                imageFade.DOFade(fromVector.x, 0).SetId(this);
                 imageFade.DOFade(toVector.x, duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
 
             case TargetType.ImageFillAmount:
                 Image imageFill = GetComponent<Image>();
-                imageFill.DOFillAmount(fromVector.x, 0).SetId(name);
+                imageFill.DOFillAmount(fromVector.x, 0).SetId(this);
                 imageFill.DOFillAmount(toVector.x, duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
 
             case TargetType.CanvasGroupFade:
                 CanvasGroup canvasgroup = GetComponent<CanvasGroup>();
-                canvasgroup.DOFade(fromVector.x, 0).SetId(name);
+                canvasgroup.DOFade(fromVector.x, 0).SetId(this);
                 canvasgroup.DOFade(toVector.x, duration)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
-                    .SetId(name);
+                    .SetId(this);
                 break;
         }
     }

@@ -64,18 +64,18 @@ public class TweenSet : MonoBehaviour
     public void SetTween()
     {
         // Restart only when tweens under this id still exist and the trigger is OnEnable. Any
-        // other trigger rebuilds the tweens from the current settings.
-        if (DOTween.IsTweening(name) && eventState.Equals(EventState.OnEnable))
+        // other trigger rebuilds the tweens from the current settings. The id is this component,
+        // so objects that share a name keep their own tweens.
+        if (DOTween.IsTweening(this) && eventState.Equals(EventState.OnEnable))
         {
-            DOTween.Restart(name);
+            DOTween.Restart(this);
         }
         else
         {
-            // Kills earlier tweens with this id so they don't run alongside the new ones. On a
-            // MonoBehaviour, name and gameObject.name are the same string.
-            if (DOTween.IsTweening(gameObject.name))
+            // Kills earlier tweens with this id so they don't run alongside the new ones.
+            if (DOTween.IsTweening(this))
             {
-                DOTween.Kill(gameObject.name);
+                DOTween.Kill(this);
             }
             switch (target)
             {
@@ -89,12 +89,12 @@ public class TweenSet : MonoBehaviour
                         float endDur = duration / 2;
                         Vector3 toVec2 = 2 * toVector;
                         int looptime2 = (looptime - 1);
-                        // This first half swing has no id, so Kill and Restart by name never reach
+                        // This first half swing has no id, so Kill and Restart by id never reach
                         // it.
                         transform.DORotate(-toVector, endDur).SetRelative().SetEase(easetype);
 
                         // Starts only after the half swing ends.
-                        transform.DORotate(toVec2, duration).SetRelative().SetEase(easetype).SetLoops(looptime2, looptype).SetDelay(endDur).SetId(name);
+                        transform.DORotate(toVec2, duration).SetRelative().SetEase(easetype).SetLoops(looptime2, looptype).SetDelay(endDur).SetId(this);
 
                         // With infinite loops there is no end, so no return step is added.
                         if (looptime != -1)
@@ -102,19 +102,19 @@ public class TweenSet : MonoBehaviour
                             // An odd loop count leaves the object at +toVector, so it turns back
                             // by -toVector. An even count leaves it at -toVector, so it turns back
                             // by +toVector.
-                            transform.DORotate(toVec2 / ((looptime2 % 2 == 1) ? -2 : 2), endDur).SetRelative().SetEase(easetype).SetDelay(duration * looptime2 + endDur).SetId(name);//final
+                            transform.DORotate(toVec2 / ((looptime2 % 2 == 1) ? -2 : 2), endDur).SetRelative().SetEase(easetype).SetDelay(duration * looptime2 + endDur).SetId(this);//final
                         }
                     }
                     else if (fromVector == Vector3.zero)
                     {
-                        transform.DORotate(toVector, duration, RotateMode.FastBeyond360).SetRelative().SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        transform.DORotate(toVector, duration, RotateMode.FastBeyond360).SetRelative().SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     }
                     else
                     {
                         // A zero-duration tween snaps to the start value before the real tween
                         // runs.
-                        transform.DORotate(fromVector, 0).SetId(name);
-                        transform.DORotate(toVector, duration, RotateMode.FastBeyond360).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        transform.DORotate(fromVector, 0).SetId(this);
+                        transform.DORotate(toVector, duration, RotateMode.FastBeyond360).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
 
                     }
                     break;
@@ -123,24 +123,24 @@ public class TweenSet : MonoBehaviour
                     // Example: scale (2,2,1) with toVector (1.5,1,1) gives (3,2,1).
                     if (fromVector == Vector3.zero)
                     {
-                        transform.DOScale(new Vector3(transform.localScale.x * toVector.x, transform.localScale.y * toVector.y, transform.localScale.z * toVector.z), duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        transform.DOScale(new Vector3(transform.localScale.x * toVector.x, transform.localScale.y * toVector.y, transform.localScale.z * toVector.z), duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     }
                     else
                     {
-                        transform.DOScale(fromVector, 0).SetId(name);
-                        transform.DOScale(toVector, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        transform.DOScale(fromVector, 0).SetId(this);
+                        transform.DOScale(toVector, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     }
                     break;
                 case TargetType.Move:
                     // A zero fromVector makes toVector an offset from the current local position.
                     if (fromVector == Vector3.zero)
                     {
-                        transform.DOLocalMove(toVector, duration).SetEase(easetype).SetLoops(looptime, looptype).SetRelative().SetId(name);
+                        transform.DOLocalMove(toVector, duration).SetEase(easetype).SetLoops(looptime, looptype).SetRelative().SetId(this);
                     }
                     else
                     {
-                        transform.DOLocalMove(fromVector, 0).SetId(name);
-                        transform.DOLocalMove(toVector, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        transform.DOLocalMove(fromVector, 0).SetId(this);
+                        transform.DOLocalMove(toVector, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     }
                     break;
                 case TargetType.Jump:
@@ -148,7 +148,7 @@ public class TweenSet : MonoBehaviour
                     // Vector3.zero lands back where it started.
                     transform.DOJump(Vector3.zero, fromVector.x, (int)toVector.x, duration)
                         .SetRelative()
-                        .SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        .SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.PunchTzP0R1S2:
                     // toVector.z picks the channel (0 position, 1 rotation, 2 scale). Any other
@@ -160,19 +160,19 @@ public class TweenSet : MonoBehaviour
                             transform.DOPunchPosition(
                                 fromVector, duration, (int)toVector.x, toVector.y)
                                 .SetRelative()
-                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                             break;
                         case 1://>rotation
                             transform.DOPunchRotation(
                                 fromVector, duration, (int)toVector.x, toVector.y)
                                 .SetRelative()
-                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                             break;
                         case 2://>scale
                             transform.DOPunchScale(
                                 fromVector, duration, (int)toVector.x, toVector.y)
                                 .SetRelative()
-                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                             break;
                     }
                     break;
@@ -186,21 +186,21 @@ public class TweenSet : MonoBehaviour
                                 duration, fromVector.x,
                                 (int)toVector.x, toVector.y, false, true)
                                 .SetRelative()
-                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                             break;
                         case 1://>rotation
                             transform.DOShakeRotation(
                                 duration, fromVector.x,
                                 (int)toVector.x, toVector.y, true)
                                 .SetRelative()
-                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                             break;
                         case 2://>scale
                             transform.DOShakeScale(
                                 duration, fromVector.x,
                                 (int)toVector.x, toVector.y, true)
                                 .SetRelative()
-                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                                .SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                             break;
                     }
                     break;
@@ -208,50 +208,50 @@ public class TweenSet : MonoBehaviour
                     Text text = GetComponent<Text>();
                     // Only xyz are used as RGB. The three-argument Color has alpha 1, so alpha is
                     // always forced opaque.
-                    text.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
-                    text.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                    text.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(this);
+                    text.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.TextFade:
                     Text text2 = GetComponent<Text>();
                     // Fades use only the x components as alpha.
-                    text2.DOFade(fromVector.x, 0).SetId(name);
-                    text2.DOFade(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                    text2.DOFade(fromVector.x, 0).SetId(this);
+                    text2.DOFade(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.SpriteColor:
                     SpriteRenderer renderer = GetComponent<SpriteRenderer>();
-                    renderer.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                    renderer.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(this);
                     renderer.DOColor(new Color(toVector.x, toVector.y, toVector.z),
-                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.SpriteFade:
                     SpriteRenderer renderer2 = GetComponent<SpriteRenderer>();
-                    renderer2.DOFade(fromVector.x, 0).SetId(name);
+                    renderer2.DOFade(fromVector.x, 0).SetId(this);
                     renderer2.DOFade(toVector.x,
-                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.ImageColor:
                     Image image = GetComponent<Image>();
-                    image.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(name);
+                    image.DOColor(new Color(fromVector.x, fromVector.y, fromVector.z), 0).SetId(this);
                     image.DOColor(new Color(toVector.x, toVector.y, toVector.z),
-                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.ImageFade:
                     Image image2 = GetComponent<Image>();
-                    image2.DOFade(fromVector.x, 0).SetId(name);
+                    image2.DOFade(fromVector.x, 0).SetId(this);
                     image2.DOFade(toVector.x,
-                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.ImageFillAmount:
                     Image image3 = GetComponent<Image>();
                     // Fill amount uses x only; Image clamps it to 0..1.
-                    image3.DOFillAmount(fromVector.x, 0).SetId(name);
-                    image3.DOFillAmount(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                    image3.DOFillAmount(fromVector.x, 0).SetId(this);
+                    image3.DOFillAmount(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.CanvasGroupFade:
                     CanvasGroup group = GetComponent<CanvasGroup>();
-                    group.DOFade(fromVector.x, 0).SetId(name);
+                    group.DOFade(fromVector.x, 0).SetId(this);
                     group.DOFade(toVector.x,
-                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(name);
+                        duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
             }
         }

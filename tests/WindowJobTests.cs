@@ -277,8 +277,21 @@ public class WindowJobTests
 		tween.AddTween();
 		Frames.Step(5);
 		// The first tween is gone: only the second one is left to complete, from where the first stopped.
-		Assert.Equal(1, DG.Tweening.DOTween.Kill(go.name, true));
+		Assert.Equal(1, DG.Tweening.DOTween.Kill(tween, true));
 		Assert.Equal(15f, go.transform.localPosition.x, 3);
+		// Objects that share a name keep their own tweens: enabling the second leaves the first running.
+		var clones = new[] { new GameObject("clone"), new GameObject("clone") };
+		foreach (var clone in clones)
+		{
+			clone.SetActive(false);
+			Set(clone.AddComponent<TweenSet>(), "eventState", "OnEnable", "target", "Move", "toVector", new Vector3(10, 0, 0), "duration", 1f, "looptime", 1, "easetype", "Linear");
+		}
+		clones[0].SetActive(true);
+		Frames.Step(30);
+		clones[1].SetActive(true);
+		Frames.Step(30);
+		Assert.Equal(10f, clones[0].transform.localPosition.x, 3);
+		Assert.Equal(5f, clones[1].transform.localPosition.x, 3);
 
 		var value = new TweenFloat(new TweenGroup());
 		value.speed = 2;

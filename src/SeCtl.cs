@@ -374,7 +374,8 @@ public class SeCtl : SoundCtl
     /// <param name="clip">Clip.</param>
     int GetInsertSeHandlePosition(Clip clip)
     {
-        // Below the cap the new handle goes to the front whatever its priority.
+        // Below the cap the new handle goes after every playing handle of a higher priority, so
+        // the list stays in descending order and the tail is the lowest.
         int position = 0;
         var playingList = clip.group.playingList;
 
@@ -387,6 +388,7 @@ public class SeCtl : SoundCtl
             if (se.audioSource != null && se.audioSource.isPlaying)
             {
                 mPlayingSeHandleList.Add(se);
+                if (clip.priority < se.clip.priority) { position++; }
             }else
             {
                 mRemoveSeHandleList.Add(se);

@@ -90,6 +90,13 @@ public class SoundTests
 		// Finished clips free their place.
 		Frames.Step(70);
 		Assert.True(se.Play("se/test/low").ready);
+		// Played below the cap in any order, the list keeps the lowest at its tail for the next eviction.
+		Frames.Step(70);
+		high = se.Play("se/test/high");
+		var low = se.Play("se/test/low");
+		Assert.True(se.Play("se/test/a").ready);
+		Assert.True(high.audioSource.isPlaying);
+		Assert.Equal(SoundHandle.State.Destroy, low.state);
 	}
 
 	[Fact]

@@ -254,7 +254,7 @@ public class SoundHandle : System.IDisposable
             return null;
         }
 
-        return FadeAsync(0f, time).Subscribe((_) => { Debug.Log("volume:" + audioSource.volume); }, () =>
+        return FadeAsync(0f, time).Subscribe((_) => { Debug.Log("volume:" + audioSource?.volume); }, () =>
         {
             Dispose();
         });
@@ -275,7 +275,7 @@ public class SoundHandle : System.IDisposable
             return null;
         }
 
-        return FadeAsync(volume, time).Subscribe((_) => { Debug.Log("Fade end volume:" + audioSource.volume); });
+        return FadeAsync(volume, time).Subscribe((_) => { Debug.Log("Fade end volume:" + audioSource?.volume); });
     }
 
     #region WaitStartAsync

@@ -97,6 +97,15 @@ public class SoundTests
 		Assert.True(se.Play("se/test/a").ready);
 		Assert.True(high.audioSource.isPlaying);
 		Assert.Equal(SoundHandle.State.Destroy, low.state);
+		// A stop frees the handle when it is already silent, and when a release of all sounds overtakes its fade.
+		high.volume = 0;
+		high.Stop();
+		var fading = se.Play("se/test/b");
+		fading.Stop();
+		Frames.Step(5);
+		se.ReleaseAllResources();
+		Frames.Step(5);
+		Assert.True(high.state == SoundHandle.State.Destroy && fading.state == SoundHandle.State.Destroy);
 	}
 
 	[Fact]

@@ -39,7 +39,7 @@ public class TweenPlay : MonoBehaviour
             case TargetType.Rotation:
                 // With a zero start, yoyo and more than one loop, the swing is centred on the
                 // current rotation: half a swing back, full swings, then half a swing home.
-                if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1)
+                if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1 && looptime != 0)
                 {
                     // Example: duration 2 and toVector (0,0,30) with looptime 3 give a 1 second
                     // move to -30, two 2 second swings of 60, then a 1 second return.

@@ -80,11 +80,11 @@ public class TweenSet : MonoBehaviour
             switch (target)
             {
                 case TargetType.Rotation:
-                    // Yoyo swing around the current rotation when looptime is neither 1 nor
-                    // infinite-only. It swings half out, loops full swings, then returns half.
+                    // Yoyo swing around the current rotation when looptime is neither 0 nor 1
+                    // (one pass). It swings half out, loops full swings, then returns half.
                     // Example: toVector (0,0,30), duration 1, looptime 3: -30 over 0.5s, then two
                     // yoyo loops of +60 and -60, then +30 at 2.5s, ending at the start angle.
-                    if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1)
+                    if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1 && looptime != 0)
                     {
                         float endDur = duration / 2;
                         Vector3 toVec2 = 2 * toVector;

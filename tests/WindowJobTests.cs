@@ -292,6 +292,15 @@ public class WindowJobTests
 		Frames.Step(30);
 		Assert.Equal(10f, clones[0].transform.localPosition.x, 3);
 		Assert.Equal(5f, clones[1].transform.localPosition.x, 3);
+		// A yoyo rotation left at no loop count turns once.
+		var swing = new GameObject("swing");
+		swing.SetActive(false);
+		var rotation = swing.AddComponent<TweenSet>();
+		Set(rotation, "eventState", "OnEnable", "target", "Rotation", "toVector", new Vector3(0, 0, 30), "duration", 0.5f, "looptype", "Yoyo", "easetype", "Linear");
+		swing.SetActive(true);
+		Frames.Step(40);
+		Assert.False(DG.Tweening.DOTween.IsTweening(rotation));
+		Assert.Equal(30f, swing.transform.localEulerAngles.z, 3);
 
 		var value = new TweenFloat(new TweenGroup());
 		value.speed = 2;

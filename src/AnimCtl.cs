@@ -55,13 +55,18 @@ public class AnimCtl
             // 再生中のアニメーションを検索
             if (!animator.IsPlaying())
             {
-                main.TryAction(kvp.Value);
                 mEndAnimationList.Add(animator);
             }
         }
+        // Each entry goes before its callback runs, so a callback that plays the animator again
+        // registers the new play; one that an earlier callback played again is left playing.
         for (int i = 0; i < mEndAnimationList.Count; i++)
         {
-            mAnimEndCallbackDict.Remove(mEndAnimationList[i]);
+            var animator = mEndAnimationList[i];
+            if (animator.IsPlaying()) { continue; }
+            var callback = mAnimEndCallbackDict[animator];
+            mAnimEndCallbackDict.Remove(animator);
+            main.TryAction(callback);
         }
         mEndAnimationList.Clear();
     }

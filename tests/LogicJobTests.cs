@@ -211,6 +211,14 @@ public class LogicJobTests
 		Frames.Step(70);
 		ctl.Update();
 		Assert.Equal(new[] { "first", "second" }, seen);
+		// A callback that plays the animator again has the new play tracked, and its own callback run when it ends.
+		ctl.Play(animator, "in", () => { seen.Add("in"); if (seen.Count == 3) ctl.Play(animator, "out", () => seen.Add("out")); });
+		Frames.Step(70);
+		ctl.Update();
+		Assert.True(ctl.IsPlaying(animator));
+		Frames.Step(70);
+		ctl.Update();
+		Assert.Equal(new[] { "first", "second", "in", "out" }, seen);
 	}
 
 	[Fact]

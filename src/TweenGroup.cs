@@ -41,9 +41,9 @@ public class TweenGroup{
     get {
       if (mSpeed == null) {
         // Example: a parent effective speed of 2 with a localSpeed of 0.5 gives 1. A missing
-        // parent counts as 1.
+        // parent counts as 1. The parent's speed is followed as it changes.
         mSpeed =
-          parent.Select(a => (a == null ? 1 : a.speed.Value))
+          parent.Select(a => (a == null ? Observable.Return(1f) : (IObservable<float>)a.speed)).Switch()
           .ToReadOnlyReactiveProperty()
           .CombineLatest(localSpeed, (a, b) => a * b)
           .ToReadOnlyReactiveProperty();

@@ -321,11 +321,15 @@ public class WindowJobTests
 		Assert.Equal(0.5f, value.Value);
 		Assert.False(value.isTweening);
 
-		// A wait in a group counts down by each frame's time at the group's speed: a second at speed 1 takes 60 frames.
+		// A wait in a group counts down by each frame's time at the group's speed, which follows its parent's: a second at speed 2 takes 30 frames.
 		done = false;
-		new TweenGroup().Wait(1).Subscribe(_ => { }, () => done = true);
-		Assert.False(Frames.RunUntil(() => done, 50));
-		Assert.True(Frames.RunUntil(() => done, 15));
+		var parent = new TweenGroup();
+		var group = new TweenGroup(parent);
+		Assert.Equal(1f, group.speed.Value);
+		parent.localSpeed.Value = 2;
+		group.Wait(1).Subscribe(_ => { }, () => done = true);
+		Assert.False(Frames.RunUntil(() => done, 25));
+		Assert.True(Frames.RunUntil(() => done, 10));
 	}
 
 	[Fact]

@@ -180,6 +180,23 @@ namespace UniRx {
 			});
 		}
 
+		/// The values of the latest inner stream only: each new one replaces the one before; done when the
+		/// source is done and so is the latest inner stream.
+		public static IObservable<T> Switch<T>(this IObservable<IObservable<T>> sources) {
+			return Create<T>(o => {
+				var inner = new SerialDisposable();
+				bool outerDone = false, innerDone = true;
+				var outer = sources.Subscribe(x => {
+					innerDone = false;
+					inner.Disposable = x.Subscribe(o.OnNext, o.OnError, () => { innerDone = true; if (outerDone) o.OnCompleted(); });
+				}, o.OnError, () => { outerDone = true; if (innerDone) o.OnCompleted(); });
+				var group = new CompositeDisposable();
+				group.Add(outer);
+				group.Add(inner);
+				return group;
+			});
+		}
+
 		/// On an error of type TException the stream goes on with the one errorHandler makes.
 		public static IObservable<T> Catch<T, TException>(this IObservable<T> source, Func<TException, IObservable<T>> errorHandler) where TException : Exception {
 			return Create<T>(o => {

@@ -26,11 +26,12 @@ public class TweenPlay : MonoBehaviour
 
     void OnEnable()
     {
-        // Any tween already on this transform is restarted instead of adding another, so repeated
-        // enabling never stacks tweens.
-        if (DOTween.IsTweening(transform))
+        // Any tween already on its target (the Text for text targets, else this transform) is
+        // restarted instead of adding another, so repeated enabling never stacks tweens.
+        Component tweenTarget = (target == TargetType.TextColor || target == TargetType.TextFade) ? (Component)GetComponent<Text>() : transform;
+        if (DOTween.IsTweening(tweenTarget))
         {
-            transform.DORestart();
+            tweenTarget.DORestart();
             return;
         }
 

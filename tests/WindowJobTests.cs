@@ -333,6 +333,22 @@ public class WindowJobTests
 	}
 
 	[Fact]
+	public void TweenPlayEnabledAgainRestartsItsTextTweenInsteadOfAddingOne()
+	{
+		Frames.Reset();
+		var go = new GameObject("text");
+		go.SetActive(false);
+		var text = go.AddComponent<Text>();
+		Set(go.AddComponent<TweenPlay>(), "target", "TextColor", "toVector", new Vector3(1, 0, 0), "duration", 0.5f, "looptime", -1, "looptype", "Yoyo");
+		go.SetActive(true);
+		Frames.Step(5);
+		go.SetActive(false);
+		go.SetActive(true);
+		Frames.Step(5);
+		Assert.Equal(1, DG.Tweening.DOTween.Kill(text));
+	}
+
+	[Fact]
 	public void TweenPlayListStartsItsStagesOnlyWhileEnabled()
 	{
 		Frames.Reset();

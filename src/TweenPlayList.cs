@@ -75,9 +75,9 @@ public class TweenPlayList : MonoBehaviour
             mStageTimers.Add(Observable.Timer(TimeSpan.FromSeconds(second))
                 .Subscribe(_ =>
                 {
-                    // Pausing everything tagged with this component stops the earlier stage so it
-                    // does not fight the new one. Those paused tweens stay alive.
-                    DOTween.Pause(this);
+                    // Killing everything tagged with this component stops the earlier stage so it
+                    // does not fight the new one, and frees its tweens.
+                    DOTween.Kill(this);
                     foreach (TweenStatus tw in ts.TweenStatus)
                     {
                         SetTweenStatus(tw);
@@ -121,9 +121,9 @@ public class TweenPlayList : MonoBehaviour
                     var toVector2 = 2 * toVector;
                     var looptime2 = looptime - 1;
 
-                    // This opening half swing has no id, so stage pauses and id restarts do not
+                    // The opening half swing carries the id too, so stage changes and restarts
                     // reach it.
-                    transform.DORotate(-toVector, halfduration).SetRelative().SetEase(easetype);
+                    transform.DORotate(-toVector, halfduration).SetRelative().SetEase(easetype).SetId(this);
 
                     transform
                         .DORotate(toVector2, duration)

@@ -89,9 +89,8 @@ public class TweenSet : MonoBehaviour
                         float endDur = duration / 2;
                         Vector3 toVec2 = 2 * toVector;
                         int looptime2 = (looptime - 1);
-                        // This first half swing has no id, so Kill and Restart by id never reach
-                        // it.
-                        transform.DORotate(-toVector, endDur).SetRelative().SetEase(easetype);
+                        // The first half swing carries the id too, so Kill and Restart reach it.
+                        transform.DORotate(-toVector, endDur).SetRelative().SetEase(easetype).SetId(this);
 
                         // Starts only after the half swing ends.
                         transform.DORotate(toVec2, duration).SetRelative().SetEase(easetype).SetLoops(looptime2, looptype).SetDelay(endDur).SetId(this);

@@ -26,11 +26,12 @@ public class TweenPlay : MonoBehaviour
 
     void OnEnable()
     {
-        // Any tween already on this transform is restarted instead of adding another, so repeated
-        // enabling never stacks tweens.
-        if (DOTween.IsTweening(transform))
+        // Any tween already on its target (the Text for text targets, else this transform) is
+        // restarted instead of adding another, so repeated enabling never stacks tweens.
+        Component tweenTarget = (target == TargetType.TextColor || target == TargetType.TextFade) ? (Component)GetComponent<Text>() : transform;
+        if (DOTween.IsTweening(tweenTarget))
         {
-            transform.DORestart();
+            tweenTarget.DORestart();
             return;
         }
 
@@ -39,7 +40,7 @@ public class TweenPlay : MonoBehaviour
             case TargetType.Rotation:
                 // With a zero start, yoyo and more than one loop, the swing is centred on the
                 // current rotation: half a swing back, full swings, then half a swing home.
-                if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1)
+                if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1 && looptime != 0)
                 {
                     // Example: duration 2 and toVector (0,0,30) with looptime 3 give a 1 second
                     // move to -30, two 2 second swings of 60, then a 1 second return.

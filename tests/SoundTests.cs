@@ -90,6 +90,22 @@ public class SoundTests
 		// Finished clips free their place.
 		Frames.Step(70);
 		Assert.True(se.Play("se/test/low").ready);
+		// Played below the cap in any order, the list keeps the lowest at its tail for the next eviction.
+		Frames.Step(70);
+		high = se.Play("se/test/high");
+		var low = se.Play("se/test/low");
+		Assert.True(se.Play("se/test/a").ready);
+		Assert.True(high.audioSource.isPlaying);
+		Assert.Equal(SoundHandle.State.Destroy, low.state);
+		// A stop frees the handle when it is already silent, and when a release of all sounds overtakes its fade.
+		high.volume = 0;
+		high.Stop();
+		var fading = se.Play("se/test/b");
+		fading.Stop();
+		Frames.Step(5);
+		se.ReleaseAllResources();
+		Frames.Step(5);
+		Assert.True(high.state == SoundHandle.State.Destroy && fading.state == SoundHandle.State.Destroy);
 	}
 
 	[Fact]

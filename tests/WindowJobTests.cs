@@ -277,8 +277,30 @@ public class WindowJobTests
 		tween.AddTween();
 		Frames.Step(5);
 		// The first tween is gone: only the second one is left to complete, from where the first stopped.
-		Assert.Equal(1, DG.Tweening.DOTween.Kill(go.name, true));
+		Assert.Equal(1, DG.Tweening.DOTween.Kill(tween, true));
 		Assert.Equal(15f, go.transform.localPosition.x, 3);
+		// Objects that share a name keep their own tweens: enabling the second leaves the first running.
+		var clones = new[] { new GameObject("clone"), new GameObject("clone") };
+		foreach (var clone in clones)
+		{
+			clone.SetActive(false);
+			Set(clone.AddComponent<TweenSet>(), "eventState", "OnEnable", "target", "Move", "toVector", new Vector3(10, 0, 0), "duration", 1f, "looptime", 1, "easetype", "Linear");
+		}
+		clones[0].SetActive(true);
+		Frames.Step(30);
+		clones[1].SetActive(true);
+		Frames.Step(30);
+		Assert.Equal(10f, clones[0].transform.localPosition.x, 3);
+		Assert.Equal(5f, clones[1].transform.localPosition.x, 3);
+		// A yoyo rotation left at no loop count turns once.
+		var swing = new GameObject("swing");
+		swing.SetActive(false);
+		var rotation = swing.AddComponent<TweenSet>();
+		Set(rotation, "eventState", "OnEnable", "target", "Rotation", "toVector", new Vector3(0, 0, 30), "duration", 0.5f, "looptype", "Yoyo", "easetype", "Linear");
+		swing.SetActive(true);
+		Frames.Step(40);
+		Assert.False(DG.Tweening.DOTween.IsTweening(rotation));
+		Assert.Equal(30f, swing.transform.localEulerAngles.z, 3);
 
 		var value = new TweenFloat(new TweenGroup());
 		value.speed = 2;
@@ -289,12 +311,63 @@ public class WindowJobTests
 		Assert.True(Frames.RunUntil(() => done, 10));
 		Assert.Equal(1f, value.Value);
 		Assert.Equal(seen.OrderBy(v => v), seen);
+		done = false;
+		value.ToObservable(0.25f, 0).Subscribe(_ => { }, () => done = true);
+		Assert.True(Frames.RunUntil(() => done, 2));
 		value.To(0, 1);
 		Frames.Step(5);
 		value.Value = 0.5f;
 		Frames.Step(40);
 		Assert.Equal(0.5f, value.Value);
 		Assert.False(value.isTweening);
+
+		// A wait in a group counts down by each frame's time at the group's speed, which follows its parent's: a second at speed 2 takes 30 frames.
+		done = false;
+		var parent = new TweenGroup();
+		var group = new TweenGroup(parent);
+		Assert.Equal(1f, group.speed.Value);
+		parent.localSpeed.Value = 2;
+		group.Wait(1).Subscribe(_ => { }, () => done = true);
+		Assert.False(Frames.RunUntil(() => done, 25));
+		Assert.True(Frames.RunUntil(() => done, 10));
+	}
+
+	[Fact]
+	public void TweenPlayEnabledAgainRestartsItsTextTweenInsteadOfAddingOne()
+	{
+		Frames.Reset();
+		var go = new GameObject("text");
+		go.SetActive(false);
+		var text = go.AddComponent<Text>();
+		Set(go.AddComponent<TweenPlay>(), "target", "TextColor", "toVector", new Vector3(1, 0, 0), "duration", 0.5f, "looptime", -1, "looptype", "Yoyo");
+		go.SetActive(true);
+		Frames.Step(5);
+		go.SetActive(false);
+		go.SetActive(true);
+		Frames.Step(5);
+		Assert.Equal(1, DG.Tweening.DOTween.Kill(text));
+	}
+
+	[Fact]
+	public void TweenPlayListStartsItsStagesOnlyWhileEnabled()
+	{
+		Frames.Reset();
+		var go = new GameObject("list");
+		go.SetActive(false);
+		var list = go.AddComponent<TweenPlayList>();
+		var move = new TweenPlayList.TweenStatus { target = TweenPlayList.TargetType.Move, toVector = new Vector3(10, 0, 0), duration = 0.1f, looptime = 1 };
+		list.TweenSetList = new[] {
+			new TweenPlayList.TweenSet { TweenStatus = new List<TweenPlayList.TweenStatus>(), ChangeTime = 0.5f },
+			new TweenPlayList.TweenSet { TweenStatus = new List<TweenPlayList.TweenStatus> { move } } };
+		go.SetActive(true);
+		Frames.Step(10);
+		// A stage due while the object is off does not start; enabled again, the stages run once from the start.
+		go.SetActive(false);
+		Frames.Step(40);
+		Assert.Equal(0f, go.transform.localPosition.x);
+		go.SetActive(true);
+		Frames.Step(45);
+		Assert.Equal(10f, go.transform.localPosition.x, 3);
 	}
 
 	[Fact]

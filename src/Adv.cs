@@ -306,12 +306,17 @@ public class Adv
         var removed = false;
         removeAction = new Action(() =>
                           {
-                              if (removed || toggle == null) { return; }
+                              if (removed) { return; }
                               removed = true;
 
-                              Debug.Log("HighLightToggle off:" + toggle.name);
-                              toggle.onValueChanged.RemoveListener(onValueChanged);
-                              highLightCache.Release(prefab);
+                              // As with the button, a destroyed toggle still has the control
+                              // states and the Lua flag restored.
+                              if (toggle != null)
+                              {
+                                  Debug.Log("HighLightToggle off:" + toggle.name);
+                                  toggle.onValueChanged.RemoveListener(onValueChanged);
+                                  highLightCache.Release(prefab);
+                              }
                               popIntaractableAction();
 
                               m.lua.luaState["globalFlag.ui.hilight"] = null;

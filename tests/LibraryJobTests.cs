@@ -204,7 +204,6 @@ public class LibraryJobTests
 	public void EchoSceneRunsTheEventFromItsBundleBetweenTheEffectsThenReturns()
 	{
 		var state = StartEcho();
-		state["globalFlag.ui.hilight"] = "button_play";
 		bool done = false;
 		LuaBind.EchoCallEvent("ec001").ToObservable().Subscribe(_ => { }, () => done = true);
 		// The echo scene sets the ADV up; the event, from the bundle echo/event, fades in and waits on its message: the scene is up meanwhile.
@@ -224,6 +223,15 @@ public class LibraryJobTests
 		Frames.Step();
 		Assert.True(second == null);
 		Assert.Same(echo, EchoScene.instance);
+		// A highlighted toggle destroyed unpressed still gives the other controls back.
+		var log = Adv.messageWindow.GetComponentInChildren<Button>("button_log");
+		Adv.HighLightToggle(Node<Toggle>(echo, "toggle"));
+		Assert.False(log.interactable);
+		UnityEngine.Object.Destroy(echo.transform.Find("toggle").gameObject);
+		Frames.Step();
+		Adv.RemoveHighLightAll();
+		Assert.True(log.interactable);
+		state["globalFlag.ui.hilight"] = "button_play";
 
 		// Sent through, it fades out to black and the event's close clears the highlight flag.
 		Assert.True(RunEcho(() => done));

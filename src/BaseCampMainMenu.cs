@@ -134,13 +134,8 @@ public class BaseCampMainMenu : SceneBase
         this.GetComponentInChildren<Image>("rate_fxp").fillAmount = (float)playerInfo.exp.value / (float)playerInfo.expNext.value;
         this.GetComponentInChildren<Text>("text_level").text = playerInfo.rank.value.ToString();
 
-        playerInfo.energyMax    .Subscribe(a => 
-        {
-            // Both the current and maximum energy texts show energyMax.
-            var num = a.ToString();
-            this.GetComponentInChildren<Text>("text_enmin" ).text = num; 
-            this.GetComponentInChildren<Text>("text_enmax" ).text = num; 
-        }).AddTo(this.gameObject);
+        playerInfo.energy.Subscribe(a => { this.GetComponentInChildren<Text>("text_enmin" ).text = a.ToString(); }).AddTo(this.gameObject);
+        playerInfo.energyMax.Subscribe(a => { this.GetComponentInChildren<Text>("text_enmax" ).text = a.ToString(); }).AddTo(this.gameObject);
         playerInfo.ticket.Subscribe(a => { this.GetComponentInChildren<Text>("text_ticketmin" ).text = a.ToString(); }).AddTo(this.gameObject);
         playerInfo.ticketMax.Subscribe(a => { this.GetComponentInChildren<Text>("text_ticketmax" ).text = a.ToString(); }).AddTo(this.gameObject);
         playerInfo.searchSpeed.Subscribe(a => 
@@ -161,7 +156,7 @@ public class BaseCampMainMenu : SceneBase
             var console = this.GetComponentInChildren<RectTransform>("Console");
             // If the console sits at x 0 it slides out to -750, and the label and arrow switch to
             // the "Home" state. Otherwise it slides back.
-            var isMoveHide = (console.position.x == 0);
+            var isMoveHide = (console.localPosition.x == 0);
             console.DOLocalMoveX(isMoveHide ? -750 : 0, 0.2f); 
             // ボタン名変更
             this.GetComponentInChildren<Text>("text_optional").text = isMoveHide ? "Home\nConsole" : "Optional\nConsole"; 

@@ -253,7 +253,8 @@ public class BaseCampJobTests
 		{
 			var menu = Screen<BaseCampMainMenu>();
 			Window(menu);
-			Nodes(menu, "Console text_goshop shop_new offset");
+			Nodes(menu, "text_goshop shop_new offset");
+			Node<RectTransform>(menu, "Console");
 			Nodes(menu, "button_shop button_info button_areaselect button_data button_menu button_optional button_chara button_Wbuynow", typeof(Button));
 			Texts(menu, "text_level text_enmin text_enmax text_ticketmin text_ticketmax text_scanrate text_optional text_charaballoon text_WbuynownameJ text_WbuynownameE text_Wbuynowex");
 			Nodes(menu, "rate_fxp img_optional img_Wbuynowicon img_bkareabuy", typeof(Image));
@@ -274,12 +275,13 @@ public class BaseCampJobTests
 			Node<Image>(passive, "img_icon");
 			menu.gameObject.SetActive(true);
 		});
-		var scene = (BaseCampMainMenu)Open("BaseCampMainMenu");
 		var lua = m.lua.luaState;
+		lua["player.energy"] = 60;
+		var scene = (BaseCampMainMenu)Open("BaseCampMainMenu");
 		// The first entry's start events run, then the camp's scene is kept for a resume.
 		Assert.True(Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return "main".Equals(lua["globalFlag.bc.scene"]); }, 600));
 		var text = scene.GetComponentDict<Text>();
-		Assert.Equal(("1", "5"), (text["text_level"].text, text["text_ticketmin"].text));
+		Assert.Equal(("1", "5", "60", "100"), (text["text_level"].text, text["text_ticketmin"].text, text["text_enmin"].text, text["text_enmax"].text));
 		Assert.Equal("New area open: 1-1-1", text["text_charaballoon"].text);
 		Assert.True(scene.childDict["button_charaballoon"].gameObject.activeSelf && scene.childDict["shop_new"].gameObject.activeSelf);
 		Assert.Equal(true, lua["bgmFlag.open.m05_acple_TheEdge"]);
@@ -295,6 +297,14 @@ public class BaseCampJobTests
 		// The navigator answers a tap.
 		Click(scene, "button_chara");
 		Assert.True(Frames.RunUntil(() => text["text_charaballoon"].text == "Rank 1, 5 tickets. Ready?", 30));
+
+		// The console slides out and back from its own place, wherever the screen stands.
+		scene.transform.position = new Vector3(375, 667, 0);
+		Click(scene, "button_optional");
+		Assert.Equal("Home\nConsole", text["text_optional"].text);
+		Assert.True(Frames.RunUntil(() => scene.childDict["Console"].localPosition.x == -750, 30));
+		Click(scene, "button_optional");
+		Assert.Equal("Optional\nConsole", text["text_optional"].text);
 
 		// Bought, the slots open their screens: the name change asks Lua for the name, the music player shows.
 		lua.getFunction("plPurchase").call("change_name");

@@ -106,6 +106,11 @@ public class Message : MonoBehaviour
 	{
 		if (this.state == Message.State.Playing)
 		{
+			// A page already whole has moved the index on; its next page loads with the next character.
+			if (this.mTextGenerator.TextData.Length <= this.mTextGenerator.LengthOfView)
+			{
+				return;
+			}
 			// 表示中のテキストを全部表示する
 			if (0f < this.mTextGenerator.PreferedHeight)
 			{
@@ -195,6 +200,13 @@ public class Message : MonoBehaviour
 	{
 		speed = this.realSpeed;
 
+		if (this.mTextGenerator.TextData.Length <= this.mTextGenerator.LengthOfView)
+		{
+			// Once the current page has no more to show, the next page's text is loaded and typing
+			// starts over at its first character.
+			this.mText.text = this.mMessageList[this.mMessageIndex];
+			this.mTextGenerator.LengthOfView = 0;
+		}
 		if (this.mTextGenerator.LengthOfView < this.mTextGenerator.TextData.Length)
 		{
 			// The callback gets each character before it is shown.
@@ -207,13 +219,6 @@ public class Message : MonoBehaviour
 				// the global rate.
 				speed = cd.CustomInfo.speed * globalSpeedRate;
 			}
-		}
-		else
-		{
-			// Once the current page has no more to show, the next page's text is loaded and typing
-			// starts over.
-			this.mText.text = this.mMessageList[this.mMessageIndex];
-			this.mTextGenerator.LengthOfView = 0;
 		}
 
 		this.mTextGenerator.LengthOfView += 1;

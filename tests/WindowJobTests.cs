@@ -228,6 +228,9 @@ public class WindowJobTests
 		go.SetActive(true);
 		message.text = "ab\\pcd";
 		Assert.Equal("ab", text.text);
+		// A send once a page is whole, before the next one loads, still leads to the next.
+		Assert.True(Frames.RunUntil(() => text.LengthOfView == 2, 30));
+		message.SendAction();
 		Assert.True(Frames.RunUntil(() => text.text == "cd", 30));
 		Assert.True(Frames.RunUntil(() => message.state == Message.State.End, 30));
 		Assert.Equal(2, text.LengthOfView);

@@ -349,8 +349,9 @@ public class BackupCtl
         Debug.Log("Load success!");
         try
         {
-            // The local save is deleted only after the download succeeds, so a failed fetch leaves
-            // the device data as it was.
+            // The local save is deleted only after the download succeeds and opens as an archive,
+            // so a failed fetch or unreadable data leaves the device data as it was.
+            using (new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(task.Result))) { }
             SaveDataCtl.DeleteSaveData(false);
             SaveDataCtl.RestoreSaveData(task.Result);
         }

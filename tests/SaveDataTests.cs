@@ -57,6 +57,13 @@ public class SaveDataTests
 		ResourceLoadTests.Run(ctl.Restore());
 		Assert.Equal(BackupCtl.Result.Success, ctl.result);
 		Assert.Equal(bytes, File.ReadAllBytes(save));
+
+		// A backup that can't be read fails and leaves the device's save as it was.
+		Firebase.Storage.FirebaseStorage.DefaultInstance.GetReference("ikaitanbouki/users/" + BackupCtl.auth.CurrentUser.UserId + "/savedata").PutBytesAsync(new byte[] { 1, 2, 3 }).Wait();
+		System.Exception error = null;
+		ctl.Restore().ToObservable().Subscribe(_ => { }, e => error = e);
+		Assert.True(Frames.RunUntil(() => { System.Threading.Thread.Sleep(1); return error is BackupCtl.BackupException; }, 1000));
+		Assert.Equal(bytes, File.ReadAllBytes(save));
 	}
 
 	[Fact]

@@ -408,6 +408,11 @@ public static class LuaBind
 					});
 				}
 			}
+			else {
+				// With nothing to fade, the completion action still runs, as for a null object.
+				main.TryAction( compAction);
+				busy = false;
+			}
 		}
 		//	描画の都合でフレームが終わるまで処理は戻さない
 		yield return Observable.EveryUpdate()
@@ -1436,7 +1441,7 @@ public static class LuaBind
 	public static IEnumerator SmUiWaitAnim()
 	{
 		var searchMap = SearchMap.instance;
-		if( searchMap.mInterface.IsPlayingUiColorAnimation() ) {
+		while( searchMap.mInterface.IsPlayingUiColorAnimation() ) {
 			yield return null;
 		}
 	}

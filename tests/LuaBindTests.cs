@@ -36,6 +36,11 @@ back = load(text)().t[1]", "test"));
 			Assert.Equal("-- Persistent Data\nreturn {[\"t\"]={[1]=\"a\\\"b\"}}", ((LuaStringWriter)lua["writer"]).ToString());
 			Assert.Equal(lua["text"], ((LuaStringWriter)lua["writer"]).ToString());
 			Assert.Equal("a\"b", lua["back"]);
+
+			// An alpha animation on an object with nothing to fade still ends and runs its action.
+			bool faded = false;
+			ResourceLoadTests.Run(LuaBind.AlphaAnime(new GameObject("plain"), 0f, 0.5f, () => faded = true));
+			Assert.True(faded);
 		}
 	}
 }

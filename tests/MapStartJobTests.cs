@@ -147,5 +147,11 @@ public class MapStartJobTests
 		Assert.Equal(1, map.playerInfo.nodeNo);
 		Assert.True(map.GetCurrentSceneRoot().name == "001" && map.GetCurrentSceneRoot().gameObject.activeSelf);
 		Assert.False(map.mapRootTransform.Find("000").gameObject.activeSelf || arrow("right").gameObject.activeSelf);
+
+		// Lua's wait on a UI color animation lasts until it has played.
+		LuaBind.SmUiPlayAnim("alert");
+		Assert.True(menu.IsPlayingUiColorAnimation());
+		ResourceLoadTests.Run(LuaBind.SmUiWaitAnim());
+		Assert.False(menu.IsPlayingUiColorAnimation());
 	}
 }

@@ -510,8 +510,9 @@ math.randomseed(os.clock())
 			ticketMin = this.mainSettings.ticket.movieMin;
 			ticketMax = this.mainSettings.ticket.movieMax;
 		}
-		// The int overload of Random.Range excludes ticketMax.
-		return UnityEngine.Random.Range(ticketMin, ticketMax);
+		// The int overload of Random.Range excludes its upper bound, so ticketMax + 1 lets ticketMax
+		// come up too.
+		return UnityEngine.Random.Range(ticketMin, ticketMax + 1);
 	}
 
 	public string GetTicketByWatchMovieString() {

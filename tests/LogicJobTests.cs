@@ -86,7 +86,8 @@ public class LogicJobTests
 	public void AMovieGivesTicketsAtOnceAndTheGetWindowHandsThemBack()
 	{
 		Booted();
-		Assert.Equal(3, m.instance.GetTicketByWatchMovie(3, 4));
+		// Both ends of a range come up.
+		Assert.Equal(new[] { 3, 4 }, Enumerable.Range(0, 64).Select(_ => m.instance.GetTicketByWatchMovie(3, 4)).Distinct().OrderBy(n => n));
 		var go = new GameObject("WindowTicket");
 		go.SetActive(false);
 		var node = Child(go, "node_window", typeof(NodeRadio));
@@ -102,9 +103,9 @@ public class LogicJobTests
 		player.AddTicket(-100);
 		int got = -1;
 		window.ShowMovie(-1, -1, n => got = n);
-		// The settings' range is 1 to 3, the upper bound left out.
+		// The settings' range is 1 to 3.
 		int reward = player.ticket.value;
-		Assert.InRange(reward, 1, 2);
+		Assert.InRange(reward, 1, 3);
 		Assert.True(go.activeSelf && get.activeSelf);
 		Assert.Equal("Ticket Get!", window.mTextTitle.text);
 		Assert.Equal(reward.ToString(), window.GetComponentInChildren<Text>("text_Wgetnum").text);

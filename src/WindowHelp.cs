@@ -22,7 +22,7 @@ public class WindowHelp : SceneBase
 
 		// 知恵物古文のページ含め、画像は3Mほど。開くのが遅くなるので、注意。
 		// ロックウィンドウを開いた状態で、開かせてみようか。
-		yield return  main.sceneCtl.Overlap(baseScene, "WindowHelp", null, null, new SceneCtl.SceneOffset(12)).Subscribe();
+		yield return  main.sceneCtl.Overlap(baseScene, "WindowHelp", null, null, new SceneCtl.SceneOffset(12)).StartAsCoroutine();
 	}
 
 	/// <summary>

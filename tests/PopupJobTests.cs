@@ -68,12 +68,13 @@ public class PopupJobTests
 			window.ButtonList = new System.Collections.Generic.List<WindowSetting.ButtonStatus> {
 				new WindowSetting.ButtonStatus { button = Node<Button>(help, "button_map"), nodeName = "Map", title = "Map", se = Sp.Decide, isOnFooter = true } };
 		});
-		// Two screens asking in the same frame still leave one window, known as the instance.
-		WindowHelp.InitializeAsync(null).ToObservable().Subscribe();
+		// Two screens asking in the same frame still leave one window, known as the instance once the first is done.
+		bool loaded = false;
+		WindowHelp.InitializeAsync(null).ToObservable().Subscribe(_ => { }, () => loaded = WindowHelp.instance != null);
 		WindowHelp.InitializeAsync(null).ToObservable().Subscribe();
 		Frames.Step(30);
 		var help = WindowHelp.instance;
-		Assert.NotNull(help);
+		Assert.True(loaded);
 		Assert.Equal(new[] { help }, main.sceneCtl.sceneList);
 		ResourceLoadTests.Run(WindowHelp.InitializeAsync(null));
 		Frames.Step(10);

@@ -38,14 +38,17 @@ public class BackupCtl
         // the first.
         EntryAuth(TwitterCtl.Initialize());
         EntryAuth(FacebookCtl.Initialize());
-        // Failure is only logged, and dependencyStatus stays readable for callers to check.
-        yield return Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
+        // Failure is only logged, and dependencyStatus stays readable for callers to check once
+        // this has finished.
+        var check = Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
             dependencyStatus = task.Result;
             if (dependencyStatus != Firebase.DependencyStatus.Available)
             {
                 Debug.LogError("Could not resolve all Firebase dependencies: " + dependencyStatus);
             }
         });
+        while (!check.IsCompleted)
+            yield return null;
     }
 
     static void EntryAuth(IAuthCtl authCtl)

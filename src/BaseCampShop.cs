@@ -148,9 +148,9 @@ public class BaseCampShop : SceneBase {
 				// Declared inside the loop so each row's click handler captures its own product's
 				// sprite.
 				Sprite sprite;
-				// Any nonzero saleRate shows the panel with "n%OFF". The panel shows "SOLD OUT"
+				// A positive saleRate shows the panel with "n%OFF". The panel shows "SOLD OUT"
 				// instead when the product is also sold out.
-				var sale = shop.saleRate!=0;
+				var sale = shop.saleRate>0;
 				var setPanel = isSold || sale;
 				pResult.GetComponentInChildren<Image> ("img_getpanel").gameObject.SetActive (setPanel);
 				pResult.GetComponentInChildren<NodeRadio> ("button_shop").Select (isSold ? "ShopButtonDetail" : "ShopButtonTicket");

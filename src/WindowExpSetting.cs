@@ -36,7 +36,7 @@ public class WindowExpSetting : MonoBehaviour
             var r = ps.setRect;
             var e = ps.setRect.GetComponent<EventTrigger>();
             // The help panel shows only while the target is pressed and hides when it is released.
-            WindowSetting.setEventTrigger(e, EventTriggerType.PointerDown, WindowSetting.SePattern.Conf, () =>
+            WindowSetting.setEventTrigger(e, EventTriggerType.PointerDown, ps.se, () =>
             {
                 // The pivot must be set before positioning, so the panel grows away from the
                 // chosen corner.

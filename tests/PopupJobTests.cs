@@ -35,8 +35,8 @@ public class PopupJobTests
 		var a = target("a", new Vector2(100, 50));
 		var b = target("b", new Vector2(-100, 0));
 		exp.PanelSetList = new System.Collections.Generic.List<WindowExpSetting.PanelStatus> {
-			new WindowExpSetting.PanelStatus { setRect = (RectTransform)a.transform, exp = "A", setRectAnchor = WindowExpSetting.PivotPresets.TopRight, panelShowPivot = WindowExpSetting.PivotPresets.BottomLeft },
-			new WindowExpSetting.PanelStatus { setRect = (RectTransform)b.transform, exp = "B", setRectAnchor = WindowExpSetting.PivotPresets.BottomLeft, panelShowPivot = WindowExpSetting.PivotPresets.TopRight },
+			new WindowExpSetting.PanelStatus { setRect = (RectTransform)a.transform, exp = "A", se = Sp.Conf, setRectAnchor = WindowExpSetting.PivotPresets.TopRight, panelShowPivot = WindowExpSetting.PivotPresets.BottomLeft },
+			new WindowExpSetting.PanelStatus { setRect = (RectTransform)b.transform, exp = "B", se = Sp.Conf, setRectAnchor = WindowExpSetting.PivotPresets.BottomLeft, panelShowPivot = WindowExpSetting.PivotPresets.TopRight },
 		};
 		exp.setWindowExpSetting();
 

@@ -564,6 +564,9 @@ math.randomseed(os.clock())
 	public void ChangeParticle(GameObject gameObject) {
 		// null switches back to the default touch particle.
 		if(gameObject == null) { // 元に戻す
+			if(mParticleTouch != null) {
+				mParticleTouch.isEmit = false;
+			}
 			mParticleTouch = mParticleTouchDefault;
 			mParticleTouch.isEmit = true;
 		} else {

@@ -241,9 +241,10 @@ public class main : RootObjectBase
 	private StackState<bool> mLockState = new StackState<bool>(16);
 
 	GameObject mEventSystemGameObject;
+	IDisposable mEventSystemSubscription;
     /// <summary>
-    /// Clears all lock levels and reattaches the lock object; subscribing here again on reset adds
-    /// one more subscription each time.
+    /// Clears all lock levels and reattaches the lock object; a reset replaces the subscription
+    /// made by the one before.
     /// </summary>
     protected void ResetEventSystem()
     {
@@ -252,7 +253,8 @@ public class main : RootObjectBase
         mEventSystemGameObject.SetActive(false);
         // Starts unlocked, with the blocking object hidden.
         this.mLockState.state.Value = false;
-        this.mLockState.state.Subscribe((bool active) => mEventSystemGameObject.SetActive(active));
+        if (mEventSystemSubscription != null) mEventSystemSubscription.Dispose();
+        mEventSystemSubscription = this.mLockState.state.Subscribe((bool active) => mEventSystemGameObject.SetActive(active));
     }
 
     /// <summary>

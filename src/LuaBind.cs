@@ -1068,8 +1068,9 @@ public static class LuaBind
 				writer.write("}");
 			}
 			else {
-				// Unsupported value types are only logged.
+				// Unsupported value types are logged and written as nil, so the chunk still loads.
 				Debug.LogError( "not support type:" + value.GetType());
+				writer.write("nil");
 			}
 			isFirst = false;
 		}

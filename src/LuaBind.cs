@@ -1025,14 +1025,14 @@ public static class LuaBind
 
 			writer.write("[");
 			// String keys are quoted and escaped. Other keys, such as numbers, are written with
-			// ToString.
+			// ToString, in the invariant culture.
 			if (pair.key.GetType() == typeof(string)) {
 				writer.write("\"");
 				writer.write( LuaEscape( pair.key.ToString()));
 				writer.write("\"");
 			}
 			else {
-				writer.write( pair.key.ToString());
+				writer.write( System.Convert.ToString( pair.key, System.Globalization.CultureInfo.InvariantCulture));
 			}
 			writer.write("]=");
 
@@ -1041,8 +1041,9 @@ public static class LuaBind
 				writer.write( (bool)value ? "true" : "false" );
 			}
 			else if (value.GetType() == typeof(double)) {
-				// Lua numbers arrive as double and are written with ToString.
-				writer.write( ((double)value).ToString() );
+				// Lua numbers arrive as double and are written with ToString, in the invariant culture
+				// so that a decimal point is written whatever the device's language.
+				writer.write( ((double)value).ToString(System.Globalization.CultureInfo.InvariantCulture) );
 			}
 			else if (value.GetType() == typeof(string)) {
 				writer.write("\"");
@@ -1053,12 +1054,12 @@ public static class LuaBind
 				Vector3 position = (Vector3)value;
 				// Vectors and colors are written as constructor calls. Vector3 and Color must
 				// exist when the chunk is loaded.
-				writer.write( string.Format("Vector3({0},{1},{2})",
+				writer.write( string.Format(System.Globalization.CultureInfo.InvariantCulture, "Vector3({0},{1},{2})",
 					position.x, position.y, position.z) );
 			}
 			else if (value.GetType() == typeof(Color)) {
 				Color color = (Color)value;
-				writer.write( string.Format("Color({0},{1},{2},{3})",
+				writer.write( string.Format(System.Globalization.CultureInfo.InvariantCulture, "Color({0},{1},{2},{3})",
 					color.r, color.g, color.b, color.a) );
 			}
 			else if (value.GetType() == typeof(LuaTable)) {

@@ -36,6 +36,11 @@ back = load(text)().t[1]", "test"));
 			Assert.Equal("-- Persistent Data\nreturn {[\"t\"]={[1]=\"a\\\"b\"}}", ((LuaStringWriter)lua["writer"]).ToString());
 			Assert.Equal(lua["text"], ((LuaStringWriter)lua["writer"]).ToString());
 			Assert.Equal("a\"b", lua["back"]);
+			// Where the device's language writes decimal commas, numbers are still written as Lua reads them.
+			var culture = System.Globalization.CultureInfo.CurrentCulture;
+			System.Globalization.CultureInfo.CurrentCulture = new System.Globalization.CultureInfo("de-DE");
+			try { Assert.Equal(1.5, lua.doString("local w = LuaStringWriter() LuaBind.LuaPersistence(w, { x = 1.5 }) return load(w:ToString())().x")); }
+			finally { System.Globalization.CultureInfo.CurrentCulture = culture; }
 
 			// An alpha animation on an object with nothing to fade still ends and runs its action.
 			bool faded = false;

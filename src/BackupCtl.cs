@@ -38,14 +38,17 @@ public class BackupCtl
         // the first.
         EntryAuth(TwitterCtl.Initialize());
         EntryAuth(FacebookCtl.Initialize());
-        // Failure is only logged, and dependencyStatus stays readable for callers to check.
-        yield return Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
+        // Failure is only logged, and dependencyStatus stays readable for callers to check once
+        // this has finished.
+        var check = Firebase.FirebaseApp.CheckAndFixDependenciesAsync().ContinueWith(task => {
             dependencyStatus = task.Result;
             if (dependencyStatus != Firebase.DependencyStatus.Available)
             {
                 Debug.LogError("Could not resolve all Firebase dependencies: " + dependencyStatus);
             }
         });
+        while (!check.IsCompleted)
+            yield return null;
     }
 
     static void EntryAuth(IAuthCtl authCtl)
@@ -349,8 +352,9 @@ public class BackupCtl
         Debug.Log("Load success!");
         try
         {
-            // The local save is deleted only after the download succeeds, so a failed fetch leaves
-            // the device data as it was.
+            // The local save is deleted only after the download succeeds and opens as an archive,
+            // so a failed fetch or unreadable data leaves the device data as it was.
+            using (new System.IO.Compression.ZipArchive(new System.IO.MemoryStream(task.Result))) { }
             SaveDataCtl.DeleteSaveData(false);
             SaveDataCtl.RestoreSaveData(task.Result);
         }

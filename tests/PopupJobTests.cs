@@ -35,8 +35,8 @@ public class PopupJobTests
 		var a = target("a", new Vector2(100, 50));
 		var b = target("b", new Vector2(-100, 0));
 		exp.PanelSetList = new System.Collections.Generic.List<WindowExpSetting.PanelStatus> {
-			new WindowExpSetting.PanelStatus { setRect = (RectTransform)a.transform, exp = "A", setRectAnchor = WindowExpSetting.PivotPresets.TopRight, panelShowPivot = WindowExpSetting.PivotPresets.BottomLeft },
-			new WindowExpSetting.PanelStatus { setRect = (RectTransform)b.transform, exp = "B", setRectAnchor = WindowExpSetting.PivotPresets.BottomLeft, panelShowPivot = WindowExpSetting.PivotPresets.TopRight },
+			new WindowExpSetting.PanelStatus { setRect = (RectTransform)a.transform, exp = "A", se = Sp.Conf, setRectAnchor = WindowExpSetting.PivotPresets.TopRight, panelShowPivot = WindowExpSetting.PivotPresets.BottomLeft },
+			new WindowExpSetting.PanelStatus { setRect = (RectTransform)b.transform, exp = "B", se = Sp.Conf, setRectAnchor = WindowExpSetting.PivotPresets.BottomLeft, panelShowPivot = WindowExpSetting.PivotPresets.TopRight },
 		};
 		exp.setWindowExpSetting();
 
@@ -68,12 +68,13 @@ public class PopupJobTests
 			window.ButtonList = new System.Collections.Generic.List<WindowSetting.ButtonStatus> {
 				new WindowSetting.ButtonStatus { button = Node<Button>(help, "button_map"), nodeName = "Map", title = "Map", se = Sp.Decide, isOnFooter = true } };
 		});
-		// Two screens asking in the same frame still leave one window, known as the instance.
-		WindowHelp.InitializeAsync(null).ToObservable().Subscribe();
+		// Two screens asking in the same frame still leave one window, known as the instance once the first is done.
+		bool loaded = false;
+		WindowHelp.InitializeAsync(null).ToObservable().Subscribe(_ => { }, () => loaded = WindowHelp.instance != null);
 		WindowHelp.InitializeAsync(null).ToObservable().Subscribe();
 		Frames.Step(30);
 		var help = WindowHelp.instance;
-		Assert.NotNull(help);
+		Assert.True(loaded);
 		Assert.Equal(new[] { help }, main.sceneCtl.sceneList);
 		ResourceLoadTests.Run(WindowHelp.InitializeAsync(null));
 		Frames.Step(10);

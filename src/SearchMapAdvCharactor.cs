@@ -35,19 +35,18 @@ public class SearchMapAdvCharactor : IDisposable
             rootGameObject = new GameObject(rootGameObjectName);
         }
         this.rootTransform = rootGameObject.transform;
-        // Only this constructor records a default root. With the Transform overload,
-        // rootTransformDefault stays null and Reset sets rootTransform to null.
+        // Reset returns rootTransform to this default root.
         this.rootTransformDefault = this.rootTransform;
     }
 
     /// <summary>
-    /// No default root is stored here, so Reset clears rootTransform and later characters are
-    /// parented to the scene root.
+    /// The given root is also the default root that Reset returns to.
     /// </summary>
     public SearchMapAdvCharactor(Transform rootTransform, string sortingLayerName = "CHARACTOR")
     {
         this.sortingLayerName = sortingLayerName;
         this.rootTransform = rootTransform;
+        this.rootTransformDefault = rootTransform;
     }
 
     /// <summary>
@@ -768,6 +767,8 @@ public class SearchMapAdvCharactor : IDisposable
         }
 
         CharacterObject characterNext = null;
+        // Each entry waits on its own streams, so entries run together by ShowCharacters keep apart.
+        var streamList = new List<IObservable<UniRx.Unit>>();
 
         // キャラのファイル名を取得
         var fileName = GetCharacterFileName(name, face);
@@ -812,7 +813,7 @@ public class SearchMapAdvCharactor : IDisposable
                 if (sameTarget.name == name) continue;
                 if (sameTarget.GetPositionOnly() != positionOnly) continue;
                 
-                characterStreamList.Add(FadeOutAndRemoveCharacterAsync(sameTarget, sameTarget.position).ToObservable());
+                streamList.Add(FadeOutAndRemoveCharacterAsync(sameTarget, sameTarget.position).ToObservable());
             }
         }
 
@@ -824,9 +825,9 @@ public class SearchMapAdvCharactor : IDisposable
             if (character.face == face)
             {
                 // 同名かつ表情一緒なら移動のみ
-                this.characterStreamList.Add(character.MoveAsync(position, CharacterObject.fadeTime).ToObservable());
+                streamList.Add(character.MoveAsync(position, CharacterObject.fadeTime).ToObservable());
                 characterNext = character;
-                this.characterStreamList.Add(characterNext.FadeInAsync(position, alpha).ToObservable());
+                streamList.Add(characterNext.FadeInAsync(position, alpha).ToObservable());
             }
             else
             {
@@ -836,10 +837,10 @@ public class SearchMapAdvCharactor : IDisposable
                 // at its own position.
                 characterNext.Initialize(this, name, face, position, original);
                 characterNext.colorLock = isColorLock;
-                this.characterStreamList.Add(characterNext.FadeInAsync(position, alpha).ToObservable());
+                streamList.Add(characterNext.FadeInAsync(position, alpha).ToObservable());
 
                 // 現在表示中のキャラを削除
-                this.characterStreamList.Add(FadeOutAndRemoveCharacterAsync(character, character.position).ToObservable());
+                streamList.Add(FadeOutAndRemoveCharacterAsync(character, character.position).ToObservable());
             }
         }
         else
@@ -847,13 +848,13 @@ public class SearchMapAdvCharactor : IDisposable
             characterNext = new CharacterObject();
             characterNext.Initialize(this, name, face, position, original);
             characterNext.colorLock = isColorLock;
-            this.characterStreamList.Add(characterNext.FadeInAsync(position, alpha).ToObservable());
+            streamList.Add(characterNext.FadeInAsync(position, alpha).ToObservable());
         }
 
         // 再描画順を構成
         UpdateCharacterPriority(characterNext);
 
-        yield return this.characterStreamList.WhenAll().StartAsCoroutine(onResult: _ =>
+        yield return streamList.WhenAll().StartAsCoroutine(onResult: _ =>
         {
             // Registered only after every queued stream succeeds. On error the character is never
             // added to characterDict, and the error is swallowed.
@@ -861,8 +862,6 @@ public class SearchMapAdvCharactor : IDisposable
         }, onError: exception =>
         {
         });
-        // The list is shared, so nested Entry calls from ShowCharacters also clear it.
-        characterStreamList.Clear();
     }
 
     /// <summary>
@@ -966,18 +965,20 @@ public class SearchMapAdvCharactor : IDisposable
             yield break;
         }
 
+        var streamList = new List<IObservable<UniRx.Unit>>();
         foreach (var characterValue in characterDict)
         {
             var machTarget = characterValue.Value;
             if (machTarget.name == name) continue;
-            // Unlike Entry, this compares full position strings including attributes. Fades are
-            // only queued here and are never awaited by this method.
+            // Unlike Entry, this compares full position strings including attributes. The fades
+            // run together with the move, which waits for them all.
             if (machTarget.position != position) continue;
             
-            characterStreamList.Add(FadeOutAndRemoveCharacterAsync(machTarget, machTarget.position).ToObservable());
+            streamList.Add(FadeOutAndRemoveCharacterAsync(machTarget, machTarget.position).ToObservable());
         }
 
-        yield return character.MoveAsync(position, CharacterObject.fadeTime);
+        streamList.Add(character.MoveAsync(position, CharacterObject.fadeTime).ToObservable());
+        yield return streamList.WhenAll().StartAsCoroutine();
     }
     
     private IEnumerator FadeOutAndRemoveCharacterAsync(CharacterObject characterObject, string position)

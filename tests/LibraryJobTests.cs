@@ -234,6 +234,28 @@ public class LibraryJobTests
 	}
 
 	[Fact]
+	public void AdvCharactersShownTogetherMovedOntoAnotherAndShownAgainAfterTheCloseStayUnderTheirRoot()
+	{
+		Setup();
+		Adv.isInitializedLua = false;
+		var stage = new GameObject("stage").transform;
+		var adv = Adv.instance = new SearchMapAdvCharactor(stage);
+		LuaBind.AdvDefCharacter("guide", "", "cha_navi001");
+		// Shown as a batch beside one already on the stage, the newcomer enters too.
+		ResourceLoadTests.Run(LuaBind.AdvShowCharacter("navi", "", "左"));
+		ResourceLoadTests.Run(LuaBind.AdvShowCharacters(new[] { "guide", "navi" }, null, new[] { "右", "" }));
+		Assert.Equal(new[] { "cha_navi000(Clone)", "cha_navi001(Clone)" }, stage.Cast<Transform>().Select(t => t.name).OrderBy(n => n));
+		// Moved onto the other's place, the navigator sends the other out.
+		ResourceLoadTests.Run(LuaBind.AdvMoveCharacter("navi", "右"));
+		Frames.Step();
+		Assert.Equal(new[] { "cha_navi000(Clone)" }, stage.Cast<Transform>().Select(t => t.name));
+		// After the close the next character comes under the same root.
+		ResourceLoadTests.Run(adv.Close());
+		ResourceLoadTests.Run(LuaBind.AdvShowCharacter("navi", "", "左"));
+		Assert.Equal(new[] { "cha_navi000(Clone)" }, stage.Cast<Transform>().Select(t => t.name));
+	}
+
+	[Fact]
 	public void EchoEventViewerListsTheWorkbooksAndPlaysOneAwayFromView()
 	{
 		StartEcho();

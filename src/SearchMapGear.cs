@@ -232,10 +232,9 @@ public class SearchMapGear : SceneBase
             WindowSetting.setButtonOnClick(buttonTicket, WindowSetting.SePattern.Decide, () =>
             {
                 Debug.Log(gear.name + "を選択しチケットと交換");
-                // Subtracts the ticket price locally before equipping; the button is only
-                // interactable when the tickets cover the price.
-                playerInfo.ticket.value -= gear.ticket;
-                EquipGear(gear);
+                // EquipGear subtracts the ticket price once the gear proves usable; the button is
+                // only interactable when the tickets cover the price.
+                EquipGear(gear, gear.ticket);
             });
             textTicketValue.text = "x " + gear.ticket.ToString();
 
@@ -268,7 +267,7 @@ public class SearchMapGear : SceneBase
         ws.selectWindowState("Gear", "Gear Setup", "閉じる", false);
     }
 
-    void EquipGear(SrGear gear)
+    void EquipGear(SrGear gear, int ticket = 0)
     {
         // Lua returns a reason message when the gear cannot be used; null or empty means usable.
         string resultMessage = (string)m.lua.luaState.getFunction("isSrGearUsable").call(gear.id);
@@ -286,6 +285,7 @@ public class SearchMapGear : SceneBase
             }).ToObservable().StartAsCoroutine();
             return;
         }
+        playerInfo.ticket.value -= ticket;
         // Input stays locked until the server equip finishes, and the lock level is restored in
         // the callback so nested locks unwind in order.
         int level = main.LockEventSystem();

@@ -221,14 +221,17 @@ public class MapScreenJobTests
 		LibraryJobTests.RegisterAdv();
 		// The result's children that it and its map view (ViewMap, ViewMapWindow: ReadyAsync sets it up in the same frame) look up.
 		MapMenuJobTests.Register<SearchMapResult>("SearchMapResult", r => {
-			W.Node<WindowSetting>(r, "window").ButtonList = new List<WindowSetting.ButtonStatus>();
+			B.Window(r, "specialbonus");
 			W.Node<WindowExpSetting>(r, "window_addexp").PanelSetList = new List<WindowExpSetting.PanelStatus>();
 			B.Texts(r, "text_areanum text_areaname text_restfxp");
 			B.Nodes(r, "img_areaicon rate_dataold rate_pointold rate_scanold rate_datanow rate_pointnow rate_scannow rate_fxp", typeof(Image));
 			B.Nodes(r, "text_totalfix text_ranknum text_rankname", typeof(TextFx.TextFxUGUI));
 			B.Nodes(r, "img_datacomplete img_pointcomplete img_scancomplete img_subtargetcomplete", typeof(CanvasGroup));
 			for (int i = 1; i <= 3; i++) { B.Nodes(W.Node(r, "sub" + i), "img_subA img_subN"); }
-			W.Node<Button>(r, "closebutton_report");
+			B.Nodes(r, "closebutton_report closebutton_result", typeof(Button));
+			B.Texts(W.Node<PrefabRootObject>(W.Node(r, "Content_bonus"), "bonus"), "text_ticketex text_ticketnum");
+			B.Texts(r, "text_totalticketnum");
+			W.Node(r, "node_levelup");
 			MapView(r);
 			MapStartJobTests.MapWindow(r);
 		});
@@ -239,6 +242,11 @@ public class MapScreenJobTests
 		Assert.True(Frames.RunUntil(() => { ResourceCtl.instance.Update(); System.Threading.Thread.Sleep(1); return !string.IsNullOrEmpty(Named("text_areanum")?.text); }, 600));
 		Assert.Equal(("AREA 1", "Cove"), (Named("text_areanum").text, Named("text_areaname").text));
 		Assert.Equal("layer_areaicon_cove", SearchMapResult.instance.GetComponentInChildren<Image>("img_areaicon").sprite.name);
+		// The report's close shows the bonus and grants it once, however often it is clicked.
+		map.playerInfo.ticket.value = 0;
+		W.Click(SearchMapResult.instance, "closebutton_report");
+		W.Click(SearchMapResult.instance, "closebutton_report");
+		Assert.Equal(Named("text_totalticketnum").text, map.playerInfo.ticket.ToString());
 	}
 
 	[Fact]

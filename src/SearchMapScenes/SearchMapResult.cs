@@ -472,10 +472,12 @@ namespace SearchMapScenes
 			};
 
 			mButtonClose = GetComponentInChildren<UnityEngine.UI.Button> ("closebutton_report");
+			bool isBonusAdded = false;
 			WindowSetting.setButtonOnClick (mButtonClose, WindowSetting.SePattern.Decide, () => {
 				ws.selectWindowState("SpecialBonus",string.Empty,"閉じる",false);
-				// Granting the ticket bonus here means each click of this button adds tickets
-				// again.
+				// The bonus is built and its tickets granted at the first click alone.
+				if (isBonusAdded) return;
+				isBonusAdded = true;
 				int addTicket = InitializeBonus(resultTable);
 				playerInfo.AddTicket(addTicket);
 			});

@@ -160,7 +160,7 @@ namespace SearchMapScenes
 					}
 					// Each variant is copied so that per-frame colour and offset changes never
 					// alter the shared asset. A missing variant leaves a null slot, and that slot
-					// is then returned as a null material.
+					// is then returned as a null material and skipped by Update.
 					materials[i] = new Material(mat);
 					tintColors[i] = mat.GetColor("_Color");
 					// The authored overlap alpha is kept as the base, because UpdateMaterial
@@ -200,6 +200,7 @@ namespace SearchMapScenes
 				for (int i = 0; i < materials.Length; i++)
 				{
 					Material material = materials[i];
+					if (material == null) continue;
 					Color tintColor = tintColors[i];
 					// Only the noise, unknown and unsearched variants take the unsearched tint;
 					// the other variants keep their authored colour.
@@ -394,11 +395,13 @@ namespace SearchMapScenes
 				return;
 			}
 			mRemoveObjectList.Clear();
+			SearchObject entry;
 			foreach (SearchObject searchTarget in selectedList)
 			{
 				// A failed unselect means the prefab is gone, so the entry is removed after the
-				// loop and not while iterating.
-				if(searchTarget.UnSelect() == false)
+				// loop and not while iterating; only while it is still this object's, not a later
+				// scene's object of the same name.
+				if(searchTarget.UnSelect() == false && objectDict.TryGetValue(searchTarget.name, out entry) && entry == searchTarget)
 				{
 					mRemoveObjectList.Add(searchTarget.name);
 				}
@@ -523,14 +526,13 @@ namespace SearchMapScenes
 			// All previous selections are cleared before the actionable objects are re-selected.
 			ClearSelectObject();
 
-			foreach (var searchTarget in objectDict)
+			// A copy is enumerated: Select removes an entry whose prefab is gone.
+			foreach (var searchTarget in new Dictionary<string, SearchObject>(objectDict))
 			{
 				string bodyMaterialName = searchTarget.Key;
 				if (this.searchMap.mInterface.UpdateActionList(bodyMaterialName))
 				{
 					this.searchMap.mInterface.ClearActionList();
-					// Select only adds to selectedList and does not change the dictionary, so
-					// enumerating objectDict stays valid here.
 					Select(bodyMaterialName, SelectState.Actionable);
 				}
 			}
@@ -604,6 +606,7 @@ namespace SearchMapScenes
 					// objects keep their overlay until they are invisible.
 					if (mOverlapAlpha <= 0f)
 					{
+						mOverlapAlpha = 0f;
 						ClearSelectObject();
 					}
 				}

@@ -94,11 +94,12 @@ public class MapScreenJobTests
 		Assert.Equal("200,-200:uimap_icon003 300,-200:uimap_icon001 300,-300:uimap_icon000 400,-300:uimap_icon000", Shown(true));
 		Assert.Equal("uimap_route000 uimap_route001 uimap_route001", Shown(false));
 
-		// A cleared area opens the normal points.
+		// A cleared area opens the normal points; the routes stay those of the visited points.
 		ResourceLoadTests.Run(LuaCtl.CallAsCoroutineAsync("smResultToBase"));
 		view.ResetOpenLevel();
 		view.UpdateMap();
 		Assert.Contains("200,-300:uimap_icon000", Shown(true));
+		Assert.Equal("uimap_route000 uimap_route001 uimap_route001", Shown(false));
 	}
 
 	[Fact]

@@ -430,9 +430,8 @@ namespace SearchMapScenes
 		/// 全開放以上
 		/// </summary>
 		bool isOpenAllPointPosition {
-			// This checks NormalPoint, the same level as isOpenNormalPoint, not All.
 			get {
-				return (int)OpenLevel.NormalPoint <= (int)openLevel;
+				return (int)OpenLevel.AllPoint <= (int)openLevel;
 			}
 		}
 

@@ -45,6 +45,8 @@ public class SearchMapThinkFullView {
     mEmptyQueue.Enqueue(downPos.Next(HexPosition.Direction.LeftDown));
     mEmptyQueue.Enqueue(downPos.Next(HexPosition.Direction.RightDown));
 
+    // The expansion goes on from the lowest seeded cell, so no seed is handed out twice.
+    mEmptyPosition = downPos.Next(HexPosition.Direction.Down);
     ExpandEmptyList();
   }
 

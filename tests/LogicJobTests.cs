@@ -183,7 +183,7 @@ public class LogicJobTests
 	{
 		var view = new SearchMapThinkFullView();
 		var cells = Enumerable.Range(0, 16).Select(_ => view.GetEmptyPosition().positionCode).ToArray();
-		Assert.Equal(new[] { "0,0", "0,1", "0,2", "-1,0", "1,0", "-1,1", "1,1", "-1,0", "1,0", "0,1", "-1,1", "1,1", "0,2", "-1,2", "1,2", "0,3" }, cells);
+		Assert.Equal(new[] { "0,0", "0,1", "0,2", "-1,0", "1,0", "-1,1", "1,1", "-1,2", "1,2", "0,3", "-1,3", "1,3", "0,4", "-1,4", "1,4", "0,5" }, cells);
 
 		var section = new SearchMapThinkSection();
 		var origin = new HexPosition(0, 0);

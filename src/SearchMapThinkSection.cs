@@ -19,10 +19,10 @@ public class SearchMapThinkSection {
 
   private static HexPosition.Direction[] directionPriorityRightTable = new HexPosition.Direction[]{
     HexPosition.Direction.Down,
-    HexPosition.Direction.LeftDown,
     HexPosition.Direction.RightDown,
-    HexPosition.Direction.LeftUp,
+    HexPosition.Direction.LeftDown,
     HexPosition.Direction.RightUp,
+    HexPosition.Direction.LeftUp,
     HexPosition.Direction.Up,
   };
 

@@ -418,7 +418,7 @@ public partial class SearchMap : SceneBase
         {
             progressCtl.EntryProcess(1.0f, handle =>
             {
-                WindowHelp.InitializeAsync(this).ToObservable().StartAsCoroutine(_ => handle.Complete(), exception => { });
+                WindowHelp.InitializeAsync(this).ToObservable().StartAsCoroutine(_ => handle.Complete(), exception => { Debug.LogException(exception); handle.Complete(); });
             });
         }
         //報酬ガチャが使うので事前にロードしておく
@@ -721,6 +721,11 @@ public partial class SearchMap : SceneBase
         {
             spriteUiMenu.Dispose();
             spriteUiMenu = null;
+        }
+        if (spriteUiSrGear != null)
+        {
+            spriteUiSrGear.Dispose();
+            spriteUiSrGear = null;
         }
 
         ReleaseLut();

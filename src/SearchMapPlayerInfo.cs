@@ -61,13 +61,14 @@ public class SearchMapPlayerInfo
 	/// </summary>
 	public void ForceUpdate()
 	{
-		// itemMax and the non-cached fields are not refreshed here.
+		// The non-cached fields need no refresh here.
 		this.ticket.ForceUpdate();
 		this.ticketMax.ForceUpdate();
 		this.energy.ForceUpdate();
 		this.energyMax.ForceUpdate();
 		this.searchSpeed.ForceUpdate();
 		this.started.ForceUpdate();
+		this.itemMax.ForceUpdate();
 	}
 
 	/// <summary>

@@ -146,7 +146,7 @@ public class SearchMapEventViewer : SceneBase
         // fire for a previous event id as well.
         toggle.onValueChanged.RemoveAllListeners();
         toggle.onValueChanged.AddListener((bool isOn) => {
-            textDetail.text = detail;
+            if (isOn) textDetail.text = detail;
         });
         Button button = rootObject.GetComponentInChildren<Button>("button_ok");
         button.onClick.RemoveAllListeners();

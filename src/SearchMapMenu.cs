@@ -1123,9 +1123,8 @@ public class SearchMapMenu : SceneBase
 
     bool IsArrowButtonsShow()
     {
-        // Only the first arrow is checked. All arrows are shown and hidden together by
-        // ShowArrowButtons and HideArrowButtons.
-        return mArrowObjects[0].gameObject.activeSelf;
+        // ShowArrowButtons shows the arrows of the movable directions alone, so any one counts.
+        return mArrowObjects.Any(root => root.gameObject.activeSelf);
     }
 
     #endregion

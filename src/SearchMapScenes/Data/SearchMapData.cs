@@ -189,6 +189,11 @@ namespace SearchMapScenes.Data
 					spriteUiData0.Dispose();
 					spriteUiData0 = null;
 				}
+				if (mSpriteDetail != null)
+				{
+					mSpriteDetail.Dispose();
+					mSpriteDetail = null;
+				}
 			};
 
 			InitializeCategoryData(spriteUiMenu);
@@ -445,8 +450,7 @@ namespace SearchMapScenes.Data
 			UpdateDataList();
 
 			objTabType.SetActive(true);
-			// The header shows "Tab" here, not "Tag", as written in the code.
-			textTabType.text = "Tab";
+			textTabType.text = "Tag";
 			textTabDetail.text = "＃" + selectTag;
 		}
 

@@ -92,15 +92,15 @@ public class BusyEffectCtl
 
 	public BusyEffect Entry(GameObject effect)
 	{
-		var skel = new BusyEffect();
-		skel.effect = effect;
+		var busyEffect = new BusyEffect();
+		busyEffect.effect = effect;
 		
 		// Effects start hidden until the first Busy call.
 		effect.SetActive(false);
 		
-		mBusyEffectList.Add(skel);
+		mBusyEffectList.Add(busyEffect);
 		
-		return skel;
+		return busyEffect;
 	}
 	
 	public void Update()

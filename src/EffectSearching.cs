@@ -97,7 +97,6 @@ public class EffectSearching : PrefabRootObject
         time = searchedSearchTime;
 
         // 再生
-        var searchMap = SearchMap.instance;
         if (SearchMap.settings != null)
         {
             var se = SearchMap.settings.se.searchCompleted;

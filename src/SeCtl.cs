@@ -278,9 +278,7 @@ public class SeCtl : SoundCtl
         // dictionary is cleared afterwards.
         foreach (var item in mBankDict)
         {
-            string assetBundleName = item.Key;
-            Bank bank = item.Value;
-            bank.Dispose();
+            item.Value.Dispose();
         }
         mBankDict.Clear();
     }

@@ -81,8 +81,7 @@ public class FadePlaneCtl
 				mCurrentTime += Time.deltaTime;
 				if( mCurrentTime < time )
 				{
-					var c = Color.Lerp(mStartColor, mTargetColor, mCurrentTime/time);
-					image.color = c;
+					image.color = Color.Lerp(mStartColor, mTargetColor, mCurrentTime/time);
 				} else
 				{
 					image.color = mTargetColor;

@@ -213,7 +213,7 @@ public class TweenPlayList : MonoBehaviour
             case TargetType.Jump:
                 // Jump in place: fromVector.x is the jump height and toVector.x is the jump count,
                 // cut to an int, so 2.9 gives 2.
-                transform.DOJump(new Vector3(0, 0, 0), fromVector.x, (int)toVector.x, duration, false)
+                transform.DOJump(Vector3.zero, fromVector.x, (int)toVector.x, duration, false)
                     .SetEase(easetype)
                     .SetLoops(looptime, looptype)
                     .SetRelative()

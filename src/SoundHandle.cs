@@ -190,10 +190,10 @@ public class SoundHandle : System.IDisposable
     public IObservable<Unit> FadeAsync(float volume, float time = 0.6f)
     {
         // Cold: nothing fades until the result is subscribed.
-        return Observable.FromCoroutine<Unit>((observer) => FadeObservable(observer, volume, time));
+        return Observable.FromCoroutine<Unit>((observer) => FadeObserver(observer, volume, time));
     }
 
-    IEnumerator FadeObservable(IObserver<Unit> observer, float volume, float time)
+    IEnumerator FadeObserver(IObserver<Unit> observer, float volume, float time)
     {
         // Already at the target: the fade completes at once, so a Stop still disposes.
         if (volume == mVolume)

@@ -115,7 +115,7 @@ public class SeCtl : SoundCtl
     /// </summary>
     readonly string defaultSeGroup = "default";
     Dictionary<string, Bank> mBankDict = new Dictionary<string, Bank>();
-    Dictionary<string, Group> mGroup = new Dictionary<string, Group>();
+    Dictionary<string, Group> mGroupDict = new Dictionary<string, Group>();
     Dictionary<string, string> mAssetBundleToGroupNameDict = new Dictionary<string, string>();
 
     //音を再生するときは、必ず別のリストにいれて移し替えるようにしている。
@@ -152,11 +152,11 @@ public class SeCtl : SoundCtl
     public void SetMaxPlayCount(string groupName, int maxCount)
     {
         Group group;
-        if (!mGroup.TryGetValue(groupName, out group))
+        if (!mGroupDict.TryGetValue(groupName, out group))
         {
             group = new Group();
             group.name= groupName;
-            mGroup[groupName] = group;
+            mGroupDict[groupName] = group;
         }
         group.maxPlaySeCount = maxCount;
     }
@@ -182,8 +182,8 @@ public class SeCtl : SoundCtl
             }
 
             // The entry exists because SetMaxPlayCount above creates it.
-            mGroup[voiceGroup.name].mNamePriorityDict = nameDict;
-            mGroup[voiceGroup.name].mPathPriorityDict = pathDict;
+            mGroupDict[voiceGroup.name].mNamePriorityDict = nameDict;
+            mGroupDict[voiceGroup.name].mPathPriorityDict = pathDict;
         }
     }
 
@@ -225,7 +225,7 @@ public class SeCtl : SoundCtl
         // Group and priority are fixed when the clip is registered, so UpdateGroupInfo only
         // affects banks entered afterwards.
         string groupName = GetGroupName(assetBundleName, assetName);
-        clip.group = mGroup[groupName];
+        clip.group = mGroupDict[groupName];
 
         int priority;
         // A priority listed by asset name wins over one listed by bundle name; the value is 100
@@ -244,7 +244,7 @@ public class SeCtl : SoundCtl
     {
         // If an asset name is listed in several groups, the first group the dictionary enumerates
         // is used.
-        foreach (var item in mGroup)
+        foreach (var item in mGroupDict)
         {
             var group = item.Value;
             if (group.mNamePriorityDict.ContainsKey(assetName))
@@ -470,7 +470,7 @@ public class SeCtl : SoundCtl
     /// <param name="tag">Tag.</param>
     public void FadeOut(float time, string tag)
     {
-        foreach (var item in mGroup)
+        foreach (var item in mGroupDict)
         {
             foreach (var voice in item.Value.playingList)
             {

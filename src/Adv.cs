@@ -155,10 +155,10 @@ public class Adv
 		var button = GameObject.Find (hierarchy);
 		if (button != null)
 		{
-			var instance = button.GetComponent<Button> ();
-			if (instance != null)
+			var buttonComponent = button.GetComponent<Button> ();
+			if (buttonComponent != null)
 			{
-				HighLightButton (instance);
+				HighLightButton (buttonComponent);
 				return;
 			}
 

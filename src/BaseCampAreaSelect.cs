@@ -611,7 +611,7 @@ public class BaseCampAreaSelect : SceneBase
 
         // ---------------------------------
         // ユーザーランク. (全てのエリアで初回クリアした時のランク.)
-        this.GetComponentInChildren<Text>("text_userrank").text = string.Format(string.Format("User Level\n<size=28>{0}</size>", playerInfo.rank.value));
+        this.GetComponentInChildren<Text>("text_userrank").text = string.Format("User Level\n<size=28>{0}</size>", playerInfo.rank.value);
     }
 
 

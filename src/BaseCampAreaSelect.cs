@@ -557,16 +557,15 @@ public class BaseCampAreaSelect : SceneBase
                 /// 探索のシーンを直接立ち上げて探索できるので、
                 /// エリアの選択情報をシーン引数で渡します.
                 /// 各エリア情報はluaで参照できるようにします.
-                var sm_info = playerInfo;
                 
                 // The selection is joined as "layer-level-area", for example "1-2-3", and Lua
                 // turns it into a map number.
                 var area_id_str = string.Join("-", selectArea.Select(a => a.ToString()).ToArray());
                 var res = (int)(double)m.lua.luaState.getFunction("smSelectArea").call(area_id_str);
 
-          		sm_info.mapNo       = res;
-                sm_info.nodeNo      = -1;
-                sm_info.isMapCleared = false;
+          		playerInfo.mapNo       = res;
+                playerInfo.nodeNo      = -1;
+                playerInfo.isMapCleared = false;
 
                 // Save before jumping so the new map number and node reset are kept even if
                 // loading is interrupted.

@@ -854,32 +854,32 @@ public class BaseCampAreaSelect : SceneBase
         // overwrites these values when a main menu is present.
         foreach (int layer in this.mLayerNum)
         {
-            bool isA = true;
+            bool isLayerAccess = true;
             if (layer != 1)
             {
-                isA = false;
+                isLayerAccess = false;
             }
 
             foreach (int level in this.mLevelNum)
             {
-                bool isB = true;
-                if (!isA || level != 1)
+                bool isLevelAccess = true;
+                if (!isLayerAccess || level != 1)
                 {
-                    isB = false;
+                    isLevelAccess = false;
                 }
 
                 foreach( int area in this.mAreaNum)
                 {
-                    bool isC = true;
+                    bool isAreaAccess = true;
                     bool isNew = true;		// NEW! の文字を出すかどうか.
 
-                    if (!isB || area != 1)
+                    if (!isLevelAccess || area != 1)
                     {
-                        isC = false;
+                        isAreaAccess = false;
                         isNew = false;
                     }
 
-                    bool isLLevel = (level == 1);
+                    bool isFirstLevel = (level == 1);
 
                     AreaState s = new AreaState(layer, level, area);
 
@@ -891,7 +891,7 @@ public class BaseCampAreaSelect : SceneBase
 
                     s.Icon				= "forest";
 
-                    s.IsAccess			= isA && isB && isC;
+                    s.IsAccess			= isLayerAccess && isLevelAccess && isAreaAccess;
                     s.IsClear			= false;
 
                     // Playable always equals IsAccess here; the branch for area numbers other than
@@ -901,7 +901,7 @@ public class BaseCampAreaSelect : SceneBase
                     {
                         s.IsPlayable		= s.IsAccess;
                     }
-                    s.IsReleased        = isLLevel;	// 開放は一番始めのエリアを参照.
+                    s.IsReleased        = isFirstLevel;	// 開放は一番始めのエリアを参照.
 
                     s.IsSubClear1		= false;
                     s.IsSubClear2		= false;

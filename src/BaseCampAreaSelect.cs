@@ -1818,9 +1818,9 @@ public class BaseCampAreaSelect : SceneBase
 
             if (isShow)
             {
-                // The listener is added each time this method runs with the button shown; if
-                // setButtonOnClick adds listeners without clearing old ones, repeated visits stack
-                // up handlers.
+                // The listener is set each time this method runs with the button shown;
+                // setButtonOnClick clears the old listeners first, so repeated visits replace the
+                // handler and do not stack.
                 WindowSetting.setButtonOnClick(this.GetComponentInChildren<Button>("button_buyclass" + levelNo), WindowSetting.SePattern.Decide, () =>
                 {
                     this.SelectCommingSoonWindow();

@@ -360,8 +360,8 @@ public class BaseCampMainMenu : SceneBase
 
             main.PopLockEventSystem(lockLv);
 
-            var bcInit = m.lua.luaState.getFunction("bcStartScene");
-            bcInit.call("main");
+            var bcStartScene = m.lua.luaState.getFunction("bcStartScene");
+            bcStartScene.call("main");
 
             // Saved only after the first-start Lua setup and events have finished.
             SaveDataCtl.SaveSaveData(false);

@@ -102,7 +102,7 @@ public class BaseCampShop : SceneBase {
 		Text textWindowShopPrice = GetComponentInChildren<Text>("text_Wshopprice");
 		RectTransform nodeWindowShopPrice = GetComponentInChildren<RectTransform>("node_Wshopprice");
 		Button buttonWindowShopBuy = GetComponentInChildren<Button>("button_Wshopbuy");
-		Image buttonWindowIcon = GetComponentInChildren<Image>("img_Wshopicon");
+		Image imageWindowIcon = GetComponentInChildren<Image>("img_Wshopicon");
 		// Rebuilds productList and every row from the Lua list. It is assigned only here, so
 		// OnEnable does nothing until PrepareAsync has reached this point.
 		UpdateProductList = () => {
@@ -186,12 +186,12 @@ public class BaseCampShop : SceneBase {
 						textWindowShopEx.text = shop.exp;
 						textWindowShopAdd.text = shop.addex;
 						textWindowShopPrice.text = "x " + price;
-						buttonWindowIcon.sprite = sprite;
-						buttonWindowIcon.GetComponent<RectTransform> ().sizeDelta = new Vector2 (
+						imageWindowIcon.sprite = sprite;
+						imageWindowIcon.GetComponent<RectTransform> ().sizeDelta = new Vector2 (
 							138.0f * shop.spriteIconSize / 70.0f,
 							138.0f * shop.spriteIconSize / 70.0f
 						);
-						buttonWindowIcon.color = shop.isIconBlue ? colBlue : colWhite;
+						imageWindowIcon.color = shop.isIconBlue ? colBlue : colWhite;
 						buttonWindowShopBuy.gameObject.SetActive (!isSold);
 						buttonWindowShopBuy.interactable = isFit;
 						nodeWindowShopPrice.gameObject.SetActive (!isSold);

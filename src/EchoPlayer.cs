@@ -53,15 +53,15 @@ public class EchoPlayer : SceneBase
 
 			entryRoot.GetComponentInChildren<Text>("text_title").text = title;
 			var entryButton = entryRoot.GetComponent<Button>();
-			var playHandle = entryRoot.GetComponentInChildren<Button>("button_play");
+			var playButton = entryRoot.GetComponentInChildren<Button>("button_play");
 
 			entryButton.interactable = isOpened;
-			playHandle.interactable = isOpened;
+			playButton.interactable = isOpened;
 			WindowSetting.setButtonOnClick(entryButton, WindowSetting.SePattern.Conf, () =>
 			{
 				SetTitle(id);
 			});
-			WindowSetting.setButtonOnClick(playHandle, WindowSetting.SePattern.Decide, () =>
+			WindowSetting.setButtonOnClick(playButton, WindowSetting.SePattern.Decide, () =>
 			{
 				SetTitle(id);
 				CallEchoEventAsync(id).ToObservable().StartAsCoroutine();

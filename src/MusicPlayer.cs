@@ -144,7 +144,7 @@ public class MusicPlayer : SceneBase
 	{
 		// The Lua "open" field is read as a number; any non-zero value unlocks the track. A track
 		// is also unlocked when it has an entry in bgmFlag.open.
-		bool isOpen = this.openAllBgm? true : ((double)(object)luaInfo["open"] != 0);
+		bool isOpen = this.openAllBgm? true : ((double)luaInfo["open"] != 0);
 		if(!isOpen)
 		{
 			LuaTable luaOpenTable = (LuaTable)m.lua.luaState["bgmFlag.open"];

@@ -104,11 +104,11 @@ public class WindowSetting : MonoBehaviour
 		}
 		public Button setButtonNameOnClick(string buttonName, SePattern se, UnityAction act)
 		{
-			var mArea = TransformExtension.GetComponentInParent<RootObjectBase>(transform, false);
+			var rootObject = TransformExtension.GetComponentInParent<RootObjectBase>(transform, false);
 
 			// Throws a null reference if no RootObjectBase parent or no child with this name is
 			// found.
-			var button = mArea.GetComponentInChildren<Button>( buttonName );
+			var button = rootObject.GetComponentInChildren<Button>( buttonName );
 
 			button.onClick.RemoveAllListeners();
 			button.onClick.AddListener(() =>

@@ -381,8 +381,8 @@ public class WindowTicket : SceneBase {
                     // The count is checked again at click time and spent through the Lua function
                     // plConsumeTicket, before any result is reported.
                     var lua = m.lua.luaState;
-                    var cproConsumeTicket = lua.getFunction("plConsumeTicket");
-                    cproConsumeTicket.call(param.needTicket);
+                    var consumeTicket = lua.getFunction("plConsumeTicket");
+                    consumeTicket.call(param.needTicket);
 
                     // 消費完了ウィンドウを表示しないなら
                     if (!param.isShowConsumeWindow) {

@@ -557,16 +557,15 @@ public class BaseCampAreaSelect : SceneBase
                 /// 探索のシーンを直接立ち上げて探索できるので、
                 /// エリアの選択情報をシーン引数で渡します.
                 /// 各エリア情報はluaで参照できるようにします.
-                var sm_info = playerInfo;
                 
                 // The selection is joined as "layer-level-area", for example "1-2-3", and Lua
                 // turns it into a map number.
                 var area_id_str = string.Join("-", selectArea.Select(a => a.ToString()).ToArray());
                 var res = (int)(double)m.lua.luaState.getFunction("smSelectArea").call(area_id_str);
 
-          		sm_info.mapNo       = res;
-                sm_info.nodeNo      = -1;
-                sm_info.isMapCleared = false;
+          		playerInfo.mapNo       = res;
+                playerInfo.nodeNo      = -1;
+                playerInfo.isMapCleared = false;
 
                 // Save before jumping so the new map number and node reset are kept even if
                 // loading is interrupted.
@@ -611,7 +610,7 @@ public class BaseCampAreaSelect : SceneBase
 
         // ---------------------------------
         // ユーザーランク. (全てのエリアで初回クリアした時のランク.)
-        this.GetComponentInChildren<Text>("text_userrank").text = string.Format(string.Format("User Level\n<size=28>{0}</size>", playerInfo.rank.value));
+        this.GetComponentInChildren<Text>("text_userrank").text = string.Format("User Level\n<size=28>{0}</size>", playerInfo.rank.value);
     }
 
 
@@ -855,32 +854,32 @@ public class BaseCampAreaSelect : SceneBase
         // overwrites these values when a main menu is present.
         foreach (int layer in this.mLayerNum)
         {
-            bool isA = true;
+            bool isLayerAccess = true;
             if (layer != 1)
             {
-                isA = false;
+                isLayerAccess = false;
             }
 
             foreach (int level in this.mLevelNum)
             {
-                bool isB = true;
-                if (!isA || level != 1)
+                bool isLevelAccess = true;
+                if (!isLayerAccess || level != 1)
                 {
-                    isB = false;
+                    isLevelAccess = false;
                 }
 
                 foreach( int area in this.mAreaNum)
                 {
-                    bool isC = true;
+                    bool isAreaAccess = true;
                     bool isNew = true;		// NEW! の文字を出すかどうか.
 
-                    if (!isB || area != 1)
+                    if (!isLevelAccess || area != 1)
                     {
-                        isC = false;
+                        isAreaAccess = false;
                         isNew = false;
                     }
 
-                    bool isLLevel = (level == 1);
+                    bool isFirstLevel = (level == 1);
 
                     AreaState s = new AreaState(layer, level, area);
 
@@ -892,7 +891,7 @@ public class BaseCampAreaSelect : SceneBase
 
                     s.Icon				= "forest";
 
-                    s.IsAccess			= isA && isB && isC;
+                    s.IsAccess			= isLayerAccess && isLevelAccess && isAreaAccess;
                     s.IsClear			= false;
 
                     // Playable always equals IsAccess here; the branch for area numbers other than
@@ -902,7 +901,7 @@ public class BaseCampAreaSelect : SceneBase
                     {
                         s.IsPlayable		= s.IsAccess;
                     }
-                    s.IsReleased        = isLLevel;	// 開放は一番始めのエリアを参照.
+                    s.IsReleased        = isFirstLevel;	// 開放は一番始めのエリアを参照.
 
                     s.IsSubClear1		= false;
                     s.IsSubClear2		= false;
@@ -1819,9 +1818,9 @@ public class BaseCampAreaSelect : SceneBase
 
             if (isShow)
             {
-                // The listener is added each time this method runs with the button shown; if
-                // setButtonOnClick adds listeners without clearing old ones, repeated visits stack
-                // up handlers.
+                // The listener is set each time this method runs with the button shown;
+                // setButtonOnClick clears the old listeners first, so repeated visits replace the
+                // handler and do not stack.
                 WindowSetting.setButtonOnClick(this.GetComponentInChildren<Button>("button_buyclass" + levelNo), WindowSetting.SePattern.Decide, () =>
                 {
                     this.SelectCommingSoonWindow();

@@ -51,7 +51,7 @@ public class AppInfos
 		var appVersions = version.Split(splitVersionCharacters).Select(int.Parse).ToArray();
 		var minVersions = minVersion.Split(splitVersionCharacters).Select(int.Parse).ToArray();
 
-		bool anyOverMinimum = false;
+		bool belowMinimum = false;
 		for (int i = 0; i < appVersions.Length; ++i)
 		{
 			if (minVersions[i] < appVersions[i])
@@ -61,12 +61,12 @@ public class AppInfos
 
 			if (minVersions[i] != appVersions[i])
 			{
-				anyOverMinimum = true;
+				belowMinimum = true;
 				break;
 			}
 		}
 
-		return anyOverMinimum;
+		return belowMinimum;
 	}
 
 	public AppInfo GetAppInfo()

@@ -2408,12 +2408,12 @@ public static class LuaBind
 	/// </summary>
 	public static IEnumerator DtShowDetail(string name)
 	{
-		var onSearchStart = SearchMap.instance;
-		if (onSearchStart == null) {
+		var searchMap = SearchMap.instance;
+		if (searchMap == null) {
 			yield break;
 		}
 		// The detail view is queued to run when the search starts, not shown now.
-		onSearchStart.onSearchStartEnumerator.Add( DtShowDetailInner(name));
+		searchMap.onSearchStartEnumerator.Add( DtShowDetailInner(name));
 	}
 	public static IEnumerator DtShowDetailInner(string name)
 	{

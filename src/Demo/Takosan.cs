@@ -19,10 +19,9 @@ namespace Demo
         {
             this.rigidbody = this.GetComponent<Rigidbody2D>();
             this.prefab = this.GetComponent<PrefabRootObject>();
-            // Jump input is polled in the late update stream, not in FixedUpdate despite the
-            // handler name.
+            // Jump input is polled in the late update stream, not in FixedUpdate.
             Observable.EveryUpdate().Subscribe(_ => this.Updater()).AddTo(this);
-            Observable.EveryLateUpdate().Subscribe(_ => this.FixedUpdater()).AddTo(this);
+            Observable.EveryLateUpdate().Subscribe(_ => this.LateUpdater()).AddTo(this);
         }
 
         private void Updater()
@@ -39,7 +38,7 @@ namespace Demo
             }
         }
 
-        private void FixedUpdater()
+        private void LateUpdater()
         {
             if (this.IsKeyOnJump())
             {

@@ -12,7 +12,7 @@ public static class AnalyticsCtl
 	{
 		// Without ENABLE_ANALYTICS defined at the call site, the compiler removes every call to
 		// these methods, arguments included.
-		var result = UnityEngine.Analytics.Analytics.CustomEvent( name, data );
+		UnityEngine.Analytics.Analytics.CustomEvent( name, data );
 	}
 
 	[Conditional("ENABLE_ANALYTICS")]

@@ -1808,11 +1808,11 @@ public static class LuaBind
 			param.confirm.message = message;
 			param.confirm.ok = buttonText;
 		}
-		WindowTicket.instance.Consume( param, new System.Action<WindowTicket.Result>((result)=>{
+		WindowTicket.instance.Consume( param, (result)=>{
 			// Lua receives true when the tickets were not consumed, such as after a cancel.
 			luaCallback.call( result != WindowTicket.Result.Consume);
 			isBusy = false;
-		}));
+		});
 		while( isBusy ) {
 			yield return null;
 		}

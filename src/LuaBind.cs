@@ -1001,7 +1001,7 @@ public static class LuaBind
 	}
 	
 	/// <summary>
-	/// TableをOpLogの形式で保存
+	/// TableをLuaの形式で保存
 	/// </summary>
 	public static void LuaPersistence(LuaStringWriter writer, LuaTable luaTable)
 	{

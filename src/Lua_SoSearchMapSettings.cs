@@ -55,14 +55,13 @@ public class Lua_SoSearchMapSettings : LuaObject {
 	[MonoPInvokeCallbackAttribute(typeof(SLua.LuaCSFunction))]
 	[Preserve]
 	static public int set_time(IntPtr l) {
-		// time, selectObjectSettings, battle and se go through a local before assignment, because
-		// a property or nested type cannot be passed as out.
+		// time, selectObjectSettings, battle and se go through a local before assignment; the
+		// array fields below are read straight into the field.
 		try {
 			SoSearchMapSettings self=(SoSearchMapSettings)checkSelf(l);
 			SoSearchMapSettings.TimeSettings v;
 			checkType(l,2,out v);
-			// If TimeSettings is a struct, the value is copied in, so changing a previously
-			// fetched copy in Lua does not affect self.
+			// TimeSettings is a class, so self.time then refers to the very object Lua passed.
 			self.time=v;
 			pushValue(l,true);
 			return 1;

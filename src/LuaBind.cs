@@ -196,7 +196,7 @@ public static class LuaBind
 		main.UnlockEventSystem();
 		// The lock is popped inside the subscription, after the Lua callback, so the dialog and
 		// its callback both run unlocked.
-		var routine = Observable.FromCoroutine<object>((observer)=> LuaBind.Dialog(observer, title, message, ok, cancel))
+		var subscription = Observable.FromCoroutine<object>((observer)=> LuaBind.Dialog(observer, title, message, ok, cancel))
 			.Subscribe((object result)=>{
 				if (luaCompFunc != null) {
 					luaCompFunc.call(result);
@@ -204,7 +204,7 @@ public static class LuaBind
 				main.PopLockEventSystem();
 			});
 
-		yield return routine;
+		yield return subscription;
 	}
 
 	/// <summary>

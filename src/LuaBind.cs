@@ -196,7 +196,7 @@ public static class LuaBind
 		main.UnlockEventSystem();
 		// The lock is popped inside the subscription, after the Lua callback, so the dialog and
 		// its callback both run unlocked.
-		var routine = Observable.FromCoroutine<object>((observer)=> LuaBind.Dialog(observer, title, message, ok, cancel))
+		var subscription = Observable.FromCoroutine<object>((observer)=> LuaBind.Dialog(observer, title, message, ok, cancel))
 			.Subscribe((object result)=>{
 				if (luaCompFunc != null) {
 					luaCompFunc.call(result);
@@ -204,7 +204,7 @@ public static class LuaBind
 				main.PopLockEventSystem();
 			});
 
-		yield return routine;
+		yield return subscription;
 	}
 
 	/// <summary>
@@ -1001,7 +1001,7 @@ public static class LuaBind
 	}
 	
 	/// <summary>
-	/// TableをOpLogの形式で保存
+	/// TableをLuaの形式で保存
 	/// </summary>
 	public static void LuaPersistence(LuaStringWriter writer, LuaTable luaTable)
 	{
@@ -1808,11 +1808,11 @@ public static class LuaBind
 			param.confirm.message = message;
 			param.confirm.ok = buttonText;
 		}
-		WindowTicket.instance.Consume( param, new System.Action<WindowTicket.Result>((result)=>{
+		WindowTicket.instance.Consume( param, (result)=>{
 			// Lua receives true when the tickets were not consumed, such as after a cancel.
 			luaCallback.call( result != WindowTicket.Result.Consume);
 			isBusy = false;
-		}));
+		});
 		while( isBusy ) {
 			yield return null;
 		}
@@ -2408,12 +2408,12 @@ public static class LuaBind
 	/// </summary>
 	public static IEnumerator DtShowDetail(string name)
 	{
-		var onSearchStart = SearchMap.instance;
-		if (onSearchStart == null) {
+		var searchMap = SearchMap.instance;
+		if (searchMap == null) {
 			yield break;
 		}
 		// The detail view is queued to run when the search starts, not shown now.
-		onSearchStart.onSearchStartEnumerator.Add( DtShowDetailInner(name));
+		searchMap.onSearchStartEnumerator.Add( DtShowDetailInner(name));
 	}
 	public static IEnumerator DtShowDetailInner(string name)
 	{

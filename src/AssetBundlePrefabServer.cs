@@ -49,7 +49,7 @@ public class AssetBundlePrefabServer
         // lacks it.
         if (0 == this.cloneStack.Count)
         {
-            GameObject obj = GameObject.Instantiate(this.original) as GameObject;
+            GameObject obj = GameObject.Instantiate(this.original);
             instance = obj.GetComponent<AssetBundlePrefabObject>();
             if (instance == null)
                 instance = obj.AddComponent<AssetBundlePrefabObject>();

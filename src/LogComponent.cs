@@ -174,7 +174,7 @@ public class LogComponent : MonoBehaviour
 					{
 						// Moving startTime on by the exact time the text needed keeps the 3 s wait
 						// from counting any overshoot frames.
-						length = (float)max;
+						length = max;
 						// 進行時間を調整
 						startTime = startTime + LogComponent.showTime * max;
 						
@@ -243,7 +243,7 @@ public class LogComponent : MonoBehaviour
 		for( int i = 0; i < logLineMax; ++ i )
 		{
 			// A fixed pool of four lines; Add reuses them instead of creating new ones.
-			GameObject instance = (GameObject)Instantiate( original );
+			GameObject instance = Instantiate( original );
 			instance.transform.SetParent( this.transform, false );
 			LogComponent.LogLine logLine = InstantiateLogLine( instance );
 			logLineStock.Add( logLine );

@@ -52,7 +52,7 @@ public class PageMarker : MonoBehaviour
 		for( int i = this.mInstanceList.Count; i < pageMax; i ++ )
 		{
 			// Markers are only ever added, never destroyed; extra ones are just hidden.
-			GameObject originalInstance = (GameObject )Instantiate( this.mOriginalInstance );
+			GameObject originalInstance = Instantiate( this.mOriginalInstance );
 			originalInstance.transform.SetParent( this.transform, false );	
 
 			this.mToggleList.Add( originalInstance.GetComponentInChildren< UnityEngine.UI.Toggle >( true ) );

@@ -13,7 +13,7 @@ public class PrefabImportObject : MonoBehaviour {
 	{
 		if (null != prefab)
 		{
-			var go = Instantiate(prefab, transform.position, transform.rotation) as GameObject;
+			var go = Instantiate(prefab, transform.position, transform.rotation);
 			go.transform.parent = transform.parent;
 			go.name = name;
 

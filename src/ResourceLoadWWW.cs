@@ -309,7 +309,7 @@ public class ResourceLoadWWW : ResourceCtl {
             {
                 Log("LoadAssetAsync start:" + assetName);
                 var request = loadedAssetBundle.asset.LoadAssetAsync(assetName, typeof(T) );
-                return ((AsyncOperation)request).AsObservable().Select( _ => 
+                return request.AsObservable().Select( _ => 
                     {
                         Log(assetBundleName + "/" + assetName + " was loaded successfully in " + (Time.realtimeSinceStartup - startTime).ToString() + " seconds");
                         handle.request = request ;
@@ -335,7 +335,7 @@ public class ResourceLoadWWW : ResourceCtl {
         var entry = o.SelectMany( loadedAssetBundle => 
             {
                 var request = loadedAssetBundle.asset.LoadAllAssetsAsync<T>();
-                return ((AsyncOperation)request).AsObservable().Select( _ => 
+                return request.AsObservable().Select( _ => 
                     {
                         Log(assetBundleName + " was loaded successfully in " + (Time.realtimeSinceStartup - startTime).ToString() + " seconds");
                         handle.request = request ;
@@ -360,7 +360,7 @@ public class ResourceLoadWWW : ResourceCtl {
         var entry = o.SelectMany( loadedAssetBundle => 
             {
                 var request = loadedAssetBundle.asset.LoadAssetWithSubAssetsAsync<T>(assetName);
-                return ((AsyncOperation)request).AsObservable().Select( _ => 
+                return request.AsObservable().Select( _ => 
                     {
                         Log(assetBundleName + " was loaded successfully in " + (Time.realtimeSinceStartup - startTime).ToString() + " seconds");
                         handle.request = request ;

@@ -123,8 +123,8 @@ public class SceneSearchMapSelect : SceneBase
 		int affectionMin = int.MaxValue;
 		foreach(LuaTable.TablePair pair in luaAnswers)
 		{
-			int key = (int)(double)(object)pair.key;
-			Choice choice = EntryAnswer(key, (LuaTable)(object)pair.value);
+			int key = (int)(double)pair.key;
+			Choice choice = EntryAnswer(key, (LuaTable)pair.value);
 			if(affectionMax < choice.addAffection)
 			{
 				affectionMax = choice.addAffection;

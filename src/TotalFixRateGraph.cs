@@ -16,7 +16,7 @@ public class TotalFixRateGraph
         int worldIndex = 1;
         int stage = 1;
         var areaFixRates = mainMenu.areaSelectScene.GetAreaFixRates(worldIndex, stage);
-        var accessibleRate = (float)mainMenu.areaSelectScene.GetAccessibleAreaRate(worldIndex, stage);
+        var accessibleRate = mainMenu.areaSelectScene.GetAccessibleAreaRate(worldIndex, stage);
         var areaCount = (float)mainMenu.areaSelectScene.GetAreaCount(worldIndex, stage);
 
         // 到達済み

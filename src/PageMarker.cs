@@ -37,9 +37,8 @@ public class PageMarker : MonoBehaviour
 		this.pageScrollRect.onMaxChanged	+= this.PageMaxChanged;
 		
 		// 初期化
-		var pageMax = this.pageScrollRect.pageMax;
 		// Called by hand once, because the max-changed event only fires on later size changes.
-		this.PageMaxChanged( pageMax );
+		this.PageMaxChanged( this.pageScrollRect.pageMax );
 		// The index handler is added after the first build so markers exist before any index
 		// arrives.
 		this.pageScrollRect.onIndexChanged	+= this.PageIndexChanged;

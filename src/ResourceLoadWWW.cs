@@ -304,8 +304,7 @@ public class ResourceLoadWWW : ResourceCtl {
 
         var handle = new WaitHandle() ;
 
-        var o = LoadAssetBundleObservable(assetBundleName);
-        var entry = o.SelectMany( loadedAssetBundle => 
+        var entry = LoadAssetBundleObservable(assetBundleName).SelectMany( loadedAssetBundle => 
             {
                 Log("LoadAssetAsync start:" + assetName);
                 var request = loadedAssetBundle.asset.LoadAssetAsync(assetName, typeof(T) );
@@ -331,8 +330,7 @@ public class ResourceLoadWWW : ResourceCtl {
 
         var handle = new WaitHandle() ;
 
-        var o = LoadAssetBundleObservable(assetBundleName);
-        var entry = o.SelectMany( loadedAssetBundle => 
+        var entry = LoadAssetBundleObservable(assetBundleName).SelectMany( loadedAssetBundle => 
             {
                 var request = loadedAssetBundle.asset.LoadAllAssetsAsync<T>();
                 return request.AsObservable().Select( _ => 
@@ -356,8 +354,7 @@ public class ResourceLoadWWW : ResourceCtl {
 
         var handle = new WaitHandle() ;
 
-        var o = LoadAssetBundleObservable(assetBundleName);
-        var entry = o.SelectMany( loadedAssetBundle => 
+        var entry = LoadAssetBundleObservable(assetBundleName).SelectMany( loadedAssetBundle => 
             {
                 var request = loadedAssetBundle.asset.LoadAssetWithSubAssetsAsync<T>(assetName);
                 return request.AsObservable().Select( _ => 

@@ -350,9 +350,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 {
                         throw new System.Exception("not found asset:" + assetBundleName);
                 }
-                CachedInfo cachedInfo = new CachedInfo(assetBundleInfo);
-
-                return cachedInfo;
+                return new CachedInfo(assetBundleInfo);
         }
 
         IEnumerator RemoveCacheAsync(CachedInfo cachedInfo)
@@ -427,8 +425,6 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
         {
                 try
                 {
-                        string filePath = cacheDatabaseFullPath;
-                        bool isExit = File.Exists(filePath);
                         // Both lists are rebuilt from the dictionaries on every save, so the
                         // dictionaries are the source of truth and the database object only
                         // carries them to disk.

@@ -51,11 +51,11 @@ public class PageMarker : MonoBehaviour
 		for( int i = this.mInstanceList.Count; i < pageMax; i ++ )
 		{
 			// Markers are only ever added, never destroyed; extra ones are just hidden.
-			GameObject originalInstance = Instantiate( this.mOriginalInstance );
-			originalInstance.transform.SetParent( this.transform, false );	
+			GameObject instance = Instantiate( this.mOriginalInstance );
+			instance.transform.SetParent( this.transform, false );	
 
-			this.mToggleList.Add( originalInstance.GetComponentInChildren< UnityEngine.UI.Toggle >( true ) );
-			this.mInstanceList.Add( originalInstance );
+			this.mToggleList.Add( instance.GetComponentInChildren< UnityEngine.UI.Toggle >( true ) );
+			this.mInstanceList.Add( instance );
 		}
 
 		// 表示切り替え

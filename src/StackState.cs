@@ -57,10 +57,10 @@ public class StackState<T>
       Array.Resize(ref elementBuffer, nextIndex + expandSize);
     }
 
-    var i = nextId;
+    var id = nextId;
     
     elementBuffer[nextIndex].state = state;
-    elementBuffer[nextIndex].id = i;
+    elementBuffer[nextIndex].id = id;
 
     if (nextId == Int32.MaxValue)
     {
@@ -72,7 +72,7 @@ public class StackState<T>
     }
     nextIndex++;
 
-    return i;
+    return id;
   }
 
   struct Element{

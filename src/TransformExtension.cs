@@ -49,10 +49,10 @@ public static class TransformExtension
 			dict [child.name] = child;
 
 			//勝手に入ってくる子RootObjectは除外
-			RootObjectBase prefab = child.GetComponent<RootObjectBase>();
+			RootObjectBase root = child.GetComponent<RootObjectBase>();
 			// Children that carry RootObjectBase are recorded but not descended into, so nested
 			// roots keep their own children to themselves.
-			if (prefab == null)
+			if (root == null)
 			{
 				GetChildDictInner (ref dict,child);
 			}

@@ -34,14 +34,14 @@ public class TutorialArrow
 
 	private static PrefabCache InitializePrefabCache(GameObject gameObject, Transform parent)
 	{
-		var o = GameObject.Instantiate(gameObject);
-        o.transform.SetParent(parent);
+		var template = GameObject.Instantiate(gameObject);
+        template.transform.SetParent(parent);
         // Each template requests its own bundle unload when destroyed, so two unload calls are
         // made in total.
-        o.OnDestroyAsObservable().Subscribe(_ => ResourceCtl.instance.UnloadAssetBundle(panelAssetBundleName));
+        template.OnDestroyAsObservable().Subscribe(_ => ResourceCtl.instance.UnloadAssetBundle(panelAssetBundleName));
 
         var cache = new PrefabCache();
-		cache.InitializeFromElement(o.GetComponent<PrefabRootObject>(), 0);
+		cache.InitializeFromElement(template.GetComponent<PrefabRootObject>(), 0);
 		return cache;
 	}
 

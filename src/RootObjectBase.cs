@@ -464,24 +464,24 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 			KeepMaterialColor();
 		}
 		// E.g. original (1,1,1,1), tint (1,0.5,0.5,1) and fade 0.5 give (1,0.5,0.5,0.5).
-		var allpha = color;
-		allpha.a = allpha.a * mMaterialAlpha;
+		var mulColor = color;
+		mulColor.a = mulColor.a * mMaterialAlpha;
 		foreach (var pair in rendererDict)
 		{
 			var renderer = pair.Key;
 			var material = renderer.material;
 			var d = pair.Value;
 			//保存されていた値d(=変更前の表示色)に対し、alphaを適用する(=d*color)
-			material.color = d * allpha;
+			material.color = d * mulColor;
 		}
 		mMaterialColor = color;
 	}
 
 	public Color GetMulColor()
 	{
-		Color allpha = mMaterialColor;
-		allpha.a = allpha.a * mMaterialAlpha;
-		return allpha;
+		Color mulColor = mMaterialColor;
+		mulColor.a = mulColor.a * mMaterialAlpha;
+		return mulColor;
 	}
 
 	//色の変更する関数

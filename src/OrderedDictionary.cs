@@ -52,10 +52,10 @@ public class OrderedDictionary<TKey, TValue> : Dictionary<TKey, TValue>
 			return base[key];
 		}
 		set {
-			TValue value2;
+			TValue oldValue;
 			// A key is appended to the order list only on first insertion, so overwriting keeps
 			// its position and replaces its value there.
-			if (!TryGetValue(key, out value2) ) {
+			if (!TryGetValue(key, out oldValue) ) {
 				mPairList.Add (new KeyValuePair<TKey, TValue> (key, value));
 			}
 			else {

@@ -591,7 +591,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 if (cachedMaxSize < usedCachedSize)
                 {
                         // 参照回数の低いキャッシュを削除
-                        usedCachedSize = RemoveCacheByReferenceTime(usedCachedSize - cachedMaxSize);
+                        usedCachedSize = RemoveCacheByReferenceCount(usedCachedSize - cachedMaxSize);
                 }
 
                 // 問題ない
@@ -614,7 +614,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 // まだオーバーしているなら、参照回数で超えている分も削除.
                 if (cachedMaxSize < nowCachedSize)
                 {
-                        RemoveCacheByReferenceTime(nowCachedSize - cachedMaxSize);
+                        RemoveCacheByReferenceCount(nowCachedSize - cachedMaxSize);
                 }
         }
 
@@ -667,10 +667,10 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
         /// Reference counterベースでキャッシュを削除する
         /// </summary>
         /// <param name="removeSize">Remove size.</param>
-        ulong RemoveCacheByReferenceTime(ulong removeSize)
+        ulong RemoveCacheByReferenceCount(ulong removeSize)
         {
-                // Least used first by raw reference count, with no weighting by size. Despite its
-                // name this ignores the tick t.
+                // Least used first by raw reference count, with no weighting by size. The tick t
+                // is not used.
                 var sortByCount = cachedDict.OrderBy((KeyValuePair<string, CachedInfo> a) =>
                         {
                                 return a.Value.r;

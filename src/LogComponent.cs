@@ -18,7 +18,7 @@ public class LogComponent : MonoBehaviour
 	/// <summary>
 	/// Decides whether the newest line sits at the top or the bottom of the hierarchy.
 	/// </summary>
-	public InsertType insertType = LogComponent.InsertType.Top;
+	public InsertType insertType = InsertType.Top;
 
 	// オリジナルのインスタンス
 	public GameObject original;
@@ -86,7 +86,7 @@ public class LogComponent : MonoBehaviour
 		public UguiNovelText text;
 
 		// 現在の状態
-		LogComponent.LogLine.State state;
+		State state;
 
 		// 状態の開始時間
 		float startTime;
@@ -94,19 +94,19 @@ public class LogComponent : MonoBehaviour
 		// 表示中なのか
 		public bool isDisp
 		{
-			get { return (state != LogComponent.LogLine.State.Disable) && (state != LogComponent.LogLine.State.FadeOut); }
+			get { return (state != State.Disable) && (state != State.FadeOut); }
 		}
 
 		// 無効になったか
 		public bool isDisable
 		{
-			get { return state == LogComponent.LogLine.State.Disable; }
+			get { return state == State.Disable; }
 		}
 
 		// 表示中なのか
 		public bool isBusy
 		{
-			get { return state == LogComponent.LogLine.State.Show; }
+			get { return state == State.Show; }
 		}
 
 		// 初期化
@@ -132,25 +132,25 @@ public class LogComponent : MonoBehaviour
 			this.text.text = message;
 			this.text.LengthOfView = 0;
 			this.canvasGroup.alpha = 1;
-			state = LogComponent.LogLine.State.Show;
+			state = State.Show;
 		}
 
 		// 全て表示させる
 		public void ShowAll()
 		{
-			if( state == LogComponent.LogLine.State.Show )
+			if( state == State.Show )
 			{
 				// A LengthOfView of -1 is used here to show the whole text.
 				this.text.LengthOfView = -1;
 				startTime = currentTime;
-				state = LogComponent.LogLine.State.Wait;
+				state = State.Wait;
 			}
 		}
 		
 		// 無効にする
 		public void Disable()
 		{
-			state = LogComponent.LogLine.State.Disable;
+			state = State.Disable;
 			gameObject.SetActive( false );
 		}
 
@@ -160,11 +160,11 @@ public class LogComponent : MonoBehaviour
 			float time = currentTime;
 			switch(state)
 			{
-			case LogComponent.LogLine.State.Disable:    // 無効
+			case State.Disable:    // 無効
 				return; // 終わり
-			case LogComponent.LogLine.State.Show:   // 表示中
+			case State.Show:   // 表示中
 				// 文字を表示する
-				float length = (time - startTime) / LogComponent.showTime;
+				float length = (time - startTime) / showTime;
 				
 				// About one character appears every 0.05 s; after 1 s, 20 characters are shown.
 				if( (text.TextGenerator.TextData != null) && (text.LengthOfView < length) )
@@ -176,32 +176,32 @@ public class LogComponent : MonoBehaviour
 						// from counting any overshoot frames.
 						length = max;
 						// 進行時間を調整
-						startTime = startTime + LogComponent.showTime * max;
+						startTime = startTime + showTime * max;
 						
 						// 文字数が最大になったので表示し終わったとみなす
-						state = LogComponent.LogLine.State.Wait;
+						state = State.Wait;
 					}
 					text.LengthOfView = (int)length;
 				}
 				break;
-			case LogComponent.LogLine.State.Wait:   // 表示終了
+			case State.Wait:   // 表示終了
 				// 待ち時間表示
-				if( LogComponent.waitTime <= (time - startTime) )
+				if( waitTime <= (time - startTime) )
 				{
 					// Moving the start forward by the wait time lets the fade begin exactly on
 					// time, even if the frame arrived late.
-					startTime = startTime + LogComponent.waitTime;
-					state = LogComponent.LogLine.State.FadeOut;
+					startTime = startTime + waitTime;
+					state = State.FadeOut;
 				}
 				break;
 			}
 
 			// This is a separate if outside the switch, so a line that enters FadeOut starts
 			// fading in the same frame.
-			if( state == LogComponent.LogLine.State.FadeOut )   // フェードアウト
+			if( state == State.FadeOut )   // フェードアウト
 			{
 				// フェードアウト
-				float alpha = 1f - ((time - startTime) / LogComponent.fadeTime);
+				float alpha = 1f - ((time - startTime) / fadeTime);
 				
 				// Alpha runs from 1 to 0 over 0.5 s; the line is only disabled once it goes below
 				// zero.
@@ -218,15 +218,15 @@ public class LogComponent : MonoBehaviour
 	}
 	
 	// ログリスト
-	List< LogComponent.LogLine > logLineStock = new List< LogComponent.LogLine >();  // 待機中
+	List< LogLine > logLineStock = new List< LogLine >();  // 待機中
 	/// <summary>
 	/// The busy list is kept oldest first; the last entry is the newest line.
 	/// </summary>
-	List< LogComponent.LogLine > logLineBusy = new List< LogComponent.LogLine >();   // 表示中
+	List< LogLine > logLineBusy = new List< LogLine >();   // 表示中
 	/// <summary>
 	/// A scratch list so that lines are not removed from the busy list while it is being walked.
 	/// </summary>
-	List< LogComponent.LogLine > logLineFinish = new List< LogComponent.LogLine >(); // 状態更新用
+	List< LogLine > logLineFinish = new List< LogLine >(); // 状態更新用
 	
 	// 初期化.ログラインリストの作成
 	void Start ()
@@ -245,7 +245,7 @@ public class LogComponent : MonoBehaviour
 			// A fixed pool of four lines; Add reuses them instead of creating new ones.
 			GameObject instance = Instantiate( original );
 			instance.transform.SetParent( this.transform, false );
-			LogComponent.LogLine logLine = InstantiateLogLine( instance );
+			LogLine logLine = InstantiateLogLine( instance );
 			logLineStock.Add( logLine );
 		}
 		// Updates run through UniRx here rather than through a Unity Update method.
@@ -254,9 +254,9 @@ public class LogComponent : MonoBehaviour
 	
 	// ログラインのインスタンス作成
 	// ログラインを拡張して使う場合は、ここでインスタンスを生成
-	protected virtual LogComponent.LogLine InstantiateLogLine( GameObject instance )
+	protected virtual LogLine InstantiateLogLine( GameObject instance )
 	{
-		return new LogComponent.LogLine( instance );
+		return new LogLine( instance );
 	}
 	
 	// 更新
@@ -333,14 +333,14 @@ public class LogComponent : MonoBehaviour
 					float time = currentTime - this.cursorShowStartTime;
 					// One 1 s blink period: the cursor is visible for the first 0.5 s and hidden
 					// for the rest.
-					if (LogComponent.cursorIntervalTime <= time)
+					if (cursorIntervalTime <= time)
 					{
-						time = time - LogComponent.cursorIntervalTime;
-						this.cursorShowStartTime = this.cursorShowStartTime + LogComponent.cursorIntervalTime;
+						time = time - cursorIntervalTime;
+						this.cursorShowStartTime = this.cursorShowStartTime + cursorIntervalTime;
 					}
 					
 					// カーソル表示
-					isCursorBusy = (time < (LogComponent.cursorIntervalTime * 0.5f));
+					isCursorBusy = (time < (cursorIntervalTime * 0.5f));
 				}
 			}
 		}
@@ -375,10 +375,10 @@ public class LogComponent : MonoBehaviour
 	}
 
 	// 文字列の追加
-	protected LogComponent.LogLine Add( string logMessage )
+	protected LogLine Add( string logMessage )
 	{
 		// 待機中のラインを１つ取り出す
-		LogComponent.LogLine line = null;
+		LogLine line = null;
 		// When all four lines are busy, the oldest line shown is taken back and its text is
 		// replaced.
 		if( logLineStock.Count == 0 )   // 待機中がない
@@ -397,7 +397,7 @@ public class LogComponent : MonoBehaviour
 		if( 0 < logLineBusy.Count )
 		{
 			// The previous line is shown in full at once, so only the newest line is ever typing.
-			LogComponent.LogLine currentLine = logLineBusy.Last();
+			LogLine currentLine = logLineBusy.Last();
 			currentLine.ShowAll();
 		}
 
@@ -408,7 +408,7 @@ public class LogComponent : MonoBehaviour
 		logLineBusy.Add( line );
 		
 		// ゲームオブジェクトのシーンヒエラルキー上の位置を変更
-		if( this.insertType == LogComponent.InsertType.Bottom ) // 下へ挿入
+		if( this.insertType == InsertType.Bottom ) // 下へ挿入
 		{
 			// Re-parenting puts the transform last among its siblings, so a layout group draws it
 			// at the bottom.

@@ -9,7 +9,7 @@ public class LogEntry : LogComponent
     /// <summary>
     /// 独自ログライン
     /// </summary>
-    public class LogEntryLine : LogComponent.LogLine
+    public class LogEntryLine : LogLine
     {
         // 初期化
         public LogEntryLine(GameObject gameObject) : base(gameObject) {}
@@ -46,15 +46,15 @@ public class LogEntry : LogComponent
         }
     }
     
-    protected override  LogComponent.LogLine InstantiateLogLine( GameObject instance )
+    protected override  LogLine InstantiateLogLine( GameObject instance )
     {
-        return new LogEntry.LogEntryLine( instance );
+        return new LogEntryLine( instance );
     }
 
     public void AddDataMessage(string category, string name, string message)
     {
         // The cast holds because InstantiateLogLine below makes every pooled line a LogEntryLine.
-        var line = (LogEntry.LogEntryLine)this.Add(message);
+        var line = (LogEntryLine)this.Add(message);
 
         line.ShowData(category, name);
     }

@@ -99,7 +99,7 @@ public class SceneBase : RootObjectBase
 	{
 		// Unity's overloaded == makes a destroyed object compare equal to null, so a screen whose
 		// GameObject is already destroyed is skipped.
-		if (!(this == null) && !isDisposed)
+		if (this != null && !isDisposed)
 		{
 			if (main.sceneCtl != null)
 			{
@@ -114,16 +114,16 @@ public class SceneBase : RootObjectBase
 	/// </summary>
 	public virtual bool Hide()
 	{
-		if (!base.gameObject.activeSelf)
+		if (!gameObject.activeSelf)
 		{
 			return false;
 		}
-		base.gameObject.SetActive(false);
+		gameObject.SetActive(false);
 		return true;
 	}
 
 	public virtual void Show()
 	{
-		base.gameObject.SetActive(true);
+		gameObject.SetActive(true);
 	}
 }

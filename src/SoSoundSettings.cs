@@ -16,7 +16,7 @@ public class SoSoundSettings : ScriptableObject
             public string name;
             public int priority;
 
-            public static Info CreateInstance(string name, int priority = VoiceGroup.Info.defaultPriority)
+            public static Info CreateInstance(string name, int priority = defaultPriority)
             {
                 return new Info
                 {

@@ -53,7 +53,7 @@ public class LogEntry : LogComponent
 
     public void AddDataMessage(string category, string name, string message)
     {
-        // The cast holds because InstantiateLogLine below makes every pooled line a LogEntryLine.
+        // The cast holds because InstantiateLogLine above makes every pooled line a LogEntryLine.
         var line = (LogEntryLine)this.Add(message);
 
         line.ShowData(category, name);

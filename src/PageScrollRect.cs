@@ -7,7 +7,7 @@ using UniRx;
 public class PageScrollRect : ScrollRect 
 {
 	/// <summary>
-	/// The starting value of -1 makes the first comparison in Awake never match.
+	/// The page count last seen; Awake sets it before it starts watching the content size.
 	/// </summary>
 	int mPageMax	= -1;
 	float pageWidth;

@@ -641,10 +641,10 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 	public Dictionary<string, T> GetComponentDict<T>()
 		where  T : UnityEngine.Component
 	{
-		object o;
+		object cached;
 		// Built once per type. Later children are added by EntryReferenseFromParent, not by
 		// rescanning.
-		if (!mComponentDict.TryGetValue(typeof(T), out o))
+		if (!mComponentDict.TryGetValue(typeof(T), out cached))
 		{
 			var dict = new Dictionary<string, T>();
 			List<string>  removeKeyList = null;
@@ -681,9 +681,9 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 			//componentDictに保存して置くので、子オブジェクトを名前で参照する必要がある場合はこの関数を使う
 			//次回呼び出し時に子オブジェクトを再度走査しなくて良いようにしている
 			mComponentDict[typeof(T)] = dict;
-			o = dict;
+			cached = dict;
 		}
-		return o as Dictionary<string, T>;
+		return cached as Dictionary<string, T>;
 	}
 
 	public T GetComponentInChildren<T>(string name)

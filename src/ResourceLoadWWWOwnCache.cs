@@ -38,16 +38,16 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
         {
                 sAssetBundleUrl = url;
 
-                Match m;
+                Match match;
                 if (0 < url.IndexOf("://s3-"))
                 {
-                        m = (new Regex("(?<server>.*?://.*?/.*?/)")).Match(url);
+                        match = (new Regex("(?<server>.*?://.*?/.*?/)")).Match(url);
                 }
                 else
                 {
-                        m = (new Regex("(?<server>.*?://.*?/)")).Match(url);
+                        match = (new Regex("(?<server>.*?://.*?/)")).Match(url);
                 }
-                bucketUrl = m.Groups["server"].Value;
+                bucketUrl = match.Groups["server"].Value;
                 bucketKeyRoot = url.Substring(bucketUrl.Length);
         }
 

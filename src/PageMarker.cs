@@ -37,9 +37,8 @@ public class PageMarker : MonoBehaviour
 		this.pageScrollRect.onMaxChanged	+= this.PageMaxChanged;
 		
 		// 初期化
-		var pageMax = this.pageScrollRect.pageMax;
 		// Called by hand once, because the max-changed event only fires on later size changes.
-		this.PageMaxChanged( pageMax );
+		this.PageMaxChanged( this.pageScrollRect.pageMax );
 		// The index handler is added after the first build so markers exist before any index
 		// arrives.
 		this.pageScrollRect.onIndexChanged	+= this.PageIndexChanged;
@@ -52,11 +51,11 @@ public class PageMarker : MonoBehaviour
 		for( int i = this.mInstanceList.Count; i < pageMax; i ++ )
 		{
 			// Markers are only ever added, never destroyed; extra ones are just hidden.
-			GameObject originalInstance = (GameObject )Instantiate( this.mOriginalInstance );
-			originalInstance.transform.SetParent( this.transform, false );	
+			GameObject instance = Instantiate( this.mOriginalInstance );
+			instance.transform.SetParent( this.transform, false );	
 
-			this.mToggleList.Add( originalInstance.GetComponentInChildren< UnityEngine.UI.Toggle >( true ) );
-			this.mInstanceList.Add( originalInstance );
+			this.mToggleList.Add( instance.GetComponentInChildren< UnityEngine.UI.Toggle >( true ) );
+			this.mInstanceList.Add( instance );
 		}
 
 		// 表示切り替え

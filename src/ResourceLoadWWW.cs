@@ -304,12 +304,11 @@ public class ResourceLoadWWW : ResourceCtl {
 
         var handle = new WaitHandle() ;
 
-        var o = LoadAssetBundleObservable(assetBundleName);
-        var entry = o.SelectMany( loadedAssetBundle => 
+        var entry = LoadAssetBundleObservable(assetBundleName).SelectMany( loadedAssetBundle => 
             {
                 Log("LoadAssetAsync start:" + assetName);
                 var request = loadedAssetBundle.asset.LoadAssetAsync(assetName, typeof(T) );
-                return ((AsyncOperation)request).AsObservable().Select( _ => 
+                return request.AsObservable().Select( _ => 
                     {
                         Log(assetBundleName + "/" + assetName + " was loaded successfully in " + (Time.realtimeSinceStartup - startTime).ToString() + " seconds");
                         handle.request = request ;
@@ -331,11 +330,10 @@ public class ResourceLoadWWW : ResourceCtl {
 
         var handle = new WaitHandle() ;
 
-        var o = LoadAssetBundleObservable(assetBundleName);
-        var entry = o.SelectMany( loadedAssetBundle => 
+        var entry = LoadAssetBundleObservable(assetBundleName).SelectMany( loadedAssetBundle => 
             {
                 var request = loadedAssetBundle.asset.LoadAllAssetsAsync<T>();
-                return ((AsyncOperation)request).AsObservable().Select( _ => 
+                return request.AsObservable().Select( _ => 
                     {
                         Log(assetBundleName + " was loaded successfully in " + (Time.realtimeSinceStartup - startTime).ToString() + " seconds");
                         handle.request = request ;
@@ -356,11 +354,10 @@ public class ResourceLoadWWW : ResourceCtl {
 
         var handle = new WaitHandle() ;
 
-        var o = LoadAssetBundleObservable(assetBundleName);
-        var entry = o.SelectMany( loadedAssetBundle => 
+        var entry = LoadAssetBundleObservable(assetBundleName).SelectMany( loadedAssetBundle => 
             {
                 var request = loadedAssetBundle.asset.LoadAssetWithSubAssetsAsync<T>(assetName);
-                return ((AsyncOperation)request).AsObservable().Select( _ => 
+                return request.AsObservable().Select( _ => 
                     {
                         Log(assetBundleName + " was loaded successfully in " + (Time.realtimeSinceStartup - startTime).ToString() + " seconds");
                         handle.request = request ;

@@ -38,16 +38,16 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
         {
                 sAssetBundleUrl = url;
 
-                Match m;
+                Match match;
                 if (0 < url.IndexOf("://s3-"))
                 {
-                        m = (new Regex("(?<server>.*?://.*?/.*?/)")).Match(url);
+                        match = (new Regex("(?<server>.*?://.*?/.*?/)")).Match(url);
                 }
                 else
                 {
-                        m = (new Regex("(?<server>.*?://.*?/)")).Match(url);
+                        match = (new Regex("(?<server>.*?://.*?/)")).Match(url);
                 }
-                bucketUrl = m.Groups["server"].Value;
+                bucketUrl = match.Groups["server"].Value;
                 bucketKeyRoot = url.Substring(bucketUrl.Length);
         }
 
@@ -350,9 +350,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 {
                         throw new System.Exception("not found asset:" + assetBundleName);
                 }
-                CachedInfo cachedInfo = new CachedInfo(assetBundleInfo);
-
-                return cachedInfo;
+                return new CachedInfo(assetBundleInfo);
         }
 
         IEnumerator RemoveCacheAsync(CachedInfo cachedInfo)
@@ -427,8 +425,6 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
         {
                 try
                 {
-                        string filePath = cacheDatabaseFullPath;
-                        bool isExit = File.Exists(filePath);
                         // Both lists are rebuilt from the dictionaries on every save, so the
                         // dictionaries are the source of truth and the database object only
                         // carries them to disk.
@@ -595,7 +591,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 if (cachedMaxSize < usedCachedSize)
                 {
                         // 参照回数の低いキャッシュを削除
-                        usedCachedSize = RemoveCacheByReferenceTime(usedCachedSize - cachedMaxSize);
+                        usedCachedSize = RemoveCacheByReferenceCount(usedCachedSize - cachedMaxSize);
                 }
 
                 // 問題ない
@@ -618,7 +614,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 // まだオーバーしているなら、参照回数で超えている分も削除.
                 if (cachedMaxSize < nowCachedSize)
                 {
-                        RemoveCacheByReferenceTime(nowCachedSize - cachedMaxSize);
+                        RemoveCacheByReferenceCount(nowCachedSize - cachedMaxSize);
                 }
         }
 
@@ -671,10 +667,10 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
         /// Reference counterベースでキャッシュを削除する
         /// </summary>
         /// <param name="removeSize">Remove size.</param>
-        ulong RemoveCacheByReferenceTime(ulong removeSize)
+        ulong RemoveCacheByReferenceCount(ulong removeSize)
         {
-                // Least used first by raw reference count, with no weighting by size. Despite its
-                // name this ignores the tick t.
+                // Least used first by raw reference count, with no weighting by size. The tick t
+                // is not used.
                 var sortByCount = cachedDict.OrderBy((KeyValuePair<string, CachedInfo> a) =>
                         {
                                 return a.Value.r;

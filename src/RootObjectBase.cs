@@ -464,24 +464,24 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 			KeepMaterialColor();
 		}
 		// E.g. original (1,1,1,1), tint (1,0.5,0.5,1) and fade 0.5 give (1,0.5,0.5,0.5).
-		var allpha = color;
-		allpha.a = allpha.a * mMaterialAlpha;
+		var mulColor = color;
+		mulColor.a = mulColor.a * mMaterialAlpha;
 		foreach (var pair in rendererDict)
 		{
 			var renderer = pair.Key;
 			var material = renderer.material;
 			var d = pair.Value;
 			//保存されていた値d(=変更前の表示色)に対し、alphaを適用する(=d*color)
-			material.color = d * allpha;
+			material.color = d * mulColor;
 		}
 		mMaterialColor = color;
 	}
 
 	public Color GetMulColor()
 	{
-		Color allpha = mMaterialColor;
-		allpha.a = allpha.a * mMaterialAlpha;
-		return allpha;
+		Color mulColor = mMaterialColor;
+		mulColor.a = mulColor.a * mMaterialAlpha;
+		return mulColor;
 	}
 
 	//色の変更する関数
@@ -641,10 +641,10 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 	public Dictionary<string, T> GetComponentDict<T>()
 		where  T : UnityEngine.Component
 	{
-		object o;
+		object cached;
 		// Built once per type. Later children are added by EntryReferenseFromParent, not by
 		// rescanning.
-		if (!mComponentDict.TryGetValue(typeof(T), out o))
+		if (!mComponentDict.TryGetValue(typeof(T), out cached))
 		{
 			var dict = new Dictionary<string, T>();
 			List<string>  removeKeyList = null;
@@ -681,9 +681,9 @@ public class RootObjectBase : MonoBehaviour, IDisposable
 			//componentDictに保存して置くので、子オブジェクトを名前で参照する必要がある場合はこの関数を使う
 			//次回呼び出し時に子オブジェクトを再度走査しなくて良いようにしている
 			mComponentDict[typeof(T)] = dict;
-			o = dict;
+			cached = dict;
 		}
-		return o as Dictionary<string, T>;
+		return cached as Dictionary<string, T>;
 	}
 
 	public T GetComponentInChildren<T>(string name)

@@ -40,7 +40,7 @@ namespace SearchMapScenes
 
 		public bool isRankup;
 
-		private int gageInclusingObjects;
+		private int gageIncreasingCount;
 
 		private int oldFix = 100000;
 		private int nowFix = 1234567;
@@ -260,10 +260,10 @@ namespace SearchMapScenes
 			searchedRate.Subscribe (value =>
 				ImageRateSearchedNow.fillAmount = value);
 			playActionDict["itemGage"] = () => {
-				// gageInclusingObjects counts gauges that are still filling. While it is above
+				// gageIncreasingCount counts gauges that are still filling. While it is above
 				// zero, StartAsync repeats the gauge sound every 10 ms, so every increment must be
 				// matched by a decrement when the tween completes.
-				gageInclusingObjects++;
+				gageIncreasingCount++;
 
 				float time2 = 2.0f;
 				dataRate.To ((float)dataAmount.now / (float)dataAmount.max, time2, Ease.Linear);
@@ -271,7 +271,7 @@ namespace SearchMapScenes
 				searchedRate.To ((float)searchedAmount.now / (float)searchedAmount.max, time2, Ease.Linear).OnComplete (
 					() => {
 						playCompleteDict ["itemGage"] = true;
-						gageInclusingObjects--;
+						gageIncreasingCount--;
 					}
 				);
 			};
@@ -414,7 +414,7 @@ namespace SearchMapScenes
 			playerInfo.exp.value = newFxp;
 
 			playActionDict ["fxp"] = () => {
-				gageInclusingObjects++;
+				gageIncreasingCount++;
 
 				int targetFxp = newFxp;
 				// The tween stops at the rank-up threshold. Any experience beyond it is played by
@@ -427,7 +427,7 @@ namespace SearchMapScenes
 				// counter are settled right away. Without this, StartAsync would wait forever.
 				if(oldFxp == targetFxp) {
 					playCompleteDict ["fxp"] = true;
-					gageInclusingObjects--;
+					gageIncreasingCount--;
 				} else {
 				var num = targetFxp / (float)rankupFxp;
 				var num2 = oldFxp / (float)rankupFxp;
@@ -466,7 +466,7 @@ namespace SearchMapScenes
 							}
 							playCompleteDict ["fxp"] = true;
 					}
-					gageInclusingObjects--;
+					gageIncreasingCount--;
 				});
 				}
 			};
@@ -604,10 +604,10 @@ namespace SearchMapScenes
 
 			yield return CallEventAsync("start",true);
 
-			System.IDisposable incleasingHandle = null;
-			incleasingHandle = Observable.Interval(System.TimeSpan.FromSeconds(0.01f))
+			System.IDisposable increasingHandle = null;
+			increasingHandle = Observable.Interval(System.TimeSpan.FromSeconds(0.01f))
 				.Subscribe(_ => {
-					if(0 < gageInclusingObjects)
+					if(0 < gageIncreasingCount)
 						main.seCtl.Play(SearchMap.settings.se.resultGageIncleasing,string.Empty);
 				}).AddTo(this);
 

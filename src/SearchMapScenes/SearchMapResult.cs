@@ -265,10 +265,10 @@ namespace SearchMapScenes
 				// matched by a decrement when the tween completes.
 				gageIncreasingCount++;
 
-				float time2 = 2.0f;
-				dataRate.To ((float)dataAmount.now / (float)dataAmount.max, time2, Ease.Linear);
-				pointRate.To ((float)pointAmount.now / (float)pointAmount.max, time2, Ease.Linear);
-				searchedRate.To ((float)searchedAmount.now / (float)searchedAmount.max, time2, Ease.Linear).OnComplete (
+				float gageTime = 2.0f;
+				dataRate.To ((float)dataAmount.now / (float)dataAmount.max, gageTime, Ease.Linear);
+				pointRate.To ((float)pointAmount.now / (float)pointAmount.max, gageTime, Ease.Linear);
+				searchedRate.To ((float)searchedAmount.now / (float)searchedAmount.max, gageTime, Ease.Linear).OnComplete (
 					() => {
 						playCompleteDict ["itemGage"] = true;
 						gageIncreasingCount--;
@@ -294,8 +294,8 @@ namespace SearchMapScenes
 			};
 
 			var subMissionCount = subNowAry.Length;
-			var clearCount2 = 0;
-			var clearCount3 = 0;
+			var oldClearedCount = 0;
+			var nowClearedCount = 0;
 			var startIndex = -1;
 			for (int i = 1; i <= subMissionCount; ++i) {
 				var oldCleard = subAry [i - 1];
@@ -303,10 +303,10 @@ namespace SearchMapScenes
 				CheckSubMission (i, oldCleard, false);
 				if (oldCleard) {
 					clearMissionCount++;
-					clearCount2++;
+					oldClearedCount++;
 				}
 				if (nowCleard) {
-					clearCount3++;
+					nowClearedCount++;
 				}
 				// startIndex is the first sub-mission that is cleared now but was not cleared
 				// before. Only that entry and the ones after it are animated. When it stays -1,
@@ -327,7 +327,7 @@ namespace SearchMapScenes
 			if (startIndex < 0) {
 				playActionDict["subMission"] = () => playCompleteDict ["subMission"] = true;
 			} else {
-				if (clearCount3 == subMissionCount) {
+				if (nowClearedCount == subMissionCount) {
 					isNewComplete = true;
 				} else {
 					isAllComplete = false;
@@ -429,18 +429,18 @@ namespace SearchMapScenes
 					playCompleteDict ["fxp"] = true;
 					gageIncreasingCount--;
 				} else {
-				var num = targetFxp / (float)rankupFxp;
-				var num2 = oldFxp / (float)rankupFxp;
-				var addNum = (num - num2) * 2;
+				var targetRate = targetFxp / (float)rankupFxp;
+				var oldRate = oldFxp / (float)rankupFxp;
+				var fillTime = (targetRate - oldRate) * 2;
 				// The tween time scales with the fraction of the bar being filled, so a full bar
 				// takes 2 time units at speed 1. Example: rankupFxp 1000, oldFxp 256, target 1000
 				// gives (1.0 - 0.256) * 2 = 1.488.
-				fxpRate.To (targetFxp, addNum, Ease.Linear).OnComplete (() => {
+				fxpRate.To (targetFxp, fillTime, Ease.Linear).OnComplete (() => {
 					// plCheckRankup decides whether a rank-up occurred. On a rank-up the bar
 					// restarts from zero at the new rank and this action calls itself again, so
 					// several rank-ups in one result play one after another.
-					bool isstop = (bool)m.lua.luaState.getFunction("plCheckRankup").call ();
-					if(isstop) {
+					bool isRankedUp = (bool)m.lua.luaState.getFunction("plCheckRankup").call ();
+					if(isRankedUp) {
 						PlaySe(SearchMap.settings.se.resultRankUp);
 						newFxp = (int)playerInfo.exp;
 						rankupFxp = (int)playerInfo.expNext;

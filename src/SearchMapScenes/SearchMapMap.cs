@@ -140,7 +140,7 @@ namespace SearchMapScenes
         {
             // マップとウィンドウの中身を作成
             viewMap.Setup(searchMap.mapInfo);
-            viewMap.pointOnClockAction = PointOnClickAction;
+            viewMap.pointOnClickAction = PointOnClickAction;
 
             viewMapWindow.Setup();
             /// Areaの情報からTextを更新 

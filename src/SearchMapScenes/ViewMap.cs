@@ -22,7 +22,7 @@ namespace SearchMapScenes
 		/// One-based cell of the player inside the drawn area, as set by SetPositionInner; nowPoint
 		/// holds the raw map coordinates.
 		/// </summary>
-		public Point _nowPoint = new Point { x = 5
+		public Point nowLocalPoint = new Point { x = 5
 			, y = 5
 		};
 
@@ -131,7 +131,7 @@ namespace SearchMapScenes
 		/// </summary>
 		public OpenLevel openLevel;
 
-		public Action<MapPoint, PrefabRootObject> pointOnClockAction;
+		public Action<MapPoint, PrefabRootObject> pointOnClickAction;
 
 		public void Initialize( SceneBase mapScene, SpriteDictionary spriteUiMenu )
 		{
@@ -273,8 +273,8 @@ namespace SearchMapScenes
 				} else {
 					toggle.GetComponent<Toggle>()
 						.setToggleOnClick( WindowSetting.SePattern.Conf, ( toggle_ ) => {
-							if( pointOnClockAction != null ) {
-								pointOnClockAction( mapPoint, toggle );
+							if( pointOnClickAction != null ) {
+								pointOnClickAction( mapPoint, toggle );
 							}
 						} );
 				}
@@ -359,11 +359,11 @@ namespace SearchMapScenes
 		/// </summary>
 		void SetPositionInner( Point p )
 		{
-			_nowPoint.x = p.x;
-			_nowPoint.y = p.y;
+			nowLocalPoint.x = p.x;
+			nowLocalPoint.y = p.y;
 
 			// Cell 1,1 maps to the local origin, and y grows downward on screen.
-			rectCurrentPosition.localPosition = new Vector3( ( _nowPoint.x - 1 ) * 100, ( _nowPoint.y - 1 ) * -100, 0 );
+			rectCurrentPosition.localPosition = new Vector3( ( nowLocalPoint.x - 1 ) * 100, ( nowLocalPoint.y - 1 ) * -100, 0 );
 		}
 
 		/// <summary>
@@ -790,7 +790,7 @@ namespace SearchMapScenes
 
 		public string GetPositionMessage()
 		{
-			return GetPositionMessage( _nowPoint );
+			return GetPositionMessage( nowLocalPoint );
 		}
 
 		StringBuilder stringBuilder = new StringBuilder();

@@ -422,7 +422,7 @@ namespace SearchMapScenes
 		/// </summary>
 		bool isOpenNormalPoint {
 			get {
-				return (int)OpenLevel.NormalPoint <= (int)openLevel;
+				return OpenLevel.NormalPoint <= openLevel;
 			}
 		}
 
@@ -431,7 +431,7 @@ namespace SearchMapScenes
 		/// </summary>
 		bool isOpenAllPointPosition {
 			get {
-				return (int)OpenLevel.AllPoint <= (int)openLevel;
+				return OpenLevel.AllPoint <= openLevel;
 			}
 		}
 
@@ -440,7 +440,7 @@ namespace SearchMapScenes
 		/// </summary>
 		bool isOpenAll {
 			get {
-				return (int)OpenLevel.All <= (int)openLevel;
+				return OpenLevel.All <= openLevel;
 			}
 		}
 
@@ -652,7 +652,6 @@ namespace SearchMapScenes
 			{
 				route = RouteType.Normal;
 
-				var nextNode = mapInfo.nodes[ nextId ];
 				if( isOneway ) {
 					route = RouteType.Oneway;
 					if( isClosed ) {

@@ -205,13 +205,13 @@ namespace SearchMapScenes
         float[] GetResultRate(LuaTable result, string name)
         {
             float[] rate = new float[2];
-            int dataOldBefore = result.GetIntValue("old." + name + "Cnt", -1);
-            int dataOldNow = result.GetIntValue("new." + name + "Cnt", -1);
-            int dataOldMax = result.GetIntValue("new." + name + "Max", -1);
+            int countOld = result.GetIntValue("old." + name + "Cnt", -1);
+            int countNow = result.GetIntValue("new." + name + "Cnt", -1);
+            int countMax = result.GetIntValue("new." + name + "Max", -1);
             // A missing max gives -1 and a max of 0 gives Infinity or NaN; fillAmount clamps the
             // result to the 0..1 range.
-            rate[0] = (float)dataOldBefore / (float)dataOldMax;
-            rate[1] = (float)dataOldNow / (float)dataOldMax;
+            rate[0] = (float)countOld / (float)countMax;
+            rate[1] = (float)countNow / (float)countMax;
             return rate;
         }
 

@@ -529,11 +529,11 @@ namespace SearchMapScenes
 			// A copy is enumerated: Select removes an entry whose prefab is gone.
 			foreach (var searchTarget in new Dictionary<string, SearchObject>(objectDict))
 			{
-				string bodyMaterialName = searchTarget.Key;
-				if (this.searchMap.mInterface.UpdateActionList(bodyMaterialName))
+				string objectName = searchTarget.Key;
+				if (this.searchMap.mInterface.UpdateActionList(objectName))
 				{
 					this.searchMap.mInterface.ClearActionList();
-					Select(bodyMaterialName, SelectState.Actionable);
+					Select(objectName, SelectState.Actionable);
 				}
 			}
 			return selectedList.Count;
@@ -545,7 +545,7 @@ namespace SearchMapScenes
 
 			foreach (var searchTarget in objectDict)
 			{
-				string bodyMaterialName = searchTarget.Key;
+				string objectName = searchTarget.Key;
 
 				var searchObject = searchTarget.Value;
 				// Objects whose prefab is inactive are skipped when checking for something
@@ -555,7 +555,7 @@ namespace SearchMapScenes
 					continue;
 				}
 
-				if (this.searchMap.mInterface.UpdateActionList(bodyMaterialName))
+				if (this.searchMap.mInterface.UpdateActionList(objectName))
 				{
 					this.searchMap.mInterface.ClearActionList();
 					return true;

@@ -960,9 +960,9 @@ public class SearchMapMenu : SceneBase
     {
         int i = 0;
         var nodeNo = mSearchMap.nodeNo;
-        var map = mSearchMap.mapInfo.nodes[nodeNo];
+        var node = mSearchMap.mapInfo.nodes[nodeNo];
 
-        if (map.l.Length == 0)
+        if (node.l.Length == 0)
         {
             return 0;
         }
@@ -970,7 +970,7 @@ public class SearchMapMenu : SceneBase
         int ret = 0;
 
         var animationHashs = GetArrowAnimationStates(nodeNo);
-        for (; i < map.l.Length; i++)
+        for (; i < node.l.Length; i++)
         {
             GameObject go = mArrowObjects[i].gameObject;
 
@@ -985,8 +985,8 @@ public class SearchMapMenu : SceneBase
                 var cost = "0";
                 if (searchMap.IsNeedMoveEnergy(nodeNo, nodeDirection))
                 {
-                    cost = map.l[i].mc;
-                    var nextNodeNo = map.l[i].n;
+                    cost = node.l[i].mc;
+                    var nextNodeNo = node.l[i].n;
                     if (string.IsNullOrEmpty(cost))
                     {
                         cost = "0";
@@ -1783,15 +1783,15 @@ public class SearchMapMenu : SceneBase
         var hit2D = Physics2D.Raycast(ray.origin, ray.direction, 100.0f);
         if (hit2D.collider != null)
         {
-            var collider = GetSearchableObject(hit2D.collider);
-            var hitName = collider.name.ToString();
+            var hitObject = GetSearchableObject(hit2D.collider);
+            var hitName = hitObject.name.ToString();
 
             if (IsSearchable(hitName))
             {
                 var isComplete = false;
                 // A new object under the pointer restarts the timer. Holding on the same object
                 // advances it by deltaTime until Searching reports done.
-                if (collider != mLastHitObject)
+                if (hitObject != mLastHitObject)
                 {
                     // エフェクト表示位置設定
                     var searchTime = mEffectSearching.searchedSearchTime;
@@ -1834,7 +1834,7 @@ public class SearchMapMenu : SceneBase
                         mEffectSearching.Reset();
                     }
 
-                    SelectObject(collider.name, state); // 見つけた！
+                    SelectObject(hitObject.name, state); // 見つけた！
 
                     // 探索！のパーティクル追加
                     m.particleTouch.StopContinue();
@@ -1860,7 +1860,7 @@ public class SearchMapMenu : SceneBase
                     return; // 見つけた
                 }
 
-                mLastHitObject = collider;
+                mLastHitObject = hitObject;
 
                 UpdateMiniInfomation();
             }

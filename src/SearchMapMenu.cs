@@ -1058,7 +1058,7 @@ public class SearchMapMenu : SceneBase
     }
 
 
-    int GetMovableDirection()
+    int GetMovableBits()
     {
         var nodeNo = searchMap.nodeNo;
         int movableBits = 0;
@@ -1109,7 +1109,7 @@ public class SearchMapMenu : SceneBase
     {
         if (Adv.isHighLighting) return;
 
-        var movableBits = GetMovableDirection();
+        var movableBits = GetMovableBits();
 
         // 現状の目的地へ移動不可能の時は、のMove(仮)ボタンをタップできないように
         toggleMove.interactable = (movableBits != 0);
@@ -2316,8 +2316,8 @@ public class SearchMapMenu : SceneBase
 
     public static bool IsSearched(string objectName)
     {
-        var lua = m.lua.luaState.getFunction("smObjGetCurrentSceneEventCounter");
-        int count = System.Convert.ToInt32(lua.call(objectName));
+        var function = m.lua.luaState.getFunction("smObjGetCurrentSceneEventCounter");
+        int count = System.Convert.ToInt32(function.call(objectName));
         // An object counts as searched once its event counter in the current scene is above zero.
         return 0 < count;
     }

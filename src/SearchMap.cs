@@ -291,7 +291,7 @@ public partial class SearchMap : SceneBase
     }
 
 
-    public static bool isRetirerable { get { return !(bool)(object)m.lua.luaState.getFunction("isLockedRetire").call(); } }
+    public static bool isRetirerable { get { return !(bool)m.lua.luaState.getFunction("isLockedRetire").call(); } }
 
     public override IEnumerator PrepareAsync()
     {
@@ -1520,7 +1520,7 @@ public partial class SearchMap : SceneBase
     {
         var p = (LuaTable)m.lua.luaState.getFunction("plGetMoveEffector").call(nodeNo, nextNodeNo);
         // The scaled cost is truncated toward zero, e.g. 5 × 1.5 gives 7 and 1 × 0.5 gives 0.
-        cost = (int)((int)cost * (double)p["en_rate"]);
+        cost = (int)(cost * (double)p["en_rate"]);
 
         return cost;
     }
@@ -1528,7 +1528,6 @@ public partial class SearchMap : SceneBase
 
     public bool IsMovedDirection(int nodeNo, Direction direction)
     {
-        var from = mapInfo.nodes[nodeNo];
         var nextNodeNo = GetNextNodeNo(nodeNo, direction);
         return (bool)m.lua.luaState.getFunction("smIsMovedTo").call(nodeNo, nextNodeNo);
     }

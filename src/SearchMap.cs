@@ -809,7 +809,7 @@ public partial class SearchMap : SceneBase
     /// Instantiates this map's prefab for the current sceneNo and attaches it under
     /// mapRootTransform with its bundle noted.
     /// </summary>
-    public IEnumerator RevertSearchMapSceneObservable()
+    public IEnumerator RevertSearchMapSceneAsync()
     {
         var startTime = Time.realtimeSinceStartup;
 
@@ -915,7 +915,7 @@ public partial class SearchMap : SceneBase
         }
     }
 
-    private IEnumerator LoadPartsPrefabObservable(Transform sceneRootTransform, SearchMapPartsInfo parts)
+    private IEnumerator LoadPartsPrefabAsync(Transform sceneRootTransform, SearchMapPartsInfo parts)
     {
         Debug.Log("LoadPartsPrefab begin:" + parts.n);
         var pi = new PartsInfo(parts);
@@ -986,7 +986,7 @@ public partial class SearchMap : SceneBase
         {
             sceneNo = i;
 
-            yield return RevertSearchMapSceneObservable();
+            yield return RevertSearchMapSceneAsync();
 
             if (handle != null)
                 handle.rate = (i + 1.0f) / (mapInfo.scenes.Count + 1);
@@ -1852,7 +1852,7 @@ public partial class SearchMap : SceneBase
     {
         this.nodeNo = nextNodeNo;
         playerInfo.nodeNo = nextNodeNo;
-        ChangeCurrentNodeNo(nodeNo, nextNodeNo);
+        ChangeCurrentCustomObjects(nodeNo, nextNodeNo);
 
         Adv.instance.rootTransform = GetCurrentSceneRoot().transform;
 
@@ -1862,7 +1862,7 @@ public partial class SearchMap : SceneBase
     /// <summary>
     /// カレント配置オブジェクトを変更します。
     /// </summary>
-    private void ChangeCurrentNodeNo(int nodeNo, int nextNodeNo)
+    private void ChangeCurrentCustomObjects(int nodeNo, int nextNodeNo)
     {
         var lastList = mGameObjectListOldCustomScene;
         mGameObjectListOldCustomScene = mGameObjectListCustomScene;
@@ -2344,20 +2344,20 @@ public partial class SearchMap : SceneBase
         customGameObjectCache.Clear();
     }
 
-    private List<RootObjectBase> mDeletedGameObjectListCustomScene = new List<RootObjectBase>();
+    private List<RootObjectBase> mKeptGameObjectListCustomScene = new List<RootObjectBase>();
     /// <summary>
     /// Every object named id is disposed. The rest are kept by swapping in the reused list, so no
     /// new list is allocated.
     /// </summary>
     public void DeleteCustomGameObject(string id)
     {
-        mDeletedGameObjectListCustomScene.Clear();
+        mKeptGameObjectListCustomScene.Clear();
         for (var i = 0; i < mGameObjectListCustomScene.Count; ++i)
         {
             RootObjectBase gameObject = mGameObjectListCustomScene[i];
             if (gameObject.name != id)
             {
-                mDeletedGameObjectListCustomScene.Add(gameObject);
+                mKeptGameObjectListCustomScene.Add(gameObject);
             }
             else
             {
@@ -2373,9 +2373,9 @@ public partial class SearchMap : SceneBase
             }
         }
         var workList = mGameObjectListCustomScene;
-        mGameObjectListCustomScene = mDeletedGameObjectListCustomScene;
-        mDeletedGameObjectListCustomScene = workList;
-        mDeletedGameObjectListCustomScene.Clear();
+        mGameObjectListCustomScene = mKeptGameObjectListCustomScene;
+        mKeptGameObjectListCustomScene = workList;
+        mKeptGameObjectListCustomScene.Clear();
 
     }
 

@@ -1316,8 +1316,8 @@ public partial class SearchMap : SceneBase
         }
 
         // Each Lua time_zone entry gives an end time e (defaulting to -1) and a LUT name n.
-        var ss = timeZone.Select(a => new { endTime = ((LuaTable)a.value).GetIntValue("e", -1), name = (string)((LuaTable)a.value)["n"] }).ToArray();
-        foreach (var a in ss)
+        var timeZones = timeZone.Select(a => new { endTime = ((LuaTable)a.value).GetIntValue("e", -1), name = (string)((LuaTable)a.value)["n"] }).ToArray();
+        foreach (var a in timeZones)
         {
             yield return timeZoneCtl.Entry(a.endTime, a.name);
         }
@@ -1709,7 +1709,7 @@ public partial class SearchMap : SceneBase
         Camera crossFadeCamera = main.crossFade.crossFadeCamera;
 
         var mainCameraBackgroundColor = mainCamera.backgroundColor;
-        var clossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
+        var crossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
 
         crossFadeCamera.transform.position = crossFadeScenePosition + new Vector3(0, 0, mainCameraPosition.z);
         crossFadeCamera.backgroundColor = Color.black;
@@ -1774,7 +1774,7 @@ public partial class SearchMap : SceneBase
 
                     // Background colours are restored only on revival. On game over the scene
                     // jumps away.
-                    crossFadeCamera.backgroundColor = clossFadeCameraBackgroundColor;
+                    crossFadeCamera.backgroundColor = crossFadeCameraBackgroundColor;
                     mainCamera.backgroundColor = mainCameraBackgroundColor;
                 }
             });
@@ -1916,7 +1916,7 @@ public partial class SearchMap : SceneBase
         Camera crossFadeCamera = main.crossFade.crossFadeCamera;
 
         var mainCameraBackgroundColor = mainCamera.backgroundColor;
-        var clossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
+        var crossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
 
         crossFadeCamera.transform.position = crossFadeScenePosition + new Vector3(0, 0, mainCameraPosition.z);
         crossFadeCamera.backgroundColor = backGroundColor;
@@ -1957,7 +1957,7 @@ public partial class SearchMap : SceneBase
 
         yield return SceneStartAsync(nextNodeNo, 0);
 
-        crossFadeCamera.backgroundColor = clossFadeCameraBackgroundColor;
+        crossFadeCamera.backgroundColor = crossFadeCameraBackgroundColor;
         mainCamera.backgroundColor = mainCameraBackgroundColor;
     }
 
@@ -2336,9 +2336,9 @@ public partial class SearchMap : SceneBase
         foreach (var kvp in customGameObjectCache)
         {
             var path = kvp.Key;
-            var m = sPrefabPathRegex.Match(path);
-            var assetBundleName = m.Groups[1].Value;
-            var assetName = m.Groups[2].Value;
+            var match = sPrefabPathRegex.Match(path);
+            var assetBundleName = match.Groups[1].Value;
+            var assetName = match.Groups[2].Value;
             ResourceCtl.instance.UnloadAssetBundle(assetBundleName, assetName);
         }
         customGameObjectCache.Clear();

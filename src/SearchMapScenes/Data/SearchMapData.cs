@@ -217,7 +217,7 @@ namespace SearchMapScenes.Data
 			InitializeListView();
 			InitializeDataView();
 			InitializeCategoryView();
-			InitialzieTagView();
+			InitializeTagView();
 
 			// タブ履歴初期化
 			InitializeViewQueue();
@@ -368,7 +368,7 @@ namespace SearchMapScenes.Data
 			}
 		}
 
-		private void InitialzieTagView()
+		private void InitializeTagView()
 		{
 			mTextTags = this.GetComponentInChildren<Text>("text_tags");
 			WindowSetting.setTipsOnClick(mTextTags.GetComponent<UguiNovelTextEventTrigger>(), WindowSetting.SePattern.Conf, (UguiNovelTextHitArea tagArea) =>
@@ -711,7 +711,7 @@ namespace SearchMapScenes.Data
 				// Lua numbers arrive as double, so the value is cast to int before it becomes the
 				// enum.
 				var state = (DataSectionState)(int)(double)m.lua.luaState.getFunction("dtGetSectionState").call(dataId, sectionTitle);
-				selectSectionType(state, sectionPrefab, section);
+				SelectSectionType(state, sectionPrefab, section);
 
 				// Updating Data section contents
 				var sectionText = section["d"] as LuaTable;
@@ -824,7 +824,7 @@ namespace SearchMapScenes.Data
 			}
 		}
 
-		private void selectSectionType(DataSectionState state, PrefabRootObject secPrefab, LuaTable luaSection)
+		private void SelectSectionType(DataSectionState state, PrefabRootObject secPrefab, LuaTable luaSection)
 		{
 			var nodeSecIcon = secPrefab.GetComponentInChildren<NodeRadio>("node_sectionicon");
 			var buttonDataSec = secPrefab.GetComponentInChildren<Button>("button_datasection");
@@ -876,7 +876,7 @@ namespace SearchMapScenes.Data
 							{
 								// After a successful purchase the same prefab is redrawn as a new,
 								// readable section without rebuilding the whole page.
-								selectSectionType(DataSectionState.New, secPrefab, luaSection);
+								SelectSectionType(DataSectionState.New, secPrefab, luaSection);
 							}
 						});
 					});
@@ -980,14 +980,14 @@ namespace SearchMapScenes.Data
 				categoryInfo.name = dictPair.key as string;
 				categoryInfo.enName = luaTable["en"] as string;
 				categoryInfo.displayName = luaTable["dn"] as string;
-				Sprite get;
-				if(spriteUiMenu.TryGetValue(luaTable["ic"]as string, out get))
+				Sprite sprite;
+				if(spriteUiMenu.TryGetValue(luaTable["ic"]as string, out sprite))
 				{
-					categoryInfo.spriteIcon = get;
+					categoryInfo.spriteIcon = sprite;
 				}
-				if(spriteUiMenu.TryGetValue(luaTable["sic"]as string, out get))
+				if(spriteUiMenu.TryGetValue(luaTable["sic"]as string, out sprite))
 				{
-					categoryInfo.spriteIconSmall = get;
+					categoryInfo.spriteIconSmall = sprite;
 				}
 				categoryDict[categoryInfo.name] = categoryInfo;
 			}

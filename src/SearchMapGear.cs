@@ -89,7 +89,6 @@ public class SearchMapGear : SceneBase
             textGearTypeNameJ.text = geartypeNameAry[j, 1];
             //Content位置の設定
             transScrollviews.anchoredPosition = new Vector2(j * -720, 0);
-            int a = tabs[j].gears.Count;
         });
 
         //タグ名の複数取得、それぞれからタイプ名を登録していく
@@ -274,13 +273,11 @@ public class SearchMapGear : SceneBase
         if (!string.IsNullOrEmpty(resultMessage))
         {
 
-            SceneCtl sceneControllor = main.sceneCtl;
-            string template = "DialogCommon";
             Dictionary<string, object> param = new Dictionary<string, object>();
             param.Add("title", "Gear");
             param.Add("message", resultMessage);
             param.Add("cancel", string.Empty);
-            sceneControllor.Dialog(template, param, result =>
+            main.sceneCtl.Dialog("DialogCommon", param, result =>
             {
             }).ToObservable().StartAsCoroutine();
             return;

@@ -202,7 +202,7 @@ public class SearchMapItemList : RootObjectBase
 		int itemCount = 0;
 		
 		Toggle selectedItem = null;
-		List<Toggle> tokens = new List<Toggle>();
+		List<Toggle> toggles = new List<Toggle>();
 		int selectedIndex = -1;
 		foreach(LuaTable.TablePair pair in this.luaItemList)
 		{
@@ -211,11 +211,11 @@ public class SearchMapItemList : RootObjectBase
 			int index = (int)(double)pair.key;
 			LuaTable luaItem = (LuaTable)pair.value;
 			bool isOn;
-			Toggle token = this.SetPrefabItem(index, luaItem, out isOn);
-			tokens.Add(token);
+			Toggle toggle = this.SetPrefabItem(index, luaItem, out isOn);
+			toggles.Add(toggle);
 			if(isOn)
 			{
-				selectedItem = token;
+				selectedItem = toggle;
 				// This index counts from 1, matching its use as a row position in the scroll
 				// calculation.
 				selectedIndex = itemCount;

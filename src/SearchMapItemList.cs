@@ -253,7 +253,7 @@ public class SearchMapItemList : RootObjectBase
 				float scrollValue = 0f;
 				if((int)visibleCount < selectedIndex)
 				{
-					scrollValue = ((float)selectedIndex - visibleCount) / ((float)itemCountMax - visibleCount);
+					scrollValue = (selectedIndex - visibleCount) / (itemCountMax - visibleCount);
 				}
 			    scrollRect.verticalNormalizedPosition = 1.0f - scrollValue;
 			});
@@ -416,15 +416,13 @@ public class SearchMapItemList : RootObjectBase
 		// The flag keeps toggle callbacks from opening a second prompt while this one is open.
 		this.isOpenDialog = true;
 
-		SceneCtl sceneCtl = main.sceneCtl;
-		string layout = "DialogCommon";
 		var dialogParams = new System.Collections.Generic.Dictionary<string, object>();
 		dialogParams.Add("title", "Trash");
 		dialogParams.Add("message", "「" + itemName + "」を破棄します\nよろしいですか？");
 		dialogParams.Add("ok", "はい");
 		dialogParams.Add("cancel", "いいえ");
 		dialogParams.Add("close_enable", true);
-		sceneCtl.Dialog(layout, dialogParams, (object result)=>{
+		main.sceneCtl.Dialog("DialogCommon", dialogParams, (object result)=>{
 			if((string)result == "ok")
 			{
 				this.Trash();

@@ -22,18 +22,17 @@ public class SearchMapMessage : SceneBase
 	/// </summary>
 	public override IEnumerator PrepareAsync()
 	{
-		SearchMapMessage scene = this;
 	
 		// メッセージシーンの参照取得
-		messageScene = scene;
+		messageScene = this;
 
 		// If "Text" has no Message component, one is added, so message is never null after
 		// preparing.
-		Transform	textTransform = scene.childDict["Text"];
+		Transform	textTransform = childDict["Text"];
 		message = textTransform.GetComponent<Message>();
 		if (message == null)
 		{
-			message = scene.childDict["Text"].gameObject.AddComponent<Message>();
+			message = childDict["Text"].gameObject.AddComponent<Message>();
 		}
 
 		// タグの文字へのタッチでコンフィグを隠す
@@ -41,23 +40,23 @@ public class SearchMapMessage : SceneBase
 		                             , (Utage.UguiNovelTextHitArea tagArea)=>{SearchMapData.instance.ShowSimple(tagArea.Arg, true);}
 		);
 		
-		message.messageIcon         = scene.childDict["MessageIcon"].gameObject;
+		message.messageIcon         = childDict["MessageIcon"].gameObject;
 		message.onCharactor += OnCharactor;
 		
 		// ウィンドウアニメーションの取得
-		mWindowAnimator 	= scene.childDict["MessageWindow"].GetComponent<Animator>();
+		mWindowAnimator 	= childDict["MessageWindow"].GetComponent<Animator>();
 		
 		// Starts hidden; the window stays inactive until Open or OpenBackLog.
 		messageScene.gameObject.SetActive(false);
 		
 		// メッセージ送り用のボタンの取得
-		sendMessageButton    = scene.childDict["Button"].GetComponent<Button>();
+		sendMessageButton    = childDict["Button"].GetComponent<Button>();
 		sendMessageButton.onClick.AddListener(()=>{message.SendAction();});
 
 		messageCharactorSendSe = m.instance.mainSettings.se.messageSendCharactor;
 		
 		backLog = new BackLog();
-		backLog.Initialize(scene);
+		backLog.Initialize(this);
 		
 		yield break;
 	}

@@ -249,13 +249,13 @@ public class SearchMapSubMenu : SceneBase {
             Adv.messageWindow.OpenBackLog();
         });
 
-        var HelpAry = new string[] { "easy", "base", "home", "area" };
-        foreach(string HelpStr in HelpAry) {
-            var objNode = this.childDict["node_help" + HelpStr].gameObject;
-            WindowSetting.setButtonOnClick(this.GetComponentInChildren<Button>("button_help" + HelpStr), WindowSetting.SePattern.Conf, () => {
+        var helpNames = new string[] { "easy", "base", "home", "area" };
+        foreach(string helpName in helpNames) {
+            var objNode = this.childDict["node_help" + helpName].gameObject;
+            WindowSetting.setButtonOnClick(this.GetComponentInChildren<Button>("button_help" + helpName), WindowSetting.SePattern.Conf, () => {
                 // The arrow is chosen from the state before toggling: an open node is collapsing
                 // and gets "▶", a closed one gets "▼".
-                this.GetComponentInChildren<Text>("text_help" + HelpStr).text = (objNode.activeSelf ? "▶" : "▼");
+                this.GetComponentInChildren<Text>("text_help" + helpName).text = (objNode.activeSelf ? "▶" : "▼");
                 objNode.SetActive(!objNode.activeSelf);
             });
         }
@@ -278,8 +278,8 @@ public class SearchMapSubMenu : SceneBase {
 
         WindowSetting.setButtonOnClick(this.GetComponentInChildren<Button>("button_credit"), WindowSetting.SePattern.Conf, () => {
             this.ws.selectWindowState("credit", "Credit", "閉じる", true);
-            var helpGameObject = this.GetComponentInChildren<Text>("text_credit");
-            helpGameObject.text = m.GetMessage("Help", "Credit");
+            var textCredit = this.GetComponentInChildren<Text>("text_credit");
+            textCredit.text = m.GetMessage("Help", "Credit");
         });
 
         // Writes pending slider changes once when the option node is hidden, then clears the flag

@@ -134,12 +134,12 @@ public class SearchMapEventViewer : SceneBase
         var title = (string)luaTable["title"] ?? string.Empty;
         var detail = (string)luaTable["detail"] ?? string.Empty;
         //スクリプトプレフィックス"scenario."が付いていたら省略して表示
-        var id2 = id;
-        if (id2.StartsWith(labelPrefix))
+        var label = id;
+        if (label.StartsWith(labelPrefix))
         {
-            id2 = id2.Substring(labelPrefix.Length);
+            label = label.Substring(labelPrefix.Length);
         }
-        rootObject.GetComponentInChildren<Text>("text_id").text = id2;
+        rootObject.GetComponentInChildren<Text>("text_id").text = label;
         rootObject.GetComponentInChildren<Text>("text_title").text = title;
         Toggle toggle = rootObject.GetComponent<Toggle>();
         // Pooled prefabs are reused, so old listeners are removed first. Otherwise one click would
@@ -196,8 +196,8 @@ public class SearchMapEventViewer : SceneBase
         }
         // The event table is fetched again from Lua state rather than reusing the luaTable
         // argument.
-        LuaTable luaViwerTable = m.lua.luaState.getTable("scenario.viewer");
-        LuaTable luaEventTable = luaViwerTable.getValueDirect(id) as LuaTable;
+        LuaTable luaViewerTable = m.lua.luaState.getTable("scenario.viewer");
+        LuaTable luaEventTable = luaViewerTable.getValueDirect(id) as LuaTable;
         // -1 is the default when nodeNo is absent, so no warp happens. A warp also happens only
         // when the node differs from the current one.
         int eventNodeNo = luaEventTable.GetIntValue("nodeNo", -1);

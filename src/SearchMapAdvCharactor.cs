@@ -666,7 +666,7 @@ public class SearchMapAdvCharactor : IDisposable
     /// <summary>
     /// Captures the run of trailing 'u' and 'r' letters. Example: "右ur" gives attribute "ur".
     /// </summary>
-    static Regex regexFlip = new Regex(@"([ur]+)$");
+    static Regex regexAttribute = new Regex(@"([ur]+)$");
 
     /// <summary>
     /// 表示場所と属性のみ切り出す
@@ -675,10 +675,10 @@ public class SearchMapAdvCharactor : IDisposable
     /// <returns></returns>
     private static string GetPositionOnly(string position)
     {
-        var m = regexFlip.Match(position);
-        if (m.Success)
+        var match = regexAttribute.Match(position);
+        if (match.Success)
         {
-            return position.Substring(0, m.Groups[1].Index);
+            return position.Substring(0, match.Groups[1].Index);
         }
         return position;
     }
@@ -690,11 +690,11 @@ public class SearchMapAdvCharactor : IDisposable
     /// <returns></returns>
     private static string GetPositionAndAttribute(string position, out string attribute)
     {
-        var m = regexFlip.Match(position);
-        if (m.Success)
+        var match = regexAttribute.Match(position);
+        if (match.Success)
         {
-            attribute = m.Groups[1].Value;
-            return position.Substring(0, m.Groups[1].Index);
+            attribute = match.Groups[1].Value;
+            return position.Substring(0, match.Groups[1].Index);
         }
         attribute = string.Empty;
         return position;
@@ -807,9 +807,9 @@ public class SearchMapAdvCharactor : IDisposable
             var positionOnly = GetPositionOnly(position);
             // Any other character whose base position matches, ignoring the r/u attributes, is
             // faded out and removed.
-            foreach (var characterValue2 in characterDict)
+            foreach (var characterValue in characterDict)
             {
-                var sameTarget = characterValue2.Value;
+                var sameTarget = characterValue.Value;
                 if (sameTarget.name == name) continue;
                 if (sameTarget.GetPositionOnly() != positionOnly) continue;
                 
@@ -968,13 +968,13 @@ public class SearchMapAdvCharactor : IDisposable
         var streamList = new List<IObservable<UniRx.Unit>>();
         foreach (var characterValue in characterDict)
         {
-            var machTarget = characterValue.Value;
-            if (machTarget.name == name) continue;
+            var matchTarget = characterValue.Value;
+            if (matchTarget.name == name) continue;
             // Unlike Entry, this compares full position strings including attributes. The fades
             // run together with the move, which waits for them all.
-            if (machTarget.position != position) continue;
+            if (matchTarget.position != position) continue;
             
-            streamList.Add(FadeOutAndRemoveCharacterAsync(machTarget, machTarget.position).ToObservable());
+            streamList.Add(FadeOutAndRemoveCharacterAsync(matchTarget, matchTarget.position).ToObservable());
         }
 
         streamList.Add(character.MoveAsync(position, CharacterObject.fadeTime).ToObservable());

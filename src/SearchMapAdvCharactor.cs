@@ -306,15 +306,13 @@ public class SearchMapAdvCharactor : IDisposable
     /// <returns></returns>
     private IEnumerator LoadCharacterAsset(string fileName, Action<CharacterAsset> compFunc)
     {
-        string assetBundleName = characterAssetBundleName;
-
         // The callback both caches the asset by file name and hands it back. Entry relies on the
         // callback running before this coroutine finishes, or characterAsset stays null.
-        yield return ResourceCtl.instance.LoadAssetBundleAssetAsync<GameObject>(assetBundleName, fileName, gameObject =>
+        yield return ResourceCtl.instance.LoadAssetBundleAssetAsync<GameObject>(characterAssetBundleName, fileName, gameObject =>
         {
             var characterAsset = new CharacterAsset()
             {
-                assetBundleName = assetBundleName,
+                assetBundleName = characterAssetBundleName,
                 assetName = fileName,
                 original = gameObject
             };
@@ -1101,11 +1099,10 @@ public class SearchMapAdvCharactor : IDisposable
     /// <returns></returns>
     public IEnumerator EntryBgAsync(string bgName, float time, int orderInLayer = bgOrderInLayerBase, float alpha = 1f)
     {
-        var fileName = bgName;
         // isBusy stays true if the asset never loads, and the loop below then waits forever.
         bool isBusy = true;
 
-        yield return ResourceCtl.instance.LoadAssetBundleAssetAsync<GameObject>(bgAssetBundleName, fileName, gameObject =>
+        yield return ResourceCtl.instance.LoadAssetBundleAssetAsync<GameObject>(bgAssetBundleName, bgName, gameObject =>
         {
             this.bgPrefabNew = UnityEngine.Object.Instantiate(gameObject).GetComponent<PrefabRootObject>();
             

@@ -129,7 +129,7 @@ public class SearchMapInfo
 		int bits = 0;
 		// Each of the four directions with a live link sets one bit, e.g. links in directions 0
 		// and 2 give 0b0101 = 5, which keys the root type table.
-		for(int i = 0 ; i < 4 ; ++i)
+		for(int i = 0 ; i < (int)SearchMap.Direction.Max ; ++i)
 		{
 			if(0 <= node.l[i].n)
 			{

@@ -1062,7 +1062,7 @@ public class SearchMapMenu : SceneBase
     {
         var nodeNo = searchMap.nodeNo;
         int movableBits = 0;
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)SearchMap.Direction.Max; ++i)
         {
             if (IsMovableDirection(nodeNo, (SearchMap.Direction)i))
             {

@@ -468,7 +468,7 @@ namespace SearchMapScenes
 			onewayDict.Clear();
 			for( var i = 0; i < mapInfo.nodes.Count; i++ ) {
 				var node = mapInfo.nodes[ i ];
-				for( var d = 0; d < 4; d++ ) {
+				for( var d = 0; d < (int)SearchMap.Direction.Max; d++ ) {
 					var di = (int)SearchMap.oppositeDirection[ d ];
 					var trgId = node.l[ d ].n;
 					if( 0 <= trgId ) {
@@ -492,7 +492,7 @@ namespace SearchMapScenes
 			if( !onewayDict.TryGetValue( nodeNo, out table ) )
 			{
 				// -1 marks a direction with no one-way link.
-				table = Enumerable.Repeat( -1, 4 ).ToArray( );
+				table = Enumerable.Repeat( -1, (int)SearchMap.Direction.Max ).ToArray( );
 				onewayDict[ nodeNo ] = table;
 			}
 
@@ -679,9 +679,9 @@ namespace SearchMapScenes
 
 		void CacheMovableState()
 		{
-			movableCache = new bool [ mapInfo.nodes.Count, 4 ];
+			movableCache = new bool [ mapInfo.nodes.Count, (int)SearchMap.Direction.Max ];
 			for( var nodeNo = 0; nodeNo < mapInfo.nodes.Count; nodeNo++ ) {
-				for( var dir = 0; dir < 4; dir++ ) {
+				for( var dir = 0; dir < (int)SearchMap.Direction.Max; dir++ ) {
 					movableCache[ nodeNo, dir ] = mapInfo.IsMovable( nodeNo, (SearchMap.Direction)dir );
 				}
 			}

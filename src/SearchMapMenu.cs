@@ -2068,23 +2068,23 @@ public class SearchMapMenu : SceneBase
 
     LuaFunction GetObjectActionFunction(string objectName, string action)
     {
-        var oneLuaTable = GetObjectLuaTable(objectName);
-        if (oneLuaTable == null)
+        var objectLuaTable = GetObjectLuaTable(objectName);
+        if (objectLuaTable == null)
             return null;
 
-        return (LuaFunction)oneLuaTable[action];
+        return (LuaFunction)objectLuaTable[action];
     }
 
     object CallObjectAction(string objectName, string action)
     {
-        var oneLuaTable = GetObjectLuaTable(objectName);
-        if (oneLuaTable == null)
+        var objectLuaTable = GetObjectLuaTable(objectName);
+        if (objectLuaTable == null)
             return null;
 
-        var function = (LuaFunction)oneLuaTable[action];
+        var function = (LuaFunction)objectLuaTable[action];
         if (function != null)
         {
-            return function.call(oneLuaTable);
+            return function.call(objectLuaTable);
         }
 
         return null;

@@ -2092,8 +2092,7 @@ public class SearchMapMenu : SceneBase
 
     RootObjectBase GetSearchableObject(Collider2D collider)
     {
-        var onePart = collider.gameObject.GetComponentInParent<RootObjectBase>();
-        return onePart;
+        return collider.gameObject.GetComponentInParent<RootObjectBase>();
     }
 
     public bool IsSearchable(string gameObjectName)

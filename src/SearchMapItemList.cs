@@ -124,8 +124,8 @@ public class SearchMapItemList : RootObjectBase
 
 	private void SetupActionButtons()
 	{
-		// Runs only once: after the first successful setup the trash button field is no longer
-		// null, so later enables skip it.
+		// The trash button field is never assigned, so this runs on every enable and reads the
+		// list and the carry limit afresh.
 		if(this.parentRootObject == null || this.buttonTrash != null)
 		{
 			return;

@@ -1660,8 +1660,8 @@ public class SearchMapMenu : SceneBase
 
         menuScene.UpdateAsObservable().Subscribe(_ =>
             {
-                // energy is an int cache of the tweened value. The text and gauge redraw only when
-                // the integer part changes, not on every tween frame.
+                // energy is an int cache of the tweened value, compared with the float itself, so
+                // the text and gauge redraw on every frame the value is not a whole number.
                 if (energy != playerEnergy.Value)
                 {
                     energy = (int)playerEnergy.Value;

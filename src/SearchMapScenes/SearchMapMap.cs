@@ -171,10 +171,10 @@ namespace SearchMapScenes
 
             // サブミッション
             LuaTable sub = (LuaTable)result["new.subMission"];
-            foreach (LuaTable.TablePair otherPair in sub)
+            foreach (LuaTable.TablePair pair in sub)
             {
-                object key = otherPair.key;
-                bool useSub = (bool)otherPair.value;
+                object key = pair.key;
+                bool useSub = (bool)pair.value;
                 // 表示しているお助け切り替え
                 GetComponentInChildren<RectTransform>("sub" + key).Find("img_sub" + (useSub ? "A" : "N")).gameObject.SetActive(true);
             }

@@ -936,16 +936,16 @@ public partial class SearchMap : SceneBase
     protected static Transform GetParentTransform(Transform sceneRootTransform, string path)
     {
         var parent = sceneRootTransform;
-        foreach (var q in path.Split('/'))
+        foreach (var levelName in path.Split('/'))
         {
-            var p2 = parent.Find(q);
-            if (p2 == null)
+            var child = parent.Find(levelName);
+            if (child == null)
             {
-                p2 = new GameObject().transform;
-                p2.name = q;
-                p2.SetParent(parent);
+                child = new GameObject().transform;
+                child.name = levelName;
+                child.SetParent(parent);
             }
-            parent = p2;
+            parent = child;
         }
         return parent;
     }

@@ -32,22 +32,22 @@ namespace SearchMapScenes
 		{
 			yield return LoadLutTextureAsync(name, (asset) =>
 			{
-				TimeZone  tmp = new TimeZone();
-				tmp.endTime = endTime;
-				tmp.name = name;
-				tmp.texture2d = asset;
+				TimeZone  timeZone = new TimeZone();
+				timeZone.endTime = endTime;
+				timeZone.name = name;
+				timeZone.texture2d = asset;
 				// Entries are added as loads finish, so ascending endTime order holds only if each
 				// Entry is awaited before the next one starts.
-				timeZoneList.Add(tmp);
+				timeZoneList.Add(timeZone);
 			});
 		}
 
 		public void Entry(int endTime, Texture2D texture2d)
 		{
-			TimeZone tmp = new TimeZone();
-			tmp.endTime = endTime;
-			tmp.texture2d = texture2d;
-			timeZoneList.Add(tmp);
+			TimeZone timeZone = new TimeZone();
+			timeZone.endTime = endTime;
+			timeZone.texture2d = texture2d;
+			timeZoneList.Add(timeZone);
 		}
 
 		/// <summary>

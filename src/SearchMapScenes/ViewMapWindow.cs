@@ -112,14 +112,14 @@ namespace SearchMapScenes
 			var conSize = rectContent.sizeDelta;
 			var viewSize = scrollView.viewport.rect.size;
 			var moveArea = conSize - viewSize;
-			var tmp = Vector2.zero;
+			var position = Vector2.zero;
 
 			// Centres the cell in the viewport, clamped to the scroll range; an axis with no range
 			// stays at its start, left or top. Y is flipped because normalized 1 means the top.
-			tmp.x = 0 < moveArea.x ? Mathf.Clamp( point.x * 100 - (viewSize.x * 0.5f), 0, moveArea.x ) / moveArea.x : 0;
-			tmp.y = 1f - ( 0 < moveArea.y ? Mathf.Clamp( point.y * 100 - (viewSize.y * 0.5f), 0, moveArea.y ) / moveArea.y : 0 );
+			position.x = 0 < moveArea.x ? Mathf.Clamp( point.x * 100 - (viewSize.x * 0.5f), 0, moveArea.x ) / moveArea.x : 0;
+			position.y = 1f - ( 0 < moveArea.y ? Mathf.Clamp( point.y * 100 - (viewSize.y * 0.5f), 0, moveArea.y ) / moveArea.y : 0 );
 
-			scrollView.normalizedPosition = tmp;
+			scrollView.normalizedPosition = position;
 		}
 	}
 }

@@ -1496,24 +1496,24 @@ public partial class SearchMap : SceneBase
 
         var ints = cost.Split('-').Select(int.Parse).ToArray();
 
-        var d = 0;
+        var moveCost = 0;
         // No cost at all when the route was already travelled and is not an always-consume route.
         if (IsNeedMoveEnergy(nodeNo, direction))
         {
             switch (ints.Length)
             {
                 case 1:
-                    d = ints[0];
+                    moveCost = ints[0];
                     break;
                 case 2:
-                    d = UnityEngine.Random.Range(ints[0], ints[1]);
+                    moveCost = UnityEngine.Random.Range(ints[0], ints[1]);
                     break;
             }
 
-            d = ApplyMoveEffector(nodeNo, nextNodeNo, d);
+            moveCost = ApplyMoveEffector(nodeNo, nextNodeNo, moveCost);
         }
 
-        return d;
+        return moveCost;
     }
 
     public int ApplyMoveEffector(int nodeNo, int nextNodeNo, int cost)

@@ -291,7 +291,7 @@ public partial class SearchMap : SceneBase
     }
 
 
-    public static bool isRetirerable { get { return !(bool)(object)m.lua.luaState.getFunction("isLockedRetire").call(); } }
+    public static bool isRetirerable { get { return !(bool)m.lua.luaState.getFunction("isLockedRetire").call(); } }
 
     public override IEnumerator PrepareAsync()
     {
@@ -809,7 +809,7 @@ public partial class SearchMap : SceneBase
     /// Instantiates this map's prefab for the current sceneNo and attaches it under
     /// mapRootTransform with its bundle noted.
     /// </summary>
-    public IEnumerator RevertSearchMapSceneObservable()
+    public IEnumerator RevertSearchMapSceneAsync()
     {
         var startTime = Time.realtimeSinceStartup;
 
@@ -915,7 +915,7 @@ public partial class SearchMap : SceneBase
         }
     }
 
-    private IEnumerator LoadPartsPrefabObservable(Transform sceneRootTransform, SearchMapPartsInfo parts)
+    private IEnumerator LoadPartsPrefabAsync(Transform sceneRootTransform, SearchMapPartsInfo parts)
     {
         Debug.Log("LoadPartsPrefab begin:" + parts.n);
         var pi = new PartsInfo(parts);
@@ -936,16 +936,16 @@ public partial class SearchMap : SceneBase
     protected static Transform GetParentTransform(Transform sceneRootTransform, string path)
     {
         var parent = sceneRootTransform;
-        foreach (var q in path.Split('/'))
+        foreach (var levelName in path.Split('/'))
         {
-            var p2 = parent.Find(q);
-            if (p2 == null)
+            var child = parent.Find(levelName);
+            if (child == null)
             {
-                p2 = new GameObject().transform;
-                p2.name = q;
-                p2.SetParent(parent);
+                child = new GameObject().transform;
+                child.name = levelName;
+                child.SetParent(parent);
             }
-            parent = p2;
+            parent = child;
         }
         return parent;
     }
@@ -986,7 +986,7 @@ public partial class SearchMap : SceneBase
         {
             sceneNo = i;
 
-            yield return RevertSearchMapSceneObservable();
+            yield return RevertSearchMapSceneAsync();
 
             if (handle != null)
                 handle.rate = (i + 1.0f) / (mapInfo.scenes.Count + 1);
@@ -1316,8 +1316,8 @@ public partial class SearchMap : SceneBase
         }
 
         // Each Lua time_zone entry gives an end time e (defaulting to -1) and a LUT name n.
-        var ss = timeZone.Select(a => new { endTime = ((LuaTable)a.value).GetIntValue("e", -1), name = (string)((LuaTable)a.value)["n"] }).ToArray();
-        foreach (var a in ss)
+        var timeZones = timeZone.Select(a => new { endTime = ((LuaTable)a.value).GetIntValue("e", -1), name = (string)((LuaTable)a.value)["n"] }).ToArray();
+        foreach (var a in timeZones)
         {
             yield return timeZoneCtl.Entry(a.endTime, a.name);
         }
@@ -1496,31 +1496,31 @@ public partial class SearchMap : SceneBase
 
         var ints = cost.Split('-').Select(int.Parse).ToArray();
 
-        var d = 0;
+        var moveCost = 0;
         // No cost at all when the route was already travelled and is not an always-consume route.
         if (IsNeedMoveEnergy(nodeNo, direction))
         {
             switch (ints.Length)
             {
                 case 1:
-                    d = ints[0];
+                    moveCost = ints[0];
                     break;
                 case 2:
-                    d = UnityEngine.Random.Range(ints[0], ints[1]);
+                    moveCost = UnityEngine.Random.Range(ints[0], ints[1]);
                     break;
             }
 
-            d = ApplyMoveEffector(nodeNo, nextNodeNo, d);
+            moveCost = ApplyMoveEffector(nodeNo, nextNodeNo, moveCost);
         }
 
-        return d;
+        return moveCost;
     }
 
     public int ApplyMoveEffector(int nodeNo, int nextNodeNo, int cost)
     {
         var p = (LuaTable)m.lua.luaState.getFunction("plGetMoveEffector").call(nodeNo, nextNodeNo);
         // The scaled cost is truncated toward zero, e.g. 5 × 1.5 gives 7 and 1 × 0.5 gives 0.
-        cost = (int)((int)cost * (double)p["en_rate"]);
+        cost = (int)(cost * (double)p["en_rate"]);
 
         return cost;
     }
@@ -1528,7 +1528,6 @@ public partial class SearchMap : SceneBase
 
     public bool IsMovedDirection(int nodeNo, Direction direction)
     {
-        var from = mapInfo.nodes[nodeNo];
         var nextNodeNo = GetNextNodeNo(nodeNo, direction);
         return (bool)m.lua.luaState.getFunction("smIsMovedTo").call(nodeNo, nextNodeNo);
     }
@@ -1710,7 +1709,7 @@ public partial class SearchMap : SceneBase
         Camera crossFadeCamera = main.crossFade.crossFadeCamera;
 
         var mainCameraBackgroundColor = mainCamera.backgroundColor;
-        var clossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
+        var crossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
 
         crossFadeCamera.transform.position = crossFadeScenePosition + new Vector3(0, 0, mainCameraPosition.z);
         crossFadeCamera.backgroundColor = Color.black;
@@ -1775,7 +1774,7 @@ public partial class SearchMap : SceneBase
 
                     // Background colours are restored only on revival. On game over the scene
                     // jumps away.
-                    crossFadeCamera.backgroundColor = clossFadeCameraBackgroundColor;
+                    crossFadeCamera.backgroundColor = crossFadeCameraBackgroundColor;
                     mainCamera.backgroundColor = mainCameraBackgroundColor;
                 }
             });
@@ -1853,7 +1852,7 @@ public partial class SearchMap : SceneBase
     {
         this.nodeNo = nextNodeNo;
         playerInfo.nodeNo = nextNodeNo;
-        ChangeCurrentNodeNo(nodeNo, nextNodeNo);
+        ChangeCurrentCustomObjects(nodeNo, nextNodeNo);
 
         Adv.instance.rootTransform = GetCurrentSceneRoot().transform;
 
@@ -1863,7 +1862,7 @@ public partial class SearchMap : SceneBase
     /// <summary>
     /// カレント配置オブジェクトを変更します。
     /// </summary>
-    private void ChangeCurrentNodeNo(int nodeNo, int nextNodeNo)
+    private void ChangeCurrentCustomObjects(int nodeNo, int nextNodeNo)
     {
         var lastList = mGameObjectListOldCustomScene;
         mGameObjectListOldCustomScene = mGameObjectListCustomScene;
@@ -1917,7 +1916,7 @@ public partial class SearchMap : SceneBase
         Camera crossFadeCamera = main.crossFade.crossFadeCamera;
 
         var mainCameraBackgroundColor = mainCamera.backgroundColor;
-        var clossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
+        var crossFadeCameraBackgroundColor = crossFadeCamera.backgroundColor;
 
         crossFadeCamera.transform.position = crossFadeScenePosition + new Vector3(0, 0, mainCameraPosition.z);
         crossFadeCamera.backgroundColor = backGroundColor;
@@ -1958,7 +1957,7 @@ public partial class SearchMap : SceneBase
 
         yield return SceneStartAsync(nextNodeNo, 0);
 
-        crossFadeCamera.backgroundColor = clossFadeCameraBackgroundColor;
+        crossFadeCamera.backgroundColor = crossFadeCameraBackgroundColor;
         mainCamera.backgroundColor = mainCameraBackgroundColor;
     }
 
@@ -2337,28 +2336,28 @@ public partial class SearchMap : SceneBase
         foreach (var kvp in customGameObjectCache)
         {
             var path = kvp.Key;
-            var m = sPrefabPathRegex.Match(path);
-            var assetBundleName = m.Groups[1].Value;
-            var assetName = m.Groups[2].Value;
+            var match = sPrefabPathRegex.Match(path);
+            var assetBundleName = match.Groups[1].Value;
+            var assetName = match.Groups[2].Value;
             ResourceCtl.instance.UnloadAssetBundle(assetBundleName, assetName);
         }
         customGameObjectCache.Clear();
     }
 
-    private List<RootObjectBase> mDeletedGameObjectListCustomScene = new List<RootObjectBase>();
+    private List<RootObjectBase> mKeptGameObjectListCustomScene = new List<RootObjectBase>();
     /// <summary>
     /// Every object named id is disposed. The rest are kept by swapping in the reused list, so no
     /// new list is allocated.
     /// </summary>
     public void DeleteCustomGameObject(string id)
     {
-        mDeletedGameObjectListCustomScene.Clear();
+        mKeptGameObjectListCustomScene.Clear();
         for (var i = 0; i < mGameObjectListCustomScene.Count; ++i)
         {
             RootObjectBase gameObject = mGameObjectListCustomScene[i];
             if (gameObject.name != id)
             {
-                mDeletedGameObjectListCustomScene.Add(gameObject);
+                mKeptGameObjectListCustomScene.Add(gameObject);
             }
             else
             {
@@ -2374,9 +2373,9 @@ public partial class SearchMap : SceneBase
             }
         }
         var workList = mGameObjectListCustomScene;
-        mGameObjectListCustomScene = mDeletedGameObjectListCustomScene;
-        mDeletedGameObjectListCustomScene = workList;
-        mDeletedGameObjectListCustomScene.Clear();
+        mGameObjectListCustomScene = mKeptGameObjectListCustomScene;
+        mKeptGameObjectListCustomScene = workList;
+        mKeptGameObjectListCustomScene.Clear();
 
     }
 

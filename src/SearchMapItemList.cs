@@ -124,8 +124,8 @@ public class SearchMapItemList : RootObjectBase
 
 	private void SetupActionButtons()
 	{
-		// Runs only once: after the first successful setup the trash button field is no longer
-		// null, so later enables skip it.
+		// The trash button field is never assigned, so this runs on every enable and reads the
+		// list and the carry limit afresh.
 		if(this.parentRootObject == null || this.buttonTrash != null)
 		{
 			return;
@@ -202,7 +202,7 @@ public class SearchMapItemList : RootObjectBase
 		int itemCount = 0;
 		
 		Toggle selectedItem = null;
-		List<Toggle> tokens = new List<Toggle>();
+		List<Toggle> toggles = new List<Toggle>();
 		int selectedIndex = -1;
 		foreach(LuaTable.TablePair pair in this.luaItemList)
 		{
@@ -211,11 +211,11 @@ public class SearchMapItemList : RootObjectBase
 			int index = (int)(double)pair.key;
 			LuaTable luaItem = (LuaTable)pair.value;
 			bool isOn;
-			Toggle token = this.SetPrefabItem(index, luaItem, out isOn);
-			tokens.Add(token);
+			Toggle toggle = this.SetPrefabItem(index, luaItem, out isOn);
+			toggles.Add(toggle);
 			if(isOn)
 			{
-				selectedItem = token;
+				selectedItem = toggle;
 				// This index counts from 1, matching its use as a row position in the scroll
 				// calculation.
 				selectedIndex = itemCount;
@@ -253,7 +253,7 @@ public class SearchMapItemList : RootObjectBase
 				float scrollValue = 0f;
 				if((int)visibleCount < selectedIndex)
 				{
-					scrollValue = ((float)selectedIndex - visibleCount) / ((float)itemCountMax - visibleCount);
+					scrollValue = (selectedIndex - visibleCount) / (itemCountMax - visibleCount);
 				}
 			    scrollRect.verticalNormalizedPosition = 1.0f - scrollValue;
 			});
@@ -416,15 +416,13 @@ public class SearchMapItemList : RootObjectBase
 		// The flag keeps toggle callbacks from opening a second prompt while this one is open.
 		this.isOpenDialog = true;
 
-		SceneCtl sceneCtl = main.sceneCtl;
-		string layout = "DialogCommon";
 		var dialogParams = new System.Collections.Generic.Dictionary<string, object>();
 		dialogParams.Add("title", "Trash");
 		dialogParams.Add("message", "「" + itemName + "」を破棄します\nよろしいですか？");
 		dialogParams.Add("ok", "はい");
 		dialogParams.Add("cancel", "いいえ");
 		dialogParams.Add("close_enable", true);
-		sceneCtl.Dialog(layout, dialogParams, (object result)=>{
+		main.sceneCtl.Dialog("DialogCommon", dialogParams, (object result)=>{
 			if((string)result == "ok")
 			{
 				this.Trash();

@@ -960,9 +960,9 @@ public class SearchMapMenu : SceneBase
     {
         int i = 0;
         var nodeNo = mSearchMap.nodeNo;
-        var map = mSearchMap.mapInfo.nodes[nodeNo];
+        var node = mSearchMap.mapInfo.nodes[nodeNo];
 
-        if (map.l.Length == 0)
+        if (node.l.Length == 0)
         {
             return 0;
         }
@@ -970,7 +970,7 @@ public class SearchMapMenu : SceneBase
         int ret = 0;
 
         var animationHashs = GetArrowAnimationStates(nodeNo);
-        for (; i < map.l.Length; i++)
+        for (; i < node.l.Length; i++)
         {
             GameObject go = mArrowObjects[i].gameObject;
 
@@ -985,8 +985,8 @@ public class SearchMapMenu : SceneBase
                 var cost = "0";
                 if (searchMap.IsNeedMoveEnergy(nodeNo, nodeDirection))
                 {
-                    cost = map.l[i].mc;
-                    var nextNodeNo = map.l[i].n;
+                    cost = node.l[i].mc;
+                    var nextNodeNo = node.l[i].n;
                     if (string.IsNullOrEmpty(cost))
                     {
                         cost = "0";
@@ -1058,11 +1058,11 @@ public class SearchMapMenu : SceneBase
     }
 
 
-    int GetMovableDirection()
+    int GetMovableBits()
     {
         var nodeNo = searchMap.nodeNo;
         int movableBits = 0;
-        for (int i = 0; i < 4; ++i)
+        for (int i = 0; i < (int)SearchMap.Direction.Max; ++i)
         {
             if (IsMovableDirection(nodeNo, (SearchMap.Direction)i))
             {
@@ -1109,7 +1109,7 @@ public class SearchMapMenu : SceneBase
     {
         if (Adv.isHighLighting) return;
 
-        var movableBits = GetMovableDirection();
+        var movableBits = GetMovableBits();
 
         // 現状の目的地へ移動不可能の時は、のMove(仮)ボタンをタップできないように
         toggleMove.interactable = (movableBits != 0);
@@ -1660,8 +1660,8 @@ public class SearchMapMenu : SceneBase
 
         menuScene.UpdateAsObservable().Subscribe(_ =>
             {
-                // energy is an int cache of the tweened value. The text and gauge redraw only when
-                // the integer part changes, not on every tween frame.
+                // energy is an int cache of the tweened value, compared with the float itself, so
+                // the text and gauge redraw on every frame the value is not a whole number.
                 if (energy != playerEnergy.Value)
                 {
                     energy = (int)playerEnergy.Value;
@@ -1783,15 +1783,15 @@ public class SearchMapMenu : SceneBase
         var hit2D = Physics2D.Raycast(ray.origin, ray.direction, 100.0f);
         if (hit2D.collider != null)
         {
-            var collider = GetSearchableObject(hit2D.collider);
-            var hitName = collider.name.ToString();
+            var hitObject = GetSearchableObject(hit2D.collider);
+            var hitName = hitObject.name.ToString();
 
             if (IsSearchable(hitName))
             {
                 var isComplete = false;
                 // A new object under the pointer restarts the timer. Holding on the same object
                 // advances it by deltaTime until Searching reports done.
-                if (collider != mLastHitObject)
+                if (hitObject != mLastHitObject)
                 {
                     // エフェクト表示位置設定
                     var searchTime = mEffectSearching.searchedSearchTime;
@@ -1834,7 +1834,7 @@ public class SearchMapMenu : SceneBase
                         mEffectSearching.Reset();
                     }
 
-                    SelectObject(collider.name, state); // 見つけた！
+                    SelectObject(hitObject.name, state); // 見つけた！
 
                     // 探索！のパーティクル追加
                     m.particleTouch.StopContinue();
@@ -1860,7 +1860,7 @@ public class SearchMapMenu : SceneBase
                     return; // 見つけた
                 }
 
-                mLastHitObject = collider;
+                mLastHitObject = hitObject;
 
                 UpdateMiniInfomation();
             }
@@ -2068,23 +2068,23 @@ public class SearchMapMenu : SceneBase
 
     LuaFunction GetObjectActionFunction(string objectName, string action)
     {
-        var oneLuaTable = GetObjectLuaTable(objectName);
-        if (oneLuaTable == null)
+        var objectLuaTable = GetObjectLuaTable(objectName);
+        if (objectLuaTable == null)
             return null;
 
-        return (LuaFunction)oneLuaTable[action];
+        return (LuaFunction)objectLuaTable[action];
     }
 
     object CallObjectAction(string objectName, string action)
     {
-        var oneLuaTable = GetObjectLuaTable(objectName);
-        if (oneLuaTable == null)
+        var objectLuaTable = GetObjectLuaTable(objectName);
+        if (objectLuaTable == null)
             return null;
 
-        var function = (LuaFunction)oneLuaTable[action];
+        var function = (LuaFunction)objectLuaTable[action];
         if (function != null)
         {
-            return function.call(oneLuaTable);
+            return function.call(objectLuaTable);
         }
 
         return null;
@@ -2092,8 +2092,7 @@ public class SearchMapMenu : SceneBase
 
     RootObjectBase GetSearchableObject(Collider2D collider)
     {
-        var onePart = collider.gameObject.GetComponentInParent<RootObjectBase>();
-        return onePart;
+        return collider.gameObject.GetComponentInParent<RootObjectBase>();
     }
 
     public bool IsSearchable(string gameObjectName)
@@ -2316,8 +2315,8 @@ public class SearchMapMenu : SceneBase
 
     public static bool IsSearched(string objectName)
     {
-        var lua = m.lua.luaState.getFunction("smObjGetCurrentSceneEventCounter");
-        int count = System.Convert.ToInt32(lua.call(objectName));
+        var function = m.lua.luaState.getFunction("smObjGetCurrentSceneEventCounter");
+        int count = System.Convert.ToInt32(function.call(objectName));
         // An object counts as searched once its event counter in the current scene is above zero.
         return 0 < count;
     }

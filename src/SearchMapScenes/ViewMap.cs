@@ -22,7 +22,7 @@ namespace SearchMapScenes
 		/// One-based cell of the player inside the drawn area, as set by SetPositionInner; nowPoint
 		/// holds the raw map coordinates.
 		/// </summary>
-		public Point _nowPoint = new Point { x = 5
+		public Point nowLocalPoint = new Point { x = 5
 			, y = 5
 		};
 
@@ -131,7 +131,7 @@ namespace SearchMapScenes
 		/// </summary>
 		public OpenLevel openLevel;
 
-		public Action<MapPoint, PrefabRootObject> pointOnClockAction;
+		public Action<MapPoint, PrefabRootObject> pointOnClickAction;
 
 		public void Initialize( SceneBase mapScene, SpriteDictionary spriteUiMenu )
 		{
@@ -273,8 +273,8 @@ namespace SearchMapScenes
 				} else {
 					toggle.GetComponent<Toggle>()
 						.setToggleOnClick( WindowSetting.SePattern.Conf, ( toggle_ ) => {
-							if( pointOnClockAction != null ) {
-								pointOnClockAction( mapPoint, toggle );
+							if( pointOnClickAction != null ) {
+								pointOnClickAction( mapPoint, toggle );
 							}
 						} );
 				}
@@ -359,11 +359,11 @@ namespace SearchMapScenes
 		/// </summary>
 		void SetPositionInner( Point p )
 		{
-			_nowPoint.x = p.x;
-			_nowPoint.y = p.y;
+			nowLocalPoint.x = p.x;
+			nowLocalPoint.y = p.y;
 
 			// Cell 1,1 maps to the local origin, and y grows downward on screen.
-			rectCurrentPosition.localPosition = new Vector3( ( _nowPoint.x - 1 ) * 100, ( _nowPoint.y - 1 ) * -100, 0 );
+			rectCurrentPosition.localPosition = new Vector3( ( nowLocalPoint.x - 1 ) * 100, ( nowLocalPoint.y - 1 ) * -100, 0 );
 		}
 
 		/// <summary>
@@ -422,7 +422,7 @@ namespace SearchMapScenes
 		/// </summary>
 		bool isOpenNormalPoint {
 			get {
-				return (int)OpenLevel.NormalPoint <= (int)openLevel;
+				return OpenLevel.NormalPoint <= openLevel;
 			}
 		}
 
@@ -431,7 +431,7 @@ namespace SearchMapScenes
 		/// </summary>
 		bool isOpenAllPointPosition {
 			get {
-				return (int)OpenLevel.AllPoint <= (int)openLevel;
+				return OpenLevel.AllPoint <= openLevel;
 			}
 		}
 
@@ -440,7 +440,7 @@ namespace SearchMapScenes
 		/// </summary>
 		bool isOpenAll {
 			get {
-				return (int)OpenLevel.All <= (int)openLevel;
+				return OpenLevel.All <= openLevel;
 			}
 		}
 
@@ -468,7 +468,7 @@ namespace SearchMapScenes
 			onewayDict.Clear();
 			for( var i = 0; i < mapInfo.nodes.Count; i++ ) {
 				var node = mapInfo.nodes[ i ];
-				for( var d = 0; d < 4; d++ ) {
+				for( var d = 0; d < (int)SearchMap.Direction.Max; d++ ) {
 					var di = (int)SearchMap.oppositeDirection[ d ];
 					var trgId = node.l[ d ].n;
 					if( 0 <= trgId ) {
@@ -492,7 +492,7 @@ namespace SearchMapScenes
 			if( !onewayDict.TryGetValue( nodeNo, out table ) )
 			{
 				// -1 marks a direction with no one-way link.
-				table = Enumerable.Repeat( -1, 4 ).ToArray( );
+				table = Enumerable.Repeat( -1, (int)SearchMap.Direction.Max ).ToArray( );
 				onewayDict[ nodeNo ] = table;
 			}
 
@@ -652,7 +652,6 @@ namespace SearchMapScenes
 			{
 				route = RouteType.Normal;
 
-				var nextNode = mapInfo.nodes[ nextId ];
 				if( isOneway ) {
 					route = RouteType.Oneway;
 					if( isClosed ) {
@@ -680,9 +679,9 @@ namespace SearchMapScenes
 
 		void CacheMovableState()
 		{
-			movableCache = new bool [ mapInfo.nodes.Count, 4 ];
+			movableCache = new bool [ mapInfo.nodes.Count, (int)SearchMap.Direction.Max ];
 			for( var nodeNo = 0; nodeNo < mapInfo.nodes.Count; nodeNo++ ) {
-				for( var dir = 0; dir < 4; dir++ ) {
+				for( var dir = 0; dir < (int)SearchMap.Direction.Max; dir++ ) {
 					movableCache[ nodeNo, dir ] = mapInfo.IsMovable( nodeNo, (SearchMap.Direction)dir );
 				}
 			}
@@ -790,7 +789,7 @@ namespace SearchMapScenes
 
 		public string GetPositionMessage()
 		{
-			return GetPositionMessage( _nowPoint );
+			return GetPositionMessage( nowLocalPoint );
 		}
 
 		StringBuilder stringBuilder = new StringBuilder();

@@ -228,12 +228,12 @@ public class SeCtl : SoundCtl
         clip.group = mGroupDict[groupName];
 
         int priority;
-        // A priority listed by asset name wins over one listed by bundle name; the value is 100
-        // when neither lists it.
+        // A priority listed by asset name wins over one listed by bundle name; the value is
+        // defaultPriority when neither lists it.
         if (!clip.group.mNamePriorityDict.TryGetValue(assetName, out priority)
             && !clip.group.mPathPriorityDict.TryGetValue(assetBundleName, out priority))
         {
-            priority = 100;
+            priority = SoSoundSettings.VoiceGroup.Info.defaultPriority;
         }
         clip.priority = priority;
 

@@ -75,12 +75,12 @@ public class SceneChangeAction : SceneObjectBase
 		switch( effect )
 		{
 		case Effect.WhiteOut:
-			onStart = (SceneBase oldScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeObservable(Color.white, 0.8f).Select(_ => oldScene);
-			onDone = (SceneBase newScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeInObservable(0.8f).Select(_ => newScene);
+			onStart = (SceneBase oldScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeObservable(Color.white, FadePlaneCtl.defaultFadeTime).Select(_ => oldScene);
+			onDone = (SceneBase newScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeInObservable(FadePlaneCtl.defaultFadeTime).Select(_ => newScene);
 			break;
 		case Effect.BlackOut:
-            onStart = (SceneBase oldScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeObservable(Color.black, 0.8f).Select(_ => oldScene);
-			onDone = (SceneBase newScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeInObservable(0.8f).Select(_ => newScene);
+            onStart = (SceneBase oldScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeObservable(Color.black, FadePlaneCtl.defaultFadeTime).Select(_ => oldScene);
+			onDone = (SceneBase newScene) => main.fadePlaneCtl.fadePlaneOverlay.FadeInObservable(FadePlaneCtl.defaultFadeTime).Select(_ => newScene);
 			break;
 		}
 		

@@ -173,10 +173,10 @@ public class main : RootObjectBase
             switch (this.sceneChangeEffect)
             {
                 case SceneChangeAction.Effect.WhiteOut:
-                    sceneInStream = (newScene) => fadePlaneCtl.fadePlaneOverlay.FadeInObservable(0.8f).Select(_ => newScene);
+                    sceneInStream = (newScene) => fadePlaneCtl.fadePlaneOverlay.FadeInObservable(FadePlaneCtl.defaultFadeTime).Select(_ => newScene);
                     break;
                 case SceneChangeAction.Effect.BlackOut:
-                    sceneInStream = (newScene) => fadePlaneCtl.fadePlaneOverlay.FadeInObservable(0.8f).Select(_ => newScene);
+                    sceneInStream = (newScene) => fadePlaneCtl.fadePlaneOverlay.FadeInObservable(FadePlaneCtl.defaultFadeTime).Select(_ => newScene);
                     break;
             }
             yield return sceneCtl.Jump(null, this.startSceneName, null, null, sceneInStream).StartAsCoroutine();
@@ -374,7 +374,7 @@ public class main : RootObjectBase
 		sceneCtl.Jump (null, this.startSceneName, null, null, sceneInStream).StartAsCoroutine ();
     }
 
-    public static void WhiteOut(float time = 0.8f)
+    public static void WhiteOut(float time = FadePlaneCtl.defaultFadeTime)
     {
         var plane = fadePlaneCtl.fadePlaneOverlay;
         // Starts from clear so the fade always runs from transparent.
@@ -382,14 +382,14 @@ public class main : RootObjectBase
         plane.WhiteOut(time);
     }
 
-    public static void BlackOut(float time = 0.8f)
+    public static void BlackOut(float time = FadePlaneCtl.defaultFadeTime)
     {
         var plane = fadePlaneCtl.fadePlaneOverlay;
         plane.color = Color.clear;
         plane.BlackOut(time);
     }
 
-    public static void FadeIn(float time = 0.8f)
+    public static void FadeIn(float time = FadePlaneCtl.defaultFadeTime)
     {
         fadePlaneCtl.fadePlaneOverlay.FadeIn(time);
     }

@@ -84,11 +84,11 @@ public class main : RootObjectBase
 	/// <summary>
 	/// Managed thread id stored in Start; isMainThread is false before Start runs.
 	/// </summary>
-	private int mainThread;
+	private int mainThreadId;
 
 	public bool isMainThread{
 		get {
-			return Thread.CurrentThread.ManagedThreadId == this.mainThread;
+			return Thread.CurrentThread.ManagedThreadId == this.mainThreadId;
 		}
 	}
 
@@ -102,7 +102,7 @@ public class main : RootObjectBase
 			Destroy(this.gameObject);
 			yield break;
 		}
-		this.mainThread = Thread.CurrentThread.ManagedThreadId;
+		this.mainThreadId = Thread.CurrentThread.ManagedThreadId;
 
         // Seeds from the clock, so runs differ; the cast keeps only the low 32 bits of the ticks.
         UnityEngine.Random.InitState((int)System.DateTime.Now.Ticks);

@@ -439,14 +439,14 @@ math.randomseed(os.clock())
 	public Animator CameraPlay(string stateName) {
 		Animator animator = mainCamera.GetComponent<Animator>();
 		animator.enabled = true;
-		m.animCtl.Play(animator, stateName, () => {});
+		animCtl.Play(animator, stateName, () => {});
 		return animator;
 	}
 
 	public Animator UiCameraPlay(string stateName) {
 		Animator animator = uiCamera.GetComponent<Animator>();
 		animator.enabled = true;
-		m.animCtl.Play(animator, stateName, () => {});
+		animCtl.Play(animator, stateName, () => {});
 		return animator;
 	}
 
@@ -546,7 +546,7 @@ math.randomseed(os.clock())
 	{
 		// A null texture leaves the current LUT in place.
 		if(lutTexture == null) { return; }
-		AmplifyColorEffect amplifyColor = m.instance.GetComponentInChildren<AmplifyColorEffect>(cameraName);
+		AmplifyColorEffect amplifyColor = instance.GetComponentInChildren<AmplifyColorEffect>(cameraName);
 		amplifyColor.LutTexture = lutTexture;
 	}
 	public void SetLutTexture(Camera camera, Texture2D lutTexture) {

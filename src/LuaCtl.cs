@@ -103,7 +103,7 @@ public class LuaCtl
 		// A missing table or an absent event field is treated as nothing to run and ends at once.
 		if( null != luaTable && null != luaTable[eventName]) {
 			
-			yield return Observable.FromCoroutine<object>(observer => LuaCtl.CallEventAsCoroutineAsync(observer, luaTable, eventName))
+			yield return Observable.FromCoroutine<object>(observer => CallEventAsCoroutineAsync(observer, luaTable, eventName))
 				.StartAsCoroutine();
 		
 		}

@@ -243,7 +243,7 @@ public class BackupCtl
         }
         catch (InvalidOperationException e)
         {
-            throw new BackupCtl.BackupException("セーブデータの変換に失敗しました", e);
+            throw new BackupException("セーブデータの変換に失敗しました", e);
         }
 
         var busy = true;

@@ -196,7 +196,7 @@ public static class LuaBind
 		main.UnlockEventSystem();
 		// The lock is popped inside the subscription, after the Lua callback, so the dialog and
 		// its callback both run unlocked.
-		var subscription = Observable.FromCoroutine<object>((observer)=> LuaBind.Dialog(observer, title, message, ok, cancel))
+		var subscription = Observable.FromCoroutine<object>((observer)=> Dialog(observer, title, message, ok, cancel))
 			.Subscribe((object result)=>{
 				if (luaCompFunc != null) {
 					luaCompFunc.call(result);
@@ -459,7 +459,7 @@ public static class LuaBind
 		AlphaAnimeComplete( gameObject);
 		// The fade runs on its own and is not awaited. The object is deactivated only once alpha
 		// reaches 0.
-		LuaBind.AlphaAnime( gameObject, 0f, time, ()=>{
+		AlphaAnime( gameObject, 0f, time, ()=>{
 			gameObject.SetActive(false);
 		}).ToObservable().StartAsCoroutine();
 	}
@@ -473,8 +473,8 @@ public static class LuaBind
 		// raised to 1 over time.
 		AlphaAnimeComplete( gameObject);
 		gameObject.SetActive(true);
-		yield return LuaBind.AlphaAnime( gameObject, 0f, 0f).ToObservable()
-			.SelectMany(_=>LuaBind.AlphaAnime( gameObject, 1f, time).ToObservable())
+		yield return AlphaAnime( gameObject, 0f, 0f).ToObservable()
+			.SelectMany(_=>AlphaAnime( gameObject, 1f, time).ToObservable())
 				.StartAsCoroutine();
 	}
 
@@ -1255,7 +1255,7 @@ public static class LuaBind
 	/// </summary>
 	public static GameObject SmGetSceneObjectChild( string name, string childName)
 	{
-		var parent = LuaBind.SmGetSceneObject( name);
+		var parent = SmGetSceneObject( name);
 		if (parent == null) {
 			return null;
 		}
@@ -1305,7 +1305,7 @@ public static class LuaBind
 	/// </summary>
 	public static GameObject SmGetCustomObject(string id)
 	{
-		return LuaBind.SmGetSceneObject( id);
+		return SmGetSceneObject( id);
 	}
 
 	/// <summary>
@@ -1313,7 +1313,7 @@ public static class LuaBind
 	/// </summary>
 	public static GameObject SmGetCustomObjectChild(string id, string childName)
 	{
-		return LuaBind.SmGetSceneObjectChild( id, childName);
+		return SmGetSceneObjectChild( id, childName);
 	}
 
 	/// <summary>

@@ -58,7 +58,7 @@ public class Message : MonoBehaviour
 		this.mMessageList.Clear();
 		this.mMessageIndex = 0;
 
-		this.state = Message.State.Idle;
+		this.state = State.Idle;
 
 		this.mText.text = string.Empty;
 		this.mTextGenerator.LengthOfView = 0;
@@ -88,7 +88,7 @@ public class Message : MonoBehaviour
             this.mTextGenerator.LengthOfView = 0;
 			this.mTimer = 0f;
 
-			this.state = Message.State.Playing;
+			this.state = State.Playing;
 
 			// At zero speed, text shows at once and goes straight to the End state.
 			if (this.realSpeed == 0.0f)
@@ -104,7 +104,7 @@ public class Message : MonoBehaviour
 
 	public void SendAction()
 	{
-		if (this.state == Message.State.Playing)
+		if (this.state == State.Playing)
 		{
 			// A page already whole has moved the index on; its next page loads with the next character.
 			if (this.mTextGenerator.TextData.Length <= this.mTextGenerator.LengthOfView)
@@ -120,7 +120,7 @@ public class Message : MonoBehaviour
 			// On the last page the state becomes End; on other pages the index only moves on.
 			if (this.mMessageList.Count <= this.mMessageIndex + 1)
 			{
-				this.state = Message.State.End;
+				this.state = State.End;
 				this.ShowSendMessageIcon(true);
 			}
 			else
@@ -131,16 +131,16 @@ public class Message : MonoBehaviour
 				this.mTimer += this.realSpeed;
 			}
 		}
-		else if (this.state == Message.State.End)
+		else if (this.state == State.End)
 		{
 			this.mMessageIndex++;
 			if (this.mMessageList.Count <= this.mMessageIndex)
 			{
-				this.state = Message.State.GoNext;
+				this.state = State.GoNext;
 			}
 			else
 			{
-				this.state = Message.State.Playing;
+				this.state = State.Playing;
 	            this.mText.text = this.mMessageList[ this.mMessageIndex ];
 	            this.mTextGenerator.LengthOfView = 0;
 			}
@@ -166,7 +166,7 @@ public class Message : MonoBehaviour
 
     void Update()
 	{
-		if (state == Message.State.Playing)
+		if (state == State.Playing)
 		{
 			mTimer -= Time.deltaTime;
             
@@ -185,7 +185,7 @@ public class Message : MonoBehaviour
 				}
 			}
 		}
-		else if (this.state == Message.State.End)
+		else if (this.state == State.End)
 		{
 			// スキップ中だったら
 			if (skip)
@@ -227,7 +227,7 @@ public class Message : MonoBehaviour
 			// テキストが全部送られた
 			if (this.mMessageList.Count <= this.mMessageIndex + 1)
 			{
-				this.state = Message.State.End;
+				this.state = State.End;
 				if (messageIcon != null)
 				{
 					messageIcon.SetActive(true);

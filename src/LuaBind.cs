@@ -2167,8 +2167,8 @@ public static class LuaBind
 	/// </summary>
 	public static void AdvCharacterCustomize(string name, Vector3 offsetPosition, Vector3 scale)
 	{
-		var advChar = Adv.instance;
-		advChar.EntryCharacterCustomize(name, offsetPosition, scale);
+		var adv = Adv.instance;
+		adv.EntryCharacterCustomize(name, offsetPosition, scale);
 	}
 
 	/// <summary>
@@ -2176,8 +2176,8 @@ public static class LuaBind
 	/// </summary>
 	public static void AdvCharacterInactive()
 	{
-		var advChar = Adv.instance;
-		advChar.InactiveCharacter();
+		var adv = Adv.instance;
+		adv.InactiveCharacter();
 	}
 
 	/// <summary>
@@ -2296,56 +2296,56 @@ public static class LuaBind
 	/// </summary>
 	public static IEnumerator AdvShowCharacter(string name, string face, string position, float alpha = 1f)
 	{
-		var advChar = Adv.instance;
-		return advChar.Entry( name, face, position, alpha, false);
+		var adv = Adv.instance;
+		return adv.Entry( name, face, position, alpha, false);
 	}
 	/// <summary>
 	/// イベント側からキャラクター複数表示
 	/// </summary>
 	public static IEnumerator AdvShowCharacters(string[] names, string[] faces, string[] positions)
 	{
-		var advChar = Adv.instance;
-		return advChar.ShowCharacters( names, faces, positions);
+		var adv = Adv.instance;
+		return adv.ShowCharacters( names, faces, positions);
 	}
 	/// <summary>
 	/// イベント側からキャラクター非表示
 	/// </summary>
 	public static IEnumerator AdvExitCharacter(string name, string position)
 	{
-		var advChar = Adv.instance;
-		return advChar.Exit( name, position);
+		var adv = Adv.instance;
+		return adv.Exit( name, position);
 	}
 	/// <summary>
 	/// イベント側からキャラクター移動
 	/// </summary>
 	public static IEnumerator AdvMoveCharacter(string name, string position)
 	{
-		var advChar = Adv.instance;
-		return advChar.Move( name, position);
+		var adv = Adv.instance;
+		return adv.Move( name, position);
 	}
 	/// <summary>
 	/// イベント側からキャラクター再生
 	/// </summary>
 	public static void AdvPlayCharactor(string name, string state)
 	{
-		var advChar = Adv.instance;
-		advChar.Play(name, state);
+		var adv = Adv.instance;
+		adv.Play(name, state);
 	}
 	/// <summary>
 	/// イベント側からキャラクター状態待ち
 	/// </summary>
 	public static IEnumerator AdvWaitCharacterState(string name, string state)
 	{
-		var advChar = Adv.instance;
-		yield return advChar.WaitState( name, state);
+		var adv = Adv.instance;
+		yield return adv.WaitState( name, state);
 	}
 	/// <summary>
 	/// イベント側からキャラクターオブジェクトを取得
 	/// </summary>
 	public static GameObject AdvGetCharacterObject(string name)
 	{
-		var advChar = Adv.instance;
-		return advChar.GetGameObject( name);
+		var adv = Adv.instance;
+		return adv.GetGameObject( name);
 	}
 
 	/// <summary>

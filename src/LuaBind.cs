@@ -2367,8 +2367,7 @@ public static class LuaBind
 
 	public static LuaTable MakeRoot(double cx, double cy, double tx, double ty)
 	{
-		LuaTable root = new LuaTable( m.lua.luaState);
-		return root;
+		return new LuaTable( m.lua.luaState);
 	}
 
 	/// <summary>

@@ -33,7 +33,6 @@ public class WindowExpSetting : MonoBehaviour
 
         foreach (var ps in PanelSetList)
         {
-            var r = ps.setRect;
             var e = ps.setRect.GetComponent<EventTrigger>();
             // The help panel shows only while the target is pressed and hides when it is released.
             WindowSetting.setEventTrigger(e, EventTriggerType.PointerDown, ps.se, () =>
@@ -43,8 +42,8 @@ public class WindowExpSetting : MonoBehaviour
                 SetExpPivot(panelRect, ps.panelShowPivot);
                 // Puts the panel at the target's pivot in world space; SetExpAnchor then moves it
                 // to a corner.
-                transform.position = r.position;
-                SetExpAnchor(transform, r, ps.setRectAnchor);
+                transform.position = ps.setRect.position;
+                SetExpAnchor(transform, ps.setRect, ps.setRectAnchor);
                 mExpText.text = ps.exp;
                 gameObject.SetActive(true);
             });

@@ -33,9 +33,9 @@ public class WindowExpSetting : MonoBehaviour
 
         foreach (var ps in PanelSetList)
         {
-            var e = ps.setRect.GetComponent<EventTrigger>();
+            var eventTrigger = ps.setRect.GetComponent<EventTrigger>();
             // The help panel shows only while the target is pressed and hides when it is released.
-            WindowSetting.setEventTrigger(e, EventTriggerType.PointerDown, ps.se, () =>
+            WindowSetting.setEventTrigger(eventTrigger, EventTriggerType.PointerDown, ps.se, () =>
             {
                 // The pivot must be set before positioning, so the panel grows away from the
                 // chosen corner.
@@ -47,7 +47,7 @@ public class WindowExpSetting : MonoBehaviour
                 mExpText.text = ps.exp;
                 gameObject.SetActive(true);
             });
-            WindowSetting.setEventTrigger(e, EventTriggerType.PointerUp, WindowSetting.SePattern.None, () =>
+            WindowSetting.setEventTrigger(eventTrigger, EventTriggerType.PointerUp, WindowSetting.SePattern.None, () =>
             {
                 gameObject.SetActive(false);
             });

@@ -698,10 +698,10 @@ public class BaseCampMainMenu : SceneBase
                         break;
                     }
                 }
-                var src = this.GetComponentInChildren<Image>(string.Format("img_areabuy{0}-{1}", layer, level));
-                var col = src.color;
+                var levelImage = this.GetComponentInChildren<Image>(string.Format("img_areabuy{0}-{1}", layer, level));
+                var col = levelImage.color;
                 col.a = (isClear ? 130 : 30) / 255f;
-                src.color = col;
+                levelImage.color = col;
             }
         }
     }

@@ -89,6 +89,7 @@ public class SearchMapGear : SceneBase
             textGearTypeNameJ.text = geartypeNameAry[j, 1];
             //Content位置の設定
             transScrollviews.anchoredPosition = new Vector2(j * -720, 0);
+            int a = tabs[j].gears.Count;
         });
 
         //タグ名の複数取得、それぞれからタイプ名を登録していく

@@ -2595,7 +2595,7 @@ public partial class SearchMap : SceneBase
         {
             // Per-map file, e.g. map 7 gives "savedata.m007". The shared SaveFile object is
             // renamed for each call.
-            mapSaveFile.fileName = "savedata.m" + SearchMap.GetMapNoString(mapNo);
+            mapSaveFile.fileName = "savedata.m" + GetMapNoString(mapNo);
             saveFiles.Add(mapSaveFile);
         }
 
@@ -2614,7 +2614,7 @@ public partial class SearchMap : SceneBase
 
     public static void LoadSaveData(int mapNo)
     {
-        mapLoadSaveFile.fileName = "savedata.m" + SearchMap.GetMapNoString(mapNo);
+        mapLoadSaveFile.fileName = "savedata.m" + GetMapNoString(mapNo);
 
         List<SaveDataCtl.SaveFile> saveFiles = new List<SaveDataCtl.SaveFile>();
         saveFiles.Add(mapLoadSaveFile);
@@ -2625,7 +2625,7 @@ public partial class SearchMap : SceneBase
     public IEnumerator SaveSaveDataBeforeNewMap(int newMapNo)
     {
         // Saves under the map being left, before mapNo switches.
-        mapSaveFile.fileName = "savedata.m" + SearchMap.GetMapNoString(mapNo);
+        mapSaveFile.fileName = "savedata.m" + GetMapNoString(mapNo);
 
         playerInfo.mapNo = newMapNo;
         // -1 marks that no node has been chosen yet in the new map.

@@ -77,13 +77,13 @@ public class SearchMapPlayerInfo
 	/// </summary>
 	public static SearchMapPlayerInfo GetInstance()
 	{
-		if(SearchMapPlayerInfo.instance == null)
+		if(instance == null)
 		{
-			SearchMapPlayerInfo.instance = new SearchMapPlayerInfo(SearchMapPlayerInfo.luaTableOriginal);
-			SearchMapPlayerInfo.instance.ForceUpdate();
+			instance = new SearchMapPlayerInfo(luaTableOriginal);
+			instance.ForceUpdate();
 		}
 
-		return SearchMapPlayerInfo.instance;
+		return instance;
 	}
 
 	/// <summary>
@@ -420,7 +420,7 @@ public class SearchMapPlayerInfo
 
 	public static void FlushCache()
 	{
-		if(SearchMapPlayerInfo.instance != null)
+		if(instance != null)
 		{
 			instance.mLuaTableRef.SetLuaTable(luaTableOriginal);
 			instance.ForceUpdate();

@@ -1963,7 +1963,6 @@ public partial class SearchMap : SceneBase
 
     public IEnumerator WarpIn(int nextNodeNo, string cameraAnimState)
     {
-        int outNodeNo = nodeNo;
         Camera mainCamera = main.crossFade.mainCamera;
 
         var outSceneRoot = mOldSceneGameObj.transform;
@@ -2510,9 +2509,7 @@ public partial class SearchMap : SceneBase
         LuaTable goTable = (LuaTable)gameObjectTable[gameObjectName];
         if (goTable == null) return null;
 
-        LuaFunction function = (LuaFunction)goTable[eventName];
-
-        return function;
+        return (LuaFunction)goTable[eventName];
     }
 
     public static int GetMapClearCount()

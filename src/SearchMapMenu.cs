@@ -2062,8 +2062,7 @@ public class SearchMapMenu : SceneBase
         // Lua object tables sit under scenario.n<nodeNo>.<object>, so the names depend on the
         // current node.
         var nodeName = "n" + searchMap.nodeNoString;
-        var luaTable = m.lua.luaState.getTable(string.Format(@"scenario.{0}.{1}", nodeName, objectName));
-        return luaTable;
+        return m.lua.luaState.getTable(string.Format(@"scenario.{0}.{1}", nodeName, objectName));
     }
 
     LuaFunction GetObjectActionFunction(string objectName, string action)
@@ -2324,8 +2323,7 @@ public class SearchMapMenu : SceneBase
     public static SearchMapScenes.ObjectState GetObjectState(string objectName)
     {
         // Lua returns a double, which is cast through int to reach the enum.
-        var state = (SearchMapScenes.ObjectState)(int)(double)m.lua.luaState.getFunction("smObjGetState").call(objectName);
-        return state;
+        return (SearchMapScenes.ObjectState)(int)(double)m.lua.luaState.getFunction("smObjGetState").call(objectName);
     }
 
     #endregion

@@ -1755,7 +1755,7 @@ public class SearchMapMenu : SceneBase
         if (areaTable != null)
         {
             // An area setting overrides the global default search time.
-            defaultSearchTime = (float)areaTable.defaultSearchTime;
+            defaultSearchTime = areaTable.defaultSearchTime;
         }
     }
 

@@ -1667,7 +1667,7 @@ public partial class SearchMap : SceneBase
         splitXStart = (splitXStart - 0.5f) * crossFadeWidth / cameraRef.pixelWidth + 0.5f;
         splitXEnd = (splitXEnd - 0.5f) * crossFadeWidth / cameraRef.pixelWidth + 0.5f;
 
-        var allTransform = sceneRootTransform.Find("all");
+        var allTransform = sceneRootTransform.Find(mSceneAllNodeName);
 
         mSplitScreen.SplitX = splitXStart;
         mSplitScreen.Smooth = splitSmooth;

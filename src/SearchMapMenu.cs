@@ -1136,7 +1136,7 @@ public class SearchMapMenu : SceneBase
     /// This is a shared buffer. The returned array is overwritten on the next call, so callers
     /// should not keep it.
     /// </summary>
-    int[] mArrowAnimationStates = new int[4];
+    int[] mArrowAnimationStates = new int[(int)SearchMap.Direction.Max];
 
     int defaultArrowAnimationHash { get { return mArrowAnimationHashs[mArrowAnimationHashs.Length - 1]; } }
 

@@ -36,7 +36,7 @@ public class SearchMapThinkSection {
   /// One table per priority slot; index i holds empty cells reached by the i-th direction of the
   /// priority table.
   /// </summary>
-  OrderedDictionary<string, HexPosition>[]    mEmptyDictTable = new OrderedDictionary<string, HexPosition>[6];
+  OrderedDictionary<string, HexPosition>[]    mEmptyDictTable = new OrderedDictionary<string, HexPosition>[(int)HexPosition.Direction.Max];
   Dictionary<string, HexPosition>             mUsedDict       = new Dictionary<string, HexPosition>();
 
 

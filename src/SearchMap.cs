@@ -818,10 +818,10 @@ public partial class SearchMap : SceneBase
 
         yield return ResourceCtl.instance.LoadAssetBundleAssetAsync<GameObject>(assetBundleName, assetName, prefab =>
         {
-            var o = Instantiate<GameObject>(prefab);
-            var root = o.GetComponent<RootObjectBase>();
+            var sceneObject = Instantiate<GameObject>(prefab);
+            var root = sceneObject.GetComponent<RootObjectBase>();
 
-            root.Setup(AppUtil.RemoveClone(o.name), mapRootTransform, false);
+            root.Setup(AppUtil.RemoveClone(sceneObject.name), mapRootTransform, false);
             root.RelateToAssetBundle(assetBundleName, assetName);
         });
 
@@ -845,9 +845,9 @@ public partial class SearchMap : SceneBase
                 var n = pi.n;
                 if (n.StartsWith(searchMapPrefabObjectHeader))
                 {
-                    var gs = regex.Match(n);
-                    groupNo = int.Parse(gs.Groups["no"].Value);
-                    name = gs.Groups["name"].Value;
+                    var match = regex.Match(n);
+                    groupNo = int.Parse(match.Groups["no"].Value);
+                    name = match.Groups["name"].Value;
                 }
                 else
                 {
@@ -1518,9 +1518,9 @@ public partial class SearchMap : SceneBase
 
     public int ApplyMoveEffector(int nodeNo, int nextNodeNo, int cost)
     {
-        var p = (LuaTable)m.lua.luaState.getFunction("plGetMoveEffector").call(nodeNo, nextNodeNo);
+        var effector = (LuaTable)m.lua.luaState.getFunction("plGetMoveEffector").call(nodeNo, nextNodeNo);
         // The scaled cost is truncated toward zero, e.g. 5 × 1.5 gives 7 and 1 × 0.5 gives 0.
-        cost = (int)(cost * (double)p["en_rate"]);
+        cost = (int)(cost * (double)effector["en_rate"]);
 
         return cost;
     }
@@ -2217,14 +2217,14 @@ public partial class SearchMap : SceneBase
         {
             yield return null;
         }
-        TextFx.TextFxUGUI obj = prefab.GetComponent<TextFx.TextFxUGUI>();
+        TextFx.TextFxUGUI gameOverText = prefab.GetComponent<TextFx.TextFxUGUI>();
         // アニメーション開始
-        obj.AnimationManager.PlayAnimation(0.0f, 0);
+        gameOverText.AnimationManager.PlayAnimation(0.0f, 0);
         // オブジェクトの更新
         var message = m.GetMessage("GameOver", "GO_ENERGY");
         if (message != null)
         {
-            obj.text = message;
+            gameOverText.text = message;
         }
 
         // The game-over text stays for 7 seconds before the dialog opens.
@@ -2353,21 +2353,21 @@ public partial class SearchMap : SceneBase
         mKeptGameObjectListCustomScene.Clear();
         for (var i = 0; i < mGameObjectListCustomScene.Count; ++i)
         {
-            RootObjectBase gameObject = mGameObjectListCustomScene[i];
-            if (gameObject.name != id)
+            RootObjectBase customObject = mGameObjectListCustomScene[i];
+            if (customObject.name != id)
             {
-                mKeptGameObjectListCustomScene.Add(gameObject);
+                mKeptGameObjectListCustomScene.Add(customObject);
             }
             else
             {
-                PrefabRootObject p = gameObject.GetComponent<PrefabRootObject>();
-                if (p != null)
+                PrefabRootObject prefabRoot = customObject.GetComponent<PrefabRootObject>();
+                if (prefabRoot != null)
                 {
-                    p.Dispose();
+                    prefabRoot.Dispose();
                 }
                 else
                 {
-                    Destroy(gameObject);
+                    Destroy(customObject);
                 }
             }
         }
@@ -2576,13 +2576,13 @@ public partial class SearchMap : SceneBase
 
     public static IEnumerator SaveSaveData(int mapNo = -1, bool savePcs = false)
     {
-        SearchMapPlayerInfo p = SearchMapPlayerInfo.GetInstance();
+        SearchMapPlayerInfo playerInfo = SearchMapPlayerInfo.GetInstance();
 
         // A negative mapNo falls back to the player's map. If that is also negative, only the main
         // file is saved.
         if (mapNo < 0)
         {
-            mapNo = p.mapNo;
+            mapNo = playerInfo.mapNo;
         }
 
         List<SaveDataCtl.SaveFile> saveFiles = new List<SaveDataCtl.SaveFile>();

@@ -93,35 +93,35 @@ public class SearchMapPlayerInfo
 	/// <param name="add">足し引きする券</param>
 	public int AddTicket(int add)
 	{
-		int num = (int)this.ticket;
+		int ticketCount = (int)this.ticket;
 		if(0 <= add)
 		{
 			// Written as a subtraction so that ticket plus add cannot overflow; the result is
 			// capped at ticketMax, e.g. 8 plus 5 with a max of 10 gives 10.
-			if((int)this.ticketMax - add <= num)
+			if((int)this.ticketMax - add <= ticketCount)
 			{
-				num = (int)this.ticketMax;
+				ticketCount = (int)this.ticketMax;
 			}
 			else
 			{
-				num += add;
+				ticketCount += add;
 			}
 		}
 		else
 		{
 			// Removing at least as many tickets as are held clamps the count to 0 instead of going
 			// negative.
-			if(num <= -add)
+			if(ticketCount <= -add)
 			{
-				num = 0;
+				ticketCount = 0;
 			}
 			else
 			{
-				num += add;
+				ticketCount += add;
 			}
 		}
 
-		this.ticket.value = num;
+		this.ticket.value = ticketCount;
 
 		return this.ticket.value;
 	}

@@ -57,9 +57,9 @@ namespace SearchMapScenes
 			{
 				// Catches up on every whole period that has passed, e.g. a timer of 2.5 with a
 				// period of 1.0 advances two steps and leaves 0.5.
-				float num = Mathf.Floor(this.changeTimer / this.changeTime);
-				this.changeTimer -= this.changeTime * num;
-				this.markStep += (int)num;
+				float stepCount = Mathf.Floor(this.changeTimer / this.changeTime);
+				this.changeTimer -= this.changeTime * stepCount;
+				this.markStep += (int)stepCount;
 				this.UpdateEventMark();
 			}
 		}

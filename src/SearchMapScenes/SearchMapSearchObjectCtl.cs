@@ -46,8 +46,8 @@ namespace SearchMapScenes
 				this.prefab = prefabRootObject;
 
 				this.rendererDict.Clear();
-				Dictionary<string, Renderer> rendererDict = prefab.GetComponentDict<Renderer>();
-				foreach(KeyValuePair<string, Renderer> pair in rendererDict)
+				Dictionary<string, Renderer> prefabRenderers = prefab.GetComponentDict<Renderer>();
+				foreach(KeyValuePair<string, Renderer> pair in prefabRenderers)
 				{
 					Renderer renderer = pair.Value;
 					if (renderer.sharedMaterial == null)

@@ -71,14 +71,14 @@ public class SearchMapThinkSection {
     // Side is chosen by x; cells with x at or below 0 use the left table.
     HexPosition.Direction[] table = (position.x > 0 ? directionPriorityRightTable : directionPriorityLeftTable);
     for (int dir_i = 0; table.Length > dir_i; ++dir_i) {
-      HexPosition p = position.Next(table[dir_i]);
-      string c = p.positionCode;
-      if (mUsedDict.TryGetValue(c, out usedPosition)) {
+      HexPosition neighbour = position.Next(table[dir_i]);
+      string neighbourCode = neighbour.positionCode;
+      if (mUsedDict.TryGetValue(neighbourCode, out usedPosition)) {
         continue;
       }
 
       // A neighbour may end up in several tables; RemoveEmptyPosition clears it from all of them.
-      mEmptyDictTable[dir_i][c] = p;
+      mEmptyDictTable[dir_i][neighbourCode] = neighbour;
     }
   }
 
@@ -87,10 +87,10 @@ public class SearchMapThinkSection {
     // chosen.
     HexPosition.Direction[] table = (basePosition.x > 0 ? directionPriorityRightTable : directionPriorityLeftTable);
     for (int dir_i = 0; table.Length > dir_i; ++dir_i) {
-      HexPosition p = basePosition.Next(table[dir_i]);
-      if (IsEmptyPosition(p)) {
+      HexPosition neighbour = basePosition.Next(table[dir_i]);
+      if (IsEmptyPosition(neighbour)) {
         direction = table[dir_i];
-        return p;
+        return neighbour;
       }
     }
 

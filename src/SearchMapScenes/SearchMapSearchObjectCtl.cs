@@ -569,7 +569,7 @@ namespace SearchMapScenes
 			var settings = SearchMap.settings.selectObjectSettings;
 			blinkStartTime = Time.time;
 			// Backing the start off by a quarter interval makes the first blink start at
-			// sin(-π/2), the alphaMin trough, and not mid-swing.
+			// sin(π/2), the alphaMax peak, and not mid-swing.
 			blinkStartTime -= settings.alphaInterval * 0.25f;
 		}
 

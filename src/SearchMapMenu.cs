@@ -1166,8 +1166,8 @@ public class SearchMapMenu : SceneBase
 
     /// <summary>
     /// Each threshold index maps to red then yellow. enemyAntennaDitances should therefore be
-    /// ascending and have at most two entries, or the hash lookup goes out of range. Distances
-    /// beyond every threshold use Default.
+    /// ascending and have at most three entries (a third one maps to Default), or the hash lookup
+    /// goes out of range. Distances beyond every threshold use Default.
     /// </summary>
     int GetArrowAnimationHash(double distance)
     {

@@ -635,10 +635,10 @@ public partial class SearchMap : SceneBase
         {
             // A saved moveDirection of 0 or more means the save happened mid-move, so that move is
             // replayed. Otherwise the highlight is restored.
-            var d = playerInfo.moveDirection;
-            if (0 <= d)
+            var moveDirection = playerInfo.moveDirection;
+            if (0 <= moveDirection)
             {
-                mInterface.Move((Direction)d);
+                mInterface.Move((Direction)moveDirection);
                 playerInfo.moveDirection = -1;
             }
             else
@@ -2383,8 +2383,8 @@ public partial class SearchMap : SceneBase
     /// </summary>
     public GameObject GetCustomGameObject(string id)
     {
-        var g = mGameObjectListCustomScene.Find(a => a.name == id);
-        return g == null ? null : g.gameObject;
+        var customObject = mGameObjectListCustomScene.Find(a => a.name == id);
+        return customObject == null ? null : customObject.gameObject;
     }
 
     public static SaveDataCtl.SaveFile mapSaveFile = new SaveDataCtl.SaveFile()

@@ -967,7 +967,7 @@ public class SearchMapMenu : SceneBase
             return 0;
         }
 
-        int ret = 0;
+        int movableBits = 0;
 
         var animationHashs = GetArrowAnimationStates(nodeNo);
         for (; i < node.l.Length; i++)
@@ -981,7 +981,7 @@ public class SearchMapMenu : SceneBase
             {
                 // Bit i is set for each movable direction. The caller treats 0 as "nowhere to go"
                 // and opens no dialog.
-                ret |= 1 << i;
+                movableBits |= 1 << i;
                 var cost = "0";
                 if (searchMap.IsNeedMoveEnergy(nodeNo, nodeDirection))
                 {
@@ -1034,7 +1034,7 @@ public class SearchMapMenu : SceneBase
             mArrowObjects[i].gameObject.SetActive(false);
         }
 
-        return ret;
+        return movableBits;
     }
 
     void SetArrowAnimation(GameObject arrowGameObject, int stateHash)

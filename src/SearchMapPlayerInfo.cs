@@ -222,14 +222,14 @@ public class SearchMapPlayerInfo
 	/// <param name="defaultValue">Default value.</param>
 	private int GetIntValue(string name, int defaultValue)
 	{
-		var v = this.mLuaTableRef[name];
-		if(v == null)
+		var value = this.mLuaTableRef[name];
+		if(value == null)
 		{
 			return defaultValue;
 		}
 
 		// Script numbers arrive as doubles; Convert rounds rather than truncates.
-		return System.Convert.ToInt32(v);
+		return System.Convert.ToInt32(value);
 	}
 
 	public object this[string key]

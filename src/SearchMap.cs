@@ -635,10 +635,10 @@ public partial class SearchMap : SceneBase
         {
             // A saved moveDirection of 0 or more means the save happened mid-move, so that move is
             // replayed. Otherwise the highlight is restored.
-            var d = playerInfo.moveDirection;
-            if (0 <= d)
+            var moveDirection = playerInfo.moveDirection;
+            if (0 <= moveDirection)
             {
-                mInterface.Move((Direction)d);
+                mInterface.Move((Direction)moveDirection);
                 playerInfo.moveDirection = -1;
             }
             else
@@ -818,10 +818,10 @@ public partial class SearchMap : SceneBase
 
         yield return ResourceCtl.instance.LoadAssetBundleAssetAsync<GameObject>(assetBundleName, assetName, prefab =>
         {
-            var o = Instantiate<GameObject>(prefab);
-            var root = o.GetComponent<RootObjectBase>();
+            var sceneObject = Instantiate<GameObject>(prefab);
+            var root = sceneObject.GetComponent<RootObjectBase>();
 
-            root.Setup(AppUtil.RemoveClone(o.name), mapRootTransform, false);
+            root.Setup(AppUtil.RemoveClone(sceneObject.name), mapRootTransform, false);
             root.RelateToAssetBundle(assetBundleName, assetName);
         });
 
@@ -845,9 +845,9 @@ public partial class SearchMap : SceneBase
                 var n = pi.n;
                 if (n.StartsWith(searchMapPrefabObjectHeader))
                 {
-                    var gs = regex.Match(n);
-                    groupNo = int.Parse(gs.Groups["no"].Value);
-                    name = gs.Groups["name"].Value;
+                    var match = regex.Match(n);
+                    groupNo = int.Parse(match.Groups["no"].Value);
+                    name = match.Groups["name"].Value;
                 }
                 else
                 {
@@ -1518,9 +1518,9 @@ public partial class SearchMap : SceneBase
 
     public int ApplyMoveEffector(int nodeNo, int nextNodeNo, int cost)
     {
-        var p = (LuaTable)m.lua.luaState.getFunction("plGetMoveEffector").call(nodeNo, nextNodeNo);
+        var effector = (LuaTable)m.lua.luaState.getFunction("plGetMoveEffector").call(nodeNo, nextNodeNo);
         // The scaled cost is truncated toward zero, e.g. 5 × 1.5 gives 7 and 1 × 0.5 gives 0.
-        cost = (int)(cost * (double)p["en_rate"]);
+        cost = (int)(cost * (double)effector["en_rate"]);
 
         return cost;
     }
@@ -1667,7 +1667,7 @@ public partial class SearchMap : SceneBase
         splitXStart = (splitXStart - 0.5f) * crossFadeWidth / cameraRef.pixelWidth + 0.5f;
         splitXEnd = (splitXEnd - 0.5f) * crossFadeWidth / cameraRef.pixelWidth + 0.5f;
 
-        var allTransform = sceneRootTransform.Find("all");
+        var allTransform = sceneRootTransform.Find(mSceneAllNodeName);
 
         mSplitScreen.SplitX = splitXStart;
         mSplitScreen.Smooth = splitSmooth;
@@ -1963,7 +1963,6 @@ public partial class SearchMap : SceneBase
 
     public IEnumerator WarpIn(int nextNodeNo, string cameraAnimState)
     {
-        int outNodeNo = nodeNo;
         Camera mainCamera = main.crossFade.mainCamera;
 
         var outSceneRoot = mOldSceneGameObj.transform;
@@ -2218,14 +2217,14 @@ public partial class SearchMap : SceneBase
         {
             yield return null;
         }
-        TextFx.TextFxUGUI obj = prefab.GetComponent<TextFx.TextFxUGUI>();
+        TextFx.TextFxUGUI gameOverText = prefab.GetComponent<TextFx.TextFxUGUI>();
         // アニメーション開始
-        obj.AnimationManager.PlayAnimation(0.0f, 0);
+        gameOverText.AnimationManager.PlayAnimation(0.0f, 0);
         // オブジェクトの更新
         var message = m.GetMessage("GameOver", "GO_ENERGY");
         if (message != null)
         {
-            obj.text = message;
+            gameOverText.text = message;
         }
 
         // The game-over text stays for 7 seconds before the dialog opens.
@@ -2354,21 +2353,21 @@ public partial class SearchMap : SceneBase
         mKeptGameObjectListCustomScene.Clear();
         for (var i = 0; i < mGameObjectListCustomScene.Count; ++i)
         {
-            RootObjectBase gameObject = mGameObjectListCustomScene[i];
-            if (gameObject.name != id)
+            RootObjectBase customObject = mGameObjectListCustomScene[i];
+            if (customObject.name != id)
             {
-                mKeptGameObjectListCustomScene.Add(gameObject);
+                mKeptGameObjectListCustomScene.Add(customObject);
             }
             else
             {
-                PrefabRootObject p = gameObject.GetComponent<PrefabRootObject>();
-                if (p != null)
+                PrefabRootObject prefabRoot = customObject.GetComponent<PrefabRootObject>();
+                if (prefabRoot != null)
                 {
-                    p.Dispose();
+                    prefabRoot.Dispose();
                 }
                 else
                 {
-                    Destroy(gameObject);
+                    Destroy(customObject);
                 }
             }
         }
@@ -2384,8 +2383,8 @@ public partial class SearchMap : SceneBase
     /// </summary>
     public GameObject GetCustomGameObject(string id)
     {
-        var g = mGameObjectListCustomScene.Find(a => a.name == id);
-        return g == null ? null : g.gameObject;
+        var customObject = mGameObjectListCustomScene.Find(a => a.name == id);
+        return customObject == null ? null : customObject.gameObject;
     }
 
     public static SaveDataCtl.SaveFile mapSaveFile = new SaveDataCtl.SaveFile()
@@ -2510,9 +2509,7 @@ public partial class SearchMap : SceneBase
         LuaTable goTable = (LuaTable)gameObjectTable[gameObjectName];
         if (goTable == null) return null;
 
-        LuaFunction function = (LuaFunction)goTable[eventName];
-
-        return function;
+        return (LuaFunction)goTable[eventName];
     }
 
     public static int GetMapClearCount()
@@ -2579,13 +2576,13 @@ public partial class SearchMap : SceneBase
 
     public static IEnumerator SaveSaveData(int mapNo = -1, bool savePcs = false)
     {
-        SearchMapPlayerInfo p = SearchMapPlayerInfo.GetInstance();
+        SearchMapPlayerInfo playerInfo = SearchMapPlayerInfo.GetInstance();
 
         // A negative mapNo falls back to the player's map. If that is also negative, only the main
         // file is saved.
         if (mapNo < 0)
         {
-            mapNo = p.mapNo;
+            mapNo = playerInfo.mapNo;
         }
 
         List<SaveDataCtl.SaveFile> saveFiles = new List<SaveDataCtl.SaveFile>();
@@ -2595,7 +2592,7 @@ public partial class SearchMap : SceneBase
         {
             // Per-map file, e.g. map 7 gives "savedata.m007". The shared SaveFile object is
             // renamed for each call.
-            mapSaveFile.fileName = "savedata.m" + SearchMap.GetMapNoString(mapNo);
+            mapSaveFile.fileName = "savedata.m" + GetMapNoString(mapNo);
             saveFiles.Add(mapSaveFile);
         }
 
@@ -2614,7 +2611,7 @@ public partial class SearchMap : SceneBase
 
     public static void LoadSaveData(int mapNo)
     {
-        mapLoadSaveFile.fileName = "savedata.m" + SearchMap.GetMapNoString(mapNo);
+        mapLoadSaveFile.fileName = "savedata.m" + GetMapNoString(mapNo);
 
         List<SaveDataCtl.SaveFile> saveFiles = new List<SaveDataCtl.SaveFile>();
         saveFiles.Add(mapLoadSaveFile);
@@ -2625,7 +2622,7 @@ public partial class SearchMap : SceneBase
     public IEnumerator SaveSaveDataBeforeNewMap(int newMapNo)
     {
         // Saves under the map being left, before mapNo switches.
-        mapSaveFile.fileName = "savedata.m" + SearchMap.GetMapNoString(mapNo);
+        mapSaveFile.fileName = "savedata.m" + GetMapNoString(mapNo);
 
         playerInfo.mapNo = newMapNo;
         // -1 marks that no node has been chosen yet in the new map.

@@ -967,7 +967,7 @@ public class SearchMapMenu : SceneBase
             return 0;
         }
 
-        int ret = 0;
+        int movableBits = 0;
 
         var animationHashs = GetArrowAnimationStates(nodeNo);
         for (; i < node.l.Length; i++)
@@ -981,7 +981,7 @@ public class SearchMapMenu : SceneBase
             {
                 // Bit i is set for each movable direction. The caller treats 0 as "nowhere to go"
                 // and opens no dialog.
-                ret |= 1 << i;
+                movableBits |= 1 << i;
                 var cost = "0";
                 if (searchMap.IsNeedMoveEnergy(nodeNo, nodeDirection))
                 {
@@ -1034,7 +1034,7 @@ public class SearchMapMenu : SceneBase
             mArrowObjects[i].gameObject.SetActive(false);
         }
 
-        return ret;
+        return movableBits;
     }
 
     void SetArrowAnimation(GameObject arrowGameObject, int stateHash)
@@ -1136,7 +1136,7 @@ public class SearchMapMenu : SceneBase
     /// This is a shared buffer. The returned array is overwritten on the next call, so callers
     /// should not keep it.
     /// </summary>
-    int[] mArrowAnimationStates = new int[4];
+    int[] mArrowAnimationStates = new int[(int)SearchMap.Direction.Max];
 
     int defaultArrowAnimationHash { get { return mArrowAnimationHashs[mArrowAnimationHashs.Length - 1]; } }
 
@@ -1166,8 +1166,8 @@ public class SearchMapMenu : SceneBase
 
     /// <summary>
     /// Each threshold index maps to red then yellow. enemyAntennaDitances should therefore be
-    /// ascending and have at most two entries, or the hash lookup goes out of range. Distances
-    /// beyond every threshold use Default.
+    /// ascending and have at most three entries (a third one maps to Default), or the hash lookup
+    /// goes out of range. Distances beyond every threshold use Default.
     /// </summary>
     int GetArrowAnimationHash(double distance)
     {
@@ -1755,7 +1755,7 @@ public class SearchMapMenu : SceneBase
         if (areaTable != null)
         {
             // An area setting overrides the global default search time.
-            defaultSearchTime = (float)areaTable.defaultSearchTime;
+            defaultSearchTime = areaTable.defaultSearchTime;
         }
     }
 
@@ -2062,8 +2062,7 @@ public class SearchMapMenu : SceneBase
         // Lua object tables sit under scenario.n<nodeNo>.<object>, so the names depend on the
         // current node.
         var nodeName = "n" + searchMap.nodeNoString;
-        var luaTable = m.lua.luaState.getTable(string.Format(@"scenario.{0}.{1}", nodeName, objectName));
-        return luaTable;
+        return m.lua.luaState.getTable(string.Format(@"scenario.{0}.{1}", nodeName, objectName));
     }
 
     LuaFunction GetObjectActionFunction(string objectName, string action)
@@ -2324,8 +2323,7 @@ public class SearchMapMenu : SceneBase
     public static SearchMapScenes.ObjectState GetObjectState(string objectName)
     {
         // Lua returns a double, which is cast through int to reach the enum.
-        var state = (SearchMapScenes.ObjectState)(int)(double)m.lua.luaState.getFunction("smObjGetState").call(objectName);
-        return state;
+        return (SearchMapScenes.ObjectState)(int)(double)m.lua.luaState.getFunction("smObjGetState").call(objectName);
     }
 
     #endregion

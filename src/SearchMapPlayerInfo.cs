@@ -77,13 +77,13 @@ public class SearchMapPlayerInfo
 	/// </summary>
 	public static SearchMapPlayerInfo GetInstance()
 	{
-		if(SearchMapPlayerInfo.instance == null)
+		if(instance == null)
 		{
-			SearchMapPlayerInfo.instance = new SearchMapPlayerInfo(SearchMapPlayerInfo.luaTableOriginal);
-			SearchMapPlayerInfo.instance.ForceUpdate();
+			instance = new SearchMapPlayerInfo(luaTableOriginal);
+			instance.ForceUpdate();
 		}
 
-		return SearchMapPlayerInfo.instance;
+		return instance;
 	}
 
 	/// <summary>
@@ -93,35 +93,35 @@ public class SearchMapPlayerInfo
 	/// <param name="add">足し引きする券</param>
 	public int AddTicket(int add)
 	{
-		int num = (int)this.ticket;
+		int ticketCount = (int)this.ticket;
 		if(0 <= add)
 		{
 			// Written as a subtraction so that ticket plus add cannot overflow; the result is
 			// capped at ticketMax, e.g. 8 plus 5 with a max of 10 gives 10.
-			if((int)this.ticketMax - add <= num)
+			if((int)this.ticketMax - add <= ticketCount)
 			{
-				num = (int)this.ticketMax;
+				ticketCount = (int)this.ticketMax;
 			}
 			else
 			{
-				num += add;
+				ticketCount += add;
 			}
 		}
 		else
 		{
 			// Removing at least as many tickets as are held clamps the count to 0 instead of going
 			// negative.
-			if(num <= -add)
+			if(ticketCount <= -add)
 			{
-				num = 0;
+				ticketCount = 0;
 			}
 			else
 			{
-				num += add;
+				ticketCount += add;
 			}
 		}
 
-		this.ticket.value = num;
+		this.ticket.value = ticketCount;
 
 		return this.ticket.value;
 	}
@@ -222,14 +222,14 @@ public class SearchMapPlayerInfo
 	/// <param name="defaultValue">Default value.</param>
 	private int GetIntValue(string name, int defaultValue)
 	{
-		var v = this.mLuaTableRef[name];
-		if(v == null)
+		var value = this.mLuaTableRef[name];
+		if(value == null)
 		{
 			return defaultValue;
 		}
 
 		// Script numbers arrive as doubles; Convert rounds rather than truncates.
-		return System.Convert.ToInt32(v);
+		return System.Convert.ToInt32(value);
 	}
 
 	public object this[string key]
@@ -420,7 +420,7 @@ public class SearchMapPlayerInfo
 
 	public static void FlushCache()
 	{
-		if(SearchMapPlayerInfo.instance != null)
+		if(instance != null)
 		{
 			instance.mLuaTableRef.SetLuaTable(luaTableOriginal);
 			instance.ForceUpdate();

@@ -112,7 +112,7 @@ public class ResourceLoadWWW : ResourceCtl {
 
     static IEnumerator ErrorDialogAsync( int dialogDisplayCount )
     {
-        bool reboot = false ;
+        bool quit = false ;
         var message = "サーバーとの通信に失敗しました" ;
 
         var cancelMessage = string.Empty ;
@@ -129,11 +129,11 @@ public class ResourceLoadWWW : ResourceCtl {
                 // label is left empty.
                 if( (string)result != "ok" )
                 {
-                    reboot = true ;
+                    quit = true ;
                 }
             });
 
-        if( reboot )
+        if( quit )
         {
             // Application.Quit may not end the process at once, so this keeps calling it every
             // frame and never returns to the caller's retry loop.

@@ -623,7 +623,7 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
         /// </summary>
         /// <param name="cachedInfo">Cached info.</param>
         /// <param name="removeList">Remove list.</param>
-        ulong ListupRemoveCachedInfoByPriority(ulong newFileSize, CachedInfo lastCachedInfo, out List<CachedInfo> removeList)
+        ulong ListupRemoveCachedInfoByPriority(ulong newFileSize, CachedInfo cachedInfo, out List<CachedInfo> removeList)
         {
                 // Ascending r/s puts large, rarely used files first. For example r=2, s=1000000
                 // gives 0.000002 and comes before r=50, s=100000 at 0.0005. An entry with s=0
@@ -637,9 +637,9 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                 // incoming CachedInfo has no size yet, so its value is taken over the new file's
                 // size.
                 double limit = 0;
-                if (null != lastCachedInfo)
+                if (null != cachedInfo)
                 {
-                        limit = (double)lastCachedInfo.r / (double)newFileSize;
+                        limit = (double)cachedInfo.r / (double)newFileSize;
                 }
 
                 ulong removedSize = 0;

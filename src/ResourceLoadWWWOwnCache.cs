@@ -165,9 +165,9 @@ public class ResourceLoadWWWOwnCache : ResourceLoadWWW
                         {
                                 return AssetBundle.LoadFromMemoryAsync(bytes).AsAsyncOperationObservable();
                         })
-                        .Select((AssetBundleCreateRequest async) =>
+                        .Select((AssetBundleCreateRequest request) =>
                         {
-                                return async.assetBundle;
+                                return request.assetBundle;
                         });
         }
 

@@ -561,9 +561,9 @@ public class BaseCampAreaSelect : SceneBase
                 // The selection is joined as "layer-level-area", for example "1-2-3", and Lua
                 // turns it into a map number.
                 var area_id_str = string.Join("-", selectArea.Select(a => a.ToString()).ToArray());
-                var res = (int)(double)m.lua.luaState.getFunction("smSelectArea").call(area_id_str);
+                var mapNo = (int)(double)m.lua.luaState.getFunction("smSelectArea").call(area_id_str);
 
-          		playerInfo.mapNo       = res;
+          		playerInfo.mapNo       = mapNo;
                 playerInfo.nodeNo      = -1;
                 playerInfo.isMapCleared = false;
 
@@ -571,12 +571,12 @@ public class BaseCampAreaSelect : SceneBase
                 // loading is interrupted.
                 SaveDataCtl.SaveSaveData(false);	// 明示的に保存しておきます.
 
-                SearchMap.LoadSaveData(res); // マップは読み込みます
+                SearchMap.LoadSaveData(mapNo); // マップは読み込みます
                 /// ================================================
 
                 main.sceneCtl.Jump(this, "SearchMap", new Dictionary<string, object>
                 {
-                    {"mapNo", res},
+                    {"mapNo", mapNo},
                     {"nodeNo", -1},
 
                 }, SceneCtl.Effect.WhiteOut)

@@ -272,7 +272,7 @@ namespace SearchMapScenes
 					toggle.GetComponent<Toggle>().onValueChanged.RemoveAllListeners( );
 				} else {
 					toggle.GetComponent<Toggle>()
-						.setToggleOnClick( WindowSetting.SePattern.Conf, ( toggle_ ) => {
+						.setToggleOnClick( WindowSetting.SePattern.Conf, ( isOn ) => {
 							if( pointOnClickAction != null ) {
 								pointOnClickAction( mapPoint, toggle );
 							}

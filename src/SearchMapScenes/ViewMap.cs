@@ -803,12 +803,11 @@ namespace SearchMapScenes
 			var x = p.x - 1;
 			var y = (int)( mapSize.y - p.y );
 			var max = 25;
-			var b = stringBuilder;
-			b.Length = 0;
+			stringBuilder.Length = 0;
 			while( 0 <= x )
 			{
 				var i = x % max;
-				b.Insert( 0, (char)( 'A' + i ) );
+				stringBuilder.Insert( 0, (char)( 'A' + i ) );
 				x /= max;
 				if( x == 0 )
 				{
@@ -816,9 +815,9 @@ namespace SearchMapScenes
 				}
 			}
 
-			b.Append( '-' );
-			b.Append( ( y + 1 ).ToString() );
-			return b.ToString();
+			stringBuilder.Append( '-' );
+			stringBuilder.Append( ( y + 1 ).ToString() );
+			return stringBuilder.ToString();
 		}
 
 		public string GetPositionMessageByNodeNo( int nodeNo )

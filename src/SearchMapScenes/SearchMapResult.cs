@@ -294,7 +294,6 @@ namespace SearchMapScenes
 			};
 
 			var subMissionCount = subNowAry.Length;
-			var oldClearedCount = 0;
 			var nowClearedCount = 0;
 			var startIndex = -1;
 			for (int i = 1; i <= subMissionCount; ++i) {
@@ -303,7 +302,6 @@ namespace SearchMapScenes
 				CheckSubMission (i, oldCleard, false);
 				if (oldCleard) {
 					clearMissionCount++;
-					oldClearedCount++;
 				}
 				if (nowCleard) {
 					nowClearedCount++;

@@ -602,8 +602,7 @@ namespace SearchMapScenes
 
 			yield return CallEventAsync("start",true);
 
-			System.IDisposable increasingHandle = null;
-			increasingHandle = Observable.Interval(System.TimeSpan.FromSeconds(0.01f))
+			Observable.Interval(System.TimeSpan.FromSeconds(0.01f))
 				.Subscribe(_ => {
 					if(0 < gageIncreasingCount)
 						main.seCtl.Play(SearchMap.settings.se.resultGageIncleasing,string.Empty);

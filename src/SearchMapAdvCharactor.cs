@@ -101,7 +101,7 @@ public class SearchMapAdvCharactor : IDisposable
     {
         // characterInactiveColor is static, so resetting one instance changes the dim color for
         // all of them.
-        SearchMapAdvCharactor.characterInactiveColor = Color.gray;
+        characterInactiveColor = Color.gray;
         this.characterStreamList.Clear();
         ResetCharacter();
         this.ResetBg();
@@ -543,7 +543,7 @@ public class SearchMapAdvCharactor : IDisposable
         {
             if (!string.IsNullOrEmpty(position))
             {
-                UpdatePosition(position, CharacterObject.fadeTime);
+                UpdatePosition(position, fadeTime);
             }
 
             // An alpha of 0 leaves the material alpha unchanged, so a new character stays
@@ -581,7 +581,7 @@ public class SearchMapAdvCharactor : IDisposable
         {
             if (!string.IsNullOrEmpty(position))
             {
-                UpdatePosition(position, CharacterObject.fadeTime);
+                UpdatePosition(position, fadeTime);
             }
             // Fade-out always starts from fully opaque, whatever the current alpha.
             SetMaterialAlpha(1f);

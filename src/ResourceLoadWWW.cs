@@ -63,7 +63,7 @@ public class ResourceLoadWWW : ResourceCtl {
     
     public IEnumerator LoadAssetBundleManifest(string assetName, Action<AssetBundleManifest> compFunc)
     {
-        AssetBundle assetBundleManifest = null ;
+        AssetBundle manifestBundle = null ;
 
         using( var busyHandle = main.nowLoading.Busy() )
         {
@@ -73,7 +73,7 @@ public class ResourceLoadWWW : ResourceCtl {
             {
                 yield return LoadAssetBundleNoCacheObservable( assetName ).SelectMany( (assetBundle) =>
                     {
-                        assetBundleManifest = assetBundle ;
+                        manifestBundle = assetBundle ;
                         return assetBundle.LoadAssetAsync("AssetBundleManifest", typeof(AssetBundleManifest) ).AsAsyncOperationObservable() ;
                     })
                     .StartAsCoroutine(
@@ -86,7 +86,7 @@ public class ResourceLoadWWW : ResourceCtl {
                             // Once the manifest asset has been read out, the bundle is unloaded
                             // with false, so the AssetBundleManifest object handed to compFunc
                             // stays usable.
-                            assetBundleManifest.Unload( false ) ;
+                            manifestBundle.Unload( false ) ;
                             
                             isBusy = false ;
                         },

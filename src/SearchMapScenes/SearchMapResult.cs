@@ -386,7 +386,7 @@ namespace SearchMapScenes
 				TextFxRankNum.SetText (a.ToString());
 				if(TextFxRankNum.gameObject.activeInHierarchy) {
 					TextFxRankNum.AnimationManager.PlayAnimation (0f, 1);
-					tweenGroup.speed.Subscribe (__ => TextFxRankNum.AnimationManager.m_animation_speed_factor = __);
+					tweenGroup.speed.Subscribe (speed => TextFxRankNum.AnimationManager.m_animation_speed_factor = speed);
 				}
 			});
 

@@ -63,7 +63,7 @@ public class ResourceLoadWWW : ResourceCtl {
     
     public IEnumerator LoadAssetBundleManifest(string assetName, Action<AssetBundleManifest> compFunc)
     {
-        AssetBundle assetBundleManifest = null ;
+        AssetBundle manifestBundle = null ;
 
         using( var busyHandle = main.nowLoading.Busy() )
         {
@@ -73,7 +73,7 @@ public class ResourceLoadWWW : ResourceCtl {
             {
                 yield return LoadAssetBundleNoCacheObservable( assetName ).SelectMany( (assetBundle) =>
                     {
-                        assetBundleManifest = assetBundle ;
+                        manifestBundle = assetBundle ;
                         return assetBundle.LoadAssetAsync("AssetBundleManifest", typeof(AssetBundleManifest) ).AsAsyncOperationObservable() ;
                     })
                     .StartAsCoroutine(
@@ -86,7 +86,7 @@ public class ResourceLoadWWW : ResourceCtl {
                             // Once the manifest asset has been read out, the bundle is unloaded
                             // with false, so the AssetBundleManifest object handed to compFunc
                             // stays usable.
-                            assetBundleManifest.Unload( false ) ;
+                            manifestBundle.Unload( false ) ;
                             
                             isBusy = false ;
                         },
@@ -112,7 +112,7 @@ public class ResourceLoadWWW : ResourceCtl {
 
     static IEnumerator ErrorDialogAsync( int dialogDisplayCount )
     {
-        bool reboot = false ;
+        bool quit = false ;
         var message = "サーバーとの通信に失敗しました" ;
 
         var cancelMessage = string.Empty ;
@@ -129,11 +129,11 @@ public class ResourceLoadWWW : ResourceCtl {
                 // label is left empty.
                 if( (string)result != "ok" )
                 {
-                    reboot = true ;
+                    quit = true ;
                 }
             });
 
-        if( reboot )
+        if( quit )
         {
             // Application.Quit may not end the process at once, so this keeps calling it every
             // frame and never returns to the caller's retry loop.

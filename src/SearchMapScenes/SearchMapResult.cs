@@ -294,7 +294,6 @@ namespace SearchMapScenes
 			};
 
 			var subMissionCount = subNowAry.Length;
-			var oldClearedCount = 0;
 			var nowClearedCount = 0;
 			var startIndex = -1;
 			for (int i = 1; i <= subMissionCount; ++i) {
@@ -303,7 +302,6 @@ namespace SearchMapScenes
 				CheckSubMission (i, oldCleard, false);
 				if (oldCleard) {
 					clearMissionCount++;
-					oldClearedCount++;
 				}
 				if (nowCleard) {
 					nowClearedCount++;
@@ -388,7 +386,7 @@ namespace SearchMapScenes
 				TextFxRankNum.SetText (a.ToString());
 				if(TextFxRankNum.gameObject.activeInHierarchy) {
 					TextFxRankNum.AnimationManager.PlayAnimation (0f, 1);
-					tweenGroup.speed.Subscribe (__ => TextFxRankNum.AnimationManager.m_animation_speed_factor = __);
+					tweenGroup.speed.Subscribe (speed => TextFxRankNum.AnimationManager.m_animation_speed_factor = speed);
 				}
 			});
 
@@ -604,8 +602,7 @@ namespace SearchMapScenes
 
 			yield return CallEventAsync("start",true);
 
-			System.IDisposable increasingHandle = null;
-			increasingHandle = Observable.Interval(System.TimeSpan.FromSeconds(0.01f))
+			Observable.Interval(System.TimeSpan.FromSeconds(0.01f))
 				.Subscribe(_ => {
 					if(0 < gageIncreasingCount)
 						main.seCtl.Play(SearchMap.settings.se.resultGageIncleasing,string.Empty);

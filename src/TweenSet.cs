@@ -211,10 +211,10 @@ public class TweenSet : MonoBehaviour
                     text.DOColor(new Color(toVector.x, toVector.y, toVector.z), duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.TextFade:
-                    Text text2 = GetComponent<Text>();
+                    Text textFade = GetComponent<Text>();
                     // Fades use only the x components as alpha.
-                    text2.DOFade(fromVector.x, 0).SetId(this);
-                    text2.DOFade(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
+                    textFade.DOFade(fromVector.x, 0).SetId(this);
+                    textFade.DOFade(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.SpriteColor:
                     SpriteRenderer renderer = GetComponent<SpriteRenderer>();
@@ -223,9 +223,9 @@ public class TweenSet : MonoBehaviour
                         duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.SpriteFade:
-                    SpriteRenderer renderer2 = GetComponent<SpriteRenderer>();
-                    renderer2.DOFade(fromVector.x, 0).SetId(this);
-                    renderer2.DOFade(toVector.x,
+                    SpriteRenderer spriteFade = GetComponent<SpriteRenderer>();
+                    spriteFade.DOFade(fromVector.x, 0).SetId(this);
+                    spriteFade.DOFade(toVector.x,
                         duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.ImageColor:
@@ -235,16 +235,16 @@ public class TweenSet : MonoBehaviour
                         duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.ImageFade:
-                    Image image2 = GetComponent<Image>();
-                    image2.DOFade(fromVector.x, 0).SetId(this);
-                    image2.DOFade(toVector.x,
+                    Image imageFade = GetComponent<Image>();
+                    imageFade.DOFade(fromVector.x, 0).SetId(this);
+                    imageFade.DOFade(toVector.x,
                         duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.ImageFillAmount:
-                    Image image3 = GetComponent<Image>();
+                    Image imageFill = GetComponent<Image>();
                     // Fill amount uses x only; Image clamps it to 0..1.
-                    image3.DOFillAmount(fromVector.x, 0).SetId(this);
-                    image3.DOFillAmount(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
+                    imageFill.DOFillAmount(fromVector.x, 0).SetId(this);
+                    imageFill.DOFillAmount(toVector.x, duration).SetEase(easetype).SetLoops(looptime, looptype).SetId(this);
                     break;
                 case TargetType.CanvasGroupFade:
                     CanvasGroup group = GetComponent<CanvasGroup>();

@@ -118,28 +118,28 @@ public class TweenPlayList : MonoBehaviour
                     // Example: duration 2 and toVector (0,0,30) with looptime 3 give a 1 second
                     // move to -30, two 2 second swings of 60, then a 1 second return.
                     var halfduration = duration / 2;
-                    var toVector2 = 2 * toVector;
-                    var looptime2 = looptime - 1;
+                    var fullSwing = 2 * toVector;
+                    var swingCount = looptime - 1;
 
                     // The opening half swing carries the id too, so stage changes and restarts
                     // reach it.
                     transform.DORotate(-toVector, halfduration).SetRelative().SetEase(easetype).SetId(this);
 
                     transform
-                        .DORotate(toVector2, duration)
+                        .DORotate(fullSwing, duration)
                         .SetRelative()
                         .SetEase(easetype)
-                        .SetLoops(looptime2, looptype)
+                        .SetLoops(swingCount, looptype)
                         .SetDelay(halfduration)
                         .SetId(this);
 
                     // Infinite loops (-1) never finish, so no closing half swing is queued.
                     if (looptime != -1)
                         transform
-                            .DORotate(toVector2 / (looptime2 % 2 == 1 ? -2 : 2), halfduration)
+                            .DORotate(fullSwing / (swingCount % 2 == 1 ? -2 : 2), halfduration)
                             .SetRelative()
                             .SetEase(easetype)
-                            .SetDelay(duration * looptime2 + halfduration)
+                            .SetDelay(duration * swingCount + halfduration)
                             .SetId(this);
                 }
                 else if (fromVector == Vector3.zero)

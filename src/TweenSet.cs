@@ -86,14 +86,14 @@ public class TweenSet : MonoBehaviour
                     // yoyo loops of +60 and -60, then +30 at 2.5s, ending at the start angle.
                     if (fromVector == Vector3.zero && looptype == LoopType.Yoyo && looptime != 1 && looptime != 0)
                     {
-                        float endDur = duration / 2;
-                        Vector3 toVec2 = 2 * toVector;
-                        int looptime2 = (looptime - 1);
+                        float halfduration = duration / 2;
+                        Vector3 fullSwing = 2 * toVector;
+                        int swingCount = (looptime - 1);
                         // The first half swing carries the id too, so Kill and Restart reach it.
-                        transform.DORotate(-toVector, endDur).SetRelative().SetEase(easetype).SetId(this);
+                        transform.DORotate(-toVector, halfduration).SetRelative().SetEase(easetype).SetId(this);
 
                         // Starts only after the half swing ends.
-                        transform.DORotate(toVec2, duration).SetRelative().SetEase(easetype).SetLoops(looptime2, looptype).SetDelay(endDur).SetId(this);
+                        transform.DORotate(fullSwing, duration).SetRelative().SetEase(easetype).SetLoops(swingCount, looptype).SetDelay(halfduration).SetId(this);
 
                         // With infinite loops there is no end, so no return step is added.
                         if (looptime != -1)
@@ -101,7 +101,7 @@ public class TweenSet : MonoBehaviour
                             // An odd loop count leaves the object at +toVector, so it turns back
                             // by -toVector. An even count leaves it at -toVector, so it turns back
                             // by +toVector.
-                            transform.DORotate(toVec2 / ((looptime2 % 2 == 1) ? -2 : 2), endDur).SetRelative().SetEase(easetype).SetDelay(duration * looptime2 + endDur).SetId(this);//final
+                            transform.DORotate(fullSwing / ((swingCount % 2 == 1) ? -2 : 2), halfduration).SetRelative().SetEase(easetype).SetDelay(duration * swingCount + halfduration).SetId(this);//final
                         }
                     }
                     else if (fromVector == Vector3.zero)

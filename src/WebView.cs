@@ -94,7 +94,7 @@ public class WebView : RootObjectBase
 
         InstantiateWebView();
 
-        using (var b = main.nowLoading.Busy())
+        using (var loading = main.nowLoading.Busy())
         {
             isBusy = true;
 
@@ -108,7 +108,7 @@ public class WebView : RootObjectBase
             while (isBusy) { yield return null; }
 
             // Clears the loading indicator once the page has loaded, while the view stays open.
-            b.busy = false;
+            loading.busy = false;
 
             // Waits until the close button hides the view.
             while (isShow) { yield return null; }

@@ -43,7 +43,7 @@ public class TweenGroup{
         // Example: a parent effective speed of 2 with a localSpeed of 0.5 gives 1. A missing
         // parent counts as 1. The parent's speed is followed as it changes.
         mSpeed =
-          parent.Select(a => (a == null ? Observable.Return(1f) : (IObservable<float>)a.speed)).Switch()
+          parent.Select(a => (a == null ? Observable.Return(1f) : a.speed)).Switch()
           .ToReadOnlyReactiveProperty()
           .CombineLatest(localSpeed, (a, b) => a * b)
           .ToReadOnlyReactiveProperty();

@@ -215,7 +215,7 @@ public class EchoScene : SceneBase
 		// The greedy first group takes everything up to the last slash, e.g. "a/b/c" gives bundle
 		// "a/b" and asset "c". A path without a slash does not match, and both names come out
 		// empty.
-		var match = EchoScene.sPrefabPathRegex.Match(path);
+		var match = sPrefabPathRegex.Match(path);
 		var assetBundleName = match.Groups[1].Value;
 		var assetName = match.Groups[2].Value;
 

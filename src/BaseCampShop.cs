@@ -238,7 +238,7 @@ public class BaseCampShop : SceneBase {
 		UpdateProductList();
 	}
 
-	List<Product> productList = new List<BaseCampShop.Product>();
+	List<Product> productList = new List<Product>();
 
 	public bool haveNewProduct { get { return productList.Any(a => a.isNew); } }
 

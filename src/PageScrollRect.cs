@@ -25,10 +25,10 @@ public class PageScrollRect : ScrollRect
 	{
 		base.Awake();
 
-		var grid = base.content.GetComponent<GridLayoutGroup>();
+		var grid = this.content.GetComponent<GridLayoutGroup>();
 		// One page is one grid cell plus its spacing.
 		this.pageWidth = grid.cellSize.x + grid.spacing.x;
-		this.mRectTransformContent	= base.content.GetComponent<RectTransform>();
+		this.mRectTransformContent	= this.content.GetComponent<RectTransform>();
 
 		this.mPageMax = this.pageMax;
 		// Watches the content size each frame and raises onMaxChanged only when the page count
@@ -60,7 +60,7 @@ public class PageScrollRect : ScrollRect
 		get
 		{
 			// Content moves left as pages advance, so this index is zero or negative.
-			return Mathf.RoundToInt( base.content.anchoredPosition.x / this.pageWidth );
+			return Mathf.RoundToInt( this.content.anchoredPosition.x / this.pageWidth );
 		}
 	}
 
@@ -72,7 +72,7 @@ public class PageScrollRect : ScrollRect
 	public override void OnEndDrag( UnityEngine.EventSystems.PointerEventData eventData )
 	{
 		base.OnEndDrag( eventData );
-		base.StopMovement();
+		this.StopMovement();
 
 		// 位置補正
 		int index = this.pageIndex;
@@ -96,7 +96,7 @@ public class PageScrollRect : ScrollRect
 			DOTween.To( 
 						   () => this.mRectTransformContent.anchoredPosition,
 						   ( anchoredPosition ) => this.mRectTransformContent.anchoredPosition = anchoredPosition,
-						   new Vector2( index * this.pageWidth, base.content.anchoredPosition.y ),
+						   new Vector2( index * this.pageWidth, this.content.anchoredPosition.y ),
 						   0.3f )
 				   .SetEase( Ease.InOutSine );
 			 

@@ -32,14 +32,14 @@ public class EchoEventViewer : SceneBase
 		UpdateEventList();
 	}
 
-	public static bool IsEventExcelFile(string a)
+	public static bool IsEventExcelFile(string path)
 	{
 		// Files whose name starts with "~$" are skipped, so only real workbooks are listed.
-		if (Path.GetFileNameWithoutExtension(a).StartsWith("~$")) {
+		if (Path.GetFileNameWithoutExtension(path).StartsWith("~$")) {
 			return false;
 		}
 
-		return a.EndsWith(".xlsx") || a.EndsWith(".xlsm");
+		return path.EndsWith(".xlsx") || path.EndsWith(".xlsm");
 	}
 
 	private void UpdateEventList()

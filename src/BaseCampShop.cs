@@ -139,11 +139,11 @@ public class BaseCampShop : SceneBase {
 			// new ones on each refresh.
 			shopCache.ReleaseAll();
 			foreach (var shop in productList) {
-				var pResult = shopCache.Get();
-				pResult.gameObject.SetActive (true);
-				pResult.GetComponentInChildren<Text> ("text_shopname").text = shop.name;
-				pResult.GetComponentInChildren<Text> ("text_shopex").text = shop.exp;
-				pResult.GetComponentInChildren<Text> ("text_shopbutton").text = "x " + shop.price.ToString ();
+				var row = shopCache.Get();
+				row.gameObject.SetActive (true);
+				row.GetComponentInChildren<Text> ("text_shopname").text = shop.name;
+				row.GetComponentInChildren<Text> ("text_shopex").text = shop.exp;
+				row.GetComponentInChildren<Text> ("text_shopbutton").text = "x " + shop.price.ToString ();
 				var isSold = shop.isSold;
 				// Declared inside the loop so each row's click handler captures its own product's
 				// sprite.
@@ -152,8 +152,8 @@ public class BaseCampShop : SceneBase {
 				// instead when the product is also sold out.
 				var sale = shop.saleRate>0;
 				var setPanel = isSold || sale;
-				pResult.GetComponentInChildren<Image> ("img_getpanel").gameObject.SetActive (setPanel);
-				pResult.GetComponentInChildren<NodeRadio> ("button_shop").Select (isSold ? "ShopButtonDetail" : "ShopButtonTicket");
+				row.GetComponentInChildren<Image> ("img_getpanel").gameObject.SetActive (setPanel);
+				row.GetComponentInChildren<NodeRadio> ("button_shop").Select (isSold ? "ShopButtonDetail" : "ShopButtonTicket");
 				if (setPanel) {
 					var statetext="";
 					if (isSold) {
@@ -161,12 +161,12 @@ public class BaseCampShop : SceneBase {
 					} else if (sale) {
 						statetext=string.Format("<color=#EE8282FF>{0}%OFF</color>",shop.saleRate);
 					}
-					pResult.GetComponentInChildren<Text> ("text_panel").text = statetext;
+					row.GetComponentInChildren<Text> ("text_panel").text = statetext;
 				}
-				pResult.childDict ["new"].gameObject.SetActive (shop.isNew);
-				var icon = pResult.GetComponentInChildren<Image> ("img_shopicon");
+				row.childDict ["new"].gameObject.SetActive (shop.isNew);
+				var icon = row.GetComponentInChildren<Image> ("img_shopicon");
 				if (spriteUiMenu.TryGetValue (shop.img, out sprite)) {
-					pResult.GetComponentInChildren<Image> ("img_shopicon").sprite = sprite;
+					row.GetComponentInChildren<Image> ("img_shopicon").sprite = sprite;
 				}
 				// icon_sz is scaled so that 70 maps to 138 px: 70 gives 138 and 35 gives 69.
 				icon.GetComponent<RectTransform> ().sizeDelta = new Vector2 (
@@ -175,7 +175,7 @@ public class BaseCampShop : SceneBase {
 				);
 				icon.color = shop.isIconBlue ? colBlue : colWhite;
 				WindowSetting.setButtonOnClick (
-					pResult.GetComponentInChildren<Button> ("button_shop"),
+					row.GetComponentInChildren<Button> ("button_shop"),
 					WindowSetting.SePattern.Conf,
 					() => {
 						// Affordability is read when the detail opens, so it uses the current

@@ -30,7 +30,7 @@ public class NodeBase : IEnumerable<NodeBase>{
           value.AddChildLast(this);
         }
       }else{
-        NodeBase.Remove(this);
+        Remove(this);
       }
     }
   }

@@ -15,7 +15,7 @@ public class SearchMapInfo
 
 		public int sn;
 
-		public SearchMapInfo.SceneLink[] l = new SearchMapInfo.SceneLink[4];
+		public SceneLink[] l = new SceneLink[4];
 
 		public bool d;
 
@@ -23,11 +23,11 @@ public class SearchMapInfo
 
 		public string tags;
 
-		public SearchMapInfo.SceneNode Reset()
+		public SceneNode Reset()
 		{
 			for(int i = 0 ; i < this.l.Length ; ++i)
 			{
-				this.l[i] = new SearchMapInfo.SceneLink().Reset();
+				this.l[i] = new SceneLink().Reset();
 			}
 
 			return this;
@@ -62,7 +62,7 @@ public class SearchMapInfo
 
 		public bool ac;
 
-		public SearchMapInfo.SceneLink Reset()
+		public SceneLink Reset()
 		{
 			this.n = -1;
 			this.ic = -1;
@@ -86,9 +86,9 @@ public class SearchMapInfo
 
 	public List<SearchMapSceneInfo> scenes = new List<SearchMapSceneInfo>();
 
-	public List<SearchMapInfo.SceneNode> nodes = new List<SearchMapInfo.SceneNode>();
+	public List<SceneNode> nodes = new List<SceneNode>();
 
-	public List<SearchMapInfo.RootTypeInfo> defaultScenes = new List<SearchMapInfo.RootTypeInfo>();
+	public List<RootTypeInfo> defaultScenes = new List<RootTypeInfo>();
 
 	/// <summary>
 	/// Removing a node shifts every later index down by one, so links that pointed past it are
@@ -104,9 +104,9 @@ public class SearchMapInfo
 				continue;
 			}
 
-			SearchMapInfo.SceneNode node = this.nodes[i];
+			SceneNode node = this.nodes[i];
 
-			foreach(SearchMapInfo.SceneLink link in node.l)
+			foreach(SceneLink link in node.l)
 			{
 				if(index == link.n)
 				{
@@ -124,7 +124,7 @@ public class SearchMapInfo
 
 	public int GetNodeSceneNo(int nodeIndex)
 	{
-		SearchMapInfo.SceneNode node = this.nodes[nodeIndex];
+		SceneNode node = this.nodes[nodeIndex];
 
 		int bits = 0;
 		// Each of the four directions with a live link sets one bit, e.g. links in directions 0
@@ -147,7 +147,7 @@ public class SearchMapInfo
 	/// </summary>
 	public int GetRootSceneNo(SearchMap.RootType type)
 	{
-		SearchMapInfo.RootTypeInfo typeInfo = this.defaultScenes[(int)type];
+		RootTypeInfo typeInfo = this.defaultScenes[(int)type];
 		int no = -1;
 		if(0 < typeInfo.n.Length)
 		{
@@ -163,8 +163,8 @@ public class SearchMapInfo
 			return false;
 		}
 
-		SearchMapInfo.SceneNode node = this.nodes[nodeNo];
-		SearchMapInfo.SceneLink link = node.l[(int)direction];
+		SceneNode node = this.nodes[nodeNo];
+		SceneLink link = node.l[(int)direction];
 
 		int no = link.n;
 		if(no < 0)
@@ -186,7 +186,7 @@ public class SearchMapInfo
 		return (bool)m.lua.luaState.getFunction("smIsMovable").call(argv);
 	}
 
-	public bool IsPortal(SearchMapInfo.SceneNode node)
+	public bool IsPortal(SceneNode node)
 	{
 		// A node counts as a portal when its scene's comma-separated tags contain "portal"; empty
 		// entries are skipped and null tags mean no tags.

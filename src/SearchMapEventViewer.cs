@@ -114,10 +114,10 @@ public class SearchMapEventViewer : SceneBase
         var viewer = m.lua.luaState["scenario.viewer"] as LuaTable;
         if (viewer != null)
         {
-            foreach (var a in viewer.OrderBy(GetEventTitle).ThenBy(a => a.key))
+            foreach (var pair in viewer.OrderBy(GetEventTitle).ThenBy(pair => pair.key))
             {
-                var id = (string)a.key;
-                var luaTable = (LuaTable)a.value;
+                var id = (string)pair.key;
+                var luaTable = (LuaTable)pair.value;
                 eventLuaTable[id] = luaTable;
                 SetupEventPrefab(id, luaTable);
             }

@@ -52,7 +52,7 @@ namespace SearchMapScenes.Data
             // has its sprite dictionary queried.
             bool enableHeaderPicture = !string.IsNullOrEmpty(dataElement.detailTextureName);
             SpriteDictionary spriteDetailDict = null;
-            yield return dataScene.LoadDetailTextureAsync(dataElement, (a) => { spriteDetailDict = a; });
+            yield return dataScene.LoadDetailTextureAsync(dataElement, (dict) => { spriteDetailDict = dict; });
 
             gameObject.SetActive(true);
             // The window snaps to anchor x 1 and then slides to 0.5 over 0.1 s each time it opens.

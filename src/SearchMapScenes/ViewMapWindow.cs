@@ -98,8 +98,8 @@ namespace SearchMapScenes
 			// Tweens the one-based cell position and scrolls on every step; target uses the same
 			// cell numbers as GetLocalPoint.
 			return DOTween.To( () => nowPoint
-				, ( Vector2 a ) => {
-				nowPoint = a;
+				, ( Vector2 point ) => {
+				nowPoint = point;
 				MoveTo( nowPoint );
 			}
 				, target

@@ -68,7 +68,7 @@ namespace SearchMapScenes {
 
     public FlickMove(SearchMapMenu menuScene, EventTrigger eventTrigger) {
       this.menuScene = menuScene;
-      direction = SearchMap.Direction.Unable; ;
+      direction = SearchMap.Direction.Unable;
       this.eventTrigger = eventTrigger;
         
       entryPointerDown = new EventTrigger.Entry();

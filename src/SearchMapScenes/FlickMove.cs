@@ -220,10 +220,9 @@ namespace SearchMapScenes {
     
     Vector2 GetTouchPosition() {
       var height = Screen.height;
-      var width = Screen.width;
       // Maps touches into a 720x1280 space scaled by height; e.g. a 1440x1280 screen gives width
       // 720 and touchOffsetX 360.
-      width = height * baseWidth / baseHeight;
+      var width = height * baseWidth / baseHeight;
       touchOffsetX = (Screen.width - width) * 0.5f;
 
       var x = (Input.mousePosition.x - touchOffsetX) * baseWidth  / width;
